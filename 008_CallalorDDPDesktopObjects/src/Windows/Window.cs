@@ -1,0 +1,300 @@
+using System;
+
+namespace Callalor.DDP.DesktopObjects.Windows
+{
+
+	// A call-back typical for all the Windows (i.e. Modal Dialogs, Tool dialogs, Document Dialogs, and Windows) events
+	// that indicates that either the size of the window has changed or its location has changed.
+	public delegate void LocationChangedEventHandler(DesktopObject sender, EventArgs args);
+
+	// A call-back typical for all the Windows (i.e. Modal Dialogs, Tool dialogs, Document Dialogs, and Windows) events
+	// that indicates a change in the resizing the window.
+	public delegate void ResizeEventHandler(DesktopObject sender, EventArgs args);
+
+	// A call-back typical for all the Windows (i.e. Modal Dialogs, Tool dialogs, Document Dialogs, and Windows) events
+	// that indicates a focus received.
+	public delegate void GotFocusEventHandler( DesktopObject sender, System.EventArgs args);
+
+	// A call-back typical for all the Windows (i.e. Modal Dialogs, Tool dialogs, Document Dialogs, and Windows) events
+	// that indicates a focus lost.
+	public delegate void LostFocusEventHandler(DesktopObject sender, System.EventArgs args);
+	
+	// A call-back handler that may be used to handle a hosted control destruction.
+	public delegate void HostedControlDestroyedEventHandler(DesktopObject sender, System.EventArgs args);
+	/// <summary>
+	/// Raised after a hosted control is created.
+	/// </summary>
+	public delegate void HostedControlCreatedEventHandler(DesktopObject sender, System.EventArgs args);
+	/// <summary>
+	/// Raised before a hosted control is destroyed.
+	/// </summary>
+	public delegate void BeforeHostedControlDestroyEventHandler(DesktopObject sender, System.EventArgs args);
+	/// <summary>
+	/// Raised before a hosted control is created.
+	/// </summary>
+	public delegate void BeforeHostedControlCreateEventHandler(DesktopObject sender, System.EventArgs args);
+
+	// Interface for events common to all Windows
+	public interface IWindowEvents
+	{
+		// Raised whenever there is a change in size or position of the DDP Window.
+		void LocationChangedEvent(DesktopObject sender, System.EventArgs args);
+	
+		// Raised whenever there is a change in size size of the DDP Window.
+		void ResizeEvent(DesktopObject sender, System.EventArgs args );
+
+		// Raised whenever the DDP Window receives focus.
+		void GotFocusEvent(DesktopObject sender, System.EventArgs args);
+
+		// Raised whenever the DDP Window loses focus.
+		void LostFocusEvent(DesktopObject sender, System.EventArgs args);
+
+		// Raised whenever hosted control of the DDP Window is about to be created.
+		void BeforeHostedControlCreateEvent(DesktopObject sender, System.EventArgs args);
+
+		// Raised whenever hosted control of the DDP Window is created.
+		void HostedControlCreatedEvent(DesktopObject sender, System.EventArgs args);
+
+		// Raised whenever  hosted control of the DDP Window  is about to be destroyed.
+		void BeforeHostedControlDestroyEvent(DesktopObject sender, System.EventArgs args);
+
+		// Raised whenever hosted control of the DDP Window is destroyed.
+		void HostedControlDestroyedEvent(DesktopObject sender, System.EventArgs args);
+	}
+	// This dialog type indicates whether the tool dialog will be both container for a toolbar (and docakble) or whether it will simply be a window
+	public enum ToolWindowState
+	{
+		// The Fixed Window Simply floats on the Workspace
+		Floating = 1,
+		// The Tool Window Can be docked to the edge of the screen by the end users.
+		Dockable = 2
+	}
+
+	/// <summary>
+	/// Values are powers of two from Bottom onward, so they can be tested as bits, but the enum has
+	/// no [Flags] attribute and Floating = 1 shares the low bit.
+	/// </summary>
+	public enum ToolWindowDefaultPosition
+	{
+		// The Fixed Window position is same as what it is specified when the window is created. If it is not specified
+		// the window is opened at the center of the workspace
+		Floating = 1,
+
+		// The Docakble Tool Window is opened at the default location that is specified in the end user profile.
+		DesktopDefault = 2,
+
+		/// <summary>
+		/// Docks the window at the bottom.
+		/// </summary>
+		Bottom = 4,
+		/// <summary>
+		/// Docks the window at the right.
+		/// </summary>
+		Right  = 8,
+		/// <summary>
+		/// Docks the window at the top.
+		/// </summary>
+		Top = 16,
+		/// <summary>
+		/// Docks the window at the left.
+		/// </summary>
+		Left = 32,
+	}
+
+	/// <summary>
+	/// What a tool window docks onto. These are plain values, not flags: ToolWindow = 0x3 equals
+	/// Workspace | Frame.
+	/// </summary>
+	public enum ToolWindowDockTargetType
+	{
+		/// <summary>
+		/// Docks onto the workspace.
+		/// </summary>
+		Workspace			= 0x1,
+		/// <summary>
+		/// Docks onto a frame.
+		/// </summary>
+		Frame				= 0x2,
+		/// <summary>
+		/// Docks onto another tool window.
+		/// </summary>
+		ToolWindow			= 0x3,
+	}
+	
+	// Summary:
+	//     Specifies the emum values for which modal dialog buttons shown in the specific
+	//			Modal dialog style
+	public enum ModalDialogLayoutStyle
+	{
+		// Summary:
+		//     The buttons are shown at the bottom bar of the Modal Dialog.
+		Bottom = 0,
+
+		// Summary:
+		//     The buttons are shown at the Right Side of the Modal Dialog.
+		Right = 1
+	}
+	
+	// Specifies that the modal dialog button types used in the Modal Dialog.
+	public enum ModalDialogButtons
+	{
+		// Specifies Abort, Retry, Ignore buttons.
+		AbortRetryIgnore,
+
+		// Specifies OK button.
+		Ok,
+
+		// Specifies OK and Cancel buttons.
+		OkCancel,
+
+		// Specifies Retry and Cancel buttons.
+		RetryCancel,
+
+		// Specifies Yes, No buttons.
+		YesNo,
+
+		// Specifies Yes, No and Cancel buttons.
+		YesNoCancel,
+
+		// Specifies that the user defined buttons are used.
+		UserDefined
+	}
+	
+
+	/// <summary>
+	/// The individual buttons a modal dialog can show, including Help, which no ModalDialogButtons
+	/// set names.
+	/// </summary>
+	public enum ButtonTypes
+	{
+		// Specifies an OK button
+		Ok,
+
+		// Specifies a Cancel button
+		Cancel,
+
+		// Specifies a Yes button
+		Yes,
+
+		// Specifies a No button
+		No,
+
+		// Specifies a Retry button
+		Retry,
+
+		// Specifies a Abort button
+		Abort,
+
+		// Specifies a Ignore button
+		Ignore,
+
+		// Specifies a help button
+		Help
+	}
+
+
+	//This type defines an event which is fired when the document window is activated
+	public delegate void DocumentWindowActivatedEventHandler(DesktopObject sender, EventArgs args);
+
+	//This type defines an event which is fired when the document is closed
+	public delegate void DocumentWindowClosedEventHandler(DesktopObject sender, EventArgs args);
+
+	//This type defines an event which is fired when the the document is deactivated
+	public delegate void DocumentWindowDeactivatedEventHandler(DesktopObject sender, EventArgs args);
+
+	//This type defines an event which is fired when the document is opened
+	public delegate void DocumentWindowOpenedEventHandler(DesktopObject sender, EventArgs args);
+
+	// Defines the events from the DocumentWindow
+	public interface IDocumentWindowEvents
+	{
+		// Defines the event that is raised when the DDP DocumentWindow gets displayed.
+		void DocumentWindowOpened(DesktopObject sender, EventArgs args);
+
+		// Defines the event that is raised when the DDP DocumentWindow closed.
+		void DocumentWindowClosed(DesktopObject sender, EventArgs args);
+
+		// Provides an extra condition before the document window is to be closed.
+		void QueryCloseDocument(DocumentWindow sender, QueryCloseDocumentWindowEventArgs args);
+
+		// Defines the event that is invoked when the document window is activated.
+		void DocumentWindowActivated( DocumentWindow sender, System.EventArgs args);
+
+		// Defines the event that is invoked when the document window is deactivated.
+		void DocumentWindowDeactivated( DocumentWindow sender, System.EventArgs args);
+	}
+
+
+	// Defines the events from the ToolWindow
+	public interface IToolWindowEvents
+	{
+		// Defines the event invoked when the TooolWindow is shown to the end user.
+		void ToolWindowActivatedEvent(DesktopObject sender, EventArgs args);
+
+		// Defines the event that is fired when the ToolWindow is hid from the end user.
+		void ToolWindowHiddenEvent(DesktopObject sender, EventArgs args);
+
+		// Define the event for tool window default position changed
+		void DefaultPositionChanged(DesktopObject sender, EventArgs args);
+
+		// Define the event for tool window state changed
+		void ToolWindowStateChangedEvent(DesktopObject sender, EventArgs args);
+	}
+
+
+	/// <summary>
+	/// Raised when a tool window is shown.
+	/// </summary>
+	public delegate void ToolWindowActivatedEventHandler(DesktopObject sender, EventArgs args);
+
+
+	/// <summary>
+	/// Raised when a tool window is hidden.
+	/// </summary>
+	public delegate void ToolWindowHiddenEventHandler(DesktopObject sender, EventArgs args);
+
+
+	/// <summary>
+	/// Raised when the ToolWindowState changes.
+	/// </summary>
+	public delegate void ToolWindowStateChangedEventHandler(DesktopObject sender, EventArgs args);
+
+
+	/// <summary>
+	/// Lets handlers take part in deciding, through the args, whether a document window may close.
+	/// </summary>
+	public delegate void QueryCloseDocumentWindowEventHandler(DocumentWindow sender, QueryCloseDocumentWindowEventArgs args);
+
+
+	/// <summary>
+	/// Docking of a window. The numbers follow alphabetical order, not those of the Windows Forms
+	/// DockStyle, so values cannot be cast between the two.
+	/// </summary>
+	public enum WindowDockStyle
+	{
+		/// <summary>
+		/// Docks at the bottom edge.
+		/// </summary>
+		Bottom = 0,
+		/// <summary>
+		/// Fills the available area.
+		/// </summary>
+		Fill = 1,
+		/// <summary>
+		/// Docks at the left edge.
+		/// </summary>
+		Left = 2,
+		/// <summary>
+		/// Not docked.
+		/// </summary>
+		None = 3,
+		/// <summary>
+		/// Docks at the right edge.
+		/// </summary>
+		Right = 4,
+		/// <summary>
+		/// Docks at the top edge.
+		/// </summary>
+		Top = 5,
+	}
+}

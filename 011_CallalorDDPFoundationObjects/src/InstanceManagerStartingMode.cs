@@ -1,0 +1,11 @@
+namespace Callalor.DDP.FoundationObjects
+{
+    /// <summary>
+    /// Values are SingleDesktop and MultiDesktop.
+    /// </summary>
+    internal enum InstanceManagerStartingMode
+    {
+        SingleDesktop,
+        MultiDesktop
+    }
+}

@@ -1,0 +1,10 @@
+namespace Callalor.DDP.FoundationObjects.Services
+{
+    public interface IServiceUnRegisteredEventArgs
+    {
+        string Guid
+        {
+            get;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace MelmeNix.Application.Infrastructure
+{
+    /// <summary>
+    /// Flag values may be combined, for example DesktopStarted | DesktopActive gives 0x000A.
+    /// </summary>
+    [Flags]
+    public enum DesktopState
+    {
+        DesktopStarting = 0x0001,
+
+        DesktopStarted = 0x0002,
+
+        DesktopShutdown = 0x0004,
+
+        DesktopActive = 0x0008,
+
+        DesktopClosing = 0x0010
+    }
+}

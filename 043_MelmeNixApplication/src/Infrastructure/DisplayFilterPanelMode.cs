@@ -1,0 +1,12 @@
+namespace MelmeNix.Application.Infrastructure
+{
+    /// <summary>
+    /// Controls when the grid filter panel is shown.
+    /// </summary>
+    public enum DisplayFilterPanelMode
+    {
+        Default,
+        Always,
+        Never,
+    }
+}

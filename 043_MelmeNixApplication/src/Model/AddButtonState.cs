@@ -1,0 +1,11 @@
+namespace MelmeNix.Application.Model
+{
+    /// <summary>
+    /// AllowedAdd is the default value zero, so an unset state allows adding.
+    /// </summary>
+    public enum AddButtonState
+    { 
+        AllowedAdd,
+        NotAllowAdd
+    }
+}

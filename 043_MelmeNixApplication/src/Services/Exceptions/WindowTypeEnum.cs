@@ -1,0 +1,10 @@
+namespace MelmeNix.Application.Services.Exceptions
+{
+    /// <summary>
+    /// Kind of host window: a floating tool window or a docked window.
+    /// </summary>
+    public enum WindowTypeEnum {
+        ToolWindow,
+        DockingWindow
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelmeNix.Application.Services
+{
+    /// <summary>
+    /// Runs the HTML export.
+    /// </summary>
+    public interface IHtmlExportAction
+    {
+        void Run();
+    }
+}

@@ -1,0 +1,9 @@
+using ActiproSoftware.Windows.Controls.Ribbon.Controls;
+
+namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
+{
+    /// <summary>
+    /// This class allows to add binding to <see cref="StackPanel"/> controls
+    /// </summary>
+    public class BindableStackPanel : StackPanel { }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+
+namespace MelmeNix.Application.ApplicationControls.Ribbon.Utilities
+{
+    /// <summary>
+    /// Helpers that bind dependency properties of ribbon controls to view model properties.
+    /// </summary>
+    class BindingCreator
+    {
+        /// <summary>
+        /// Binds Visibility one-way to the source's "Visible" bool, converting true to Visible and
+        /// false to Collapsed.
+        /// </summary>
+        public static void SetupVisibilityBinding(FrameworkElement target, object source)
+        {
+            SetupBinding(target,
+                UIElement.VisibilityProperty,
+                source,
+                "Visible",
+                BindingMode.OneWay,
+                new BooleanToVisibilityConverter());
+        }
+
+        public static void SetupBinding(FrameworkElement target, DependencyProperty property, object source,
+            string bindingProperty, BindingMode bindingMode)
+        {
+            // An explicit Source means the binding does not depend on the target's DataContext.
+            var binding = new Binding(bindingProperty) { Source = source, Mode = bindingMode };
+            target.SetBinding(property, binding);
+        }
+
+        public static void SetupBinding(FrameworkElement target, DependencyProperty property, object source,
+            string bindingProperty, BindingMode bindingMode, IValueConverter valueConverter)
+        {
+            var binding = new Binding(bindingProperty) { Source = source, Mode = bindingMode, Converter = valueConverter };
+            target.SetBinding(property, binding);
+        }
+    }
+}

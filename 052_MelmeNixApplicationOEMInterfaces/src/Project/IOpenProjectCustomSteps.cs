@@ -1,0 +1,10 @@
+namespace MelmeNix.Application.OEMInterfaces.Project
+{
+    /// <summary>
+    /// Vendor steps run after an existing project has been opened.
+    /// </summary>
+    public interface IOpenProjectCustomSteps
+    {
+        void RunCustomStepsAfterOpened();
+    }
+}

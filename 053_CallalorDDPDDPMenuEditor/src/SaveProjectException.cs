@@ -1,0 +1,69 @@
+using System;
+using Callalor.DDP.DDPMenuEditor;
+using Callalor.DDP.FoundationObjects.Exceptions;
+using Callalor.DDP.FoundationObjects;
+using Callalor.DDP.DesktopObjects;
+using Callalor.DDP.DesktopObjects.Resources;
+
+namespace Callalor.DDP.DDPMenuEditor
+{
+	/// <summary>
+	/// This exception is thrown when saving a project fails.
+	/// </summary>
+	public class SaveProjectException : DDPApplicationException
+	{
+		#region fields
+	
+		/// <summary>
+		/// Holds the caller's text, which is appended after the fixed heading in FormatException.
+		/// </summary>
+		private readonly string description = string.Empty;
+
+		#endregion fields
+	
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="SaveProjectException"/> class.
+		/// </summary>
+		/// <param name="description"></param>
+		public SaveProjectException(string description) 
+			: base("SaveProjectException")
+		{
+			this.description = description;
+			// The description must be assigned before this call, otherwise the formatted message
+			// would end with an empty line.
+			this.FormatException();
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="SaveProjectException"/> class.
+		/// </summary>
+		/// <param name="description"></param>
+		/// <param name="innerException"></param>
+		public SaveProjectException(string description, Exception innerException) 
+			: base("SaveProjectException", innerException)
+		{
+			this.description = description;
+			this.FormatException();
+		}
+
+
+		#region methodes
+
+		/// <summary>
+		/// Formats the description of this exception.
+		/// </summary>
+		protected override void FormatException()
+		{
+			// Runs the base formatting first; the assignment below then replaces messageText
+			// entirely.
+			base.FormatException();
+
+			// build a descriptive text
+			this.messageText = "An Error occured while saving a project.\n" + description;
+		}
+
+		#endregion methodes
+
+	}
+}

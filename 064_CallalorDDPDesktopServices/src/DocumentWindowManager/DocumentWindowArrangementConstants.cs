@@ -1,0 +1,12 @@
+namespace Callalor.DDP.DesktopServices.DocumentWindowManager
+{
+	/// <summary>
+	/// Values are fixed numbers; do not renumber them.
+	/// </summary>
+	public enum DocumentWindowArrangementConstants
+	{
+		TileHorizontally	= 0,
+		TileVertically		= 1,
+		Cascade				= 2
+	}
+}

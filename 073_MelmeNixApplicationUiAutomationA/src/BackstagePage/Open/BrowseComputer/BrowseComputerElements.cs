@@ -1,0 +1,17 @@
+namespace MelmeNix.Application.UiAutomation.AutomationId.BackstagePage.Open.BrowseComputer
+{
+    /// <summary>
+    /// Defines the <see cref="string"/> Automation IDs for the
+    /// elements in the mmFCA Shell Backstage Open view.
+    /// </summary>
+    /// Thread Safety: This class is safe for multithreading.
+
+    public static class BrowseComputerElements
+    {
+        /// <summary> 
+        /// The id is defined as browse button
+        /// 
+        /// </summary>
+        public static readonly string Browse = "Browse";
+    }
+}

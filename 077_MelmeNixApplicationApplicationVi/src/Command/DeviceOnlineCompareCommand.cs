@@ -1,0 +1,34 @@
+using System.ComponentModel.Composition;
+using System.Diagnostics.CodeAnalysis;
+using System.Windows.Input;
+using MelmeNix.Application.Infrastructure;
+using MelmeNix.Application.Services;
+using MelmeNix.Runtime;
+
+namespace MelmeNix.Application.ApplicationViews.Command
+{
+    #region DeviceOnlineCompareCommand
+    /// <summary>
+    /// This class is used to start the 'online compare' functionality.
+    /// </summary>
+    [Export]
+    [Export("DeviceOnlineCompareCommand", typeof(ICommand))]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Reviewed. Suppression is OK here.")]
+    public class DeviceOnlineCompareCommand : DeviceCommandBase
+    {
+        /// <summary>
+        /// MEF creates a separate instance for each import. The export name must match the import
+        /// name. The OnlineCompare application id is all that sets this command apart from its
+        /// siblings.
+        /// </summary>
+        [ImportingConstructor]
+        public DeviceOnlineCompareCommand(IProjectService projectService, IEnvironmentWindowManager baseAppEnvironmentGui, IUserAccountService userAccountService, IProjectActiveNodeService projectActiveNodeService, IMarshal marshal)
+            : base(projectService, baseAppEnvironmentGui, userAccountService, projectActiveNodeService, marshal)
+        {
+            ApplicationId = Fdt.ApplicationId.OnlineCompare;
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,34 @@
+using System.ComponentModel.Composition;
+using System.Diagnostics.CodeAnalysis;
+using System.Windows.Input;
+using MelmeNix.Application.Infrastructure;
+using MelmeNix.Application.Services;
+using MelmeNix.Runtime;
+
+namespace MelmeNix.Application.ApplicationViews.Command
+{
+    #region DeviceOnlineParameterizeCommand
+    /// <summary>
+    /// This class is used to start the 'online edit' functionality.
+    /// </summary>
+    [Export]
+    [Export("DeviceOnlineParameterizeCommand", typeof(ICommand))]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Reviewed. Suppression is OK here.")]
+    public class DeviceOnlineParameterizeCommand : DeviceCommandBase
+    {
+        /// <summary>
+        /// MEF creates a separate instance for each import. The export name must match the import
+        /// name. The OnlineParameter application id is all that sets this command apart from its
+        /// sibling device commands.
+        /// </summary>
+        [ImportingConstructor]
+        public DeviceOnlineParameterizeCommand(IProjectService projectService, IEnvironmentWindowManager baseAppEnvironmentGui, IUserAccountService userAccountService, IProjectActiveNodeService projectActiveNodeService, IMarshal marshal)
+            : base(projectService, baseAppEnvironmentGui, userAccountService, projectActiveNodeService, marshal)
+        {
+            ApplicationId = Fdt.ApplicationId.OnlineParameter;
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,7 @@
+using MelmeNix.Application.Services;
+
+namespace MelmeNix.Application.HTMLExport
+{
+    /// <summary />
+    internal delegate void CancelRequestEventHandler();
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace SensorStudio2.CmdLinePlugin.Wizard
+{
+    public partial class CommDtmSelectionPage : UserControl
+    {
+        /// <summary>
+        /// The XAML binds DeviceTypes and a two-way SelectedDeviceType from its data context.
+        /// </summary>
+        public CommDtmSelectionPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
