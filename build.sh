@@ -1,0 +1,42 @@
+#!/usr/bin/env bash
+# Builds the solution and runs the tests (./build.sh test), or starts the DDP Engineering Desktop (./build.sh ddp).
+set -euo pipefail
+cd "$(dirname "$0")"
+
+need=()
+command -v mono >/dev/null 2>&1 || need+=(mono-complete)
+command -v xvfb-run >/dev/null 2>&1 || need+=(xvfb xauth)
+command -v gcc >/dev/null 2>&1 || need+=(gcc)
+if [ ${#need[@]} -gt 0 ]; then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
+fi
+export MONO_IOMAP=all
+
+dotnet build SensorStudio2AndDDP.slnx -nologo -v:q -clp:ErrorsOnly
+
+case "${1:-test}" in
+  test)
+    runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+    mkdir -p TestResults
+    status=0
+    for dll in tests/*/bin/Debug/*.Tests.dll; do
+      name=$(basename "$dll" .dll)
+      xvfb-run -a mono "$runner" "$dll" -noshadow -xml "TestResults/$name.xml" || status=1
+    done
+    python3 - <<'PY'
+import glob, xml.etree.ElementTree as ET
+p = f = s = 0
+for x in glob.glob('TestResults/*.xml'):
+    for a in ET.parse(x).getroot().iter('assembly'):
+        p += int(a.get('passed', 0)); f += int(a.get('failed', 0)) + int(a.get('errors', 0)); s += int(a.get('skipped', 0))
+print(f'{p} passed, {f} failed, {s} skipped')
+PY
+    exit $status
+    ;;
+  ddp)
+    shift
+    exe=010_CallalorDDPEngineeringDesktop/bin/Debug/DDP.EngineeringDesktop.exe
+    if [ -n "${DISPLAY:-}" ]; then mono "$exe" "$@"; else xvfb-run -a mono "$exe" "$@"; fi
+    ;;
+esac
