@@ -18,7 +18,7 @@ dotnet build SensorStudio2AndDDP.slnx -nologo -v:q -clp:ErrorsOnly
 case "${1:-test}" in
   test)
     runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-    mkdir -p TestResults
+    rm -rf TestResults; mkdir -p TestResults
     status=0
     for dll in tests/*/bin/Debug/*.Tests.dll; do
       name=$(basename "$dll" .dll)

@@ -82,15 +82,15 @@ public class SystemInfoManager : ISystemInfoService
       switch (section)
       {
         // 当请求为Component时，采集相关信息。
-        case SystemInfoSection.Components:
+        case SystemInfoSection.SystemInfoProduct:
           _currentInfoBuilder = new ComponentInfoBuilder();
           break;
         // 当请求为SystemInfo时，采集相关信息。
-        case SystemInfoSection.System:
+        case SystemInfoSection.SystemInfoSystem:
           _currentInfoBuilder = new SystemInfoBuilder();
           break;
         // 当请求为Files时，采集相关信息。
-        case SystemInfoSection.InstalledFiles:
+        case SystemInfoSection.SystemInfoFile:
           _currentInfoBuilder = new FileInfoBuilder();
           break;
         default:
@@ -134,7 +134,7 @@ public class SystemInfoManager : ISystemInfoService
     {
       // Any other failure clears the current section so GetInfoString returns empty for every
       // section, then still reports completion.
-      _currentSection = SystemInfoSection.None;
+      _currentSection = SystemInfoSection.SystemInfoNone;
       _currentInfoBuilder = null;
 		//发送信息完成的事件。
       RaiseCompleted();

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Callalor.DDP.DesktopObjects.Windows;
 
 using Callalor.DDP.FoundationObjects;
-using Callalor.DDP.FoundationObjects.Information;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.FoundationObjects.Commands;
 using Callalor.DDP.DesktopObjects.Statusbar;

@@ -7,7 +7,7 @@ namespace Callalor.DDP.DesktopObjects
 {
 	/// <summary>
 	/// States an object moves through in its lifetime; CreationFailed marks a creation attempt that
-	/// did not complete, apart from Created.
+	/// did not complete, apart from Created; Destroyed and Limbo end it, with and without owner.
 	/// </summary>
 	public enum DesktopObjectState
 	{
@@ -38,7 +38,15 @@ namespace Callalor.DDP.DesktopObjects
 		/// <summary>
 		/// DesktopObject has failed to create itself
 		/// </summary>
-		CreationFailed
+		CreationFailed,
+		/// <summary>
+		/// DesktopObject has been destroyed and still has its owner
+		/// </summary>
+		Destroyed,
+		/// <summary>
+		/// DesktopObject has been destroyed and has no owner
+		/// </summary>
+		Limbo
 	}
 
 	/// <summary>

@@ -11,7 +11,7 @@ namespace lorveZa.Archive
     /// Writes and reads archives whose entries sit under PackageFiles\ for the package folder and
     /// AdditionalFiles\ for the extra files.
     /// </summary>
-    public class ArchiveService
+    public class ArchiveService : IArchiveService
     {
         private const string PackageFolder = "PackageFiles";
 

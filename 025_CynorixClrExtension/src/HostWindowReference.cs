@@ -3,6 +3,8 @@ namespace Cynorix.ClrExtension
     using System;
     using System.Runtime.Serialization;
 
+    using Fdt;
+
     /// <summary>
     /// FDT data contract for referencing a host window instance.
     /// </summary>

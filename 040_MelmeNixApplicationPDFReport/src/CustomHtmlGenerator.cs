@@ -4,7 +4,7 @@ namespace MelmeNix.Application.PDFReport
     using System.ComponentModel.Composition;
     using System.Globalization;
     using System.IO;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using MelmeNix.Application.FoundationObjects.Service;
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Infrastructure.Service;

@@ -1,5 +1,5 @@
 using Cinch;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SensorStudio2.Interfaces.ViewMode;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-namespace Callalor.DORVEFEN.BaseUtils.CommandLineHelper
+namespace Callalor.DDP.BaseUtils.CommandLineHelper
 {
     /// <summary>
     /// Cuts off leading and trailing quotations.

@@ -18,7 +18,7 @@ using ActiproSoftware.Windows.Themes;
 using MEFedMVVM.ViewModelLocator;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.MefExtensions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Bootstrapper.Service;
 using MelmeNix.Application.Bootstrapper.Settings;
 using MelmeNix.Application.BootstrapperInterfaces;

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
 
@@ -25,7 +25,7 @@ namespace MelmeNix.Application
 
             // Only non-device nodes with a parent get a channel and protocol; device nodes, and
             // nodes with no parent, fall back to an empty channel and the all-zero protocol id.
-            if (item.DTMTypeInfo.DTMType != Fdt.Dtm.DtmCategory.categoryDevice &&
+            if (item.DTMTypeInfo.DTMType != Fdt.Dtm.DtmCategory.Device &&
                 projectNode.Parents.Any())
             {
                 IProjectNode parentProjectNode = projectNode.Parents[0];
@@ -41,7 +41,7 @@ namespace MelmeNix.Application
             ICustomBusAddressService service = ServiceLocator.Current.GetInstance<ICustomBusAddressService>();
             string busAddress = service.GetDisplayBusAddress(item, protocolId);
 
-            if (item.DTMTypeInfo.DTMType == Fdt.Dtm.DtmCategory.categoryDevice)
+            if (item.DTMTypeInfo.DTMType == Fdt.Dtm.DtmCategory.Device)
             {
                 // A device label gets the address prefix only when the address has visible text,
                 // e.g. "<5> TAG", otherwise just the tag.

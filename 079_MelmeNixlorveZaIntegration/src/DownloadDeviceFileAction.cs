@@ -8,7 +8,7 @@ using MelmeNix.Application.lorveZa.Integration.Interface.Model;
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.Infrastructure;
 using lorveZa.Exceptions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Threading.Tasks;
 
 namespace MelmeNix.lorveZa.Integration

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 using System.Threading;
 using System.Threading.Tasks;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.lorveZa.Integration.Interface;
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.Infrastructure;

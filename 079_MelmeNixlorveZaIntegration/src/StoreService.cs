@@ -13,7 +13,7 @@ using lorveZa.Model.Device.Fdt;
 using lorveZa.Model.Repository;
 using lorveZa.Api;
 using lorveZa.Api.Exceptions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application;
 using MelmeNix.Application.lorveZa.Integration.Interface.Model;
 using MelmeNix.Application.Infrastructure;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.lorveZa.Integration.Interface;
 using MelmeNix.Application.lorveZa.Integration.Interface.Model;
 using MelmeNix.Application.FoundationObjects.Actions;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Xml;
 using System.Globalization;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;
 using MelmeNix.Application.FoundationObjects;

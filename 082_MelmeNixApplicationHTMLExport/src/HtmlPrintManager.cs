@@ -5,7 +5,7 @@ namespace MelmeNix.Application.HTMLExport
     using System.ComponentModel.Composition;
     using System.IO;
     using System.Text;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using MelmeNix.Application.Services;
     using MelmeNix.Application.Services.Exceptions;
 

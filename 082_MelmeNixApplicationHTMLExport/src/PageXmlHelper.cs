@@ -5,7 +5,7 @@ namespace MelmeNix.Application.HTMLExport
     using System;
     using System.Xml;
     using Fdt.Dtm;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using MelmeNix.Application.Exceptions;
     using MelmeNix.Application.Services;
     using MelmeNix.Runtime;

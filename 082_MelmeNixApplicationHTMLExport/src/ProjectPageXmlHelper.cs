@@ -5,7 +5,7 @@ namespace MelmeNix.Application.HTMLExport
     using System.IO;
     using System.Text;
     using System.Xml;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using MelmeNix.Application.Services;
     using MelmeNix.Runtime;
 

@@ -1,4 +1,5 @@
 using Fdt;
+using ApplicationId = Fdt.ApplicationId;
 using Fdt.Dtm;
 using Fdt.Dtm.Reporting;
 using MelmeNix.Application;
@@ -969,14 +970,14 @@ namespace MelmeNix.Application.HTMLExport
                     case ApplicationId.AdjustSetValue: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_AdjustSetValue");
                     case ApplicationId.AssetManagement: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_AssetManagement");
                     case ApplicationId.AuditTrail: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_AuditTrail");
-                    case ApplicationId.Configure: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_Configuration");
+                    case ApplicationId.Configuration: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_Configuration");
                     case ApplicationId.Diagnosis: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_Diagnosis");
                     case ApplicationId.Force: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_Force");
-                    case ApplicationId.Observe: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_Observe");
+                    case ApplicationId.Monitor: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_Observe");
                     case ApplicationId.OfflineCompare: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_OfflineCompare");
-                    case ApplicationId.OfflineParameterize: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_OfflineParameterize");
+                    case ApplicationId.OfflineParameter: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_OfflineParameterize");
                     case ApplicationId.OnlineCompare: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_OnlineCompare");
-                    case ApplicationId.OnlineParameterize: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_OnlineParameterize");
+                    case ApplicationId.OnlineParameter: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_OnlineParameterize");
                     case ApplicationId.RuntimeIdentification: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_Identify");
                     case ApplicationId.RuntimeCalibration: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_Calibration");
                     case ApplicationId.RuntimeOperation: return _localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "Menu_Text_MainOperation");

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Xml;
 using Microsoft.Practices.Prism.MefExtensions.Modularity;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SydaRio.FdtContainer.DbAdapter;
 using SydaRio.FdtContainer.DbAdapter.Exceptions;
 using SydaRio.FdtContainer.Fdt12xDbAdapter;

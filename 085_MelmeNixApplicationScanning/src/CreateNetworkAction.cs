@@ -5,7 +5,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using Fdt.Communication;
 using Fdt.Datatypes;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.FoundationObjects;
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.Infrastructure;

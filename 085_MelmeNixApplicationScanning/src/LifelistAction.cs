@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using Fdt.Communication;
 using Fdt.Datatypes;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Base.Infrastructure;
 using MelmeNix.Application.FoundationObjects;
 using MelmeNix.Application.FoundationObjects.Actions;

@@ -130,7 +130,7 @@ namespace MelmeNix.Application.Scanning
         /// </summary>
         internal void HardwareScan(IDTMProxy proxy, DTMScanResultHandler callback)
         {
-            proxy.GoOnline(Fdt.Dtm.ConnectMode.online);
+            proxy.GoOnline(Fdt.Dtm.ConnectMode.Online);
             proxy.ScanHardware(callback);
         }
 
@@ -694,7 +694,7 @@ namespace MelmeNix.Application.Scanning
                 if (node != null)
                 {
                     var dtmCategory = node.ListItem.DTMTypeInfo.DTMType;
-                    if (dtmCategory == Fdt.Dtm.DtmCategory.comm || dtmCategory == Fdt.Dtm.DtmCategory.gateway)
+                    if (dtmCategory == Fdt.Dtm.DtmCategory.Communication || dtmCategory == Fdt.Dtm.DtmCategory.Gateway)
                     {
                         oldState = true;
                     }

@@ -6,7 +6,7 @@ using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
 using SensorStudio2.CmdLinePlugin.Helpers;
 using SensorStudio2.Interfaces.ViewMode;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SensorStudio2.CmdLinePlugin.Wizard;
 
 namespace SensorStudio2.CmdLinePlugin

@@ -6,7 +6,7 @@ using MelmeNix.Application.Services;
 using SensorStudio2.CmdLinePlugin.Wizard;
 using SensorStudio2.Interfaces.OemOptions;
 using SensorStudio2.Interfaces.ViewMode;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SensorStudio2.CmdLinePlugin.Helpers;
 
 namespace SensorStudio2.CmdLinePlugin

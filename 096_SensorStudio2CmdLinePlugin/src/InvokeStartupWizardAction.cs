@@ -1,7 +1,7 @@
 using System.Windows;
 using MelmeNix.Application.Infrastructure;
 using SensorStudio2.CmdLinePlugin.Wizard;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace SensorStudio2.CmdLinePlugin
 {

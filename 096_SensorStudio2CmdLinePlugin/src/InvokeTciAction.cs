@@ -4,7 +4,7 @@ using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
 using MelmeNix.Runtime.Xml;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SensorStudio2.CmdLinePlugin.Helpers;
 
 namespace SensorStudio2.CmdLinePlugin

@@ -5,7 +5,7 @@ using MelmeNix.Application.OEMInterfaces.Project;
 using MelmeNix.Application.OEMInterfaces.Services.ExternalUiHost;
 using MelmeNix.Application.Services;
 using SensorStudio2.Interfaces.ViewMode;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Runtime;
 using MelmeNix.Runtime.Callbacks;
 using MelmeNix.Runtime.Exceptions;

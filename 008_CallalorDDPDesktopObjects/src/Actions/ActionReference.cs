@@ -5,7 +5,6 @@ using Callalor.DDP.DesktopObjects.Resources;
 
 
 
-using Callalor.DDP.FoundationObjects.Interfaces;
 namespace Callalor.DDP.DesktopObjects.Actions
 {
     /// <summary>

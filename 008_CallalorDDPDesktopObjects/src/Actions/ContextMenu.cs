@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using Callalor.DDP.FoundationObjects.Localization;
-using Callalor.DDP.FoundationObjects.Diagnostics;
 using Callalor.DDP.FoundationObjects.Performance;
 
 namespace Callalor.DDP.DesktopObjects.Actions

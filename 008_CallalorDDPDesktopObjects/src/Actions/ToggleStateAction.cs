@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.DesktopObjects.Collections;
-using Callalor.DDP.DesktopObjects.Utilities;
 using Callalor.DDP.FoundationObjects;
 using Callalor.DDP.FoundationObjects.Commands;
 

@@ -8,7 +8,6 @@ using Callalor.DDP.DesktopObjects.Exceptions;
 
 
 using System.Xml;
-using Callalor.DDP.FoundationObjects.Interfaces;
 namespace Callalor.DDP.DesktopObjects.Collections
 {
     /// <summary>

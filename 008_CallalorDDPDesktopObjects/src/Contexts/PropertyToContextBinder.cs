@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Reflection;
 using Callalor.DDP.DesktopObjects.Events;
-using Callalor.DDP.DesktopObjects.Properties;
 using Callalor.DDP.DesktopObjects.Exceptions;
 using Callalor.DDP.DesktopObjects.Collections;
 using Callalor.DDP.DesktopObjects.References;

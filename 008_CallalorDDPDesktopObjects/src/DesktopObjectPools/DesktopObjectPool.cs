@@ -11,7 +11,6 @@ using Callalor.DDP.DesktopObjects.Contexts;
 using Callalor.DDP.DesktopObjects.Events;
 using Callalor.DDP.DesktopObjects.Factory;
 using Callalor.DDP.DesktopObjects.HostedControls;
-using Callalor.DDP.DesktopObjects.Localization;
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.DesktopObjects.Statusbar;
 using Callalor.DDP.DesktopObjects.UserFriendlyNames;

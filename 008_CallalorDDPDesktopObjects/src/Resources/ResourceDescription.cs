@@ -51,7 +51,7 @@ namespace Callalor.DDP.DesktopObjects.Resources
       {
         // Any failure while building the string, including in Token or SetByObject, is wrapped
         // with the resource type, and the cause is kept as inner exception.
-        throw new CreateLocalisableResourceException(CreateLocalisableResourceException.ResourceType.string_t, e);
+        throw new CreateLocalisableResourceException(CreateLocalisableResourceException.ResourceType.StringResource, e);
       }
     }
 
@@ -72,7 +72,7 @@ namespace Callalor.DDP.DesktopObjects.Resources
       }
       catch(Exception e)
       {
-        throw new CreateLocalisableResourceException(CreateLocalisableResourceException.ResourceType.image, e);
+        throw new CreateLocalisableResourceException(CreateLocalisableResourceException.ResourceType.ImageResource, e);
       }
     }
 
@@ -93,7 +93,7 @@ namespace Callalor.DDP.DesktopObjects.Resources
       }
       catch(Exception e)
       {
-        throw new CreateLocalisableResourceException(CreateLocalisableResourceException.ResourceType.icon, e);
+        throw new CreateLocalisableResourceException(CreateLocalisableResourceException.ResourceType.IconResource, e);
       }
     }
 

@@ -1,5 +1,4 @@
 using System;
-using Callalor.DDP.DesktopObjects.Properties;
 using Callalor.DDP.DesktopObjects.References;
 using Callalor.DDP.FoundationObjects.SystemReflection;
 

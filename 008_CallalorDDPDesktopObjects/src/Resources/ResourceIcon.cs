@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Xml;
-using Callalor.DDP.DesktopObjects.Properties;
 using Callalor.DDP.DesktopObjects.Exceptions;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.FoundationObjects.Exceptions;

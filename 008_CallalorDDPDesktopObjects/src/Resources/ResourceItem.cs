@@ -2,7 +2,6 @@ using System;
 using Callalor.DDP.DesktopObjects.Events;
 using Callalor.DDP.DesktopObjects.Collections;
 using Callalor.DDP.FoundationObjects.Localization;
-using Callalor.DDP.FoundationObjects.Utilities;
 using Callalor.DDP.FoundationObjects.Exceptions;
 
 namespace Callalor.DDP.DesktopObjects.Resources

@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using Callalor.DDP.DesktopObjects.Properties;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.FoundationObjects.Exceptions;
 using Callalor.DDP.FoundationObjects.SystemReflection;

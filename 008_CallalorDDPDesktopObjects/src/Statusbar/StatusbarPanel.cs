@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using Callalor.DDP.XmlHelper;
-using Callalor.DDP.DesktopObjects.Utilities;
 using Callalor.DDP.DesktopObjects.Resources;
 
 namespace Callalor.DDP.DesktopObjects.Statusbar

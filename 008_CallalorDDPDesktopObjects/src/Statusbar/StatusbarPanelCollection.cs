@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Callalor.DDP.DesktopObjects.Collections;
-using Callalor.DDP.DesktopObjects.Utilities;
-using Callalor.DDP.DesktopObjects.Ledpanel;
 using Callalor.DDP.DesktopObjects.Actions;
 
 namespace Callalor.DDP.DesktopObjects.Statusbar

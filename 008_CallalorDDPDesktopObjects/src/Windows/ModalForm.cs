@@ -316,6 +316,32 @@ namespace Callalor.DDP.DesktopObjects.Windows
         }
 
 		/// <summary>
+		/// Adds one of the standard buttons to the dialog. The base form shows no dialog and adds
+		/// nothing; a derived class must override this.
+		/// </summary>
+		public virtual Button AddStandardButton(ButtonTypes buttonType)
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// Adds a button with its own text and click handler to the dialog. The base form shows no
+		/// dialog and adds nothing; a derived class must override this.
+		/// </summary>
+		public virtual Button AddUserButton(string buttonText, ButtonSettings buttonSettings, EventHandler clickEventHandler)
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// Removes a button from the dialog. The base form has no buttons and removes nothing.
+		/// </summary>
+		public virtual bool RemoveButton(Button button)
+		{
+			return false;
+		}
+
+		/// <summary>
 		/// Specifies a value indicating whether MaximiseBox changed on GUI site.
 		/// - change property Name
 		/// - notify parent desktop object

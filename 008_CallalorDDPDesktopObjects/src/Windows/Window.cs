@@ -1,4 +1,9 @@
 using System;
+using System.Drawing;
+using System.Xml;
+
+using Callalor.DDP.DesktopObjects.HostedControls;
+using Callalor.DDP.DesktopObjects.Resources;
 
 namespace Callalor.DDP.DesktopObjects.Windows
 {
@@ -296,5 +301,430 @@ namespace Callalor.DDP.DesktopObjects.Windows
 		/// Docks at the top edge.
 		/// </summary>
 		Top = 5,
+	}
+
+	/// <summary>
+	/// Base of the desktop windows (tool windows, document windows, modal forms): title, icon, tool
+	/// tip, the hosted control description, size and location. Until the window is created, size
+	/// and location are kept here; once created, the platform implementation is asked through the
+	/// Internal* methods.
+	/// </summary>
+	public abstract class Window : DesktopObject
+	{
+		/// <summary>
+		/// The size of the window as last set or read.
+		/// </summary>
+		protected Size size;
+
+		/// <summary>
+		/// The client size of the window as last set.
+		/// </summary>
+		protected Size clientSize;
+
+		/// <summary>
+		/// The location of the window as last set or read.
+		/// </summary>
+		protected Point location;
+
+		private readonly ResourceString _title;
+		private readonly ResourceIcon _icon;
+		private readonly ResourceString _toolTipText;
+		private readonly HostedControlDescriptionReference _windowHostedControl;
+		private bool _useStoredMDILayoutForCreate = true;
+
+		private LocationChangedEventHandler _locationChanged;
+		private ResizeEventHandler _resize;
+		private GotFocusEventHandler _gotFocus;
+		private LostFocusEventHandler _lostFocus;
+		private BeforeHostedControlCreateEventHandler _beforeHostedControlCreate;
+		private HostedControlCreatedEventHandler _hostedControlCreated;
+		private BeforeHostedControlDestroyEventHandler _beforeHostedControlDestroy;
+		private HostedControlDestroyedEventHandler _hostedControlDestroyed;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="Window"/> class with its title, icon, tool tip
+		/// and hosted control description as children.
+		/// </summary>
+		protected Window()
+		{
+			_title = new ResourceString(this, "Title");
+			_icon = new ResourceIcon(this, "Icon");
+			_toolTipText = new ResourceString(this, "ToolTipText");
+			_windowHostedControl = new HostedControlDescriptionReference(this, "WindowHostedControl");
+		}
+
+		/// <summary>
+		/// Gets the title of the window.
+		/// </summary>
+		public ResourceString Title
+		{
+			get { return _title; }
+		}
+
+		/// <summary>
+		/// Gets the icon of the window.
+		/// </summary>
+		public ResourceIcon Icon
+		{
+			get { return _icon; }
+		}
+
+		/// <summary>
+		/// Gets the tool tip text of the window.
+		/// </summary>
+		public ResourceString ToolTipText
+		{
+			get { return _toolTipText; }
+		}
+
+		/// <summary>
+		/// Gets the reference to the description of the control the window hosts.
+		/// </summary>
+		public HostedControlDescriptionReference WindowHostedControl
+		{
+			get { return _windowHostedControl; }
+		}
+
+		/// <summary>
+		/// Gets or sets the size of the window.
+		/// </summary>
+		public Size Size
+		{
+			get
+			{
+				return IsCreated ? InternalGetSize() : size;
+			}
+			set
+			{
+				if (IsCreated && !InternalCanChangeSize(value))
+				{
+					return;
+				}
+
+				size = value;
+				if (IsCreated)
+				{
+					InternalSetSize(value);
+				}
+				OnResize();
+				NotifyParent(this);
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the client size of the window.
+		/// </summary>
+		public Size ClientSize
+		{
+			get
+			{
+				return IsCreated ? InternalGetClientSize() : clientSize;
+			}
+			set
+			{
+				clientSize = value;
+				if (IsCreated)
+				{
+					InternalSetClientSize(value);
+				}
+				OnResize();
+				NotifyParent(this);
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the location of the window.
+		/// </summary>
+		public Point Location
+		{
+			get
+			{
+				return IsCreated ? InternalGetLocation() : location;
+			}
+			set
+			{
+				location = value;
+				if (IsCreated)
+				{
+					InternalSetLocation(value);
+				}
+				OnLocationChanged();
+				NotifyParent(this);
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets whether the window is created with the size and location stored in the
+		/// layout of the previous session.
+		/// </summary>
+		public bool UseStoredMDILayoutForCreate
+		{
+			get { return _useStoredMDILayoutForCreate; }
+			set { _useStoredMDILayoutForCreate = value; }
+		}
+
+		/// <summary>
+		/// Gets whether the window holds the input focus.
+		/// </summary>
+		public bool ContainsFocus
+		{
+			get { return InternalGetContainsFocus(); }
+		}
+
+		/// <summary>
+		/// Sets the size as reported by the platform, without passing it back to the platform.
+		/// </summary>
+		protected Size SetSize
+		{
+			set
+			{
+				size = value;
+				OnResize();
+				NotifyParent(this);
+			}
+		}
+
+		/// <summary>
+		/// Sets the location as reported by the platform, without passing it back to the platform.
+		/// </summary>
+		protected Point SetLocation
+		{
+			set
+			{
+				location = value;
+				OnLocationChanged();
+				NotifyParent(this);
+			}
+		}
+
+		/// <summary>
+		/// Returns the control the window hosts; the platform classes override it.
+		/// </summary>
+		public virtual object GetHostedControl()
+		{
+			return null;
+		}
+
+		#region Platform hooks
+
+		/// <summary>Gets the size from the platform.</summary>
+		protected virtual Size InternalGetSize()
+		{
+			return size;
+		}
+
+		/// <summary>Passes a new size to the platform.</summary>
+		protected virtual void InternalSetSize(Size newSize)
+		{
+		}
+
+		/// <summary>Tells whether the platform accepts the size.</summary>
+		protected virtual bool InternalCanChangeSize(Size newSize)
+		{
+			return true;
+		}
+
+		/// <summary>Gets the client size from the platform.</summary>
+		protected virtual Size InternalGetClientSize()
+		{
+			return clientSize;
+		}
+
+		/// <summary>Passes a new client size to the platform.</summary>
+		protected virtual void InternalSetClientSize(Size newClientSize)
+		{
+		}
+
+		/// <summary>Gets the location from the platform.</summary>
+		protected virtual Point InternalGetLocation()
+		{
+			return location;
+		}
+
+		/// <summary>Passes a new location to the platform.</summary>
+		protected virtual void InternalSetLocation(Point newLocation)
+		{
+		}
+
+		/// <summary>Tells whether the platform window holds the focus.</summary>
+		protected virtual bool InternalGetContainsFocus()
+		{
+			return false;
+		}
+
+		#endregion
+
+		#region Events
+
+		/// <summary>Occurs when the location of the window changed.</summary>
+		public event LocationChangedEventHandler LocationChanged
+		{
+			add { _locationChanged += value; }
+			remove { _locationChanged -= value; }
+		}
+
+		/// <summary>Occurs when the size of the window changed.</summary>
+		public event ResizeEventHandler Resize
+		{
+			add { _resize += value; }
+			remove { _resize -= value; }
+		}
+
+		/// <summary>Occurs when the window got the focus.</summary>
+		public event GotFocusEventHandler GotFocus
+		{
+			add { _gotFocus += value; }
+			remove { _gotFocus -= value; }
+		}
+
+		/// <summary>Occurs when the window lost the focus.</summary>
+		public event LostFocusEventHandler LostFocus
+		{
+			add { _lostFocus += value; }
+			remove { _lostFocus -= value; }
+		}
+
+		/// <summary>Occurs before the hosted control is created.</summary>
+		public event BeforeHostedControlCreateEventHandler BeforeHostedControlCreate
+		{
+			add { _beforeHostedControlCreate += value; }
+			remove { _beforeHostedControlCreate -= value; }
+		}
+
+		/// <summary>Occurs when the hosted control has been created.</summary>
+		public event HostedControlCreatedEventHandler HostedControlCreated
+		{
+			add { _hostedControlCreated += value; }
+			remove { _hostedControlCreated -= value; }
+		}
+
+		/// <summary>Occurs before the hosted control is destroyed.</summary>
+		public event BeforeHostedControlDestroyEventHandler BeforeHostedControlDestroy
+		{
+			add { _beforeHostedControlDestroy += value; }
+			remove { _beforeHostedControlDestroy -= value; }
+		}
+
+		/// <summary>Occurs when the hosted control has been destroyed.</summary>
+		public event HostedControlDestroyedEventHandler HostedControlDestroyed
+		{
+			add { _hostedControlDestroyed += value; }
+			remove { _hostedControlDestroyed -= value; }
+		}
+
+		/// <summary>Raises <see cref="LocationChanged"/>.</summary>
+		protected virtual void OnLocationChanged()
+		{
+			if (_locationChanged != null)
+			{
+				_locationChanged(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Raises <see cref="Resize"/>.</summary>
+		protected virtual void OnResize()
+		{
+			if (_resize != null)
+			{
+				_resize(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Raises <see cref="GotFocus"/>.</summary>
+		protected virtual void OnGotFocus()
+		{
+			if (_gotFocus != null)
+			{
+				_gotFocus(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Raises <see cref="LostFocus"/>.</summary>
+		protected virtual void OnLostFocus()
+		{
+			if (_lostFocus != null)
+			{
+				_lostFocus(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Raises <see cref="BeforeHostedControlCreate"/>.</summary>
+		protected virtual void OnBeforeHostedControlCreate()
+		{
+			if (_beforeHostedControlCreate != null)
+			{
+				_beforeHostedControlCreate(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Raises <see cref="HostedControlCreated"/>.</summary>
+		protected virtual void OnHostedControlCreated()
+		{
+			if (_hostedControlCreated != null)
+			{
+				_hostedControlCreated(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Raises <see cref="BeforeHostedControlDestroy"/>.</summary>
+		protected virtual void OnBeforeHostedControlDestroy()
+		{
+			if (_beforeHostedControlDestroy != null)
+			{
+				_beforeHostedControlDestroy(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Raises <see cref="HostedControlDestroyed"/>.</summary>
+		protected virtual void OnHostedControlDestroyed()
+		{
+			if (_hostedControlDestroyed != null)
+			{
+				_hostedControlDestroyed(this, EventArgs.Empty);
+			}
+		}
+
+		#endregion
+
+		#region Serialization
+
+		/// <summary>
+		/// Reads size and location, then the base attributes and the children.
+		/// </summary>
+		protected internal override void Deserialize(XmlReader reader)
+		{
+			Size = _xmlHelper.ReadSizeAttribute("Size", reader, Size);
+			Location = _xmlHelper.ReadPointAttribute("Location", reader, Location);
+			base.Deserialize(reader);
+		}
+
+		/// <summary>
+		/// Writes the base attributes, size and location, then the children (title, icon, tool tip,
+		/// hosted control).
+		/// </summary>
+		protected internal override void WriteProperties(XmlWriter xmlWriter)
+		{
+			base.WriteProperties(xmlWriter);
+			_xmlHelper.WriteSizeAttribute("Size", xmlWriter, Size);
+			_xmlHelper.WritePointAttribute("Location", xmlWriter, Location);
+			WriteChildListProperties(xmlWriter);
+		}
+
+		/// <summary>
+		/// Copies size, client size and location, then the base values and children.
+		/// </summary>
+		protected internal override void CopyTo(DesktopObject destination)
+		{
+			Window destinationWindow = destination as Window;
+			if (destinationWindow != null)
+			{
+				destinationWindow.size = size;
+				destinationWindow.clientSize = clientSize;
+				destinationWindow.location = location;
+			}
+			base.CopyTo(destination);
+		}
+
+		#endregion
 	}
 }

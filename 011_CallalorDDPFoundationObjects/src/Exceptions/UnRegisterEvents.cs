@@ -1,7 +1,6 @@
 using System;
 using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.FoundationObjects.Commands;
-using Callalor.DDP.FoundationObjects.Plugin;
 
 namespace Callalor.DDP.FoundationObjects.Exceptions
 {

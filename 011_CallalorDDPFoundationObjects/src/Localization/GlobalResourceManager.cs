@@ -77,12 +77,12 @@ namespace Callalor.DDP.FoundationObjects.Localization
         {
             switch ( type )
             {
-                case LocalizationManagerTypes.None :
+                case LocalizationManagerTypes.Default :
                     var defResource = new DefaultResource ( ) ;
                     defResource.Manager = this ;
                     return defResource ;
 
-                case LocalizationManagerTypes.ResourceAssembly :
+                case LocalizationManagerTypes.AssemblyResource :
                     var assemblyResource = new AssemblyResource ( ) ;
                     assemblyResource.Manager = this ;
                     return assemblyResource ;

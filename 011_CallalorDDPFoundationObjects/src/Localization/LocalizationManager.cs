@@ -77,7 +77,7 @@ namespace Callalor.DDP.FoundationObjects.Localization
 		/// </summary>
 		public virtual LocalizationManagerTypes type
 		{
-			get { return LocalizationManagerTypes.None; }
+			get { return LocalizationManagerTypes.Default; }
 		}
 
 		#endregion
@@ -345,7 +345,7 @@ namespace Callalor.DDP.FoundationObjects.Localization
 		/// </summary>
 		public override LocalizationManagerTypes type
 		{
-			get { return LocalizationManagerTypes.ResourceAssembly; }
+			get { return LocalizationManagerTypes.AssemblyResource; }
 		}
 
 		#endregion

@@ -1,12 +1,13 @@
 namespace Callalor.DDP.FoundationObjects.Localization
 {
     /// <summary>
-    /// Kinds of localization source; None is the default value of the enum.
+    /// Kinds of localization source, named after the LocalizationManager class each one creates;
+    /// Default is the default value of the enum.
     /// </summary>
     public enum LocalizationManagerTypes
     {
-        None,
-        ResourceAssembly,
+        Default,
+        AssemblyResource,
         BelsaroResourceFile,
         ImageListResource
     }

@@ -4,7 +4,7 @@ namespace MelmeNix.Application.WindowsManagement.Service
     using System.ComponentModel.Composition;
     using System.Windows;
     using System.Windows.Controls;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.WindowsManagement.Views;
 

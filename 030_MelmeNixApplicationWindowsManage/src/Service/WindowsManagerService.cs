@@ -10,7 +10,7 @@ namespace MelmeNix.Application.WindowsManagement.Service
     using System.Windows.Media;
 
     using Microsoft.Practices.Prism.Events;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using ActiproSoftware.Windows.Controls.Docking;
     using ActiproSoftware.Windows.Themes;
     using Infrastructure;

@@ -8,7 +8,7 @@ using System.Windows.Input;
 using Cinch;
 using MEFedMVVM.ViewModelLocator;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;
 using MelmeNix.Application.WindowsManagement.Model;

@@ -2,7 +2,7 @@ using System.ComponentModel.Composition;
 using System.Windows.Input;
 using Cinch;
 using MEFedMVVM.ViewModelLocator;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
 
 namespace MelmeNix.Application.WindowsManagement.ViewModel

@@ -13,7 +13,7 @@ using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using Cinch;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MEFedMVVM.ViewModelLocator;
 using MelmeNix.Application.ApplicationControls.Ribbon.ViewModels;
 using MelmeNix.Application.Infrastructure;

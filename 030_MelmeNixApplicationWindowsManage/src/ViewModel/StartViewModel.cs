@@ -19,7 +19,7 @@ namespace MelmeNix.Application.WindowsManagement.ViewModel
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Events;
     using Microsoft.Practices.Prism.Regions;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using MEFedMVVM.ViewModelLocator;
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Infrastructure.Utility;

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Callalor.DDP.FoundationObjects.Services;
-using Callalor.DDP.DesktopServices.DesktopManager;
 using Microsoft.Win32;
 
 namespace Callalor.DDP.CoreServices.SystemInfoService
@@ -10,14 +9,18 @@ namespace Callalor.DDP.CoreServices.SystemInfoService
     [Flags]
     public enum SystemInfoSection
     {
+        /// <summary>No section</summary>
+        SystemInfoNone = 0,
         /// <summary>Information of the system</summary>
-        SystemInfo = 1,
+        SystemInfoSystem = 1,
         /// <summary>Information of the product</summary>
-        ProductInfo = 2,
+        SystemInfoProduct = 2,
         /// <summary>Information of used files</summary>
-        FileInfo = 4,
+        SystemInfoFile = 4,
         /// <summary>A screen shot</summary>
-        ScreenShot = 8
+        SystemInfoScreenShot = 8,
+        /// <summary>Information of the exception</summary>
+        SystemInfoException = 16
     };
 
     /// <summary>
@@ -71,7 +74,7 @@ namespace Callalor.DDP.CoreServices.SystemInfoService
         private bool _cancel;
         /// <summary>
         /// May name one section; because SystemInfoSection is a Flags enum, combinations such as
-        /// SystemInfo | FileInfo = 5 are also possible.
+        /// SystemInfoSystem | SystemInfoFile = 5 are also possible.
         /// </summary>
         private SystemInfoSection _currentSection;
 

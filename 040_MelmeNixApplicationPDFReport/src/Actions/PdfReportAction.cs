@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Globalization;
 using System.IO;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Exceptions;
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.FoundationObjects.Service;

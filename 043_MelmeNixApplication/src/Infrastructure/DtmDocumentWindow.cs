@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using ActiproSoftware.Windows.Controls.Docking;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.Infrastructure
 {

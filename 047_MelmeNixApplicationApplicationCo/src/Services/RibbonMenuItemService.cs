@@ -6,7 +6,7 @@ using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
 
 namespace MelmeNix.Application.ApplicationControls.Ribbon.Services

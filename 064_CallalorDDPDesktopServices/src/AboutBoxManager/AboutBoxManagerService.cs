@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using Callalor.DDP.BaseUtils.Messages;
 using Callalor.DDP.DesktopObjects.Contexts;
 using Callalor.DDP.DesktopObjects.DesktopApplicationObjects;
 using Callalor.DDP.DesktopServices.DesktopApplication;

@@ -1,6 +1,3 @@
-using Callalor.DDP.BaseUtils;
-using Callalor.DDP.BaseUtils.Messages;
-using Callalor.DDP.BaseUtils.Xml;
 using Callalor.DDP.DesktopObjects.DesktopApplicationObjects;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopServices.DesktopApplication;

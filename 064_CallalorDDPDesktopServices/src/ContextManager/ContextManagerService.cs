@@ -1,5 +1,4 @@
 using System;
-using Callalor.DDP.BaseUtils.Messages;
 using Callalor.DDP.DesktopObjects.Contexts;
 using Callalor.DDP.FoundationObjects.Services;
 

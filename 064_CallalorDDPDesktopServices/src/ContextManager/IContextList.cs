@@ -1,8 +1,5 @@
 using Microsoft.Win32;
-using Callalor.DDP.FoundationObjects.CommunicationObjects;
-using DDPData = Callalor.DDP.FoundationObjects.Data;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
-using Callalor.DDP.BaseUtils;
 using Callalor.DDP.BaseUtils.NativeImplementation;
 using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.DesktopServices.ContextManager;

@@ -9,12 +9,12 @@ namespace Callalor.DDP.DesktopServices.DesktopFrameManager
 		/// <summary>
 		/// Do nothing.
 		/// </summary>
-		CancelClose = 0,
+		Cancel = 0,
 
 		/// <summary>
 		/// Ask the User.
 		/// </summary>
-		Ask = 1,
+		MustConfirm = 1,
 
 		/// <summary>
 		/// Do not ask the user for confirmation silently closing down the desktop.

@@ -1,7 +1,4 @@
 using System;
-using Callalor.DDP.BaseUtils;
-using Callalor.DDP.BaseUtils.Messages;
-using Callalor.DDP.BaseUtils.Xml;
 using Callalor.DDP.DesktopObjects.Windows;
 using Callalor.DDP.DesktopServices.DesktopApplication;
 using Callalor.DDP.DesktopServices.DesktopApplicationManager;

@@ -2,15 +2,11 @@ using System.Windows.Forms;
 
 using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.DesktopServices.DocumentWindowManager;
-using Callalor.DDP.FoundationObjects.CommunicationObjects;
 
 using Microsoft.Win32;
 using Callalor.DDP.DesktopObjects.Windows;
-using Callalor.DDP.FoundationObjects.DataModels;
 using Callalor.DDP.DesktopObjects.Actions;
 
-using Callalor.DDP.FoundationObjects.Configuration;
-using Callalor.DDP.BaseUtils;
 using Callalor.DDP.BaseUtils.NativeImplementation;
 
 namespace Callalor.DDP.DesktopServices.DesktopFrameManager

@@ -9,12 +9,12 @@ namespace Callalor.DDP.DesktopServices.DesktopFrameManager
 		/// Indicates that no desktop is yet running and none should
 		/// be started.
 		/// </summary>
-		None = 0,
+		NotSelected = 0,
 
 		/// <summary>
 		/// Indicates that the desktops will be the DDPFrameWindow.
 		/// </summary>
-		EngineeringDesktop = 1,
+		MAE = 1,
 
 		/// <summary>
 		/// Indicates that the Desktops will be other implementations.

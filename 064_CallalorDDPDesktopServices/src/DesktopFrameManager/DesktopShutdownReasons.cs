@@ -8,8 +8,16 @@ namespace Callalor.DDP.DesktopServices.DesktopFrameManager
 		/// <summary>
 		/// The reason the desktop was shut down.
 		/// </summary>
-		Normal = 0,
+		Exit = 0,
 		Logoff = 1,
-		SystemShutdown = 2
+		SystemShutdown = 2,
+
+		/// <summary>
+		/// The frame window's names for the same reasons: the user closes the desktop, the
+		/// session ends with a logoff, or it ends otherwise.
+		/// </summary>
+		DESKTOP_SHUTDOWN_REASON_USER = Exit,
+		DESKTOP_SHUTDOWN_REASON_OS = Logoff,
+		DESKTOP_SHUTDOWN_REASON_APPLICATION = SystemShutdown
 	}
 }

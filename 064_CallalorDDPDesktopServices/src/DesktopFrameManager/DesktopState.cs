@@ -12,10 +12,16 @@ namespace Callalor.DDP.DesktopServices.DesktopFrameManager
 		/// Flags: the values are powers of two so that several states can be combined, for example
 		/// 2 | 8 = 10 means started and active.
 		/// </summary>
-		DesktopStarting = 1,
-		DesktopStarted = 2,
-		DesktopShutdown = 4,
-		DesktopActive = 8,
-		DesktopClosing = 16
+		Unknown = 0,
+		IsStarting = 1,
+		IsStarted = 2,
+		IsShuttingDown = 4,
+		IsActivated = 8,
+		IsClosing = 16,
+		SystemStarting = 32,
+		CloseRequested = 64,
+		ExitingApplication = 128,
+		ClosingLayout = 256,
+		ShowInSystemTray = 512
 	}
 }

@@ -1,5 +1,4 @@
 using Callalor.DDP.FoundationObjects.Services;
-using Callalor.DDP.FoundationObjects.CommunicationObjects;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Microsoft.Win32;
 

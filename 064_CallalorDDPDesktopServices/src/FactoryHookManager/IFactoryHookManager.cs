@@ -1,10 +1,7 @@
 using Microsoft.Win32;
 
 using Callalor.DDP.FoundationObjects.Services;
-using Callalor.DDP.FoundationObjects.CommunicationObjects;
-using DDPData = Callalor.DDP.FoundationObjects.Data;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
-using Callalor.DDP.BaseUtils;
 using Callalor.DDP.BaseUtils.NativeImplementation;
 
 namespace Callalor.DDP.DesktopServices.FactoryHookManager

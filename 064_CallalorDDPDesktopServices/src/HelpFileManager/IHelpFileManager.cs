@@ -2,13 +2,9 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 
 using Callalor.DDP.FoundationObjects.Services;
-using Callalor.DDP.BaseUtils;
 using Callalor.DDP.BaseUtils.NativeImplementation;
-using Callalor.DDP.FoundationObjects.CommunicationObjects;
 using Callalor.DDP.DesktopObjects.Help;
-using Callalor.DDP.FoundationObjects.Data;
 using Callalor.DDP.DesktopObjects.Windows;
-using Callalor.DDP.FoundationObjects.DataModels;
 
 namespace Callalor.DDP.DesktopServices.HelpFileManager
 {

@@ -2,7 +2,6 @@ using Microsoft.Win32;
 using Callalor.DDP.DesktopObjects.Statusbar;
 using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
-using Callalor.DDP.FoundationObjects.Data;
 
 namespace Callalor.DDP.DesktopServices.StatusbarManager
 {

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Win32;
 using Callalor.DDP.FoundationObjects.Services;
-using Callalor.DDP.FoundationObjects.CommunicationObjects;
 
 namespace Callalor.DDP.DesktopServices.ThreadSafeEventManager
 {

@@ -1,6 +1,5 @@
 using System;
 using Callalor.DDP.FoundationObjects.Services;
-using Callalor.DDP.FoundationObjects.CommunicationObjects;
 using Microsoft.Win32;
 
 namespace Callalor.DDP.DesktopServices.ThreadSafeEventManager

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using MelmeNix.Application.Infrastructure;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.Bootstrapper.Service
 {

@@ -7,7 +7,7 @@ using MelmeNix.Application.Notification;
 using MelmeNix.Application.PersistencyControl;
 using MelmeNix.Application.Resources;
 using MelmeNix.Application.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.ComponentModel.Composition;
 using MelmeNix.Application.FoundationObjects.Titlebar;
 

@@ -3,7 +3,7 @@ using System.ComponentModel.Composition;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
 using MelmeNix.Runtime.Exceptions;
-using ServiceLocator = Microsoft.Practices.ServiceLocation.ServiceLocator;
+using ServiceLocator = CommonServiceLocator.ServiceLocator;
 
 namespace MelmeNix.Application.FoundationObjects.Service
 {

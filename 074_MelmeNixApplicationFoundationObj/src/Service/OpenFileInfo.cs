@@ -4,7 +4,7 @@ using System.Security.AccessControl;
 using System.Security.Principal;
 using MelmeNix.Application.FoundationObjects.Resources;
 using MelmeNix.Application.Infrastructure;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.FoundationObjects.Service
 {

@@ -1,4 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
 
 namespace MelmeNix.Application.FoundationObjects.Service

@@ -195,7 +195,7 @@ namespace MelmeNix.Application.ApplicationDialogs.Service
         {
             // The dialog view model is resolved by name from the service locator each time, not
             // imported through MEF.
-            var loginDialogViewModel = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IDialogViewModel>("LoginDialog");
+            var loginDialogViewModel = CommonServiceLocator.ServiceLocator.Current.GetInstance<IDialogViewModel>("LoginDialog");
             // For Administrator the dialog is left uninitialised so it opens with its own default
             // role; other roles are preselected.
             if (userRole != UserRoleEnum.Administrator)

@@ -13,7 +13,7 @@ using System.Windows.Media;
 using ActiproSoftware.Windows.Extensions;
 using Cinch;
 using Fdt.Dtm;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.ApplicationDialogs.Model;
 using MelmeNix.Application.ApplicationDialogs.View;
 using MelmeNix.Application.Infrastructure;

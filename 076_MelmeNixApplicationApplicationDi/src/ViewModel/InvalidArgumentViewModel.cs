@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Windows.Input;
 
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using MelmeNix.Application.ApplicationDialogs.View;
 using MelmeNix.Application.Infrastructure;

@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Runtime;
 using MelmeNix.Application.ApplicationDialogs.Model;
 using MelmeNix.Application.Infrastructure;

@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Web;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.ApplicationDialogs.ServiceInterface;
 using MelmeNix.Application.ApplicationDialogs.View;
 using MelmeNix.Application.Infrastructure;

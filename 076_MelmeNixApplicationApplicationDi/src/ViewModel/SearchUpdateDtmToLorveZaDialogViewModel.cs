@@ -9,7 +9,7 @@ using ActiproSoftware.Windows.Extensions;
 using Cinch;
 using DevExpress.Xpf.Grid;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.ApplicationDialogs.View;
 using MelmeNix.Application.lorveZa.Integration.Interface;
 using MelmeNix.Application.lorveZa.Integration.Interface.Model;

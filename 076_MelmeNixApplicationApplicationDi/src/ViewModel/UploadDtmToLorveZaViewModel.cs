@@ -12,7 +12,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
     using System.Windows.Input;
     using ActiproSoftware.Windows.Extensions;
     using Microsoft.Practices.Prism.Commands;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using MelmeNix.Application.ApplicationDialogs.View;
     using MelmeNix.Application.lorveZa.Integration.Interface;
     using MelmeNix.Application.lorveZa.Integration.Interface.Model;

@@ -8,7 +8,7 @@ using System.Windows.Input;
 using ActiproSoftware.Windows.Extensions;
 using Cinch;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.ApplicationDialogs.View;
 using MelmeNix.Application.lorveZa.Integration.Interface;
 using MelmeNix.Application.lorveZa.Integration.Interface.Model;

@@ -16,6 +16,7 @@ using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using Cinch;
 
 using Fdt;
+using ApplicationId = Fdt.ApplicationId;
 using Fdt.Dtm.Functions;
 
 using Microsoft.Practices.Prism.Commands;

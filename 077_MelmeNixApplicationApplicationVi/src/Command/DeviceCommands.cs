@@ -11,7 +11,7 @@ namespace MelmeNix.Application.ApplicationViews.Command
     using Infrastructure;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Events;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using MelmeNix.Application.ApplicationViews.Model;
     using MelmeNix.Application.Infrastructure.Utility;
     using MelmeNix.Application.Services;

@@ -5,6 +5,7 @@ using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
 using Fdt;
+using ApplicationId = Fdt.ApplicationId;
 
 
 namespace MelmeNix.Application.ApplicationViews.Command

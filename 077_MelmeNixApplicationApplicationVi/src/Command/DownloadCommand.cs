@@ -51,7 +51,7 @@ namespace MelmeNix.Application.ApplicationViews.Command
 
         /// <summary>
         /// Returns false when no project is loaded, no proxy is given, or the operation is not
-        /// valid. Otherwise the device must support online writing: Write or ReadOrWrite qualify,
+        /// valid. Otherwise the device must support online writing: Download or DownloadUpload qualify,
         /// and read-only devices do not.
         /// </summary>
         private bool IsExecutableForActiveNode(IDTMProxy dtmProxy)
@@ -67,7 +67,7 @@ namespace MelmeNix.Application.ApplicationViews.Command
             }
 
             var supportedOnlineTransfer = dtmProxy.SupportedOnlineTransfer;
-            return (supportedOnlineTransfer == Fdt.Dtm.SupportedTransfer.Write) || (supportedOnlineTransfer == Fdt.Dtm.SupportedTransfer.ReadOrWrite);
+            return (supportedOnlineTransfer == Fdt.Dtm.SupportedTransfer.Download) || (supportedOnlineTransfer == Fdt.Dtm.SupportedTransfer.DownloadUpload);
         }
 
     }

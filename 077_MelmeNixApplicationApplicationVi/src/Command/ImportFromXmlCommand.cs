@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Windows.Input;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.FoundationObjects.Service;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.OnlineHelp;

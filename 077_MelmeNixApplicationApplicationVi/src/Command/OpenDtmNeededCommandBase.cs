@@ -8,7 +8,7 @@ using Fdt;
 using MelmeNix.Application.Services;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Runtime;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.ApplicationViews.Command
 {

@@ -5,7 +5,7 @@ using Microsoft.Practices.Prism.Commands;
 using MelmeNix.Application.Services;
 using MelmeNix.Application.Infrastructure.Utility;
 using MelmeNix.Application.Infrastructure;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.PersistencyControl;
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Runtime;

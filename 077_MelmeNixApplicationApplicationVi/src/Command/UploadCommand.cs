@@ -41,10 +41,10 @@ namespace MelmeNix.Application.ApplicationViews.Command
                 return false;
             }
 
-            // The proxy must implement IProxyBaseOnline, otherwise the cast throws. Only Both and
-            // SINECRoute qualify.
+            // The proxy must implement IProxyBaseOnline, otherwise the cast throws. Only DownloadUpload and
+            // Upload qualify.
             SupportedTransfer onlineTransfer = ((IProxyBaseOnline)dtmProxy).SupportedOnlineTransfer;
-            return onlineTransfer == SupportedTransfer.Both || onlineTransfer == SupportedTransfer.SINECRoute;
+            return onlineTransfer == SupportedTransfer.DownloadUpload || onlineTransfer == SupportedTransfer.Upload;
         }
     }
 }

@@ -11,7 +11,7 @@ namespace MelmeNix.Application.ApplicationViews.Model
 	using System.Windows;
 	using Cinch;
 	using DevExpress.Xpf.Editors.Helpers;
-	using Microsoft.Practices.ServiceLocation;
+	using CommonServiceLocator;
 	using MelmeNix.Application.Infrastructure;
 	using MelmeNix.Application.Infrastructure.Extension;
 	using MelmeNix.Application.Model;

@@ -3,7 +3,7 @@ namespace MelmeNix.Application.ApplicationViews.Model
     using System;
     using Fdt.Dtm;
     using Infrastructure;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using MelmeNix.Runtime;
     using MelmeNix.Runtime.Callbacks;
 

@@ -13,7 +13,7 @@ using MelmeNix.Application.Infrastructure.Utility;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
 using MelmeNix.Runtime.Callbacks;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.ApplicationViews.Model
 {

@@ -6,7 +6,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
     using System.Linq;
     using System.Text;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using MelmeNix.Application.FoundationObjects.Service;
     using MelmeNix.Application.Infrastructure;

@@ -7,7 +7,7 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.TreeList;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.Service;
 using MelmeNix.Application.Infrastructure.Utility;

@@ -6,7 +6,7 @@ using System.Windows.Input;
 using System.Xml;
 using Cinch;
 using DevExpress.Data.Filtering;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.FoundationObjects.Service;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.Utility;

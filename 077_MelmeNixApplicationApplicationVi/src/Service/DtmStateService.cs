@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;

@@ -2,7 +2,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
 {
     using System.ComponentModel.Composition;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using MelmeNix.Application.Infrastructure;
 

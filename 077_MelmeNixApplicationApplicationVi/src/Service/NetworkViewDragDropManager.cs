@@ -4,7 +4,7 @@ using System.Windows.Input;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.DragDrop;
 using DevExpress.Xpf.Grid.TreeList;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.ApplicationViews.Model;
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.Model;

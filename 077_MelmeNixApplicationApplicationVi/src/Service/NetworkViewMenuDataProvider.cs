@@ -6,6 +6,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
     using System.ComponentModel.Composition;
     using System.Windows.Input;
     using Fdt;
+    using ApplicationId = Fdt.ApplicationId;
     using Fdt.Dtm;
     using Infrastructure;
     using Interfaces.Services;

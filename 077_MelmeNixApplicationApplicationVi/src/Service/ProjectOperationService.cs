@@ -9,7 +9,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
     using MelmeNix.Application.Infrastructure.Utility;
     using MelmeNix.Application.Model;
     using MelmeNix.Application.Services;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Entry points for opening, importing and creating projects, whether started from command-line

@@ -4,7 +4,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
     using System.ComponentModel.Composition;
     using System.Globalization;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Model;

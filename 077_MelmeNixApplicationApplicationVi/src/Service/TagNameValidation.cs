@@ -1,6 +1,6 @@
 using System.Globalization;
 using System.Windows.Controls;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
 
 namespace MelmeNix.Application.ApplicationViews.Service

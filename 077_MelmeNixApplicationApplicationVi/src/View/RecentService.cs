@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Input;
 using Cinch;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.ApplicationViews.Model;
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.Infrastructure;

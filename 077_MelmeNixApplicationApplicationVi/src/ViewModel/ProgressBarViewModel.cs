@@ -13,7 +13,7 @@ using System.ComponentModel.Composition;
 using MelmeNix.Application.Infrastructure;
 using Fdt.Frame.Ui;
 using MelmeNix.Application.Infrastructure.Service;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.ApplicationViews.ViewModel {
 	/// <summary>

@@ -86,106 +86,106 @@ namespace MelmeNix.Application.Actions
             {
                 /* Network View */
                 case RemoveDevice:
-                    action = (RemoveDeviceAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(RemoveDeviceAction));
+                    action = (RemoveDeviceAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(RemoveDeviceAction));
                     break;
 
                 case RenameDevice:
-                    action = (RenameDeviceAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(RenameDeviceAction));
+                    action = (RenameDeviceAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(RenameDeviceAction));
                     break;
 
                 case GoOnlineOffline:
-                    action = (GoOnlineOfflineAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(GoOnlineOfflineAction));
+                    action = (GoOnlineOfflineAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(GoOnlineOfflineAction));
                     break;
 
                 case GoOnline:
-                    action = (GoOnlineAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(GoOnlineAction));
+                    action = (GoOnlineAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(GoOnlineAction));
                     break;
 
                 case GoOffline:
-                    action = (GoOfflineAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(GoOfflineAction));
+                    action = (GoOfflineAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(GoOfflineAction));
                     break;
 
                 case Upload:
-                    action = (UploadAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(UploadAction));
+                    action = (UploadAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(UploadAction));
                     break;
 
                 case Download:
-                    action = (DownloadAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(DownloadAction));
+                    action = (DownloadAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(DownloadAction));
                     break;
 
                 case OpenDTMGUI:
-                    action = (OpenDTMGUIAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(OpenDTMGUIAction));
+                    action = (OpenDTMGUIAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(OpenDTMGUIAction));
                     break;
 
                 /* Catalogue View */
                 case Import:
-                    action = (ImportAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(ImportAction));
+                    action = (ImportAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(ImportAction));
                     break;
 
                 case ImportFromXml:
-                    action = (ImportFromXmlAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(ImportFromXmlAction));
+                    action = (ImportFromXmlAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(ImportFromXmlAction));
                     break;
 
                 // ExportDtmToXml and ExportProjectToXml resolve the same ExportAction type and
                 // differ only in ExportProject. The flag is assigned on every call, so the
                 // returned object always matches the id just requested.
                 case ExportDtmToXml:
-                    var exportDtmAction = (ExportAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(ExportAction));
+                    var exportDtmAction = (ExportAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(ExportAction));
                     exportDtmAction.ExportProject = false;
                     action = exportDtmAction;
                     break;
 
                 case ExportProjectToXml:
-                    var exportProjectAction = (ExportAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(ExportAction));
+                    var exportProjectAction = (ExportAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(ExportAction));
                     exportProjectAction.ExportProject = true;
                     action = exportProjectAction;
                     break;
 
                 case ChannelFunctions:
-                    action = (ChannelFunctionAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(ChannelFunctionAction));
+                    action = (ChannelFunctionAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(ChannelFunctionAction));
                     break;
 
                 case CommChannelSelect:
-                    action = (CommChannelSelectionAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(CommChannelSelectionAction));
+                    action = (CommChannelSelectionAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(CommChannelSelectionAction));
                     break;
                 case AddCatalogueDevice:
-                    action = (AddCatalogueDeviceAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(AddCatalogueDeviceAction));
+                    action = (AddCatalogueDeviceAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(AddCatalogueDeviceAction));
                     break;
 
                 case UpdateCatalogue:
-                    action = (UpdateCatalogueAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(UpdateCatalogueAction));
+                    action = (UpdateCatalogueAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(UpdateCatalogueAction));
                     break;
 
                 case ClipboardCopy:
-                    action = (ExtendedCopyAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(ExtendedCopyAction));
+                    action = (ExtendedCopyAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(ExtendedCopyAction));
                     break;
 
                 case ClipboardPaste:
-                    action = (ExtendedPasteAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(ExtendedPasteAction));
+                    action = (ExtendedPasteAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(ExtendedPasteAction));
                     break;
 
                 case ClipboardCut:
-                    action = (ClipboardCutAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(ClipboardCutAction));
+                    action = (ClipboardCutAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(ClipboardCutAction));
                     break;
 
                 case Drop:
-                    action = (DropAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(DropAction));
+                    action = (DropAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(DropAction));
                     break;
 
                 case MoveDevice:
-                    action = (MoveDeviceAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(MoveDeviceAction));
+                    action = (MoveDeviceAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(MoveDeviceAction));
                     break;
 
                 case CopyDevice:
-                    action = (CopyDeviceAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(CopyDeviceAction));
+                    action = (CopyDeviceAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(CopyDeviceAction));
                     break;
 
                 case ReplaceDtm:
-                    action = (ReplaceDtmAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(ReplaceDtmAction));
+                    action = (ReplaceDtmAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(ReplaceDtmAction));
                     break;
 
                 case CatalogueDeviceIdentExport:
-                    action = (CatalogueDeviceIdentExportAction)Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance(typeof(CatalogueDeviceIdentExportAction));
+                    action = (CatalogueDeviceIdentExportAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(CatalogueDeviceIdentExportAction));
                     break;
             }
 

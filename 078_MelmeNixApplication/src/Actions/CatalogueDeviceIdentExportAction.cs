@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using MelmeNix.Application.FoundationObjects.Service;
 using MelmeNix.Application.Infrastructure;

@@ -4,7 +4,7 @@ using MelmeNix.Runtime;
 using Fdt.Dtm;
 using System;
 using System.ComponentModel.Composition;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.Actions
 {

@@ -5,7 +5,7 @@ using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.OEMInterfaces;
 using MelmeNix.Application.Resources;
 using MelmeNix.Application.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Collections;
 using IFrameProject = MelmeNix.Runtime.IFrameProject;
 using IDTMCatalogue = MelmeNix.Runtime.IDTMCatalogue;
@@ -32,7 +32,7 @@ namespace MelmeNix.Application.Actions
 
         [ImportingConstructor]
         public CommChannelSelectionAction(IDtmCatalogueService dtmCatalogueService)
-            : base(Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IUserAccountService>())
+            : base(CommonServiceLocator.ServiceLocator.Current.GetInstance<IUserAccountService>())
         {
             _dtmCatalogueService = dtmCatalogueService;
         }

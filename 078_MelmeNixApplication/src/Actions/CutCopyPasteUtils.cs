@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using MelmeNix.Application.Infrastructure;
 

@@ -3,7 +3,7 @@ using System.ComponentModel.Composition;
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.Actions
 {

@@ -20,12 +20,12 @@ namespace MelmeNix.Application.Actions
         }
 
         /// <summary>
-        /// Only DsOnly and BothDscsSupported allow a download; any other value rejects it.
+        /// Only Download and DownloadUpload allow a download; any other value rejects it.
         /// </summary>
         protected override bool IsOperationSupported(IDTMProxy proxy)
         {
             SupportedTransfer supportedTransfer = proxy.SupportedOnlineTransfer;
-            return supportedTransfer == SupportedTransfer.DsOnly || supportedTransfer == SupportedTransfer.BothDscsSupported;
+            return supportedTransfer == SupportedTransfer.Download || supportedTransfer == SupportedTransfer.DownloadUpload;
         }
 
         protected override void ExecuteOperation(IDTMProxy proxy)

@@ -16,7 +16,7 @@ using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.OnlineHelp;
 using MelmeNix.Application.OEMControl;
 using MelmeNix.Application.FoundationObjects.Service;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.Actions
 {

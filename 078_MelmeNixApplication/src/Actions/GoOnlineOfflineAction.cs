@@ -6,7 +6,7 @@ using MelmeNix.Runtime;
 using System;
 using System.ComponentModel.Composition;
 using Fdt.Dtm;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.Actions
 {

@@ -1,6 +1,6 @@
 using Fdt.Dtm;
 using Fdt.Frame.ImportExport;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Actions.Misc;
 using MelmeNix.Application.FoundationObjects;
 using MelmeNix.Application.FoundationObjects.Actions;

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Collections;
 using System.ComponentModel.Composition;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Actions.Misc;
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.FoundationObjects.Service;

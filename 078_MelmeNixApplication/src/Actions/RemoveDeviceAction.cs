@@ -6,7 +6,7 @@ using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
 using MelmeNix.Application.FoundationObjects.Actions;
 using Fdt.Datatypes;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.Actions
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using Fdt;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Resources;

@@ -1,4 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Resources;
 using MelmeNix.Application.Services;
 using MelmeNix.Application.Services.Export.Contracts;

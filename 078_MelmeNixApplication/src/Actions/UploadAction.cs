@@ -29,7 +29,7 @@ namespace MelmeNix.Application.Actions
         {
             var transfer = proxy.SupportedOnlineTransfer;
             return transfer == SupportedTransfer.Upload ||
-                   transfer == SupportedTransfer.UploadAndDownload;
+                   transfer == SupportedTransfer.DownloadUpload;
         }
 
         protected override void ExecuteOperation(IDTMProxy proxy)

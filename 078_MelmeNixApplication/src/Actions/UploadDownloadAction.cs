@@ -1,5 +1,5 @@
 using Fdt.Dtm;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Resources;
 using MelmeNix.Application.Services;
 using MelmeNix.Application.FoundationObjects;

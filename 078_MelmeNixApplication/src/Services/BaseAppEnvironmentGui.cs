@@ -6,7 +6,7 @@ using System.Globalization;
 using System.Linq;
 using Fdt.Dtm.Functions;
 using Fdt.Frame.Ui;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Model;
 using MelmeNix.Application.OEMInterfaces.ExternalUiHost;

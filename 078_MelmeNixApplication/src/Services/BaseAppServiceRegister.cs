@@ -8,7 +8,7 @@ using System.Xml;
 using Fdt;
 using Cynorix.ClrExtension.FdtHelpers;
 using Fdt.FrameExtensions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.FoundationObjects.Service;
 using MelmeNix.Application.Infrastructure.Utility;
 using MelmeNix.Application.Infrastructure;

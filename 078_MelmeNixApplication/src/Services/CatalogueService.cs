@@ -4,7 +4,7 @@ using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Runtime.InteropServices;
 using Fdt;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.FoundationObjects;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.OEMInterfaces;

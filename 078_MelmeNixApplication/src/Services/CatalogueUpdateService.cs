@@ -8,7 +8,7 @@ using MelmeNix.Application.Infrastructure.Utility;
 using MelmeNix.Application.PersistencyControl;
 using MelmeNix.Application.Windows.Docking.Views;
 using Microsoft.Win32;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Windows.Threading;
 
 namespace MelmeNix.Application.Services

@@ -1,6 +1,6 @@
 using Fdt.Frame.ImportExport;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.FoundationObjects;
 using MelmeNix.Application.Infrastructure;
 using System.ComponentModel.Composition;

@@ -7,7 +7,7 @@ namespace MelmeNix.Application.Services
     using Infrastructure;
     using Infrastructure.FileDialogExtension.FileDialogs;
     using Infrastructure.FileDialogExtension.FileDialogControls;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     [Export(typeof(IOpenDialogService))]
     [PartCreationPolicy(CreationPolicy.Shared)]

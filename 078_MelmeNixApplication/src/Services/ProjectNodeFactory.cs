@@ -4,7 +4,7 @@ namespace MelmeNix.Application.Services
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// This class is used to create and maintain the ProjectNode in MelmeNix GUI.

@@ -10,7 +10,7 @@ using Fdt;
 using Fdt.Dtm;
 using Fdt.Dtm.Functions;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Interfaces;
 using MelmeNix.Application.FoundationObjects.Service;

@@ -1,5 +1,5 @@
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
 using System;
 using System.Diagnostics;

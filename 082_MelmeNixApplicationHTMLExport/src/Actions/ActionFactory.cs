@@ -3,7 +3,7 @@ using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.Infrastructure;
 using System;
 using System.ComponentModel.Composition;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.HTMLExport.Actions
 {

@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 using MelmeNix.Application.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.HTMLExport.Actions
 {

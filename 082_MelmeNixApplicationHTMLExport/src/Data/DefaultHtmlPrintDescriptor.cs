@@ -7,7 +7,7 @@ using MelmeNix.Application.PersistencyControl;
 using MelmeNix.Application.Services;
 using System.IO;
 using System.ComponentModel.Composition;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.HTMLExport.Data
 {

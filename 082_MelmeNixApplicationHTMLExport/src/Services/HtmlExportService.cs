@@ -3,7 +3,7 @@ using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
 using System;
 using System.ComponentModel.Composition;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.HTMLExport.Services
 {

@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Linq;
 using System.Management;
 using System.Threading;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.Infrastructure.Service
 {

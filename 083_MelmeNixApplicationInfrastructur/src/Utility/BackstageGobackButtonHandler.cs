@@ -1,6 +1,6 @@
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.WindowsManagement;
 
 namespace MelmeNix.Application.Infrastructure.Utility

@@ -51,8 +51,8 @@ namespace MelmeNix.Application.Infrastructure.Utility
             }
             // Resolved per call through the service locator, so a registered IOEMSettings and
             // ILocalizeService must exist before any caption is built.
-            var oemSettings = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IOEMSettings>();
-            var localizeService = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ILocalizeService>();
+            var oemSettings = CommonServiceLocator.ServiceLocator.Current.GetInstance<IOEMSettings>();
+            var localizeService = CommonServiceLocator.ServiceLocator.Current.GetInstance<ILocalizeService>();
             return localizeService.GetLocalizedStringByKey(ResourceCategory.Applications, caption) + " - " + oemSettings.ApplicationName;
         }
 
@@ -201,8 +201,8 @@ namespace MelmeNix.Application.Infrastructure.Utility
         /// </summary>
         private MessageBoxResult ShowMessageBoxDialog(string message, string messageKey, string caption, MessageBoxButtons messageBoxButtons, MessageBoxIcon messageBoxIcon, DefaultButton defaultButton = DefaultButton.Button1)
         {
-            var dialogService = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IDialogService>();
-            var passedViewModel = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IMessageBoxViewModel>();
+            var dialogService = CommonServiceLocator.ServiceLocator.Current.GetInstance<IDialogService>();
+            var passedViewModel = CommonServiceLocator.ServiceLocator.Current.GetInstance<IMessageBoxViewModel>();
             ShowCopyToClipboardButtonOfMessageBoxWindow(messageBoxIcon, message, passedViewModel);
             var messageBoxIconImageSource = _messageBoxIconProvider.GetMessageBoxImageSource(messageBoxIcon);
 
@@ -218,8 +218,8 @@ namespace MelmeNix.Application.Infrastructure.Utility
 
         private MessageBoxResult ShowMessageBoxDialogWithWithSuppressMessage(string message, string messageKey, string caption, Action<bool?> suppressAction, string suppressMessage, MessageBoxButtons messageBoxButtons, MessageBoxIcon messageBoxIcon, DefaultButton defaultButton = DefaultButton.Button1)
         {
-            var dialogService = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IDialogService>();
-            var passedViewModel = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IMessageBoxViewModel>();
+            var dialogService = CommonServiceLocator.ServiceLocator.Current.GetInstance<IDialogService>();
+            var passedViewModel = CommonServiceLocator.ServiceLocator.Current.GetInstance<IMessageBoxViewModel>();
             ShowCopyToClipboardButtonOfMessageBoxWindow(messageBoxIcon, message, passedViewModel);
             var messageBoxIconImageSource = _messageBoxIconProvider.GetMessageBoxImageSource(messageBoxIcon);
 
@@ -246,8 +246,8 @@ namespace MelmeNix.Application.Infrastructure.Utility
         /// </summary>
         public MessageBoxResult ShowDtmMessage(string dtmId, string message, string messageKey, string caption, MessageBoxButtons messageBoxButtons, MessageBoxIcon messageBoxIcon, DefaultButton defaultButton)
         {
-            var dialogService = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IDialogService>();
-            var passedViewModel = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IMessageBoxViewModel>();
+            var dialogService = CommonServiceLocator.ServiceLocator.Current.GetInstance<IDialogService>();
+            var passedViewModel = CommonServiceLocator.ServiceLocator.Current.GetInstance<IMessageBoxViewModel>();
             ShowCopyToClipboardButtonOfMessageBoxWindow(messageBoxIcon, message, passedViewModel);
             var messageBoxIconImageSource = _messageBoxIconProvider.GetMessageBoxImageSource(messageBoxIcon);
 

@@ -49,8 +49,8 @@ namespace MelmeNix.Application.Infrastructure.Utility
         /// </summary>
         private static void QuitApplicationAndShowMessage()
         {
-            var messageBoxService = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IMessageBoxService>();
-            var localizeService = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ILocalizeService>();
+            var messageBoxService = CommonServiceLocator.ServiceLocator.Current.GetInstance<IMessageBoxService>();
+            var localizeService = CommonServiceLocator.ServiceLocator.Current.GetInstance<ILocalizeService>();
             messageBoxService.Show(localizeService.GetLocalizedStringByKey(ResourceCategory.Applications, "Launch_AnotherIsUpdating_Message"),
                                                                             MessageBoxButtons.Ok,
                                                                             MessageBoxIcon.Error);

@@ -69,7 +69,7 @@ namespace MelmeNix.Application.Infrastructure.Utility
         /// </summary>
         public Matrix GetMatrix()
         {
-            var window = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IDesktopFrameManager>().CurrentMainWindow;
+            var window = CommonServiceLocator.ServiceLocator.Current.GetInstance<IDesktopFrameManager>().CurrentMainWindow;
             return GetMatrix(window);
         }
 

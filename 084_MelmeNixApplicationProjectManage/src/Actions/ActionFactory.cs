@@ -1,6 +1,6 @@
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.FoundationObjects.Service;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Services;
 
 namespace MelmeNix.Application.ProjectManagement.Actions

@@ -9,7 +9,7 @@ using MelmeNix.Application.Interfaces;
 using MelmeNix.Application.ProjectManagement.Presentations;
 using MelmeNix.Application.ProjectManagement.Resources;
 using MelmeNix.Application.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.ProjectManagement.Actions
 {

@@ -216,7 +216,7 @@ namespace MelmeNix.Application.ProjectManagement.Actions
         private static bool AskUserForForcingClosure()
         {
             StandardResourceManager msg = TokenBundle.ResourceManager;
-            IMessageBoxService service = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IMessageBoxService>();
+            IMessageBoxService service = CommonServiceLocator.ServiceLocator.Current.GetInstance<IMessageBoxService>();
             MessageBoxResult res = service.Show(msg.GetString("CloseProject_Text_Error") + Environment.NewLine +
                                                 msg.GetString("CloseProject_Text_Force"),
                                                 MessageBoxButtons.YesNo, MessageBoxIcon.None);

@@ -13,7 +13,7 @@ namespace MelmeNix.Application.ProjectManagement.Actions
 {
     using System;
     using MelmeNix.Application.OEMInterfaces.Project;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// 新建项目操作

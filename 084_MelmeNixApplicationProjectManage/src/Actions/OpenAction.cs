@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.IO;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Actions;
 using MelmeNix.Application.Actions.ActionHandler;
 using MelmeNix.Application.FoundationObjects.Actions;

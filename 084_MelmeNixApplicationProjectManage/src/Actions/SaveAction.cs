@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using System.IO;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.FoundationObjects;
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.FoundationObjects.Service;

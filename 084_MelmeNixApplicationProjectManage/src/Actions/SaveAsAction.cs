@@ -1,7 +1,7 @@
 namespace MelmeNix.Application.ProjectManagement.Actions
 {
    using Microsoft.Practices.Prism.Modularity;
-   using Microsoft.Practices.ServiceLocation;
+   using CommonServiceLocator;
    using MelmeNix.Application.FoundationObjects;
    using MelmeNix.Application.FoundationObjects.Actions;
    using MelmeNix.Application.FoundationObjects.Model;

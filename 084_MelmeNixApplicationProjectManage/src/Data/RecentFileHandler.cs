@@ -6,7 +6,7 @@ using System.IO;
 using System.Security;
 using System.Windows;
 using System.Windows.Shell;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.FoundationObjects.Service;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Model;

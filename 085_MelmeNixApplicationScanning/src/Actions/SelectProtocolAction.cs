@@ -6,7 +6,7 @@ using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.Scanning.Actions
 {

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Scanning.GUI;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;

@@ -1,5 +1,5 @@
 using System.Linq;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
 using SensorStudio2.CmdLinePlugin.Wizard;

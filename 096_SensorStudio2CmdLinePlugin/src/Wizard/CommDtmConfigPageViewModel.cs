@@ -4,7 +4,7 @@ using SensorStudio2.CmdLinePlugin.Helpers;
 using MelmeNix.Runtime.Callbacks;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime.Exceptions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.OEMInterfaces.Services.ExternalUiHost;
 using System.Collections.Generic;
 using Fdt.Dtm.Functions;

@@ -6,7 +6,7 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
     using MelmeNix.Application.Services;
     using MelmeNix.Runtime;
     using SensorStudio2.CmdLinePlugin.Helpers;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Wizard page listing the device DTMs to choose from. On Next it looks up the communication
@@ -120,7 +120,7 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
             {
                 var typeInfoProvider = _fdtCONTAINERService.RuntimeFactory.CreateTypeInfoProvider(deviceTypeInfo) as ITypeInfoProviderFdt1;
                 if (typeInfoProvider != null && 
-                    deviceTypeInfo.DTMType == Fdt.Dtm.DtmCategory.DEVICE &&
+                    deviceTypeInfo.DTMType == Fdt.Dtm.DtmCategory.Device &&
                     IxmerixDtmIdentificater.IsIxmerixDtm(typeInfoProvider))
                 {
                     DeviceTypes.Add(new DeviceTypeItemViewModel(typeInfoProvider));
@@ -195,7 +195,7 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
             var availableCommDtms = dtmCatalogueService.QueryForDeviceType(string.Empty, string.Empty);
             foreach (var entry in availableCommDtms)
             {
-                if (entry.DTMType == Fdt.Dtm.DtmCategory.GATEWAY &&
+                if (entry.DTMType == Fdt.Dtm.DtmCategory.Gateway &&
                     entry.FdtVersion.Major == 1 &&
                     entry.SupportedProtocols.Any(sp => requiredProtocols.Any(rp => rp.ProtocolId == sp.ProtocolId)))
                 {

@@ -6,7 +6,7 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
     using SensorStudio2.CmdLinePlugin.Helpers;
     using System;
     using Fdt.Dtm;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Last page. On Finish it opens the default GUIs of both added DTMs unless an error is
@@ -102,7 +102,7 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
                     // Going online needs both the caller's flag and the user's GoOnline choice.
                     if (needGoOnline && GoOnline)
                     {
-                        dtmProxy.GoOnline(ConnectMode.ONLINE);
+                        dtmProxy.GoOnline(ConnectMode.Online);
                     }
 
                     dtmProxy.ExecuteDefaultFunction();

@@ -4,7 +4,7 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
     using System.Drawing;
     using System.Globalization;
     using System.Windows.Data;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Model;
     using Fdt.Dtm;
@@ -25,7 +25,7 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
             var iconProvider = ServiceLocator.Current.GetInstance<IDtmIconProvider>();
             // A value that is not an Icon reaches the provider as null.
             var icon = value as Icon;
-            return iconProvider.GetDtmIconFromResource(icon, DtmCategory.DEVICE, DtmIconSizes.Small);
+            return iconProvider.GetDtmIconFromResource(icon, DtmCategory.Device, DtmIconSizes.Small);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

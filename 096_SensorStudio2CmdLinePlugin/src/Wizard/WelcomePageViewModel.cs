@@ -1,7 +1,7 @@
 namespace SensorStudio2.CmdLinePlugin.Wizard
 {
     using MelmeNix.Application.Services;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     internal class WelcomePageViewModel : PageViewModel
     {

@@ -1,5 +1,5 @@
 using Cinch;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Services;
 using SensorStudio2.CmdLinePlugin.Helpers;
 using System;

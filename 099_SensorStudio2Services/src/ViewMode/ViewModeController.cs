@@ -8,7 +8,7 @@ using System.Windows.Markup;
 namespace SensorStudio2.Services.ViewMode
 {
     using MelmeNix.Application.Services;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using System.Windows;
     using SensorStudio2.Interfaces.ViewMode;
     [Export(typeof(IViewModeController))]

@@ -7,7 +7,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
     using System.Windows.Input;
     using Cinch;
     using Microsoft.Practices.Prism.Commands;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using MelmeNix.Application.ApplicationDialogs.Model;
     using MelmeNix.Application.FoundationObjects.Service;
     using MelmeNix.Application.Infrastructure;

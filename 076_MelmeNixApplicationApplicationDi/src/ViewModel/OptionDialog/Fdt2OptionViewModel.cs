@@ -14,7 +14,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
 
     using Fdt.Frame;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Defines the <see cref="Fdt2OptionViewModel" />

@@ -8,7 +8,7 @@ using MelmeNix.Application.ApplicationDialogs.Model;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;
 using MelmeNix.Application.UiAutomation;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
 {

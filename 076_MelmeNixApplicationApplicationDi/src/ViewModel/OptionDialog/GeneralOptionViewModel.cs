@@ -21,7 +21,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
 
     using Cinch;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Exported under a contract name so the options dialog can import it as one of its tabs;

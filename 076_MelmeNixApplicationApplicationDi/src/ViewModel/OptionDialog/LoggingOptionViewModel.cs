@@ -10,7 +10,7 @@ using MelmeNix.Application.FoundationObjects.Service;
 using MelmeNix.Application.Model;
 using MelmeNix.Application.Services;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
 {

@@ -20,7 +20,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
     using DevExpress.Xpf.Grid;
 
     using Microsoft.Practices.Prism.Commands;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using MelmeNix.Application.ApplicationDialogs.Model;
     using MelmeNix.Application.lorveZa.Integration.Interface;

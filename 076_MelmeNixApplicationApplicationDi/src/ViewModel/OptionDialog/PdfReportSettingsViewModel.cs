@@ -84,7 +84,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
             Initialize();
             LoadedCommand = new SimpleCommand<object, object>(Loaded);
 
-            var oemSetting = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IOEMSettings>();
+            var oemSetting = CommonServiceLocator.ServiceLocator.Current.GetInstance<IOEMSettings>();
             TitleText =
                 string.Format(System.Globalization.CultureInfo.CurrentCulture,
                               localizeService.GetLocalizedStringByKey(ResourceCategory.UiString, "PdfReportSettingsTab_Text_Title"),

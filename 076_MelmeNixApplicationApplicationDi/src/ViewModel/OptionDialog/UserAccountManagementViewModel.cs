@@ -1,5 +1,5 @@
 using Cinch;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;
 using MelmeNix.Application.UiAutomation;

@@ -9,7 +9,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel.Backstage
     using MEFedMVVM.ViewModelLocator;
 
     using Microsoft.Practices.Prism.Commands;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Resources.Ui;

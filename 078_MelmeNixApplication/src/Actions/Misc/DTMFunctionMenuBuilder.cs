@@ -7,8 +7,9 @@ namespace MelmeNix.Application.Actions.Misc
     using System.Linq;
     using System.Xml;
     using Fdt;
+    using ApplicationId = Fdt.ApplicationId;
     using Fdt.Dtm.Functions;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using MelmeNix.Application.Model;
     using MelmeNix.Application.Services;
     using MelmeNix.Runtime;

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 using SydaRio.FdtContainer.ExportXmlConverters;
 
 using Fdt.Frame.ImportExport;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
 using System.Xml;
 using MelmeNix.Runtime;

@@ -1,0 +1,162 @@
+// Stand-in for the FDT standard's DTM access interfaces (namespace Fdt.Dtm.AccessControl), written from the repo's callers.
+using System;
+using Fdt.Communication;
+using Fdt.Dtm.Channels;
+using Fdt.Dtm.DataAccess;
+using Fdt.Dtm.Functions;
+using Fdt.Dtm.Network;
+using Fdt.Dtm.ProcessImage;
+using Fdt.Frame;
+
+namespace Fdt.Dtm.AccessControl
+{
+    public delegate void ActiveTypeChangedEventHandler(Guid dtmSystemTag, TypeInfo newType);
+
+    public delegate void OnlineStateChangedEventHandler(Guid dtmSystemTag, OnlineState onlineState, CommunicationError error);
+
+    public delegate void DeviceTypeCheckFinishedEventHandler(Guid dtmSystemTag, DeviceTypeCheckResult checkResult);
+
+    public enum DeviceTypeCheckMode
+    {
+    }
+
+    [Serializable]
+    public class DeviceTypeCheckResult : FdtDatatype<DeviceTypeCheckResult>
+    {
+    }
+
+    [Serializable]
+    public class ChangedTopologyNodes : FdtDatatype<ChangedTopologyNodes>
+    {
+    }
+
+    public interface IDataset
+    {
+    }
+
+    public interface IComparison
+    {
+    }
+
+    public interface IDeviceCustomConfiguration
+    {
+    }
+
+    public interface IInstanceCustomConfiguration
+    {
+    }
+
+    public interface IDtmRoleAccess
+    {
+    }
+
+    public interface IHardwareInformation
+    {
+    }
+
+    public interface IOnlineOperation
+    {
+    }
+
+    public interface IPorts
+    {
+    }
+
+    public interface IReporting
+    {
+    }
+
+    /// <summary>
+    /// The FDT 2 DTM as the frame sees it.
+    /// </summary>
+    public interface IDtm2
+    {
+        event ActiveTypeChangedEventHandler ActiveTypeChanged;
+
+        event CommunicationInProgressChangedEventHandler CommunicationInProgressChanged;
+
+        event OnlineStateChangedEventHandler OnlineStateChanged;
+
+        event DeviceTypeCheckFinishedEventHandler DeviceTypeCheckFinished;
+
+        IDtmInformation DtmInformation { get; }
+
+        IDtmUiMessaging DtmUiMessaging { get; }
+
+        IHardwareInformation HardwareInformation { get; }
+
+        IOnlineOperation OnlineOperations { get; }
+
+        IPorts Ports { get; }
+
+        IDtmMessaging DtmMessaging { get; }
+
+        IInstanceCustomConfiguration InstanceCustomConfiguration { get; }
+
+        IDeviceCustomConfiguration DeviceCustomConfiguration { get; }
+
+        IChannels Channels { get; }
+
+        IDeviceData DeviceData { get; }
+
+        IInstanceData InstanceData { get; }
+
+        IFunction Functions { get; }
+
+        ICommandFunction CommandFunction { get; }
+
+        INetworkData NetworkData { get; }
+
+        IProcessData ProcessData { get; }
+
+        IProcessImage ProcessImage { get; }
+
+        IChildDtmEvents ChildDtmEvents { get; }
+
+        Version FdtVersion { get; }
+
+        Guid DtmSystemTag { get; }
+
+        string DtmSystemGuiLabel { get; set; }
+
+        TypeInfo ActiveType { get; }
+
+        TraceEventType TraceLevel { get; set; }
+
+        IComparison Comparison { get; }
+
+        INetworkInfoValidation NetworkInfoValidation { get; }
+
+        IReporting Reporting { get; }
+
+        void Init(string dtmRootPath, string dtmInitData, Guid systemTag, UserInfo userInfo, IFrame frame);
+
+        void LoadData(Guid newDtmDeviceTypeId, IDataset dataset);
+
+        void LoadData(IDataset dataset, bool isCloned, FdtList<ChangedTopologyNodes> newChildTopology);
+
+        void InitData(Guid typeId, IDataset dataset);
+
+        void Run();
+
+        IDtmRoleAccess GetDtmRoleAccess(Guid roleId);
+
+        IAsyncResult BeginConfiguration(ProgressCallback progress, AsyncCallback callback, object asyncState);
+
+        void EndConfiguration(IAsyncResult asyncResult);
+
+        IAsyncResult BeginRelease(bool deleteInstance, ProgressCallback progress, AsyncCallback callback, object asyncState);
+
+        void EndRelease(IAsyncResult asyncResult);
+
+        IAsyncResult BeginStopCommunication(ProgressCallback progress, AsyncCallback callback, object asyncState);
+
+        void EndStopCommunication(IAsyncResult asyncResult);
+
+        void DisableCommunication();
+
+        void EnableCommunication(ICommunicationChannelProxy parentCommunicationChannel, ConnectMode onlineConnectMode);
+
+        void EnableCommunication2(ICommunicationChannelProxy parentCommunicationChannel, ConnectMode onlineConnectMode, DeviceTypeCheckMode deviceTypeCheckMode);
+    }
+}

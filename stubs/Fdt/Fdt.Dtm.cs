@@ -1,0 +1,417 @@
+// Stand-in for the FDT standard's DTM types (namespace Fdt.Dtm), written from the repo's callers.
+using System;
+using System.Runtime.Serialization;
+using Fdt.Deployment;
+
+namespace Fdt.Dtm
+{
+    /// <summary>
+    /// Category of a DTM's device type.
+    /// </summary>
+    public enum DtmCategory
+    {
+        NotDefined,
+        Device,
+        Communication,
+        Gateway,
+        Host,
+        Master,
+        CommServer,
+        Channel,
+        DeviceProtocolDriver,
+        GatewayDriver,
+        Fdt1,
+        Fdt2Gateway,
+        TypeDevice,
+        CompositeDeviceDTM,
+        Module,
+        GenericBlock,
+        BlockDevice,
+        CommunicationDevice,
+        FieldDevice,
+        GatewayDevice,
+        GatewaySegment,
+        SystemModule,
+        DeviceOrGateway,
+        HostSubnetwork,
+        FieldBus,
+        Accessory,
+        NetworkSubnetwork,
+        HandheldTerminal
+    }
+
+    /// <summary>
+    /// Which online data transfers a DTM supports.
+    /// </summary>
+    public enum SupportedTransfer
+    {
+        Upload,
+        Download,
+        DownloadUpload
+    }
+
+    public enum OnlineState
+    {
+        Disconnected,
+        Connecting,
+        Connected,
+        ConnectedCheckingDevice,
+        Disconnecting,
+        Disturbed,
+        StandBy
+    }
+
+    public enum ConnectMode
+    {
+        Online,
+        Automatic,
+        LogIn,
+        Parameterize
+    }
+
+    public enum ParametersSummaryState
+    {
+        ValueIsChanged,
+        Invalid,
+        Insecure,
+        ValueLimitReached
+    }
+
+    public enum StatusFlag
+    {
+        NoProblem,
+        CheckFunction,
+        OutOfSpecification,
+        MaintenanceRequired,
+        Failure
+    }
+
+    public enum DeviceSupportLevel
+    {
+        Ident,
+        Deprecated
+    }
+
+    [Flags]
+    public enum DtmMessageTypes
+    {
+    }
+
+    /// <summary>
+    /// Status read from a device.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class DeviceStatus : FdtDatatype<DeviceStatus>
+    {
+        [DataMember]
+        public StatusFlag StatusFlag { get; set; }
+    }
+
+    /// <summary>
+    /// Data set format of a device type.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class DatasetFormat : FdtDatatype<DatasetFormat>
+    {
+        [DataMember]
+        public string Id { get; set; }
+    }
+
+    /// <summary>
+    /// Classification of a device type.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class DeviceClassification : FdtDatatype<DeviceClassification>
+    {
+        /// <summary>
+        /// Classification ids; 0 to 62 share names and numbers with the neutral device classifications
+        /// the catalogue maps them to.
+        /// </summary>
+        public enum ClassificationId
+        {
+            Flow = 0,
+            Level = 1,
+            Pressure = 2,
+            Temperature = 3,
+            Valve = 4,
+            Positioner = 5,
+            Actuator = 6,
+            Nc_rc = 7,
+            Encoder = 8,
+            SpeedDrive = 9,
+            Hmi = 10,
+            AnalogInput = 11,
+            AnalogOutput = 12,
+            DigitalInput = 13,
+            DigitalOutput = 14,
+            ElectrochemicalAnalyser = 15,
+            Specific = 16,
+            Universal = 17,
+            Analyser = 18,
+            RemoteIO = 19,
+            AnalogCombinedIO = 20,
+            DigitalCombinedIO = 21,
+            Recorder = 22,
+            Controller = 23,
+            Angle = 24,
+            LimitSwitch = 25,
+            Converter = 26,
+            Motor = 27,
+            Switchboard = 28,
+            CircuitBreaker = 29,
+            PowerMonitoring = 30,
+            DistributionPanel = 31,
+            Contactor = 32,
+            ProtectionStarter = 33,
+            SoftStarter = 34,
+            Drive = 35,
+            AxisControl = 36,
+            MotorControlCenter = 37,
+            ControlValve = 38,
+            Electrical = 39,
+            Density = 40,
+            Quality = 41,
+            SpeedOrRotaryFrequency = 42,
+            Radiation = 43,
+            WeightMass = 44,
+            DistanceOrPositionPresence = 45,
+            PushButton = 46,
+            Joystick = 47,
+            Keypad = 48,
+            PilotLight = 49,
+            StackLight = 50,
+            Display = 51,
+            CombinedButtonsAndLights = 52,
+            OperatorStation = 53,
+            GeneralInput = 54,
+            GeneralOutput = 55,
+            CombinedInputOutput = 56,
+            Relay = 57,
+            Timer = 58,
+            Scanner = 59,
+            ProgrammableController = 60,
+            CommunicationAdapter = 61,
+            Gateway = 62,
+            BusInterface = 63,
+            Diagnosis = 64
+        }
+
+        public DeviceClassification()
+        {
+        }
+
+        public DeviceClassification(ClassificationId id)
+        {
+            Id = id;
+        }
+
+        [DataMember]
+        public ClassificationId Id { get; set; }
+    }
+
+    /// <summary>
+    /// Base of the type information of a DTM (device, module or block type).
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    [KnownType(typeof(DeviceTypeInfo))]
+    [KnownType(typeof(ModuleTypeInfo))]
+    [KnownType(typeof(BlockTypeInfo))]
+    public abstract class TypeInfo : FdtDatatype<TypeInfo>
+    {
+    }
+
+    /// <summary>
+    /// Type information of a device type.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class DeviceTypeInfo : TypeInfo
+    {
+        public DeviceTypeInfo()
+        {
+            DeviceClassifications = new FdtList<DeviceClassification>();
+            BusCategories = new FdtList<BusCategory>();
+        }
+
+        [DataMember]
+        public FdtList<DeviceClassification> DeviceClassifications { get; set; }
+
+        [DataMember]
+        public FdtList<BusCategory> BusCategories { get; set; }
+    }
+
+    [Serializable]
+    [DataContract]
+    public class ModuleTypeInfo : TypeInfo
+    {
+    }
+
+    [Serializable]
+    [DataContract]
+    public class BlockTypeInfo : TypeInfo
+    {
+    }
+
+    /// <summary>
+    /// Reference to a class in a deployed assembly.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class DynamicClassReference : FdtDatatype<DynamicClassReference>
+    {
+        [DataMember]
+        public AssemblyInfo AssemblyInfo { get; set; }
+
+        [DataMember]
+        public string ClassName { get; set; }
+    }
+
+    /// <summary>
+    /// Identification read from a device during a scan.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class DeviceScanInfo : FdtDatatype<DeviceScanInfo>
+    {
+        public DeviceScanInfo()
+        {
+            ProtocolSpecificProperties = new FdtList<ProtocolSpecificProperty>();
+        }
+
+        [DataMember]
+        public Guid ProtocolId { get; set; }
+
+        [DataMember]
+        public Network.DeviceAddress Address { get; set; }
+
+        [DataMember]
+        public FdtList<ProtocolSpecificProperty> ProtocolSpecificProperties { get; set; }
+    }
+
+    /// <summary>
+    /// A protocol specific value read from a device.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class ProtocolSpecificProperty : FdtDatatype<ProtocolSpecificProperty>
+    {
+        [DataMember]
+        public string ProtocolSpecificName { get; set; }
+
+        [DataMember]
+        public string Value { get; set; }
+    }
+
+    /// <summary>
+    /// Identification of a device type as a DTM declares it.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class DeviceIdentInfo : FdtDatatype<DeviceIdentInfo>
+    {
+        [DataMember]
+        public Guid ProtocolId { get; set; }
+    }
+
+    [Serializable]
+    [DataContract]
+    public class DtmRequestMessage : FdtDatatype<DtmRequestMessage>
+    {
+    }
+
+    [Serializable]
+    [DataContract]
+    public class DtmResponseMessage : FdtDatatype<DtmResponseMessage>
+    {
+    }
+
+    [Serializable]
+    [DataContract]
+    public class DtmEventMessage : FdtDatatype<DtmEventMessage>
+    {
+    }
+
+    public delegate void DtmUiEventOccuredEventHandler(FdtList<DtmEventMessage> eventMessages);
+
+    /// <summary>
+    /// Messaging between a DTM user interface and its DTM.
+    /// </summary>
+    public interface IDtmUiMessaging
+    {
+        event TransactionStartedEventHandler TransactionStarted;
+
+        event TransactionCommittedEventHandler TransactionCommitted;
+
+        event TransactionClosedEventHandler TransactionClosed;
+
+        event DtmUiEventOccuredEventHandler DtmSpecificEventOccured;
+
+        DtmMessageTypes UiMessageTypes { get; }
+
+        IAsyncResult BeginSendMessages(FdtList<DtmRequestMessage> requests, ProgressCallback<FdtList<DtmResponseMessage>> progress, AsyncCallback callback, object asyncState);
+
+        void CancelSendMessages(IAsyncResult asyncResult);
+
+        FdtList<DtmResponseMessage> EndSendMessages(IAsyncResult asyncResult);
+    }
+
+    /// <summary>
+    /// Private messaging with a DTM.
+    /// </summary>
+    public interface IDtmMessaging
+    {
+        DtmMessageTypes PrivateMessageTypes { get; }
+    }
+
+    public interface IChildDtmEvents
+    {
+    }
+}
+
+namespace Fdt.Dtm
+{
+    /// <summary>
+    /// Information a DTM gives about itself.
+    /// </summary>
+    public interface IDtmInformation
+    {
+    }
+}
+
+namespace Fdt.Dtm
+{
+    /// <summary>
+    /// The FDT 2 DTM.
+    /// </summary>
+    public interface IDtm
+    {
+    }
+}
+
+namespace Fdt.Dtm
+{
+    /// <summary>
+    /// Container of DTM properties.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class PropertyContainer : FdtDatatype<PropertyContainer>
+    {
+    }
+}
+
+namespace Fdt.Dtm
+{
+    /// <summary>
+    /// Information about a DTM (vendor, version and the like) as its manifest declares it.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class DtmInfo : FdtDatatype<DtmInfo>
+    {
+    }
+}

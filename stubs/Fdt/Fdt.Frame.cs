@@ -1,0 +1,56 @@
+// Stand-in for the FDT standard's frame interfaces (namespace Fdt.Frame), written from the repo's callers.
+using System;
+using System.Runtime.Serialization;
+
+namespace Fdt.Frame
+{
+    /// <summary>
+    /// Trace levels, combinable.
+    /// </summary>
+    [Flags]
+    public enum TraceEventType
+    {
+        Critical = 1,
+        Error = 2,
+        Warning = 4,
+        Information = 8,
+        Verbose = 16
+    }
+
+    /// <summary>
+    /// Trace sink the frame hands to a DTM.
+    /// </summary>
+    public interface ITrace
+    {
+    }
+
+    /// <summary>
+    /// The frame as a DTM sees it.
+    /// </summary>
+    public interface IFrame
+    {
+    }
+
+    /// <summary>
+    /// A DTM as the frame holds it.
+    /// </summary>
+    public interface IDtmProxy
+    {
+    }
+
+    /// <summary>
+    /// A communication channel as a DTM sees it.
+    /// </summary>
+    public interface ICommunicationChannelProxy
+    {
+    }
+
+    /// <summary>
+    /// The user working with the frame.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class UserInfo : FdtDatatype<UserInfo>
+    {
+    }
+}

@@ -1,0 +1,173 @@
+/*
+ * Stand-in for the Windows API (user32, kernel32, shell32, gdi32) under Mono on Linux.
+ * It holds only the functions that the DDP parts call through P/Invoke and lets that code run:
+ * each function returns a neutral value (no window found, nothing changed, 0) or success
+ * where the caller needs it. It pretends to no more: no window, hook or message is real.
+ */
+#include <stdint.h>
+#include <string.h>
+#include <time.h>
+
+typedef void *HANDLE;
+typedef int32_t BOOL;
+typedef uint32_t UINT;
+typedef intptr_t LPARAM;
+typedef uintptr_t WPARAM;
+typedef intptr_t LRESULT;
+
+typedef struct { int32_t left, top, right, bottom; } RECT;
+typedef struct { int32_t x, y; } POINT;
+typedef struct {
+	UINT length;
+	UINT flags;
+	UINT showCmd;
+	POINT ptMinPosition;
+	POINT ptMaxPosition;
+	RECT rcNormalPosition;
+} WINDOWPLACEMENT;
+
+/* ---- user32: windows ---- */
+
+/* No windows exist, so the enumeration ends at once without calling back. */
+BOOL EnumWindows(void *callback, LPARAM lParam) { (void)callback; (void)lParam; return 1; }
+
+HANDLE GetParent(HANDLE hWnd) { (void)hWnd; return 0; }
+HANDLE GetWindow(HANDLE hWnd, UINT command) { (void)hWnd; (void)command; return 0; }
+HANDLE GetDesktopWindow(void) { return 0; }
+HANDLE GetForegroundWindow(void) { return 0; }
+HANDLE GetFocus(void) { return 0; }
+HANDLE SetFocus(HANDLE hWnd) { (void)hWnd; return 0; }
+BOOL SetForegroundWindow(HANDLE hWnd) { (void)hWnd; return 0; }
+BOOL IsWindowVisible(HANDLE hWnd) { (void)hWnd; return 0; }
+BOOL IsWindowEnabled(HANDLE hWnd) { (void)hWnd; return 0; }
+BOOL ShowWindow(HANDLE hWnd, int32_t command) { (void)hWnd; (void)command; return 0; }
+BOOL MoveWindow(HANDLE hWnd, int32_t x, int32_t y, int32_t width, int32_t height, BOOL repaint)
+{ (void)hWnd; (void)x; (void)y; (void)width; (void)height; (void)repaint; return 1; }
+
+/* The placement of an unknown window: an empty, normally shown rectangle. */
+BOOL GetWindowPlacement(HANDLE hWnd, WINDOWPLACEMENT *placement)
+{
+	(void)hWnd;
+	if (placement != 0)
+	{
+		UINT length = placement->length;
+		memset(placement, 0, sizeof(WINDOWPLACEMENT));
+		placement->length = length;
+		placement->showCmd = 1; /* SW_SHOWNORMAL */
+	}
+	return 1;
+}
+BOOL SetWindowPlacement(HANDLE hWnd, const WINDOWPLACEMENT *placement) { (void)hWnd; (void)placement; return 1; }
+
+int32_t GetWindowLong(HANDLE hWnd, int32_t index) { (void)hWnd; (void)index; return 0; }
+int32_t GetWindowLongA(HANDLE hWnd, int32_t index) { (void)hWnd; (void)index; return 0; }
+int32_t GetWindowLongW(HANDLE hWnd, int32_t index) { (void)hWnd; (void)index; return 0; }
+int32_t SetWindowLong(HANDLE hWnd, int32_t index, int32_t value) { (void)hWnd; (void)index; (void)value; return 0; }
+int32_t SetWindowLongA(HANDLE hWnd, int32_t index, int32_t value) { (void)hWnd; (void)index; (void)value; return 0; }
+int32_t SetWindowLongW(HANDLE hWnd, int32_t index, int32_t value) { (void)hWnd; (void)index; (void)value; return 0; }
+
+BOOL InvalidateRect(HANDLE hWnd, const RECT *rect, BOOL erase) { (void)hWnd; (void)rect; (void)erase; return 1; }
+BOOL ValidateRect(HANDLE hWnd, const RECT *rect) { (void)hWnd; (void)rect; return 1; }
+
+/* ---- user32: messages ---- */
+
+LRESULT SendMessage(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { (void)hWnd; (void)msg; (void)wParam; (void)lParam; return 0; }
+LRESULT SendMessageA(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { return SendMessage(hWnd, msg, wParam, lParam); }
+LRESULT SendMessageW(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { return SendMessage(hWnd, msg, wParam, lParam); }
+BOOL PostMessage(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { (void)hWnd; (void)msg; (void)wParam; (void)lParam; return 0; }
+BOOL PostMessageA(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { return PostMessage(hWnd, msg, wParam, lParam); }
+BOOL PostMessageW(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { return PostMessage(hWnd, msg, wParam, lParam); }
+
+/* Each distinct name gets its own number in the range Windows uses for registered messages. */
+static char registeredNames[64][128];
+static UINT registeredCount;
+static UINT RegisterName(const char *name)
+{
+	UINT i;
+	if (name == 0)
+		return 0;
+	for (i = 0; i < registeredCount; i++)
+		if (strcmp(registeredNames[i], name) == 0)
+			return 0xC000 + i;
+	if (registeredCount == 64)
+		return 0;
+	strncpy(registeredNames[registeredCount], name, 127);
+	return 0xC000 + registeredCount++;
+}
+UINT RegisterWindowMessage(const char *name) { return RegisterName(name); }
+UINT RegisterWindowMessageA(const char *name) { return RegisterName(name); }
+UINT RegisterWindowMessageW(const uint16_t *name)
+{
+	char narrow[128];
+	int i = 0;
+	if (name == 0)
+		return 0;
+	for (; name[i] != 0 && i < 127; i++)
+		narrow[i] = (char)name[i];
+	narrow[i] = 0;
+	return RegisterName(narrow);
+}
+
+/* ---- user32: keyboard, hooks, system ---- */
+
+int16_t GetKeyState(int32_t virtualKey) { (void)virtualKey; return 0; }
+
+/* No hook is installed: callers see the failure value 0 and keep running without it. */
+HANDLE SetWindowsHookEx(int32_t hookType, void *callback, HANDLE module, UINT threadId) { (void)hookType; (void)callback; (void)module; (void)threadId; return 0; }
+HANDLE SetWindowsHookExA(int32_t hookType, void *callback, HANDLE module, UINT threadId) { return SetWindowsHookEx(hookType, callback, module, threadId); }
+HANDLE SetWindowsHookExW(int32_t hookType, void *callback, HANDLE module, UINT threadId) { return SetWindowsHookEx(hookType, callback, module, threadId); }
+BOOL UnhookWindowsHookEx(HANDLE hook) { (void)hook; return 1; }
+LRESULT CallNextHookEx(HANDLE hook, int32_t code, WPARAM wParam, LPARAM lParam) { (void)hook; (void)code; (void)wParam; (void)lParam; return 0; }
+
+/* Reports that no screen saver runs (the only query the callers make). */
+BOOL SystemParametersInfo(UINT action, UINT param, void *value, UINT winIni)
+{
+	(void)action; (void)param; (void)winIni;
+	if (value != 0)
+		*(int32_t *)value = 0;
+	return 1;
+}
+BOOL SystemParametersInfoA(UINT action, UINT param, void *value, UINT winIni) { return SystemParametersInfo(action, param, value, winIni); }
+BOOL SystemParametersInfoW(UINT action, UINT param, void *value, UINT winIni) { return SystemParametersInfo(action, param, value, winIni); }
+
+/* ---- user32 / gdi32: drawing ---- */
+
+int32_t DrawText(HANDLE hdc, const void *text, int32_t count, RECT *rect, UINT format) { (void)hdc; (void)text; (void)count; (void)rect; (void)format; return 0; }
+int32_t DrawTextA(HANDLE hdc, const void *text, int32_t count, RECT *rect, UINT format) { return DrawText(hdc, text, count, rect, format); }
+int32_t DrawTextW(HANDLE hdc, const void *text, int32_t count, RECT *rect, UINT format) { return DrawText(hdc, text, count, rect, format); }
+HANDLE SelectObject(HANDLE hdc, HANDLE object) { (void)hdc; (void)object; return 0; }
+BOOL DeleteObject(HANDLE object) { (void)object; return 1; }
+int32_t SetBkMode(HANDLE hdc, int32_t mode) { (void)hdc; (void)mode; return 1; }
+
+/* ---- kernel32 ---- */
+
+/* Milliseconds since an arbitrary start, as the Windows function gives them. */
+UINT GetTickCount(void)
+{
+	struct timespec now;
+	clock_gettime(CLOCK_MONOTONIC, &now);
+	return (UINT)(now.tv_sec * 1000u + now.tv_nsec / 1000000u);
+}
+UINT GetCurrentThreadId(void) { return 0; }
+HANDLE GetModuleHandle(const void *name) { (void)name; return 0; }
+HANDLE GetModuleHandleA(const void *name) { (void)name; return 0; }
+HANDLE GetModuleHandleW(const void *name) { (void)name; return 0; }
+BOOL SetProcessWorkingSetSize(HANDLE process, intptr_t minimum, intptr_t maximum) { (void)process; (void)minimum; (void)maximum; return 1; }
+
+/* ---- avifil32 (the progress bar's animation): no file opens, so no animation plays ---- */
+
+#define AVIERR_FILEOPEN ((int32_t)0x80044069)
+void AVIFileInit(void) { }
+void AVIFileExit(void) { }
+int32_t AVIFileOpen(HANDLE *file, const void *name, int32_t mode, void *handler)
+{ (void)name; (void)mode; (void)handler; if (file != 0) *file = 0; return AVIERR_FILEOPEN; }
+int32_t AVIFileOpenA(HANDLE *file, const void *name, int32_t mode, void *handler) { return AVIFileOpen(file, name, mode, handler); }
+int32_t AVIFileOpenW(HANDLE *file, const void *name, int32_t mode, void *handler) { return AVIFileOpen(file, name, mode, handler); }
+int32_t AVIFileGetStream(HANDLE file, HANDLE *stream, int32_t type, int32_t param)
+{ (void)file; (void)type; (void)param; if (stream != 0) *stream = 0; return AVIERR_FILEOPEN; }
+int32_t AVIStreamInfo(HANDLE stream, void *info, int32_t size) { (void)stream; (void)info; (void)size; return AVIERR_FILEOPEN; }
+int32_t AVIStreamInfoA(HANDLE stream, void *info, int32_t size) { return AVIStreamInfo(stream, info, size); }
+int32_t AVIStreamInfoW(HANDLE stream, void *info, int32_t size) { return AVIStreamInfo(stream, info, size); }
+int32_t AVIStreamRelease(HANDLE stream) { (void)stream; return 0; }
+int32_t AVIFileRelease(HANDLE file) { (void)file; return 0; }
+int32_t AVIStreamGetFrameClose(HANDLE frame) { (void)frame; return 0; }
