@@ -31,7 +31,25 @@ namespace DevComponents.DotNetBar
 		{
 		}
 
-		public ePopupType PopupType { get; set; }
+		/// <summary>What the item opens; a change builds the item's view anew where it is shown.</summary>
+		public ePopupType PopupType
+		{
+			get { return _popupType; }
+			set
+			{
+				if (_popupType == value)
+				{
+					return;
+				}
+				_popupType = value;
+				if (View != null && Parent != null)
+				{
+					Parent.RefreshChildViews();
+				}
+			}
+		}
+
+		private ePopupType _popupType;
 
 		public ePersonalizedMenus PersonalizedMenus { get; set; }
 

@@ -30,8 +30,12 @@ namespace Fdt.Dtm.AccessControl
     {
     }
 
+    /// <summary>
+    /// Storage the frame gives a DTM instance for its data; values by key.
+    /// </summary>
     public interface IDataset
     {
+        string this[string key] { get; set; }
     }
 
     public interface IComparison
@@ -54,8 +58,18 @@ namespace Fdt.Dtm.AccessControl
     {
     }
 
+    /// <summary>
+    /// Transfers of a DTM's parameter set between the DTM and its device.
+    /// </summary>
     public interface IOnlineOperation
     {
+        IAsyncResult BeginUpload(ProgressCallback progress, AsyncCallback callback, object asyncState);
+
+        void EndUpload(IAsyncResult asyncResult);
+
+        IAsyncResult BeginDownload(ProgressCallback progress, AsyncCallback callback, object asyncState);
+
+        void EndDownload(IAsyncResult asyncResult);
     }
 
     public interface IPorts

@@ -57,6 +57,11 @@ namespace Fdt.Dtm.Functions
     [DataContract]
     public class UiFunction : ExecutableFunction
     {
+        /// <summary>
+        /// The class that shows this function (an <see cref="IDtmUiControlFunction"/>).
+        /// </summary>
+        [DataMember]
+        public DynamicClassReference UiClass { get; set; }
     }
 
     /// <summary>

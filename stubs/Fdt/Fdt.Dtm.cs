@@ -222,6 +222,20 @@ namespace Fdt.Dtm
     [KnownType(typeof(BlockTypeInfo))]
     public abstract class TypeInfo : FdtDatatype<TypeInfo>
     {
+        [DataMember]
+        public Guid Id { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string Vendor { get; set; }
+
+        [DataMember]
+        public string Version { get; set; }
+
+        [DataMember]
+        public DtmCategory Category { get; set; }
     }
 
     /// <summary>
@@ -379,6 +393,15 @@ namespace Fdt.Dtm
     /// </summary>
     public interface IDtmInformation
     {
+        /// <summary>
+        /// The DTM itself: name, vendor, version.
+        /// </summary>
+        DtmInfo DtmInfo { get; }
+
+        /// <summary>
+        /// The device types the DTM serves; the frame's catalogue lists these.
+        /// </summary>
+        FdtList<DeviceTypeInfo> DeviceTypes { get; }
     }
 }
 
@@ -413,5 +436,13 @@ namespace Fdt.Dtm
     [DataContract]
     public class DtmInfo : FdtDatatype<DtmInfo>
     {
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string Vendor { get; set; }
+
+        [DataMember]
+        public string Version { get; set; }
     }
 }

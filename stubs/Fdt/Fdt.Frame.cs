@@ -43,6 +43,9 @@ namespace Fdt.Frame
     /// </summary>
     public interface ICommunicationChannelProxy
     {
+        Fdt.Communication.ICommunication Communication { get; }
+
+        Fdt.Communication.ISubscription Subscription { get; }
     }
 
     /// <summary>

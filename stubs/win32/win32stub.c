@@ -1,10 +1,12 @@
 /*
- * Stand-in for the Windows API (user32, kernel32, shell32, gdi32) under Mono on Linux.
- * It holds only the functions that the DDP parts call through P/Invoke and lets that code run:
+ * Stand-in for the Windows API (user32, kernel32, gdi32, avifil32) under Mono on Linux.
+ * It holds only the functions that the DDP parts call through P/Invoke (no shell32 function is
+ * called) and lets that code run:
  * each function returns a neutral value (no window found, nothing changed, 0) or success
  * where the caller needs it. It pretends to no more: no window, hook or message is real.
  */
 #include <stdint.h>
+#include <stdlib.h>
 #include <string.h>
 #include <time.h>
 
@@ -153,6 +155,70 @@ HANDLE GetModuleHandle(const void *name) { (void)name; return 0; }
 HANDLE GetModuleHandleA(const void *name) { (void)name; return 0; }
 HANDLE GetModuleHandleW(const void *name) { (void)name; return 0; }
 BOOL SetProcessWorkingSetSize(HANDLE process, intptr_t minimum, intptr_t maximum) { (void)process; (void)minimum; (void)maximum; return 1; }
+HANDLE GetCurrentProcess(void) { return (HANDLE)(intptr_t)-1; }
+UINT GetLastError(void) { return 0; }
+BOOL CloseHandle(HANDLE handle) { (void)handle; return 1; }
+
+/*
+ * Named file mappings (shared memory) exist inside this process only: each name gets one zeroed
+ * block, which every mapping of that name sees. Nothing is shared with other processes.
+ */
+typedef struct { char name[128]; void *memory; uint32_t size; } Mapping;
+static Mapping mappings[64];
+static UINT mappingCount;
+
+static Mapping *FindMapping(const char *name)
+{
+	UINT i;
+	for (i = 0; i < mappingCount; i++)
+		if (strcmp(mappings[i].name, name) == 0)
+			return &mappings[i];
+	return 0;
+}
+
+static void Narrow(const uint16_t *wide, char *narrow)
+{
+	int i = 0;
+	if (wide != 0)
+		for (; wide[i] != 0 && i < 127; i++)
+			narrow[i] = (char)wide[i];
+	narrow[i] = 0;
+}
+
+static HANDLE CreateMapping(const char *name, uint32_t size)
+{
+	Mapping *mapping = FindMapping(name);
+	if (mapping != 0)
+		return mapping;
+	if (mappingCount == 64 || size == 0)
+		return 0;
+	mapping = &mappings[mappingCount];
+	mapping->memory = calloc(1, size);
+	if (mapping->memory == 0)
+		return 0;
+	strncpy(mapping->name, name, 127);
+	mapping->size = size;
+	mappingCount++;
+	return mapping;
+}
+
+HANDLE CreateFileMapping(HANDLE file, void *attributes, UINT protect, UINT sizeHigh, UINT sizeLow, const char *name)
+{ (void)file; (void)attributes; (void)protect; (void)sizeHigh; return CreateMapping(name != 0 ? name : "", sizeLow); }
+HANDLE CreateFileMappingA(HANDLE file, void *attributes, UINT protect, UINT sizeHigh, UINT sizeLow, const char *name)
+{ return CreateFileMapping(file, attributes, protect, sizeHigh, sizeLow, name); }
+HANDLE CreateFileMappingW(HANDLE file, void *attributes, UINT protect, UINT sizeHigh, UINT sizeLow, const uint16_t *name)
+{ char narrow[128]; Narrow(name, narrow); return CreateFileMapping(file, attributes, protect, sizeHigh, sizeLow, narrow); }
+HANDLE OpenFileMapping(UINT access, BOOL inherit, const char *name) { (void)access; (void)inherit; return name != 0 ? (HANDLE)FindMapping(name) : 0; }
+HANDLE OpenFileMappingA(UINT access, BOOL inherit, const char *name) { return OpenFileMapping(access, inherit, name); }
+HANDLE OpenFileMappingW(UINT access, BOOL inherit, const uint16_t *name) { char narrow[128]; Narrow(name, narrow); return OpenFileMapping(access, inherit, narrow); }
+void *MapViewOfFile(HANDLE mapping, UINT access, UINT offsetHigh, UINT offsetLow, uintptr_t bytes)
+{
+	(void)access; (void)offsetHigh; (void)bytes;
+	if (mapping == 0 || offsetLow >= ((Mapping *)mapping)->size)
+		return 0;
+	return (char *)((Mapping *)mapping)->memory + offsetLow;
+}
+BOOL UnmapViewOfFile(const void *address) { (void)address; return 1; }
 
 /* ---- avifil32 (the progress bar's animation): no file opens, so no animation plays ---- */
 
