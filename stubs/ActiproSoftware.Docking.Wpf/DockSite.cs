@@ -389,6 +389,11 @@ namespace ActiproSoftware.Windows.Controls.Docking
                 throw new InvalidOperationException("The dock site has no workspace to open documents in.");
             }
 
+            return GetPrimaryDocumentContainer(workspace);
+        }
+
+        internal static TabbedMdiContainer GetPrimaryDocumentContainer(Workspace workspace)
+        {
             var container = DockingTreeWalker.FindDescendants<TabbedMdiContainer>(workspace).FirstOrDefault();
             if (container != null)
             {
@@ -405,6 +410,20 @@ namespace ActiproSoftware.Windows.Controls.Docking
             container = new TabbedMdiContainer();
             host.Content = container;
             return container;
+        }
+
+        /// <summary>
+        /// Closes every floating window; the windows in them are taken out first.
+        /// </summary>
+        internal void CloseRaftingWindows()
+        {
+            foreach (var raftingWindow in _raftingWindows.ToList())
+            {
+                raftingWindow.RaftingHost.Content = null;
+                raftingWindow.Close();
+            }
+
+            _raftingWindows.Clear();
         }
 
         internal IEnumerable<DependencyObject> GetLayoutRoots()

@@ -19,7 +19,31 @@ namespace Callalor.DDP.DesktopObjects.Actions
 		/// <summary>
 		/// Only the text is shown, whatever the other settings are.
 		/// </summary>
-		TextOnlyAlways
+		TextOnlyAlways,
+		/// <summary>
+		/// Name of <see cref="Default"/> used by the application helpers.
+		/// </summary>
+		DefaultStyle = Default,
+		/// <summary>
+		/// Name of <see cref="Default"/> used by the application helpers.
+		/// </summary>
+		Standard = Default,
+		/// <summary>
+		/// Name of <see cref="Default"/> used by the bar implementation.
+		/// </summary>
+		Automatic = Default,
+		/// <summary>
+		/// Name of <see cref="Default"/> used for plain toolbar buttons.
+		/// </summary>
+		Button = Default,
+		/// <summary>
+		/// Name of <see cref="ImageAndText"/> used by the bar implementation.
+		/// </summary>
+		Combined = ImageAndText,
+		/// <summary>
+		/// Name of <see cref="TextOnlyAlways"/> used by the bar implementation.
+		/// </summary>
+		Textual = TextOnlyAlways
 	}
 
 	// Determine the dropdown style of list combo boxes and edit
