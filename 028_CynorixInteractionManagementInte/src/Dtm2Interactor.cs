@@ -1,4 +1,5 @@
 using System;
+using Fdt;
 using Fdt.Dtm;
 using Fdt.Communication;
 using Fdt.Dtm.AccessControl;
@@ -343,7 +344,7 @@ namespace Cynorix.InteractionManagement.Interactors
 
 		#region Methods of the IDtm2 Interface
 
-		public void EnableCommunication2(Frame.ICommunicationChannelProxy parentCommunicationChannel, ConnectMode onlineConnectMode, DeviceTypeCheckMode deviceTypeCheckMode)
+		public void EnableCommunication2(ICommunicationChannelProxy parentCommunicationChannel, ConnectMode onlineConnectMode, DeviceTypeCheckMode deviceTypeCheckMode)
 		{
 			InfrastructureService.CreateSynchronousCallInteractor(this).MethodCall(WrappedObject.EnableCommunication2, parentCommunicationChannel, onlineConnectMode, deviceTypeCheckMode);
 		}

@@ -1,4 +1,5 @@
 using System;
+using Fdt;
 using Fdt.Communication;
 using Fdt.Dtm.Functions;
 using Fdt.Dtm.Ui;

@@ -1,4 +1,5 @@
 using System;
+using Fdt;
 using Fdt.Dtm;
 using Fdt.Frame;
 using Fdt.Dtm.Functions;

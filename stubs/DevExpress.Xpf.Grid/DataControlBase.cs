@@ -198,9 +198,9 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        protected abstract List<RowInfo> BuildVisibleRows();
+        internal abstract List<RowInfo> BuildVisibleRows();
 
-        protected abstract List<RowInfo> ArrangeVisibleRows();
+        internal abstract List<RowInfo> ArrangeVisibleRows();
 
         /// <summary>
         /// The row object of a data row handle; for a group row the first data row inside it.

@@ -1,6 +1,7 @@
 // Stand-in for the DevExpress WPF grid library (DevExpress.Xpf.Grid): the elements a view is made of.
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using System.Windows.Media;
 using DevExpress.Xpf.Editors;
 

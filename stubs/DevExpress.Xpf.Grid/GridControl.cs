@@ -304,7 +304,7 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        protected override List<RowInfo> BuildVisibleRows()
+        internal override List<RowInfo> BuildVisibleRows()
         {
             var evaluator = CreateEvaluator(GetEffectiveFilter());
             var handler = CustomRowFilter;
@@ -418,7 +418,7 @@ namespace DevExpress.Xpf.Grid
             return CompareDefault(firstValue, otherValue) == 0;
         }
 
-        protected override List<RowInfo> ArrangeVisibleRows()
+        internal override List<RowInfo> ArrangeVisibleRows()
         {
             var visible = new List<RowInfo>();
             AddVisible(_topRows, visible);

@@ -186,7 +186,7 @@ namespace StandInDtms
                 info.FunctionItems.Add(new UiFunction
                 {
                     FunctionId = ParametersUiFunctionId,
-                    ApplicationId = ApplicationId.OfflineParameter,
+                    ApplicationId = Fdt.ApplicationId.OfflineParameter,
                     Label = "Parameters",
                     Descriptor = "Shows the parameter set.",
                     UiClass = new DynamicClassReference

@@ -208,7 +208,7 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        protected override List<RowInfo> BuildVisibleRows()
+        internal override List<RowInfo> BuildVisibleRows()
         {
             List<TreeListNode> added;
             _building = true;
@@ -394,7 +394,7 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        protected override List<RowInfo> ArrangeVisibleRows()
+        internal override List<RowInfo> ArrangeVisibleRows()
         {
             var visible = new List<RowInfo>();
             AddVisible(_rootNodes, visible);
