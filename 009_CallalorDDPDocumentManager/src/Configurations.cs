@@ -2,7 +2,6 @@ namespace Callalor.DDP.DocumentManager
 {
 	using System;
 
-	using Callalor.DDP.DesktopObjects.MessageBoxes;
 	using Callalor.DDP.DesktopObjects.Contexts;
 	using Callalor.DDP.DesktopObjects.Actions;
 

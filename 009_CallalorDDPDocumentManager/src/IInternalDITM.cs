@@ -1,7 +1,6 @@
 namespace Callalor.DDP.DocumentManager
 {
 	using Callalor.DDP.DesktopObjects;
-	using Callalor.DDP.DesktopObjects.Clients;
 	using Callalor.DDP.FoundationObjects;
 
 	/// <summary>

@@ -29,7 +29,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
             get { return DockingTreeWalker.FindDockSite(this); }
         }
 
-        public IEnumerable<DockingWindow> Windows
+        internal IEnumerable<DockingWindow> Windows
         {
             get { return Items.OfType<DockingWindow>(); }
         }
@@ -134,7 +134,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
     public class Workspace : ContentControl
     {
         /// <summary>
-        /// Gathers every document of the workspace in one tabbed MDI container.
+        /// Gathers every window of the workspace's tabbed MDI in one tabbed MDI container.
         /// </summary>
         public void SwitchToTabbedMdi()
         {
@@ -144,10 +144,10 @@ namespace ActiproSoftware.Windows.Controls.Docking
                 return;
             }
 
-            var containers = DockingTreeWalker.FindDescendants<TabbedMdiContainer>(host).ToList();
-            var primary = containers.FirstOrDefault() ?? new TabbedMdiContainer();
+            var containers = DockingTreeWalker.FindDescendants<DockingWindowContainer>(host).ToList();
+            var primary = containers.OfType<TabbedMdiContainer>().FirstOrDefault() ?? new TabbedMdiContainer();
             var selected = containers.Select(container => container.SelectedItem).OfType<DockingWindow>().FirstOrDefault();
-            foreach (var container in containers.Skip(1))
+            foreach (var container in containers.Where(container => !ReferenceEquals(container, primary)))
             {
                 foreach (var window in container.Windows.ToList())
                 {

@@ -174,7 +174,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
         internal void OpenWindow(DockingWindow window)
         {
             RegisterWindow(window);
-            if (window.IsOpen && (window.ParentContainer != null || window.State == DockingWindowState.AutoHide))
+            if (window.IsShown && (window.ParentContainer != null || window.State == DockingWindowState.AutoHide))
             {
                 return;
             }
@@ -234,6 +234,12 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         internal void CloseWindow(DockingWindow window)
         {
+            if (!window.IsShown)
+            {
+                window.SyncIsOpen(false);
+                return;
+            }
+
             Raise(WindowClosing, new DockingWindowEventArgs(window));
             TakeOutOfLayout(window);
             window.SyncIsOpen(false);

@@ -111,6 +111,12 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         internal Dock AutoHideSide { get; set; }
 
+        /// <summary>
+        /// Whether the dock site shows the window (in a container, auto-hidden or floating); IsOpen can
+        /// run ahead of it while a change of IsOpen is being carried out.
+        /// </summary>
+        internal bool IsShown { get; private set; }
+
         internal bool IsDocumentHosted
         {
             get { return ParentContainer is TabbedMdiContainer; }
@@ -162,6 +168,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         internal void SyncIsOpen(bool isOpen)
         {
+            IsShown = isOpen;
             _isSyncingIsOpen = true;
             try
             {
@@ -257,11 +264,25 @@ namespace ActiproSoftware.Windows.Controls.Docking
         }
 
         /// <summary>
-        /// Auto-hides the window at the side it was last auto-hidden at.
+        /// Auto-hides the window at the side of the dock site it was last docked at.
         /// </summary>
         public void AutoHide()
         {
-            AutoHide(AutoHideSide);
+            switch (LastDirection)
+            {
+                case Direction.Top:
+                    AutoHide(System.Windows.Controls.Dock.Top);
+                    break;
+                case Direction.Right:
+                    AutoHide(System.Windows.Controls.Dock.Right);
+                    break;
+                case Direction.Bottom:
+                    AutoHide(System.Windows.Controls.Dock.Bottom);
+                    break;
+                default:
+                    AutoHide(System.Windows.Controls.Dock.Left);
+                    break;
+            }
         }
 
         public void AutoHide(Dock side)

@@ -48,7 +48,6 @@ namespace ActiproSoftware.Windows.Controls.Ribbon
         public Tab SelectedTab
         {
             get { return SelectedItem as Tab; }
-            set { SelectedItem = value; }
         }
 
         /// <summary>

@@ -17,6 +17,19 @@ namespace DevExpress.Xpf.Bars
     }
 
     /// <summary>
+    /// The item a click went to.
+    /// </summary>
+    public class ItemClickEventArgs : EventArgs
+    {
+        public ItemClickEventArgs(BarItem item)
+        {
+            Item = item;
+        }
+
+        public BarItem Item { get; private set; }
+    }
+
+    /// <summary>
     /// A command item that a menu or bar shows; Click runs the command with the command parameter
     /// and raises ItemClick.
     /// </summary>
@@ -37,7 +50,7 @@ namespace DevExpress.Xpf.Bars
         public static readonly DependencyProperty BarItemDisplayModeProperty =
             DependencyProperty.Register("BarItemDisplayMode", typeof(BarItemDisplayMode), typeof(BarItem), new PropertyMetadata(BarItemDisplayMode.Default));
 
-        public event EventHandler ItemClick;
+        public event EventHandler<ItemClickEventArgs> ItemClick;
 
         public object Content
         {
@@ -77,7 +90,7 @@ namespace DevExpress.Xpf.Bars
             var handler = ItemClick;
             if (handler != null)
             {
-                handler(this, EventArgs.Empty);
+                handler(this, new ItemClickEventArgs(this));
             }
             var command = Command;
             if (command != null && command.CanExecute(CommandParameter))

@@ -13,7 +13,7 @@ namespace DevExpress.Xpf.Grid
     public abstract class BaseColumn : FrameworkContentElement
     {
         public static readonly DependencyProperty VisibleProperty =
-            DependencyProperty.Register("Visible", typeof(bool), typeof(BaseColumn), new PropertyMetadata(true, OnLayoutPropertyChanged));
+            DependencyProperty.Register("Visible", typeof(bool), typeof(BaseColumn), new PropertyMetadata(true, OnDataPropertyChanged));
 
         public static readonly DependencyProperty HeaderProperty =
             DependencyProperty.Register("Header", typeof(object), typeof(BaseColumn), new PropertyMetadata(null, OnLayoutPropertyChanged));
@@ -58,7 +58,7 @@ namespace DevExpress.Xpf.Grid
             var column = (BaseColumn)d;
             if (column.Owner != null)
             {
-                column.Owner.RefreshData();
+                column.Owner.OnColumnDataChanged();
             }
         }
     }

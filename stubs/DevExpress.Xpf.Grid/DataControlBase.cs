@@ -214,6 +214,18 @@ namespace DevExpress.Xpf.Grid
 
         internal abstract RowInfo FindRow(int rowHandle);
 
+        /// <summary>
+        /// A column change that touches the rows (field, visibility, sorting, grouping).
+        /// </summary>
+        internal void OnColumnDataChanged()
+        {
+            if (DataView != null)
+            {
+                DataView.RenderColumns();
+            }
+            RefreshData();
+        }
+
         internal void OnColumnLayoutChanged()
         {
             if (DataView != null)
@@ -248,7 +260,7 @@ namespace DevExpress.Xpf.Grid
                     column.Owner = this;
                 }
             }
-            OnColumnLayoutChanged();
+            OnColumnDataChanged();
         }
 
         protected override IEnumerator LogicalChildren
@@ -529,7 +541,7 @@ namespace DevExpress.Xpf.Grid
             try
             {
                 var order = new List<ColumnBase>();
-                var sorted = new List<KeyValuePair<int, ColumnBase>>();
+                var sorted = new List<Tuple<int, ColumnBase, ColumnSortOrder>>();
                 foreach (var element in root.Elements("Column"))
                 {
                     var name = (string)element.Attribute("Name");
@@ -547,8 +559,7 @@ namespace DevExpress.Xpf.Grid
                     ColumnSortOrder sortOrder;
                     if (Enum.TryParse((string)element.Attribute("SortOrder"), out sortOrder) && sortOrder != ColumnSortOrder.None)
                     {
-                        sorted.Add(new KeyValuePair<int, ColumnBase>((int?)element.Attribute("SortIndex") ?? 0, column));
-                        column.Tag = sortOrder;
+                        sorted.Add(Tuple.Create((int?)element.Attribute("SortIndex") ?? 0, column, sortOrder));
                     }
                     var gridColumn = column as GridColumn;
                     if (gridColumn != null)
@@ -556,10 +567,9 @@ namespace DevExpress.Xpf.Grid
                         gridColumn.GroupIndex = (int?)element.Attribute("GroupIndex") ?? -1;
                     }
                 }
-                foreach (var pair in sorted.OrderBy(p => p.Key))
+                foreach (var entry in sorted.OrderBy(entry => entry.Item1))
                 {
-                    pair.Value.SortOrder = (ColumnSortOrder)pair.Value.Tag;
-                    pair.Value.Tag = null;
+                    entry.Item2.SortOrder = entry.Item3;
                 }
                 ReorderColumns(order);
                 FilterString = (string)root.Attribute("FilterString") ?? string.Empty;
@@ -568,7 +578,7 @@ namespace DevExpress.Xpf.Grid
             {
                 EndDataUpdate();
             }
-            OnColumnLayoutChanged();
+            OnColumnDataChanged();
         }
 
         /// <summary>

@@ -147,15 +147,6 @@ namespace DevExpress.Xpf.Grid
             RaiseEvent(new RoutedEventArgs(EndGroupingEvent, this));
         }
 
-        public void GroupBy(string fieldName)
-        {
-            var column = _columns[fieldName];
-            if (column != null)
-            {
-                GroupBy(column);
-            }
-        }
-
         /// <summary>
         /// Removes the column from the group levels; the levels after it move up.
         /// </summary>
@@ -241,22 +232,12 @@ namespace DevExpress.Xpf.Grid
             return visibleIndex >= 0 && visibleIndex < VisibleRows.Count ? VisibleRows[visibleIndex].RowHandle : InvalidRowHandle;
         }
 
-        public int GetRowVisibleIndexByHandle(int rowHandle)
-        {
-            return VisibleRows.FindIndex(row => row.RowHandle == rowHandle);
-        }
-
         /// <summary>
         /// The object at this index of ItemsSource.
         /// </summary>
         public object GetRowByListIndex(int listSourceRowIndex)
         {
             return listSourceRowIndex >= 0 && listSourceRowIndex < ListSource.Count ? ListSource[listSourceRowIndex] : null;
-        }
-
-        public object GetCellValue(int rowHandle, string fieldName)
-        {
-            return GetFieldValue(GetRow(rowHandle), fieldName);
         }
 
         protected override AutomationPeer OnCreateAutomationPeer()

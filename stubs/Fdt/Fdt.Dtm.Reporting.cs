@@ -47,3 +47,22 @@ namespace Fdt.Dtm.Reporting
         public int LinkedFunctionId { get; set; }
     }
 }
+
+namespace Fdt.Dtm.Reporting
+{
+    /// <summary>
+    /// The reports a DTM offers.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class ReportInfo : FdtDatatype<ReportInfo>
+    {
+        public ReportInfo()
+        {
+            AvailableReports = new FdtList<ReportItem>();
+        }
+
+        [DataMember]
+        public FdtList<ReportItem> AvailableReports { get; set; }
+    }
+}

@@ -116,6 +116,31 @@ namespace Fdt.Dtm
     public class DatasetFormat : FdtDatatype<DatasetFormat>
     {
         [DataMember]
+        public Guid Id { get; set; }
+    }
+
+    /// <summary>
+    /// The data set format a device type writes and the formats it can read.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class DatasetFormats : FdtDatatype<DatasetFormats>
+    {
+        [DataMember]
+        public DatasetFormat Used { get; set; }
+
+        [DataMember]
+        public FdtList<DatasetFormat> ReadSupported { get; set; }
+    }
+
+    /// <summary>
+    /// The COM ProgId of an FDT 1.2 DTM.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class ProgId : FdtDatatype<ProgId>
+    {
+        [DataMember]
         public string Id { get; set; }
     }
 
@@ -236,6 +261,9 @@ namespace Fdt.Dtm
 
         [DataMember]
         public DtmCategory Category { get; set; }
+
+        [DataMember]
+        public DatasetFormats DatasetFormats { get; set; }
     }
 
     /// <summary>
@@ -444,5 +472,11 @@ namespace Fdt.Dtm
 
         [DataMember]
         public string Version { get; set; }
+
+        /// <summary>
+        /// The FDT 1.2 DTMs whose instances this DTM can take over.
+        /// </summary>
+        [DataMember]
+        public FdtList<ProgId> ProgIdsOfSupportedFdt1Dtms { get; set; }
     }
 }

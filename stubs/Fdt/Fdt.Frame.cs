@@ -36,6 +36,19 @@ namespace Fdt.Frame
     /// </summary>
     public interface IDtmProxy
     {
+        Guid DtmSystemTag { get; }
+
+        string DtmSystemGuiLabel { get; }
+
+        Fdt.Dtm.TypeInfo DtmType { get; }
+
+        Fdt.Dtm.DataAccess.IInstanceData InstanceData { get; }
+
+        Fdt.Dtm.DataAccess.IDeviceData DeviceData { get; }
+
+        Fdt.Dtm.Network.INetworkData NetworkData { get; }
+
+        Fdt.Dtm.ProcessImage.IProcessData ProcessData { get; }
     }
 
     /// <summary>

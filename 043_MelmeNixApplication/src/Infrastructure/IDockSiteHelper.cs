@@ -1,7 +1,6 @@
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Media;
-using MelmeNix.Application.Model.MV_ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,7 +1,6 @@
 using Cinch;
 using MelmeNix.Application.Model;
 using MelmeNix.Application.Services;
-using MelmeNix.Application.Services.CompoundOperations;
 using MelmeNix.Runtime;
 
 namespace MelmeNix.Application.Infrastructure

@@ -1,6 +1,5 @@
 using ActiproSoftware.Windows.Controls.Docking;
 using Microsoft.Practices.Prism.Events;
-using MelmeNix.Application.Model.MV_ViewModels;
 using System;
 using System.Collections.Generic;
 

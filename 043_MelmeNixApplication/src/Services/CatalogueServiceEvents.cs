@@ -25,3 +25,85 @@ namespace MelmeNix.Application.Services
     
     public delegate void CatalogueFoundDtmLoadedEventHandler(object sender, FoundDtmLoadedEventArgs args);
 }
+
+namespace MelmeNix.Application.Services
+{
+    using MelmeNix.Runtime;
+
+    /// <summary>
+    /// Raised for an error of one driver while the catalogue is updated.
+    /// </summary>
+    public delegate void CatalogueDtmErrorEventHandler(object sender, string dtmId, string message);
+
+    /// <summary>
+    /// The catalogue service's events; it passes the runtime catalogue's events on to them.
+    /// </summary>
+    public class CatalogueServiceEvents : BaseEvents
+    {
+        public event CatalogueUpdatedEventHandler Updated;
+
+        public event CatalogueBeforeUpdatedEventHandler BeforeUpdated;
+
+        public event CatalogueChangedEventHandler Changed;
+
+        public event CatalogueFoundDtmEventHandler FoundDtm;
+
+        public event CatalogueFoundDtmLoadedEventHandler FoundDtmLoaded;
+
+        public event CatalogueDtmErrorEventHandler DtmError;
+
+        public void OnUpdated(object sender, string resultMessage)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new CatalogueUpdatedEventHandler(OnUpdated), new object[] { sender, resultMessage });
+                return;
+            }
+
+            Updated?.Invoke(sender, resultMessage);
+        }
+
+        /// <summary>
+        /// Called synchronously: subscribers may filter the found device types before they are added.
+        /// </summary>
+        public void OnBeforeUpdated(object sender, FoundDtmDeviceTypesEventArgs args)
+        {
+            BeforeUpdated?.Invoke(sender, args);
+        }
+
+        public void OnChanged(object sender)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new CatalogueChangedEventHandler(OnChanged), new object[] { sender });
+                return;
+            }
+
+            Changed?.Invoke(sender);
+        }
+
+        /// <summary>
+        /// Called synchronously: the caller reads the arguments back after the subscribers ran.
+        /// </summary>
+        public void OnFoundDtm(object sender, FoundDtmEventArgs args)
+        {
+            FoundDtm?.Invoke(sender, args);
+        }
+
+        public void OnFoundDtmLoaded(object sender, FoundDtmLoadedEventArgs args)
+        {
+            FoundDtmLoaded?.Invoke(sender, args);
+        }
+
+        public void OnDtmError(object sender, string dtmId, string message)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new CatalogueDtmErrorEventHandler(OnDtmError), new object[] { sender, dtmId, message });
+                return;
+            }
+
+            DtmError?.Invoke(sender, dtmId, message);
+        }
+    }
+}

@@ -20,16 +20,6 @@ namespace MelmeNix.Application.Services
 	}
 	
 	/// <summary>
-	/// Which nodes a sorting rule is applied to, from only the selected device up to every device
-	/// in the project.
-	/// </summary>
-	public enum SortingRuleScope{
-	    SelectedDevice,
-	    TheSameDeviceType,
-	    AllDevices
-	}
-	
-	/// <summary>
 	/// Format of a project file as detected on load; the ReadOnly members mark formats that can be
 	/// opened but not written back.
 	/// </summary>

@@ -17,7 +17,13 @@ namespace MelmeNix.Application.Services
     {
         SelectedDevice,
         SameDeviceType,
-        UnderlyingDevices
+        UnderlyingDevices,
+        // The names the sorting dialog and the rule store use.
+        Device = SelectedDevice,
+        OnlyForSelectedDTM = SelectedDevice,
+        DeviceType = SameDeviceType,
+        Project = UnderlyingDevices,
+        All = UnderlyingDevices
     }
 
     /// <summary>

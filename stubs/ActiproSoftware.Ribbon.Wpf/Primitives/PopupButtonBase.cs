@@ -27,8 +27,6 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives
 
         public event EventHandler PopupOpened;
 
-        public event EventHandler PopupClosed;
-
         public bool IsPopupOpen
         {
             get { return (bool)GetValue(IsPopupOpenProperty); }
@@ -59,15 +57,6 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives
         protected virtual void OnPopupOpened(EventArgs e)
         {
             var handler = PopupOpened;
-            if (handler != null)
-            {
-                handler(this, e);
-            }
-        }
-
-        protected virtual void OnPopupClosed(EventArgs e)
-        {
-            var handler = PopupClosed;
             if (handler != null)
             {
                 handler(this, e);
@@ -128,7 +117,6 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives
         private void OnPopupClosedInternal(object sender, EventArgs e)
         {
             IsPopupOpen = false;
-            OnPopupClosed(EventArgs.Empty);
         }
     }
 }

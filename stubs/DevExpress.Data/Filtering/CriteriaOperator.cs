@@ -263,11 +263,6 @@ namespace DevExpress.Data.Filtering
             Operand = operand;
         }
 
-        public UnaryOperator(UnaryOperatorType operatorType, string propertyName)
-            : this(operatorType, new OperandProperty(propertyName))
-        {
-        }
-
         public CriteriaOperator Operand { get; set; }
 
         public UnaryOperatorType OperatorType { get; set; }
@@ -289,11 +284,6 @@ namespace DevExpress.Data.Filtering
             TestExpression = testExpression;
             BeginExpression = beginExpression;
             EndExpression = endExpression;
-        }
-
-        public BetweenOperator(string propertyName, object beginValue, object endValue)
-            : this(new OperandProperty(propertyName), FromValue(beginValue), FromValue(endValue))
-        {
         }
 
         public CriteriaOperator TestExpression { get; set; }

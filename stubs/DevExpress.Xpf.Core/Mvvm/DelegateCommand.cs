@@ -115,11 +115,6 @@ namespace DevExpress.Xpf.Mvvm
         {
         }
 
-        public DelegateCommand(Action executeMethod, bool useCommandManager)
-            : this(executeMethod, null, useCommandManager)
-        {
-        }
-
         public DelegateCommand(Action executeMethod, Func<bool> canExecuteMethod)
             : this(executeMethod, canExecuteMethod, true)
         {
@@ -128,16 +123,6 @@ namespace DevExpress.Xpf.Mvvm
         public DelegateCommand(Action executeMethod, Func<bool> canExecuteMethod, bool useCommandManager)
             : base(parameter => executeMethod(), canExecuteMethod == null ? (Func<object, bool>)null : parameter => canExecuteMethod(), useCommandManager)
         {
-        }
-
-        public void Execute()
-        {
-            Execute(null);
-        }
-
-        public bool CanExecute()
-        {
-            return CanExecute(null);
         }
     }
 }

@@ -29,16 +29,6 @@ namespace DevExpress.Data.Filtering.Helpers
             _caseSensitive = caseSensitive;
         }
 
-        public ExpressionEvaluator(PropertyDescriptorCollection properties, CriteriaOperator criteria)
-            : this(properties, criteria, true)
-        {
-        }
-
-        public ExpressionEvaluator(PropertyDescriptorCollection properties, string criteria, bool caseSensitive)
-            : this(properties, CriteriaOperator.Parse(criteria), caseSensitive)
-        {
-        }
-
         public object Evaluate(object theObject)
         {
             if (ReferenceEquals(_criteria, null))

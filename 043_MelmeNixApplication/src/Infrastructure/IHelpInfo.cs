@@ -1,0 +1,9 @@
+namespace MelmeNix.Application.Infrastructure
+{
+    /// <summary>
+    /// A help document that a driver offers for its device.
+    /// </summary>
+    public interface IHelpInfo
+    {
+    }
+}

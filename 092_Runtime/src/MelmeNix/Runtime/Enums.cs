@@ -1,0 +1,132 @@
+namespace MelmeNix.Runtime
+{
+    /// <summary>
+    /// State of a DTM instance, as the runtime reports it. Names that callers spell in two ways
+    /// stand for the same state.
+    /// </summary>
+    public enum DTMStateEnum
+    {
+        NotRunning = 0,
+        NOT_RUNNING = NotRunning,
+        DTMRunning,
+        Offline,
+        OFFLINE_RUNNING = Offline,
+        DTMGoingOnline,
+        DTMOnline,
+        OnlineAssigned,
+        OnlineChanged,
+        OnlineConfigConsistent,
+        OnlineConfigFaulty,
+        OnlineConsistencyCalculation,
+        DTMGoingOffline,
+        DTMBusy,
+        DTM_BUSY = DTMBusy,
+        Upload,
+        Download,
+        Communication,
+        BrowseCommunication,
+        AUTODETECT_RUNNING,
+        ServiceExecuting,
+        DTMCommunicationSet,
+        DTMCommProblemDetected,
+        Terminated,
+        DTMDestroyed,
+        OpenFailed,
+        DtmNotInstalled,
+        NeverAddressed,
+        OFFLINEWITHDATAONLINE,
+        BUSSYONLINE,
+        IDLEONLINE,
+        INPROCESSONLINE,
+        INMASTERDMODE,
+        NOTACCESSABLE,
+    }
+
+    /// <summary>
+    /// How a project, catalogue or record is accessed. Higher values allow more.
+    /// </summary>
+    public enum DataAccessModeEnum
+    {
+        NotInitialized = 0,
+        None = NotInitialized,
+        Read,
+        ReadOnly = Read,
+        dataAccessModeReadOnly = Read,
+        ReadAll,
+        ExclusiveRead,
+        Normal,
+        Online,
+        OnLine = Online,
+        Device,
+        Edit,
+        Modify,
+        ReadWrite,
+        ReadAndWrite = ReadWrite,
+        Multi,
+        SaveAs,
+    }
+
+    /// <summary>
+    /// Role of the user working with the frame.
+    /// </summary>
+    public enum UserRoleEnum
+    {
+        None = 0,
+        Observer,
+        Viewer,
+        Operator,
+        Maintenance,
+        MaintenanceEngineer,
+        Engineer,
+        PlanningEngineer,
+        Service,
+        OemStaff,
+        Administrator,
+        Administrators = Administrator,
+        Satadmin,
+    }
+
+    /// <summary>
+    /// Kind of a logged event.
+    /// </summary>
+    public enum LogEventTypeEnum
+    {
+        Informational = 0,
+        Information = Informational,
+        Info = Informational,
+        INFO = Informational,
+        info = Informational,
+        InformationDiagnostic,
+        Warning,
+        Error,
+        ERROR = Error,
+        Exception,
+        Event,
+        Break,
+        CommData,
+        Layer,
+        Port,
+    }
+
+    /// <summary>
+    /// Whether a DTM's device identity was checked against the connected device.
+    /// </summary>
+    public enum DTMIdentificationStateEnum
+    {
+        NotIdentified = 0,
+        Identified,
+        IdentificationFailed,
+    }
+
+    /// <summary>
+    /// State of a project file on disk.
+    /// </summary>
+    public enum ProjectFileState
+    {
+        NotExist = 0,
+        ReadOnly,
+        ProjectFileStateReadOnly = ReadOnly,
+        Writable,
+        ProjectFileStateReadWrite = Writable,
+    }
+}
