@@ -75,19 +75,11 @@ namespace Fdt
             public const string PROJECT_WRITE_FILE_NOT_SUPPORTED = "Writing the project file is not supported.";
         }
     }
-}
-
-namespace Fdt
-{
     public delegate void TransactionStartedEventHandler();
 
     public delegate void TransactionCommittedEventHandler(FdtList<Fdt.Frame.Storage.DataSubsetInfo> subsetsChanged);
 
     public delegate void TransactionClosedEventHandler();
-}
-
-namespace Fdt
-{
     /// <summary>
     /// Base of the exceptions of the FDT interfaces.
     /// </summary>

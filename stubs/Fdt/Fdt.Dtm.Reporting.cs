@@ -46,10 +46,6 @@ namespace Fdt.Dtm.Reporting
         [DataMember]
         public int LinkedFunctionId { get; set; }
     }
-}
-
-namespace Fdt.Dtm.Reporting
-{
     /// <summary>
     /// The reports a DTM offers.
     /// </summary>

@@ -412,10 +412,6 @@ namespace Fdt.Dtm
     public interface IChildDtmEvents
     {
     }
-}
-
-namespace Fdt.Dtm
-{
     /// <summary>
     /// Information a DTM gives about itself.
     /// </summary>
@@ -431,20 +427,12 @@ namespace Fdt.Dtm
         /// </summary>
         FdtList<DeviceTypeInfo> DeviceTypes { get; }
     }
-}
-
-namespace Fdt.Dtm
-{
     /// <summary>
     /// The FDT 2 DTM.
     /// </summary>
     public interface IDtm
     {
     }
-}
-
-namespace Fdt.Dtm
-{
     /// <summary>
     /// Container of DTM properties.
     /// </summary>
@@ -453,10 +441,6 @@ namespace Fdt.Dtm
     public class PropertyContainer : FdtDatatype<PropertyContainer>
     {
     }
-}
-
-namespace Fdt.Dtm
-{
     /// <summary>
     /// Information about a DTM (vendor, version and the like) as its manifest declares it.
     /// </summary>

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Cinch;
 using MelmeNix.Application.Model;
 using MelmeNix.Application.Services;

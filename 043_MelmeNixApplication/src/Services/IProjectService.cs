@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using Fdt;
+using Fdt.Communication;
 using Fdt.Frame.ImportExport;
 using MelmeNix.Application.ExtensionLibrary;
 using MelmeNix.Application.Infrastructure;

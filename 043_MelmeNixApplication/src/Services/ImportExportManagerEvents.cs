@@ -4,11 +4,6 @@ using MelmeNix.Runtime;
 namespace MelmeNix.Application.Services
 {
     /// <summary>
-    /// Raised when importing or exporting one node fails; the subscriber may cancel the rest.
-    /// </summary>
-    public delegate void ImportExportErrorEventHandler(object sender, ITypeInfoProvider dtmInfo, string tag, Exception exception);
-
-    /// <summary>
     /// The events of the import and export manager.
     /// </summary>
     public class ImportExportManagerEvents : BaseEvents

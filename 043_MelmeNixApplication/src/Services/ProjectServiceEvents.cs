@@ -3,6 +3,7 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
+using Fdt.Communication;
 using MelmeNix.Runtime;
 
 #endregion

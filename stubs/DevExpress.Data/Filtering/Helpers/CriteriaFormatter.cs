@@ -73,6 +73,12 @@ namespace DevExpress.Data.Filtering.Helpers
                 || criteria is AggregateOperand || criteria is JoinOperand;
         }
 
+        private static bool IsEmptyGroup(CriteriaOperator criteria)
+        {
+            var group = criteria as GroupOperator;
+            return group != null && group.Operands.All(o => ReferenceEquals(o, null) || IsEmptyGroup(o));
+        }
+
         private string Nested(CriteriaOperator criteria)
         {
             if (ReferenceEquals(criteria, null))
@@ -135,7 +141,8 @@ namespace DevExpress.Data.Filtering.Helpers
         public object Visit(GroupOperator theOperator)
         {
             var separator = theOperator.OperatorType == GroupOperatorType.And ? " And " : " Or ";
-            return string.Join(separator, theOperator.Operands.Where(o => !ReferenceEquals(o, null)).Select(Nested));
+            // Empty groups hold for every object and are left out.
+            return string.Join(separator, theOperator.Operands.Where(o => !ReferenceEquals(o, null) && !IsEmptyGroup(o)).Select(Nested));
         }
 
         public object Visit(OperandValue theOperand)

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using Fdt;
+using Fdt.Dtm;
+using Fdt.Dtm.Functions;
+using MelmeNix.Runtime.Xml;
+
+namespace MelmeNix.Runtime
+{
+    /// <summary>
+    /// The frame's handle on a running DTM. Disposing it releases the DTM.
+    /// </summary>
+    public interface IDTMProxy : IDisposable
+    {
+        string DTMID { get; }
+
+        string TAG { get; set; }
+
+        DTMStateEnum DTMState { get; }
+
+        bool IsOnline { get; }
+
+        ITypeInfoProvider DTMDeviceTypeInfo { get; }
+
+        IDTMProxyEvents Events { get; }
+
+        /// <summary>
+        /// The DTM's function list (command, user interface and document functions).
+        /// </summary>
+        FunctionInfo DTMFunctions { get; }
+
+        SupportedTransfer SupportedOnlineTransfer { get; }
+
+        IEnumerable<CommChannelInfo> CommChannelInfos { get; }
+
+        IEnumerable<ICommChannelProxy> CommChannels { get; }
+
+        void GoOnline (ConnectMode connectMode);
+
+        void GoOffline (bool forced);
+
+        void UploadParameters ();
+
+        void DownloadParameters ();
+
+        /// <summary>
+        /// Runs a function of the list; a command function returns when it is done.
+        /// </summary>
+        FunctionResult ExecuteFunction (FunctionItem functionItem);
+
+        /// <summary>
+        /// Asks the running operation to stop; true when there was one.
+        /// </summary>
+        bool CancelOperation ();
+
+        void SetChildBusAddresses (string [ ] childDtmIds);
+    }
+
+    public interface IDTMProxyEvents
+    {
+        event DTMUploadFinishedEventHandler DTMUploadFinished;
+
+        event DTMDownloadFinishedEventHandler DTMDownloadFinished;
+
+        event DTMErrorEventHandler DTMError;
+
+        event DTMProgressEventHandler DTMProgress;
+
+        event DTMStateChangedEventHandler DTMStateChanged;
+    }
+
+    /// <summary>
+    /// Proxy of an FDT 1.2.x DTM.
+    /// </summary>
+    public interface IFDT12xDTMProxy : IDTMProxy
+    {
+        IDtmFunctionXml DtmFunctionXml { get; }
+    }
+
+    /// <summary>
+    /// Proxy of an FDT 2 DTM, giving the DTM's own interface.
+    /// </summary>
+    public interface IFDT2DTMProxy : IDTMProxy
+    {
+        IDtm2 FDTDTM { get; }
+    }
+
+    /// <summary>
+    /// Proxy of an FDT 3 DTM.
+    /// </summary>
+    public interface IFdt3DtmProxy : IDTMProxy
+    {
+        IDtm2 FDTDTM { get; }
+    }
+
+    /// <summary>
+    /// A communication channel of a DTM.
+    /// </summary>
+    public class CommChannelInfo
+    {
+        public CommChannelInfo (string id, string label, BusProtocol [ ] supportedProtocols)
+        {
+            this.Id = id;
+            this.Label = label;
+            this.SupportedProtocols = supportedProtocols ?? new BusProtocol [ 0 ];
+        }
+
+        public string Id { get; private set; }
+
+        public string Label { get; private set; }
+
+        public BusProtocol [ ] SupportedProtocols { get; private set; }
+
+        public override string ToString ()
+        {
+            return this.Label ?? this.Id;
+        }
+    }
+
+    /// <summary>
+    /// The frame's handle on a channel of a communication or gateway DTM.
+    /// </summary>
+    public interface ICommChannelProxy
+    {
+        CommChannelInfo Info { get; }
+
+        Fdt.Frame.ICommunicationChannelProxy FdtChannel { get; }
+    }
+
+    public interface IStaticFunctionProxyFdt3
+    {
+        IStaticFunctionEvents Events { get; }
+
+        void Execute (int functionId, FdtList<FunctionArgument> inputArguments);
+    }
+
+    public delegate void StaticFunctionFinishedEventHandler (object sender, FunctionResult result, Exception error);
+
+    public delegate void StaticFunctionProgressEventHandler (object sender, ProgressInfo progress);
+
+    public interface IStaticFunctionEvents
+    {
+        event StaticFunctionFinishedEventHandler StaticFunctionFinished;
+
+        event StaticFunctionProgressEventHandler StaticFunctionProgress;
+    }
+}
