@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using System.ComponentModel;
 using System.Collections.Generic;
 using Callalor.DDP.DesktopObjects.Actions;
+using Action = Callalor.DDP.DesktopObjects.Actions.Action;
 
 namespace Callalor.DDP.DesktopServices.DesktopPerspectiveManager
 {

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 using Callalor.DDP.DesktopObjects.Actions;
+using Action = Callalor.DDP.DesktopObjects.Actions.Action;
 using Callalor.DDP.FoundationObjects.Localization;
 
 namespace Callalor.DDP.DesktopServices.DesktopPerspectiveManager

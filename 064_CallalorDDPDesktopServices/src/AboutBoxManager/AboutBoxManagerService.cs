@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using Callalor.DDP.DesktopObjects.Contexts;
-using Callalor.DDP.DesktopObjects.DesktopApplicationObjects;
 using Callalor.DDP.DesktopServices.DesktopApplication;
 using Callalor.DDP.DesktopServices.DesktopApplicationManager;
 using Callalor.DDP.DesktopServices.DesktopLayoutManager;

@@ -1,4 +1,3 @@
-using Callalor.DDP.DesktopObjects.DesktopApplicationObjects;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopServices.DesktopApplication;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;

@@ -1,5 +1,4 @@
 using System;
-using Callalor.DDP.DesktopObjects.CustomiseObjects;
 using Callalor.DDP.FoundationObjects.Services;
 
 namespace Callalor.DDP.DesktopServices.CustomiseManager

@@ -1,5 +1,4 @@
 using System;
-using Callalor.DDP.DesktopObjects.DesktopApplicationObjects;
 using Callalor.DDP.DesktopServices.DesktopApplication;
 using Callalor.DDP.FoundationObjects.Services;
 

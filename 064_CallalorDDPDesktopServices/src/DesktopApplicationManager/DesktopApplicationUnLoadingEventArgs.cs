@@ -1,4 +1,3 @@
-using Callalor.DDP.DesktopObjects.DesktopApplication;
 
 namespace Callalor.DDP.DesktopServices.DesktopApplicationManager
 {

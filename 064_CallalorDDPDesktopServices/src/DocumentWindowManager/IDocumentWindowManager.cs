@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 
 using Callalor.DDP.DesktopObjects.Actions;
-using Callalor.DDP.DesktopObjects.Sides;
 using Callalor.DDP.DesktopObjects.Windows;
 
 namespace Callalor.DDP.DesktopServices.DocumentWindowManager

@@ -3,7 +3,6 @@ using Microsoft.Win32;
 
 using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.BaseUtils.NativeImplementation;
-using Callalor.DDP.DesktopObjects.Help;
 using Callalor.DDP.DesktopObjects.Windows;
 
 namespace Callalor.DDP.DesktopServices.HelpFileManager

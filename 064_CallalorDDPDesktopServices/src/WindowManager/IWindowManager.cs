@@ -1,9 +1,7 @@
 using System.Windows.Forms;
 
 using Callalor.DDP.FoundationObjects.Services;
-using Callalor.DDP.DesktopObjects.Sides;
 using Callalor.DDP.DesktopObjects.Windows;
-using Callalor.DDP.DesktopObjects.SideTool;
 namespace Callalor.DDP.DesktopServices.WindowManager
 {
 	/// <summary>

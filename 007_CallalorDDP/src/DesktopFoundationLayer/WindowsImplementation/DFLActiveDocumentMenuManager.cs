@@ -43,7 +43,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.WindowsImplementation
       if (window == null)
         return;
 
-      RxDocumentMenu menu = window.Menu;
+      ActionGroup menu = window.Menu;
       // An empty menu is left unlinked, so no empty slot shows up in the main menu.
       if (menu.SubItems.Count > 0)
         menu.ActionGroupSlotItemReference.SetByGUID(DocumentWindowManagerGUIDs.ActiveDocumentMenuGUID);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Fdt;
 using Fdt.Dtm;
+using Fdt.Dtm.AccessControl;
 using Fdt.Dtm.Functions;
 using MelmeNix.Runtime.Xml;
 
