@@ -14,7 +14,7 @@ fi
 export MONO_IOMAP=all
 
 mkdir -p stubs/win32/bin && gcc -shared -fPIC -O2 -Wall -o stubs/win32/bin/libwin32stub.so stubs/win32/win32stub.c
-dotnet build SensorStudio2AndDDP.slnx -nologo -v:q -clp:ErrorsOnly
+dotnet build "${SOLUTION:-SensorStudio2AndDDP.slnx}" -nologo -v:q -clp:ErrorsOnly
 
 case "${1:-test}" in
   test)

@@ -74,4 +74,18 @@ namespace Callalor.DDP.EngineeringDesktop
         }
     }
 
+    /// <summary>
+    /// GeneralToolWindowLayoutData
+    /// </summary>
+    internal class GeneralToolWindowLayoutData
+    {
+        private System.Drawing.Rectangle _workingArea;
+
+        public System.Drawing.Rectangle WorkingArea
+        {
+            get { return this._workingArea; }
+            set { this._workingArea = value; }
+        }
+    }
+
 }

@@ -1,4 +1,4 @@
-using DDP.FoundationObjects;
+using Callalor.DDP.FoundationObjects;
 
 namespace Callalor.DDP.DesktopFoundationLayer
 {

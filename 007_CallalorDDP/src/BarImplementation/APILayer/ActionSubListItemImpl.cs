@@ -6,7 +6,6 @@ using Callalor.DDP.DesktopObjects.Events;
 using Callalor.DDP.DesktopObjects.References;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
 using Callalor.DDP.DesktopServices.KeyStrokeManager;
-using Callalor.DDP.FoundationObjects.APIObjectCreator;
 using Callalor.DDP.FoundationObjects.Services;
 using System;
 using System.Drawing;

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.Events;
-using Callalor.DDP.DesktopObjects.Requisites;
 using Callalor.DDP.DesktopServices.KeyStrokeManager;
 using Callalor.DDP.FoundationObjects.Services;
 

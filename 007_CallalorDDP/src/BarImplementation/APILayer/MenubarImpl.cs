@@ -3,7 +3,6 @@ using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
 using Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
-using Callalor.DDP.FoundationObjects.APIObjectCreator;
 using Callalor.DDP.FoundationObjects.Services;
 using System;
 

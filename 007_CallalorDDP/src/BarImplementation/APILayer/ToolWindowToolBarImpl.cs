@@ -4,8 +4,6 @@ using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
 using Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation;
 using Callalor.DDP.FoundationObjects;
-using Callalor.DDP.XmlDoc.Serialization;
-using Callalor.DDP.FoundationObjects.Serialization;
 using Callalor.DDP.DesktopServices;
 using Callalor.DDP.DesktopObjects.Windows;
 using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;

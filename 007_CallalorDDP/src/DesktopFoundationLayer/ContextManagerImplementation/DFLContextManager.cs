@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 
 using Callalor.DDP.DesktopServices.ContextManager;
-using Callalor.DDP.FoundationObjects.Registry;
 using Callalor.DDP.FoundationObjects.Misc;
 using Callalor.DDP.DesktopObjects.Contexts;
 using Callalor.DDP.FoundationObjects.Services;

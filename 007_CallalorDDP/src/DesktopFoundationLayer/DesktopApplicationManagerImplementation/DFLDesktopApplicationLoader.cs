@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.IO;
 using System.Xml.XPath;
 using Callalor.DDP.BaseUtils;
-using Callalor.DDP.BaseUtils.ProgressDialog;
 using Callalor.DDP.DesktopFoundationLayer.Exceptions;
 using Callalor.DDP.FoundationObjects;
 using Callalor.DDP.DesktopServices.DesktopApplication;

@@ -17,10 +17,8 @@ using Callalor.DDP.CoreServices;
 using Callalor.DDP.BarInterface;
 using Callalor.DDP.OptionDialogService;
 using Callalor.DDP.BaseConfigLoader;
-using Callalor.DDP.BaseConfigLoader.ConfigurationFile;
 using Callalor.DDP.BaseUtils;
 using Callalor.DDP.BaseUtils.NativeImplementation;
-using Callalor.DDP.BaseUtils.SafeRegistry;
 using Callalor.DDP.BaseUtils.Win32APIHelper;
 using Callalor.DDP.DesktopObjects;
 using Callalor.DDP.DesktopObjects.Actions;
@@ -29,7 +27,6 @@ using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopObjects.References;
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.DesktopFoundationLayer.Exceptions;
-using Callalor.DDP.DesktopObjects.WindowResize;
 
 using Callalor.DDP.DesktopServices.ConfigurationFileManager;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
@@ -39,9 +36,7 @@ using Callalor.DDP.DesktopServices.PersistenceManager;
 
 using Callalor.DDP.FoundationObjects;
 using Callalor.DDP.FoundationObjects.Exceptions;
-using Callalor.DDP.FoundationObjects.LicenseManager;
 using Callalor.DDP.FoundationObjects.Localization;
-using Callalor.DDP.FoundationObjects.Logging;
 using Callalor.DDP.FoundationObjects.Performance;
 using Callalor.DDP.FoundationObjects.Services;
 
@@ -50,8 +45,6 @@ using Callalor.DDP.SharedMemory;
 using Callalor.DDP.XmlDoc;
 
 using Callalor.DDP.DesktopFoundationLayer.FrameWindow;
-using Callalor.DDP.DesktopFoundationLayer.Logging;
-using Callalor.DDP.DesktopFoundationLayer.ViewItems;
 
 namespace Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.DesktopObjects.Windows;
-using Callalor.DDP.DesktopServices.ApplicationGUI;
 
 namespace Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation
 {

@@ -28,7 +28,6 @@ using Callalor.DDP.BaseUtils.NativeImplementation;
 
 using Callalor.DDP.SharedMemory;
 
-using DDP.ConfigurationManagement.NativeImplementation;
 
 using Callalor.DDP.DesktopServices.DesktopObjectPoolManager;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
@@ -396,7 +395,7 @@ public class DFLFrameWindow : System.Windows.Forms.Form
 	public bool IsFrameClosing()
 	{
 		// The frame counts as closing only while the SHUTTING_DOWN flag is set in DesktopState.
-		if ((((IDesktopFrameManager)desktopFrameManager).DesktopState & DESKTOPSTATE.DESKTOPSTATE_SHUTTING_DOWN) != DESKTOPSTATE.DESKTOPSTATE_SHUTTING_DOWN)
+		if ((((IDesktopFrameManager)desktopFrameManager).DesktopState & DesktopState.IsShuttingDown) != DesktopState.IsShuttingDown)
 		{
 			return false;
 		}

@@ -1,4 +1,4 @@
-using Callalor.DDP.BaseUtils.NativeImplementation.NativeAPI;
+using static Callalor.DDP.BaseUtils.NativeImplementation.NativeAPI;
 
 namespace Callalor.DDP.DesktopFoundationLayer.FrameWindow
 {

@@ -6,7 +6,6 @@ using Callalor.DDP.DesktopObjects;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.Contexts;
 using Callalor.DDP.DesktopObjects.Windows;
-using Callalor.DDP.DesktopServices.ActionsManager;
 using Callalor.DDP.DesktopServices.DocumentWindowManager;
 using Callalor.DDP.DesktopServices.KeyStrokeManager;
 using Callalor.DDP.DesktopServices.PersistenceManager;

@@ -12,7 +12,7 @@ using System.Text;
 
 using Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation;
 
-using Callalor.DDP.ConfigurationManagement.Constants;
+using static Callalor.DDP.ConfigurationManagement.Constants;
 using Callalor.DDP.DesktopFoundationLayer.Exceptions;
 using Callalor.DDP.DesktopObjects.Events;
 using Callalor.DDP.DesktopServices.ConfigurationFileManager;

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 
-using Callalor.DDP.BarImplementation.PublicInterface;
 using Callalor.DDP.BarImplementation.APILayer;
 
 

@@ -4,11 +4,9 @@ using Callalor.DDP.BarImplementation;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.Collections;
 using Callalor.DDP.DesktopObjects.Windows;
-using Callalor.DDP.FoundationObjects.Transaction;
 
 using System.Collections.Generic;
 
-using View = Callalor.DDP.DesktopObjects.Actions.View;
 #endregion
 
 namespace Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer

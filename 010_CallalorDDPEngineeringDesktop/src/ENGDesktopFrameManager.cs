@@ -1,0 +1,50 @@
+using System.Windows.Forms;
+
+using Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation;
+using Callalor.DDP.EngineeringDesktop.FrameWindow;
+
+namespace Callalor.DDP.EngineeringDesktop
+{
+	/// <summary>
+	/// The desktop frame manager of the engineering desktop. Besides the DFL frame handling it lets
+	/// the window code stop the frame's layout while it rearranges many windows at once; the calls
+	/// nest, and only the last ResumeFramePaint lays the frame out again.
+	/// </summary>
+	public class ENGDesktopFrameManager : DFLDesktopFrameManager
+	{
+		private int _framePaintSuspendCount;
+
+		public ENGDesktopFrameManager(ENGFrameWindow frameWindow)
+			: base(frameWindow)
+		{
+		}
+
+		/// <summary>
+		/// Stops laying out the frame until the matching ResumeFramePaint.
+		/// </summary>
+		public void SuspendFramePaint()
+		{
+			if (_framePaintSuspendCount == 0)
+			{
+				frameWindow.SuspendLayout();
+			}
+			_framePaintSuspendCount++;
+		}
+
+		/// <summary>
+		/// Ends one SuspendFramePaint; a resume without a suspend does nothing.
+		/// </summary>
+		public void ResumeFramePaint()
+		{
+			if (_framePaintSuspendCount == 0)
+			{
+				return;
+			}
+			_framePaintSuspendCount--;
+			if (_framePaintSuspendCount == 0)
+			{
+				frameWindow.ResumeLayout(true);
+			}
+		}
+	}
+}

@@ -1,0 +1,183 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Fdt.Frame.ImportExport;
+using MelmeNix.Runtime.Catalog;
+using MelmeNix.Runtime.Exceptions;
+
+namespace MelmeNix.Runtime.Project
+{
+    /// <summary>
+    /// The DTM instances of a project, in the order they were added.
+    /// </summary>
+    internal sealed class DtmList : IDTMList
+    {
+        private readonly FrameProject m_project;
+        private readonly List<DtmListItem> m_items = new List<DtmListItem> ();
+
+        public DtmList (FrameProject project)
+        {
+            this.m_project = project;
+        }
+
+        public IDTMListItem this [ string dtmId ]
+        {
+            get { return this.Get (dtmId); }
+        }
+
+        public int Count
+        {
+            get
+            {
+                lock (this.m_items)
+                {
+                    return this.m_items.Count;
+                }
+            }
+        }
+
+        public IDTMListEvents Events
+        {
+            get { return this.m_project; }
+        }
+
+        public bool HasRunningDtm
+        {
+            get { return this.Items.Any (item => item.Dtm != null); }
+        }
+
+        public bool IsMemoryOptimizationEnabled { get; set; }
+
+        internal IEnumerable<DtmListItem> Items
+        {
+            get
+            {
+                lock (this.m_items)
+                {
+                    return this.m_items.ToList ();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Adds a new instance of a catalogue device type; its tag is the device type's name,
+        /// numbered when the name is taken.
+        /// </summary>
+        public IDTMListItem AddDtm (ITypeInfoProvider typeInfo)
+        {
+            var fdt2TypeInfo = typeInfo as Fdt2TypeInfoProvider;
+            if (fdt2TypeInfo == null)
+            {
+                throw new FdtVersionDisabledException ("Only device types of installed FDT 2 DTMs can be added.");
+            }
+
+            var item = new DtmListItem (this.m_project, Guid.NewGuid ().ToString ("D"), fdt2TypeInfo, this.UniqueTag (fdt2TypeInfo.Name), new Dataset (), true, null);
+            this.Add (item);
+            this.m_project.OnDtmChanged (item.DTMID);
+            return item;
+        }
+
+        public void RemoveDTM (string dtmId)
+        {
+            this.RemoveDTM (dtmId, false);
+        }
+
+        /// <summary>
+        /// Removes an instance that is no longer in the topology. A running DTM is ended; an
+        /// online one only when forced.
+        /// </summary>
+        public void RemoveDTM (string dtmId, bool forced)
+        {
+            DtmListItem item = this.Get (dtmId);
+            if (item == null)
+            {
+                throw new DTMException (dtmId, "The project holds no DTM " + dtmId + ".");
+            }
+
+            if (this.m_project.TopologyImpl.Contains (dtmId))
+            {
+                throw new TopologyValidateException ("The DTM '" + item.TAG + "' is still in the topology.");
+            }
+
+            if (item.IsOnline && !forced)
+            {
+                throw new InvalidDTMStateException (dtmId, "The DTM '" + item.TAG + "' is online.");
+            }
+
+            item.Release (true);
+            lock (this.m_items)
+            {
+                this.m_items.Remove (item);
+            }
+
+            this.m_project.OnDtmChanged (dtmId);
+        }
+
+        public void DisposeAllDTMs (bool forced)
+        {
+            foreach (DtmListItem item in this.Items)
+            {
+                if (item.IsOnline && !forced)
+                {
+                    continue;
+                }
+
+                item.Release (false);
+            }
+        }
+
+        public DtmNode ExportDTM (string dtmId)
+        {
+            throw new NotSupportedException ("Export of single DTMs is not supported by this runtime.");
+        }
+
+        public IDTMListItem ImportDTM (DtmNode dtmNode)
+        {
+            throw new NotSupportedException ("Import of single DTMs is not supported by this runtime.");
+        }
+
+        public ITypeInfoProvider GetTypeInfoProvider (DtmNode dtmNode)
+        {
+            throw new NotSupportedException ("Import of single DTMs is not supported by this runtime.");
+        }
+
+        public IEnumerator<IDTMListItem> GetEnumerator ()
+        {
+            return this.Items.Cast<IDTMListItem> ().GetEnumerator ();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator ()
+        {
+            return this.GetEnumerator ();
+        }
+
+        internal DtmListItem Get (string dtmId)
+        {
+            lock (this.m_items)
+            {
+                return this.m_items.FirstOrDefault (item => item.DTMID == dtmId);
+            }
+        }
+
+        internal void Add (DtmListItem item)
+        {
+            lock (this.m_items)
+            {
+                this.m_items.Add (item);
+            }
+        }
+
+        private string UniqueTag (string name)
+        {
+            var tags = new HashSet<string> (this.Items.Select (item => item.TAG), StringComparer.OrdinalIgnoreCase);
+            string tag = name;
+            for (int number = 2; tags.Contains (tag); number++)
+            {
+                tag = name + " (" + number + ")";
+            }
+
+            return tag;
+        }
+    }
+}

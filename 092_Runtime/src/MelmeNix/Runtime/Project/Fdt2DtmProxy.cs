@@ -1,0 +1,308 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Fdt;
+using Fdt.Dtm;
+using Fdt.Dtm.AccessControl;
+using Fdt.Dtm.Channels;
+using Fdt.Dtm.Functions;
+using Fdt.Frame;
+using MelmeNix.Runtime.Exceptions;
+
+namespace MelmeNix.Runtime.Project
+{
+    /// <summary>
+    /// The frame's handle on a running FDT 2 DTM: every call goes to the DTM through its FDT
+    /// interfaces.
+    /// </summary>
+    internal sealed class Fdt2DtmProxy : IFDT2DTMProxy, IDTMProxyEvents
+    {
+        private readonly DtmListItem m_item;
+        private IAsyncResult m_runningCommand;
+
+        public event DTMUploadFinishedEventHandler DTMUploadFinished;
+
+        public event DTMDownloadFinishedEventHandler DTMDownloadFinished;
+
+        public event DTMErrorEventHandler DTMError;
+
+        public event DTMProgressEventHandler DTMProgress;
+
+        public event DTMStateChangedEventHandler DTMStateChanged;
+
+        public Fdt2DtmProxy (DtmListItem item)
+        {
+            this.m_item = item;
+            item.Project.DtmStateChanged += this.OnDtmStateChanged;
+        }
+
+        public string DTMID
+        {
+            get { return this.m_item.DTMID; }
+        }
+
+        public string TAG
+        {
+            get { return this.m_item.TAG; }
+            set { this.m_item.TAG = value; }
+        }
+
+        public DTMStateEnum DTMState
+        {
+            get { return this.m_item.DTMState; }
+        }
+
+        public bool IsOnline
+        {
+            get { return this.m_item.IsOnline; }
+        }
+
+        public ITypeInfoProvider DTMDeviceTypeInfo
+        {
+            get { return this.m_item.DTMTypeInfo; }
+        }
+
+        public IDTMProxyEvents Events
+        {
+            get { return this; }
+        }
+
+        public IDtm2 FDTDTM
+        {
+            get { return this.m_item.Dtm; }
+        }
+
+        public FunctionInfo DTMFunctions
+        {
+            get
+            {
+                IFunction functions = this.Dtm.Functions;
+                return functions == null ? new FunctionInfo () : functions.FunctionInfo;
+            }
+        }
+
+        /// <summary>
+        /// A DTM with online operations transfers both ways.
+        /// </summary>
+        public SupportedTransfer SupportedOnlineTransfer
+        {
+            get
+            {
+                if (this.Dtm.OnlineOperations == null)
+                {
+                    throw new DTMFunctionNotSupportedException (this.DTMID, "The DTM transfers no parameters.");
+                }
+
+                return SupportedTransfer.DownloadUpload;
+            }
+        }
+
+        public IEnumerable<CommChannelInfo> CommChannelInfos
+        {
+            get
+            {
+                IChannels channels = this.Dtm.Channels;
+                if (channels == null)
+                {
+                    return new CommChannelInfo [ 0 ];
+                }
+
+                return channels.CommunicationChannelInfos
+                    .Select (info => new CommChannelInfo (info.Id, info.Label, info.SupportedProtocols.Select (protocol => new BusProtocol (protocol)).ToArray ()))
+                    .ToList ();
+            }
+        }
+
+        public IEnumerable<ICommChannelProxy> CommChannels
+        {
+            get
+            {
+                IChannels channels = this.Dtm.Channels;
+                return this.CommChannelInfos
+                    .Select (info => (ICommChannelProxy)new CommChannelProxy (info, channels.GetCommunicationChannel (info.Id)))
+                    .ToList ();
+            }
+        }
+
+        public void GoOnline (ConnectMode connectMode)
+        {
+            this.m_item.GoOnline (connectMode);
+        }
+
+        public void GoOffline (bool forced)
+        {
+            this.m_item.GoOffline (forced);
+        }
+
+        public void UploadParameters ()
+        {
+            IOnlineOperation operations = this.OnlineOperations;
+            bool success = this.Transfer (DTMStateEnum.Upload, progress => operations.EndUpload (operations.BeginUpload (progress, null, null)));
+            DTMUploadFinishedEventHandler handler = this.DTMUploadFinished;
+            if (handler != null)
+            {
+                handler (this, this.DTMID, success);
+            }
+        }
+
+        public void DownloadParameters ()
+        {
+            IOnlineOperation operations = this.OnlineOperations;
+            bool success = this.Transfer (DTMStateEnum.Download, progress => operations.EndDownload (operations.BeginDownload (progress, null, null)));
+            DTMDownloadFinishedEventHandler handler = this.DTMDownloadFinished;
+            if (handler != null)
+            {
+                handler (this, this.DTMID, success);
+            }
+        }
+
+        /// <summary>
+        /// Runs a command function of the DTM and waits for its result.
+        /// </summary>
+        public FunctionResult ExecuteFunction (FunctionItem functionItem)
+        {
+            var command = functionItem as CommandFunction;
+            ICommandFunction commandFunction = this.Dtm.CommandFunction;
+            if (command == null || commandFunction == null)
+            {
+                throw new DTMFunctionNotSupportedException (this.DTMID, "'" + (functionItem == null ? null : functionItem.Label) + "' is no command function of the DTM.");
+            }
+
+            DTMStateEnum previousState = this.m_item.DTMState;
+            this.m_item.SetState (DTMStateEnum.ServiceExecuting, null);
+            try
+            {
+                this.m_runningCommand = commandFunction.BeginExecute (command.FunctionId, new FdtList<FunctionArgument> (), this.OnProgress, null, null);
+                return commandFunction.EndExecute (this.m_runningCommand);
+            }
+            catch (Exception exception)
+            {
+                this.OnError (exception.Message);
+                throw new DTMException (this.DTMID, exception.Message, exception);
+            }
+            finally
+            {
+                this.m_runningCommand = null;
+                this.m_item.SetState (previousState, null);
+            }
+        }
+
+        public bool CancelOperation ()
+        {
+            IAsyncResult running = this.m_runningCommand;
+            if (running == null || this.Dtm.CommandFunction == null)
+            {
+                return false;
+            }
+
+            this.Dtm.CommandFunction.CancelExecute (running);
+            return true;
+        }
+
+        /// <summary>
+        /// An FDT 2 DTM sets its children's addresses through its own network data; the frame has
+        /// nothing to hand on.
+        /// </summary>
+        public void SetChildBusAddresses (string [ ] childDtmIds)
+        {
+        }
+
+        /// <summary>
+        /// Ends this handle; the DTM keeps running with the project.
+        /// </summary>
+        public void Dispose ()
+        {
+            this.m_item.Project.DtmStateChanged -= this.OnDtmStateChanged;
+        }
+
+        private IDtm2 Dtm
+        {
+            get
+            {
+                this.m_item.EnsureRunning ();
+                return this.m_item.Dtm;
+            }
+        }
+
+        private IOnlineOperation OnlineOperations
+        {
+            get
+            {
+                IOnlineOperation operations = this.Dtm.OnlineOperations;
+                if (operations == null)
+                {
+                    throw new DTMFunctionNotSupportedException (this.DTMID, "The DTM transfers no parameters.");
+                }
+
+                return operations;
+            }
+        }
+
+        private bool Transfer (DTMStateEnum transferState, Action<ProgressCallback> transfer)
+        {
+            DTMStateEnum previousState = this.m_item.DTMState;
+            this.m_item.SetState (transferState, null);
+            try
+            {
+                transfer (this.OnProgress);
+                return true;
+            }
+            catch (Exception exception)
+            {
+                this.OnError (exception.Message);
+                return false;
+            }
+            finally
+            {
+                this.m_item.SetState (previousState, null);
+            }
+        }
+
+        private void OnProgress (ProgressInfo progressInfo, object state)
+        {
+            DTMProgressEventHandler handler = this.DTMProgress;
+            if (handler != null && progressInfo != null)
+            {
+                handler (this, this.DTMID, progressInfo.PercentComplete, progressInfo.Message, progressInfo.PercentComplete < 100);
+            }
+
+            this.m_item.Project.OnDtmProgress (this.DTMID, progressInfo);
+        }
+
+        private void OnError (string message)
+        {
+            DTMErrorEventHandler handler = this.DTMError;
+            if (handler != null)
+            {
+                handler (this, this.DTMID, message);
+            }
+
+            this.m_item.Project.OnDtmError (this.DTMID, message);
+        }
+
+        private void OnDtmStateChanged (object sender, string dtmId, DTMStateEnum dtmState, CommunicationError error)
+        {
+            DTMStateChangedEventHandler handler = this.DTMStateChanged;
+            if (handler != null && dtmId == this.DTMID)
+            {
+                handler (this, dtmId, dtmState, error);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A channel of a running communication or gateway DTM.
+    /// </summary>
+    internal sealed class CommChannelProxy : ICommChannelProxy
+    {
+        public CommChannelProxy (CommChannelInfo info, ICommunicationChannelProxy fdtChannel)
+        {
+            this.Info = info;
+            this.FdtChannel = fdtChannel;
+        }
+
+        public CommChannelInfo Info { get; private set; }
+
+        public ICommunicationChannelProxy FdtChannel { get; private set; }
+    }
+}
