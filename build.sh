@@ -21,9 +21,9 @@ case "${1:-test}" in
     runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
     rm -rf TestResults; mkdir -p TestResults
     status=0
-    for dll in tests/*/bin/Debug/*.Tests.dll; do
-      name=$(basename "$dll" .dll)
-      xvfb-run -a mono "$runner" "$dll" -noshadow -xml "TestResults/$name.xml" || status=1
+    for project in $(grep -o 'tests/[^"]*\.csproj' "${SOLUTION:-SensorStudio2AndDDP.slnx}"); do
+      name=$(basename "$project" .csproj)
+      timeout 900 xvfb-run -a mono "$runner" "$(dirname "$project")/bin/Debug/$name.dll" -noshadow -xml "TestResults/$name.xml" || status=1
     done
     python3 - <<'PY'
 import glob, xml.etree.ElementTree as ET

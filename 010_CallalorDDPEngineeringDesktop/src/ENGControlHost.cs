@@ -3,7 +3,6 @@ namespace Callalor.DDP.EngineeringDesktop
     using System.Drawing;
     using System.Windows.Forms;
     using Callalor.DDP.DesktopObjects.HostedControls;
-    using Callalor.DDP.PerspectivesInterfaces.Workspaces;
 
     public delegate void ENGControlHostWndHandleChangedEventHandler(object sender, ENGControlHostWndHandleChangedEventArgs args);
 

@@ -1,6 +1,8 @@
+using System.Drawing;
 using System.Windows.Forms;
 
 using Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation;
+using Callalor.DDP.DesktopServices.DesktopFrameManager;
 using Callalor.DDP.EngineeringDesktop.FrameWindow;
 
 namespace Callalor.DDP.EngineeringDesktop
@@ -17,6 +19,22 @@ namespace Callalor.DDP.EngineeringDesktop
 		public ENGDesktopFrameManager(ENGFrameWindow frameWindow)
 			: base(frameWindow)
 		{
+		}
+
+		/// <summary>
+		/// The state of the desktop (starting, closing ...).
+		/// </summary>
+		public DesktopState DesktopState
+		{
+			get { return ((IDesktopFrameManager)this).DesktopState; }
+		}
+
+		/// <summary>
+		/// The bounds of the frame window.
+		/// </summary>
+		public Rectangle Bounds
+		{
+			get { return ((IDesktopFrameManager)this).Bounds; }
 		}
 
 		/// <summary>

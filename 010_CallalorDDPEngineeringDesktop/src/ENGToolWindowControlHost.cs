@@ -3,14 +3,10 @@ using System.Windows.Forms;
 
 using System.Drawing;
 
-using DDP.CoreServices.ToolWindow;
 
-using Callalor.DDP.BaseUtils.BaseData;
 using Callalor.DDP.BaseUtils.Win32APIHelper;
 using Callalor.DDP.BaseUtils.NativeImplementation;
-using Callalor.DDP.BaseUtils.Geometry;
 
-using Callalor.DDP.BaseConfigLoader.BaseConfigLoaderImpl.CfgData;
 
 using Callalor.DDP.FoundationObjects;
 using Callalor.DDP.FoundationObjects.Services;
@@ -23,7 +19,6 @@ using Callalor.DDP.DesktopFoundationLayer.DFLActiveXHost;
 using Callalor.DDP.DesktopFoundationLayer.DescriptionsImplementation;
 using Callalor.DDP.DesktopServices.ToolWindowManager;
 using Callalor.DDP.DesktopObjects.HostedControls;
-using Callalor.DDP.DesktopObjects.SharedObjects;
 using Callalor.DDP.DesktopObjects.Windows;
 
 using Callalor.DDP.DotNetBarImplementation.GUI;
@@ -182,6 +177,14 @@ namespace Callalor.DDP.EngineeringDesktop
         #endregion SetInnerControlVisible
 
         #region IsDocked
+        /// <summary>
+        /// The controller of the dock host this control sits in; null while docking is off for it.
+        /// </summary>
+        internal DockHostController GetHostController()
+        {
+            return _windowManager.DockingManager.GetDockHostController(this);
+        }
+
         internal bool IsDocked()
         {
             bool docked = false;

@@ -7,7 +7,12 @@ namespace MelmeNix.Application
     {
         Button1 = 1,
         Button2 = 2,
-        Button3 = 3
+        Button3 = 3,
+        // The names the actions use.
+        First = Button1,
+        Second = Button2,
+        Third = Button3,
+        Default = Button1
     }
 
     public enum MessageBoxButtons
@@ -17,7 +22,11 @@ namespace MelmeNix.Application
         AbortRetryIgnore = 3,
         RetryCancel = 4,
         YesNo = 5,
-        YesNoCancel = 6
+        YesNoCancel = 6,
+        // The names the message box callers use.
+        Ok = OK,
+        OkCancel = OKCancel,
+        StopCancel = 7
     }
 
     /// <summary>
@@ -48,6 +57,10 @@ namespace MelmeNix.Application
         Retry = 5,
         Ignore = 6,
         Abort = 7,
-        None = 8
+        None = 8,
+        // The names the message box callers use.
+        Ok = OK,
+        TryAgain = 9,
+        Continue = 10
     }
 }

@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
-using Callalor.DDP.DesktopFoundationLayer.Utils.CustomCollections;
 
 
 namespace Callalor.DDP.DotNetBarImplementation.GUI

@@ -3,7 +3,6 @@ using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
 using DevComponents.DotNetBar;
 
 using Callalor.DDP.FoundationObjects.Services;
-using Callalor.DDP.DesktopObjects.Forms;
 using Callalor.DDP.DesktopObjects.Actions;
 
 using Callalor.DDP.DesktopServices.DesktopFrameManager;

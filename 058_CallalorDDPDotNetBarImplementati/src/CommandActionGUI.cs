@@ -8,7 +8,6 @@ using Callalor.DDP.DesktopObjects;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
-using Callalor.DDP.DesktopFoundationLayer.ImplementationService;
 
 using DevComponents.DotNetBar;
 

@@ -8,9 +8,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
   using DevComponents.DotNetBar;
   using Callalor.DDP.BarImplementation;
   using Callalor.DDP.BarImplementation.APILayer;
-  using Callalor.DDP.BarInterface.API;
   using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
-  using Callalor.DDP.DotNetBarImplementation.Controls;
   using Callalor.DDP.DesktopObjects.Actions;
   using Callalor.DDP.DesktopObjects.Resources;
   using Callalor.DDP.FoundationObjects;

@@ -7,14 +7,10 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
   using DevComponents.DotNetBar;
 
   using Callalor.DDP.BarImplementation.APILayer;
-  using Callalor.DDP.BarImplementation.GUI;
-  using Callalor.DDP.BarInterface.API;
   using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
   using Callalor.DDP.DesktopObjects.Actions;
   using Callalor.DDP.DesktopServices.DesktopFrameManager;
-  using Callalor.DDP.DotNetBarImplementation.Controls;
   using Callalor.DDP.FoundationObjects;
-  using Callalor.DDP.FoundationObjects.CommonExtensions;
   using Callalor.DDP.FoundationObjects.Services;
 
   /// <summary>

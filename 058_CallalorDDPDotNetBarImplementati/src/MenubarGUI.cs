@@ -1,7 +1,6 @@
 using System;
 using DevComponents.DotNetBar;
 using Callalor.DDP.BarImplementation.APILayer;
-using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer.Objects;
 using Callalor.DDP.DesktopObjects;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.Resources;

@@ -513,18 +513,18 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
             if (_apiObject == null)
                 return;
 
-            // Maps the action's list style to WinForms: Editable becomes DropDown, Fixed becomes
-            // DropDownList, and Floating becomes Simple, an always-open list. Unknown values fall
+            // Maps the action's list style to WinForms: DropDown stays an editable DropDown,
+            // DropDownList a fixed list, and Simple an always-open list. Unknown values fall
             // back to the editable DropDown.
             switch (_apiObject.DropDownListStyle)
             {
-                case DropDownListStyle.Editable:
+                case DropDownListStyle.DropDown:
                     DropDownStyle = ComboBoxStyle.DropDown;
                     break;
-                case DropDownListStyle.Fixed:
+                case DropDownListStyle.DropDownList:
                     DropDownStyle = ComboBoxStyle.DropDownList;
                     break;
-                case DropDownListStyle.Floating:
+                case DropDownListStyle.Simple:
                     DropDownStyle = ComboBoxStyle.Simple;
                     break;
                 default:

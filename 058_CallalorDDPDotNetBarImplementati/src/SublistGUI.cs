@@ -2,7 +2,6 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 {
     using Callalor.DDP.BarImplementation.APILayer;
     using Callalor.DDP.BarInterface;
-    using Callalor.DDP.BaseServices.Globalisation;
     using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
     using Callalor.DDP.DesktopObjects.Actions;
     using Callalor.DDP.DesktopObjects.Resources;

@@ -1,7 +1,6 @@
 using DevComponents.DotNetBar;
 using Callalor.DDP.DesktopFoundationLayer;
 using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation;
-using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.Structure;
 using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
 
 namespace Callalor.DDP.DotNetBarImplementation.GUI

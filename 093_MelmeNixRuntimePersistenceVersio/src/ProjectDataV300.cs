@@ -16,6 +16,7 @@ using System.Drawing;
 using MelmeNix.Runtime.Exceptions;
 using System.Collections;
 using System.Globalization;
+using TopologyNodeType = MelmeNix.Runtime.Persistence.Version2x.TopologyNodeType;
 
 
 namespace MelmeNix.Runtime.Persistence.Version300

@@ -402,7 +402,7 @@ namespace Callalor.DDP.DesktopFoundationLayer
       {
         // The loader listens for layout saves so that AskOnClose and RestoreLayout follow what was
         // persisted.
-        persistenceManager.AddEventHandler(_persistGuid, new LayoutSavedEventHandler(SavedEventHandler));
+        ((IPersistenceManager)persistenceManager).AddEventHandler(_persistGuid, new LayoutSavedEventHandler(SavedEventHandler));
       }
 
       _specificLoadingSequenceForFileWildcard = specificLoadingSequenceForFileWildcard;
@@ -695,7 +695,7 @@ namespace Callalor.DDP.DesktopFoundationLayer
         type = DesktopFrameStyle.DDPLighter;
       }
 
-      _desktopFrameManager.FrameStyle = type;
+      ((IDesktopFrameManager)_desktopFrameManager).FrameStyle = type;
     }
 
     /// <summary>
@@ -845,7 +845,7 @@ namespace Callalor.DDP.DesktopFoundationLayer
       }
 
       // The frame manager is taken from the service manager if Initialize has not supplied it.
-      return _desktopFrameManager.DesktopImplementation.Id;
+      return ((IDesktopFrameManager)_desktopFrameManager).DesktopImplementation.Id;
     }
     #endregion
 
@@ -998,7 +998,7 @@ namespace Callalor.DDP.DesktopFoundationLayer
       {
         if (_menuBarVisible != string.Empty)
         {
-          _desktopFrameManager.ShowMenuBarsAndTitleBar = _menuBarVisible == "1";
+          ((IDesktopFrameManager)_desktopFrameManager).ShowMenuBarsAndTitleBar = _menuBarVisible == "1";
         }
 
         // Unrecognised text leaves the state Maximized.
@@ -1020,7 +1020,7 @@ namespace Callalor.DDP.DesktopFoundationLayer
 
         if (state == FormWindowState.Normal)
         {
-          _desktopFrameManager.WindowState = state;
+          ((IDesktopFrameManager)_desktopFrameManager).WindowState = state;
 
           if (rect != Rectangle.Empty)
           {
@@ -1029,7 +1029,7 @@ namespace Callalor.DDP.DesktopFoundationLayer
         }
         else if (state == FormWindowState.Maximized)
         {
-          _desktopFrameManager.WindowState = state;
+          ((IDesktopFrameManager)_desktopFrameManager).WindowState = state;
 
           if (rect != Rectangle.Empty)
           {
@@ -1052,7 +1052,7 @@ namespace Callalor.DDP.DesktopFoundationLayer
             switchMaximizedAfterStartup = true;
           }
 
-          _desktopFrameManager.WindowState = state;
+          ((IDesktopFrameManager)_desktopFrameManager).WindowState = state;
 
           if (rect != Rectangle.Empty)
           {
@@ -1069,10 +1069,10 @@ namespace Callalor.DDP.DesktopFoundationLayer
           ? new Rectangle(-10000, -10000, SystemInformation.MaxWindowTrackSize.Width, SystemInformation.MaxWindowTrackSize.Height)
           : new Rectangle(rect.Top - 10000, rect.Left - 10000, rect.Width, rect.Height);
 
-        _desktopFrameManager.Top = rect.Top;
-        _desktopFrameManager.Left = rect.Left;
-        _desktopFrameManager.Width = rect.Width;
-        _desktopFrameManager.Height = rect.Height;
+        ((IDesktopFrameManager)_desktopFrameManager).Top = rect.Top;
+        ((IDesktopFrameManager)_desktopFrameManager).Left = rect.Left;
+        ((IDesktopFrameManager)_desktopFrameManager).Width = rect.Width;
+        ((IDesktopFrameManager)_desktopFrameManager).Height = rect.Height;
       }
 
       // RestoreLayout is refreshed only after the layout was applied, so this call used the
@@ -1740,9 +1740,9 @@ namespace Callalor.DDP.DesktopFoundationLayer
       // does not run SavedEventHandler on them and raise change events. IgnoreUpdate is then put
       // back to whatever it was before, not simply cleared.
       _desktopFrameManager.IgnoreUpdate = true;
-      persistenceManager.RemoveEventHandler(_persistGuid, new LayoutSavedEventHandler(SavedEventHandler));
+      ((IPersistenceManager)persistenceManager).RemoveEventHandler(_persistGuid, new LayoutSavedEventHandler(SavedEventHandler));
       persistenceManager.SaveXMLInfo(_persistGuid, xmlCurrent.GetXml());
-      persistenceManager.AddEventHandler(_persistGuid, new LayoutSavedEventHandler(SavedEventHandler));
+      ((IPersistenceManager)persistenceManager).AddEventHandler(_persistGuid, new LayoutSavedEventHandler(SavedEventHandler));
       _desktopFrameManager.IgnoreUpdate = oldIgn;
     }
 

@@ -86,6 +86,10 @@ namespace Callalor.DDP.DesktopObjects.Actions
 		// Summary:
 		//     Toolbars are hidden.
 		None = 4,
+		// Kept out of sight in the bar manager's storage area.
+		StorageArea = 5,
+		// Floats in its own window.
+		Floating = 6,
 	}
 
 	// Summary:

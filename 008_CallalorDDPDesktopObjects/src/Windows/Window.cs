@@ -72,7 +72,11 @@ namespace Callalor.DDP.DesktopObjects.Windows
 		// The Fixed Window Simply floats on the Workspace
 		Floating = 1,
 		// The Tool Window Can be docked to the edge of the screen by the end users.
-		Dockable = 2
+		Dockable = 2,
+		// The names the engineering desktop uses: a window that may dock, and one not shown.
+		Normal = Dockable,
+		Docked = Dockable,
+		Hidden = 0
 	}
 
 	/// <summary>
@@ -104,6 +108,14 @@ namespace Callalor.DDP.DesktopObjects.Windows
 		/// Docks the window at the left.
 		/// </summary>
 		Left = 32,
+		/// <summary>
+		/// The default positions the engineering desktop docks a new tool window at.
+		/// </summary>
+		TopLeft = 64,
+		TopRight = 128,
+		BottomLeft = 256,
+		BottomRight = 512,
+		MiddleBottom = 1024,
 	}
 
 	/// <summary>
@@ -124,6 +136,13 @@ namespace Callalor.DDP.DesktopObjects.Windows
 		/// Docks onto another tool window.
 		/// </summary>
 		ToolWindow			= 0x3,
+		/// <summary>
+		/// The names the engineering desktop uses: the frame, a tool window's tab group, and
+		/// the document area.
+		/// </summary>
+		Framewindow			= Frame,
+		TabGroup			= ToolWindow,
+		DocumentWindow		= 0x4,
 	}
 	
 	// Summary:
@@ -301,6 +320,14 @@ namespace Callalor.DDP.DesktopObjects.Windows
 		/// Docks at the top edge.
 		/// </summary>
 		Top = 5,
+		/// <summary>
+		/// Docks the window as a tab beside another one.
+		/// </summary>
+		Tab = 6,
+		/// <summary>
+		/// No dock style is given.
+		/// </summary>
+		Undefined = 7,
 	}
 
 	/// <summary>

@@ -1,9 +1,8 @@
 using System;
 using System.Xml;
-using DDP.DesktopServices;
-using DDP.PerspectivesInterfaces;
+using Callalor.DDP.DesktopServices;
 using Callalor.DDP.XmlDoc;
-using DDP.CoreServices;
+using Callalor.DDP.CoreServices;
 
 
 namespace Callalor.DDP.EngineeringDesktop.DesktopLayoutManagerImplementation

@@ -13,7 +13,6 @@ namespace Callalor.DDP.EngineeringDesktop.DesktopLayoutManagerImplementation
 	using Callalor.DDP.XmlDoc;
 	using Callalor.DDP.DesktopServices.DesktopLayoutManager;
 	using Callalor.DDP.DesktopObjects.Windows;
-	using Callalor.DDP.DesktopObjects.Bars;
 	using Callalor.DDP.FoundationObjects.Services;
 
 	/// <summary>

@@ -1,25 +1,12 @@
-using DDP.CoreServices;
-using DDP.CoreServices.Documentation;
-using DDP.DesktopFoundationLayer;
-using DDP.DesktopObjects;
-using DDP.DesktopServices;
-using DDP.DotNetBar;
-using DDP.EngineeringDesktop.KernelCommunication;
-using DDP.FoundationObjects;
-using DDP.PerspectivesInterfaces;
-using DDP.WindowProvider;
+using Callalor.DDP.CoreServices;
+using Callalor.DDP.DesktopFoundationLayer;
+using Callalor.DDP.DesktopObjects;
+using Callalor.DDP.DesktopServices;
+using Callalor.DDP.FoundationObjects;
 using Callalor.DDP.EngineeringDesktop.WindowsImplementation;
-using DDP.LogEvents;
-using Callalor.DDP.EngineeringDesktop.Kernel;
-using Callalor.DDP.EngineeringDesktop.Components;
-using DDP.DotNetBarProvider;
 using System.Windows.Forms;
-using DDP.SessionProjectService;
-using DDP.DocumentServices.Interfaces;
-using DDP.InternalInterfaces;
-using DDP.DocumentServices;
-using DDP.UserInterfaceLanguage;
-using DDP.BaseConfigLoader;
+using Callalor.DDP.InternalInterfaces;
+using Callalor.DDP.BaseConfigLoader;
 
 namespace Callalor.DDP.EngineeringDesktop.DesktopLayoutManagerImplementation {
     /// <summary>

@@ -7,9 +7,9 @@ using System.Drawing;
 using Callalor.DDP.DesktopServices.DocumentWindowManager;
 using Callalor.DDP.DesktopObjects;
 using Callalor.DDP.DesktopObjects.Windows;
-using Callalor.DDP.FoundationObjects.Core;
 using Callalor.DDP.DesktopFoundationLayer.Exceptions;
 using Callalor.DDP.DesktopFoundationLayer.WindowsImplementation;
+using Callalor.DDP.EngineeringDesktop.Exceptions;
 using Callalor.DDP.EngineeringDesktop.FrameWindow;
 
 namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation

@@ -7,17 +7,14 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using FnObs = Callalor.DDP.FoundationObjects;
-using FnTyp = Callalor.DDP.FoundationObjects.Types;
 using FnSer = Callalor.DDP.FoundationObjects.Services;
 using FnExc = Callalor.DDP.FoundationObjects.Exceptions;
 using FnPerf = Callalor.DDP.FoundationObjects.Performance;
 
-using DmSer = Callalor.DDP.CoreServices.EventManager;
 
 using DsObs = Callalor.DDP.DesktopObjects;
 using DsSer = Callalor.DDP.DesktopServices;
 using WinIf = Callalor.DDP.DesktopObjects.Windows;
-using DsGen = Callalor.DDP.DesktopServices.DesktopUI;
 using DsMan = Callalor.DDP.DesktopServices.DesktopLayoutManager;
 using TwMan = Callalor.DDP.DesktopServices.ToolWindowManager;
 
@@ -225,7 +222,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
          try
          {
             if (desktopFrameManager != null && 
-                (desktopFrameManager.DesktopState & DsObs.Windows.DesktopWindowState.MainFrameNonClientArea) == 0)
+                (desktopFrameManager.DesktopState & DsSer.DesktopFrameManager.DesktopState.MainFrameNonClientArea) == 0)
             {
                base.Activate();
 

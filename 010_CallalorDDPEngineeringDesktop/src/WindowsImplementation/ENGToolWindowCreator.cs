@@ -10,7 +10,6 @@ using Callalor.DDP.DesktopFoundationLayer;
 using Callalor.DDP.DesktopFoundationLayer.Exceptions;
 using Callalor.DDP.DesktopFoundationLayer.WindowsImplementation;
 using Callalor.DDP.DesktopObjects.Windows;
-using Callalor.DDP.DesktopServices.Properties;
 using Callalor.DDP.DesktopServices.ThreadSafeEventManager;
 using Callalor.DDP.DesktopServices.ToolWindowManager;
 using Callalor.DDP.EngineeringDesktop.DesktopLayoutManagerImplementation;

@@ -4,12 +4,8 @@ using System.Windows.Forms;
 using Syncfusion.Windows.Forms.Tools;
 
 using Callalor.DDP.CoreServices;
-using Callalor.DDP.CoreServices.Memory;
 using Callalor.DDP.DesktopObjects.Windows;
-using Callalor.DDP.DesktopFoundationLayer.CanUpdateInfosImplementation;
 using Callalor.DDP.DesktopFoundationLayer.FocusHook;
-using Callalor.DDP.DesktopFoundationLayer.WMLib;
-using Callalor.DDP.DesktopServices.ApplicationInfosImplementation;
 using Callalor.DDP.EngineeringDesktop.FrameWindow;
 using Callalor.DDP.EngineeringDesktop.DesktopLayoutManagerImplementation;
 

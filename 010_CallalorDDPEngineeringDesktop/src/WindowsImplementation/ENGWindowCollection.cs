@@ -4,10 +4,11 @@ using System.Windows.Forms;
 
 using Callalor.DDP.DesktopObjects.Windows;
 using Callalor.DDP.DesktopFoundationLayer.FocusHook;
-using Callalor.DDP.DotNetBarProvider;
 
 using Callalor.DDP.EngineeringDesktop.FrameWindow;
 using Diagnostics = System.Diagnostics;
+using GotFocusEventHandler = Callalor.DDP.DesktopFoundationLayer.FocusHook.GotFocusEventHandler;
+using LostFocusEventHandler = Callalor.DDP.DesktopFoundationLayer.FocusHook.LostFocusEventHandler;
 
 namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 {

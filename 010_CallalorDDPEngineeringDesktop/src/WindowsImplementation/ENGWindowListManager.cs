@@ -3,7 +3,6 @@
 using System;
 using System.Reflection;
 using Callalor.DDP.BarImplementation.APILayer;
-using Callalor.DDP.CoreServices.Event;
 using Callalor.DDP.DesktopObjects;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;

@@ -1,6 +1,5 @@
 using System;
 using Callalor.DDP.BarInterface;
-using Callalor.DDP.BarInterface.DockableControl;
 using Callalor.DDP.DesktopFoundationLayer;
 using Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation;
 using Callalor.DDP.DesktopFoundationLayer.WindowsImplementation;
@@ -9,21 +8,16 @@ using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopObjects.Events;
 using Callalor.DDP.DesktopObjects.Resources;
-using Callalor.DDP.DesktopObjects.Settings;
 using Callalor.DDP.DesktopObjects.Windows;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
 using Callalor.DDP.DesktopServices.DocumentWindowManager;
-using Callalor.DDP.DesktopServices.PropertyWindowManager;
 using Callalor.DDP.DesktopServices.ThreadSafeEventManager;
 using Callalor.DDP.DesktopServices.ToolWindowManager;
 using Callalor.DDP.DesktopServices.WindowManager;
-using Callalor.DDP.EngineeringDesktop.DocumentWindow;
 using Callalor.DDP.EngineeringDesktop.FrameWindow;
-using Callalor.DDP.EngineeringDesktop.ToolWindow;
 using Syncfusion.Windows.Forms.Tools;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Callalor.DDP.EngineeringDesktop.ExceptionHandling;
 
 namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 {

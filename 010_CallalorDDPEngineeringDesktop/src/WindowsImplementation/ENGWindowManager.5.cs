@@ -5,11 +5,8 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
     using System.Reflection;
     using System.Resources;
     using System.Windows.Forms;
-    using Callalor.DDP.BarInterface.MenuAndToolbarBar;
-    using Callalor.DDP.BarInterface.StatusBar;
     using Callalor.DDP.BaseUtils;
     using Callalor.DDP.BaseUtils.NativeImplementation;
-    using Callalor.DDP.BaseUtils.Resources;
     using Callalor.DDP.DesktopFoundationLayer.WindowsImplementation;
     using Callalor.DDP.DesktopObjects;
     using Callalor.DDP.DesktopObjects.Actions;
@@ -23,12 +20,8 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
     using Callalor.DDP.DesktopServices.WindowManager;
     using Callalor.DDP.EngineeringDesktop.FrameWindow;
     using Callalor.DDP.EngineeringDesktop.LanguageResources;
-    using Callalor.DDP.EventSchemas.Logging;
     using Callalor.DDP.FoundationObjects.Services;
     using Callalor.DDP.Logging;
-    using Callalor.DDP.PerspectivesInterfaces.Layouts;
-    using Callalor.DDP.PerspectivesInterfaces.Visualization;
-    using Callalor.DDP.PerspectivesInterfaces.Workspaces;
     using Syncfusion.Windows.Forms.Tools;
     using Syncfusion.Windows.Forms.Tools.XPMenus;
 

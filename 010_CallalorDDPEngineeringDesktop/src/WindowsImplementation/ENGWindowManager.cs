@@ -13,11 +13,9 @@ using Callalor.DDP.BaseUtils;
 using Callalor.DDP.CoreServices;
 using Callalor.DDP.DesktopFoundationLayer;
 using Callalor.DDP.DesktopFoundationLayer.Exceptions;
-using Callalor.DDP.DesktopFoundationLayer.WindowProvider;
 using Callalor.DDP.DesktopFoundationLayer.WindowsImplementation;
 using Callalor.DDP.DesktopObjects;
 using Callalor.DDP.DesktopObjects.Actions;
-using Callalor.DDP.DesktopObjects.CollectionEditors;
 using Callalor.DDP.DesktopObjects.Collections;
 using Callalor.DDP.DesktopObjects.Events;
 using Callalor.DDP.DesktopObjects.References;
@@ -28,28 +26,15 @@ using Callalor.DDP.DesktopServices.CustomiseManager;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
 using Callalor.DDP.DesktopServices.DesktopLayoutManager;
 using Callalor.DDP.DesktopServices.DocumentWindowManager;
-using Callalor.DDP.DesktopServices.FrameworkLayer;
 using Callalor.DDP.DesktopServices.ModalFormManager;
 using Callalor.DDP.DesktopServices.PersistenceManager;
+using Callalor.DDP.DesktopServices.ThreadSafeEventManager;
 using Callalor.DDP.DesktopServices.ToolWindowManager;
 using Callalor.DDP.DesktopServices.WindowManager;
 
-using Callalor.DDP.EngineeringDesktop.Dialogs;
-using Callalor.DDP.EngineeringDesktop.DockedPanelMerge;
-using Callalor.DDP.EngineeringDesktop.DockingManager;
-using Callalor.DDP.EngineeringDesktop.DragAndDrop;
 using Callalor.DDP.EngineeringDesktop.DesktopLayoutManagerImplementation;
-using Callalor.DDP.EngineeringDesktop.WindowManagerContextMenus;
-using Callalor.DDP.EngineeringDesktop.WindowsImplementation.Docking;
-using Callalor.DDP.EngineeringDesktop.WindowsImplementation.MdiPlacedTool;
-using Callalor.DDP.EngineeringDesktop.WindowsImplementation.MdiTabbedDocument;
-using Callalor.DDP.EngineeringDesktop.WindowsImplementation.Support;
 
-using Callalor.DDP.ExternalInterfaces.Layout;
-using Callalor.DDP.FoundationObjects.Core;
-using Callalor.DDP.FoundationObjects.Framework;
 using Callalor.DDP.FoundationObjects.Performance;
-using Callalor.DDP.FoundationObjects.Resources;
 using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.XmlDoc;
 
@@ -400,7 +385,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 
         if (_eventManager != null)
         {
-          _eventManager.Events.MessageReceived -= new ThreadSafeEventManager.MessageRecievedHandler(Events_MessageReceived);
+          _eventManager.Events.MessageReceived -= new MessageRecievedHandler(Events_MessageReceived);
         }
 
 
@@ -591,7 +576,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
       // in the document Window menu.
       for (int i = 0; i < WindowCreatorManager.ToolWindowCreatorsAsDocuments.Count; ++i)
       {
-        ToolWindow toolwindow = ((ENGToolWindowCreator)WindowCreatorManager.ToolWindowCreatorsAsDocuments[i]).ToolWindow;
+        Control toolwindow = ((ENGToolWindowCreator)WindowCreatorManager.ToolWindowCreatorsAsDocuments[i]).ToolWindow;
         ENGToolWindow engToolWindow = _frame.WindowManager.WindowCollection.FindByHostWindow(toolwindow) as ENGToolWindow;
         if (engToolWindow != null)
         {

@@ -7,7 +7,11 @@ namespace MelmeNix.Application.Infrastructure
     {
         CancelClose = 0,
         Ask = 1,
-        Close = 2
+        Close = 2,
+        // The names the desktop frame manager and its handlers use.
+        Ok = Close,
+        Cancel = CancelClose,
+        No = CancelClose
     }
 
     public delegate void DesktopQueryCloseEventHandler(object sender, DesktopQueryCloseEventArgs args);
@@ -19,6 +23,9 @@ namespace MelmeNix.Application.Infrastructure
     {
         Normal = 0,
         Logoff = 1,
-        SystemShutdown = 2
+        SystemShutdown = 2,
+        // The names the desktop frame manager and the shell use.
+        Close = Normal,
+        UserNormal = Normal
     }
 }

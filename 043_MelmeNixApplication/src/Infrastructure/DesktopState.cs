@@ -16,6 +16,11 @@ namespace MelmeNix.Application.Infrastructure
 
         DesktopActive = 0x0008,
 
-        DesktopClosing = 0x0010
+        DesktopClosing = 0x0010,
+        // The names the desktop frame manager and the runtime use.
+        Starting = DesktopStarting,
+        Started = DesktopStarted,
+        Stopping = DesktopShutdown,
+        Killing = 0x0020
     }
 }

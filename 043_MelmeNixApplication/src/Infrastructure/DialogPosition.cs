@@ -7,6 +7,10 @@ namespace MelmeNix.Application.Infrastructure
     {
         Default = 0,
         CenterOfOwner = 1,
-        CenterOfScreen = 2
+        CenterOfScreen = 2,
+        // The names the dialogs' view models use.
+        CenterOwner = CenterOfOwner,
+        CenterScreen = CenterOfScreen,
+        Center = CenterOfScreen
     }
 }

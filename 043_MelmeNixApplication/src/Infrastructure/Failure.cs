@@ -13,6 +13,23 @@ namespace MelmeNix.Application.Infrastructure
         NotPermitted = 4,
         ServiceUnavailable = 5,
         UserCancelledOperationBeforeClosingOldProject = 6,
-        UserCancelledOperationDuringImportingProject = 7
+        UserCancelledOperationDuringImportingProject = 7,
+        // The names the project actions use.
+        None = Success,
+        NoFailure = Success,
+        UserCancel = UserCancelledOperation,
+        CancelledByUser = UserCancelledOperation,
+        Cancelled = UserCancelledOperation,
+        SaveAsCancelled = UserCancelledOperation,
+        UserNotAllowed = NotPermitted,
+        ActionPermissionDenied = NotPermitted,
+        UserNotAllowedToOpenProject = NotPermitted,
+        ServiceNotAvailable = ServiceUnavailable,
+        ProjectServicesError = ServiceUnavailable,
+        ProjectPersistanceNotAvailable = ServiceUnavailable,
+        NotFound = FileNotFound,
+        Aborted = 8,
+        OpenOldProjectFailed = 9,
+        FailingToImportProject = 10
     }
 }

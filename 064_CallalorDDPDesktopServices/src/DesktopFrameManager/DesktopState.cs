@@ -22,6 +22,7 @@ namespace Callalor.DDP.DesktopServices.DesktopFrameManager
 		CloseRequested = 64,
 		ExitingApplication = 128,
 		ClosingLayout = 256,
-		ShowInSystemTray = 512
+		ShowInSystemTray = 512,
+		MainFrameNonClientArea = 1024
 	}
 }

@@ -14,6 +14,7 @@ namespace Callalor.DDP.DesktopServices.DesktopLayoutManager
 		Random			= 1,
 		Slide			= 2,
 		SystemDefault	= 3,
-		Unfold			= 4
+		Unfold			= 4,
+		Fade			= 5
 	}
 }

@@ -7,6 +7,9 @@ namespace Callalor.DDP.DesktopServices.DocumentWindowManager
 	{
 		TileHorizontally	= 0,
 		TileVertically		= 1,
-		Cascade				= 2
+		Cascade				= 2,
+		ePDP_DOCHOST_TILEDHORIZONTAL	= TileHorizontally,
+		ePDP_DOCHOST_TILEDVERTICAL		= TileVertically,
+		ePDP_DOCHOST_CASCADED			= Cascade
 	}
 }

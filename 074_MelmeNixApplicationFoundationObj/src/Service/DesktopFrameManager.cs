@@ -1,9 +1,7 @@
 using System;
 using MelmeNix.Application.Exceptions;
-using MelmeNix.Application.Diagnosis;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Model;
-using MelmeNix.Application.Notification;
 using MelmeNix.Application.PersistencyControl;
 using MelmeNix.Application.Resources;
 using MelmeNix.Application.Services;

@@ -1,5 +1,6 @@
 using CommonServiceLocator;
 using MelmeNix.Application.Infrastructure;
+using SensorStudio2.Interfaces.ViewMode;
 
 namespace MelmeNix.Application.FoundationObjects.Service
 {

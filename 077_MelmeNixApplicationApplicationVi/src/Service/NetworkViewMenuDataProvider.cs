@@ -14,7 +14,6 @@ namespace MelmeNix.Application.ApplicationViews.Service
     using ServiceInterface;
     using MelmeNix.Application.Model;
     using Resources;
-    using RuntimeFrame.FdtContainer.Infrastructure.Environment.Constants;
     using Utility;
 
     using System.Diagnostics.CodeAnalysis;
@@ -26,7 +25,6 @@ namespace MelmeNix.Application.ApplicationViews.Service
     using MelmeNix.Application.Services;
     using MelmeNix.Application.UiAutomation;
 
-    using RuntimeFrame.Types;
     using Runtime;
 
     using ApplicationViews.Model;

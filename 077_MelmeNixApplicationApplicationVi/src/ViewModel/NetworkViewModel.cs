@@ -24,7 +24,6 @@ using MelmeNix.Application.Infrastructure.View;
 using MelmeNix.Application.Model;
 using MelmeNix.Application.Services;
 using MelmeNix.Application.UiAutomation;
-using RuntimeFrame.Interfaces;
 using DevExpress.Xpf.Mvvm;
 using IMessageBoxService = MelmeNix.Application.Infrastructure.IMessageBoxService;
 

@@ -6,7 +6,6 @@ using MelmeNix.Application.Infrastructure;
 using MelmeNix.Runtime;
 using System;
 using System.ComponentModel.Composition;
-using RuntimeFrame.Utilities;
 
 namespace MelmeNix.Application.Actions
 {

@@ -11,12 +11,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using RuntimeFrame.Interfaces.BackwardCompatible;
-using RuntimeFrame.Interfaces.Fdt1;
-using RuntimeFrame.Interfaces.Fdt2;
-using RuntimeFrame.Interfaces.Fdt21;
-using RuntimeFrame.Interfaces.Fdt3;
-using RuntimeFrame.Interfaces.Fdt31;
 
 namespace MelmeNix.Application.Actions
 {

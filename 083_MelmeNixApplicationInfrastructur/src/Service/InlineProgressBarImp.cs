@@ -1,4 +1,5 @@
 using System.Windows;
+using MelmeNix.Application.Services;
 using Cinch;
 using MelmeNix.Application.Infrastructure.ViewModel;
 

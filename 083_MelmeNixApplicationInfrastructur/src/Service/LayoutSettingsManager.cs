@@ -1,6 +1,7 @@
 namespace MelmeNix.Application.Infrastructure.Service
 {
     using System;
+    using SensorStudio2.Interfaces.ViewMode;
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
     using System.Linq;

@@ -9,7 +9,6 @@ using System.Resources;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using MelmeNix.Application.FoundationObjects.BusinessObject;
 using MelmeNix.Application.FoundationObjects.Service;
 using MelmeNix.Application.Infrastructure.Extension;
 using MelmeNix.Application.Infrastructure.Utility;

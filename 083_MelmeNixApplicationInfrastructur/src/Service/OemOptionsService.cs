@@ -1,6 +1,7 @@
 namespace MelmeNix.Application.Infrastructure.Service
 {
     using System.ComponentModel.Composition;
+    using SensorStudio2.Interfaces.OemOptions;
     using System.IO;
     using System.Runtime.Serialization;
     using System.Runtime.Serialization.Json;

@@ -1,6 +1,7 @@
 namespace MelmeNix.Application.Infrastructure.Service
 {
     using System.ComponentModel;
+    using SensorStudio2.Interfaces.ViewMode;
     using System.Linq.Expressions;
     using Cinch;
 

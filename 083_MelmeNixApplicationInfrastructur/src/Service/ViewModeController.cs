@@ -1,6 +1,7 @@
 namespace MelmeNix.Application.Infrastructure.Service
 {
     using System;
+    using SensorStudio2.Interfaces.ViewMode;
     using System.ComponentModel.Composition;
 
     [Export(typeof(IViewModeController))]
@@ -26,7 +27,7 @@ namespace MelmeNix.Application.Infrastructure.Service
         /// </summary>
         public void Initialize(ViewModes mode)
         {
-            if (mode != ViewModes.None)
+            if (mode != ViewModes.Default)
             {
                 Switch(mode);
             }

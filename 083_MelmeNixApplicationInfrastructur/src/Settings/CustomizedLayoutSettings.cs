@@ -1,6 +1,7 @@
 namespace MelmeNix.Application.Infrastructure.Settings
 {
     using System;
+    using SensorStudio2.Interfaces.ViewMode;
     using System.Globalization;
     using System.IO;
     using System.Xml;

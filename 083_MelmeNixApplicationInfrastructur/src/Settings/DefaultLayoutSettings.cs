@@ -1,10 +1,11 @@
 namespace MelmeNix.Application.Infrastructure.Settings
 {
     using System.ComponentModel.Composition;
+    using SensorStudio2.Interfaces.ViewMode;
     using MelmeNix.Application.PersistencyControl;
 
     /// <summary>
-    /// Layouts for ViewModes.None. All values go through ILayoutSettings instead of a layout file.
+    /// Layouts for ViewModes.Default. All values go through ILayoutSettings instead of a layout file.
     /// </summary>
     [Export(typeof(ICustomizedLayoutSetting))]
     [PartCreationPolicy(CreationPolicy.Shared)]
@@ -76,7 +77,7 @@ namespace MelmeNix.Application.Infrastructure.Settings
         {
             get
             {
-                return ViewModes.None;
+                return ViewModes.Default;
             }
         }
 

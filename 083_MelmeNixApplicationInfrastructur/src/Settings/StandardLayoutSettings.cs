@@ -1,6 +1,7 @@
 namespace MelmeNix.Application.Infrastructure.Settings
 {
     using System.ComponentModel.Composition;
+    using SensorStudio2.Interfaces.ViewMode;
     using MelmeNix.Application.PersistencyControl;
 
     /// <summary>

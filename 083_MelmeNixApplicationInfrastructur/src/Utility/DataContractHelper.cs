@@ -6,7 +6,6 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
 
-using MelmeNix.Application.Infrastructure.Utility.Helper;
 
 namespace MelmeNix.Application.Infrastructure.Utility
 {

@@ -17,8 +17,6 @@ namespace MelmeNix.Application.Infrastructure.Utility
     using ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives;
     using ActiproSoftware.Windows.Serialization;
     using ActiproSoftware.Windows.Themes;
-    using MelmeNix.Application.Infrastructure.Interface;
-    using MelmeNix.Application.Infrastructure.Utility.Helper;
 
     #endregion Using Directives
 

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.Composition;
 using System.Windows;
 using MelmeNix.Application.Infrastructure.Utility;
-using MelmeNix.Application.FoundationObjects.Diagnostics;
 namespace MelmeNix.Application.Infrastructure.Utility
 {
     /// <summary>

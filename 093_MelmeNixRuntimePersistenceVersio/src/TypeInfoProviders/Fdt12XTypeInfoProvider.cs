@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using System.IO;
 using Fdt.Dtm.Network;
 using SydaRio.BinarySerialization;
-using MelmeNix.Runtime.Security;
 using System.ComponentModel.Design.Serialization;
 using System.Xml.Serialization;
 using Fdt.Dtm;

@@ -56,9 +56,9 @@ namespace Callalor.DDP.BarImplementation.APILayer
         /// </summary>
         protected override void OnBeginGroupChanged()
         {
-            // The base handler only runs while the object is off line; changes made in any other
+            // The base handler only runs while the object is owned but not yet created; changes made in any other
             // state are not passed on.
-            if (State == DesktopObjectState.OffLine)
+            if (State == DesktopObjectState.Owned)
                 base.OnBeginGroupChanged();
         }
 

@@ -557,7 +557,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation
 
         /// <summary>
         /// Builds the desktop object pool with the root menubar and the slot where other parts
-        /// insert menus, then adds the exit item. The frame window events are hooked up only after
+        /// insert menus, then adds the exit, full-screen and menu-bar actions. The frame window events are hooked up only after
         /// that. The persistence manager may be missing, and then no layout-saved handler is
         /// registered.
         /// </summary>
@@ -581,6 +581,8 @@ namespace Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation
             objPoolMgr.CreateDesktopObjectPool(desktopObjectPool);
 
             AddExitMenuItem();
+            AddFullScreenMenuItem();
+            CreateMenuBarAndTitleBarAction();
 
             // register handler on Location and Size changes
             frameWindow.LocationChanged += new EventHandler(FrameWindow_LocationChanged);

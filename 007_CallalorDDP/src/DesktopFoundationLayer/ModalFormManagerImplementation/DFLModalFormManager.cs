@@ -156,7 +156,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.ModalFormManagerImplementation
         #region [...] Event Definitions
 
         public override event ModalFormCreatedEventHandler ModalFormCreated;
-        public override event ModalFormClosedEventHandler ModalFormClosed;
+        public override event Callalor.DDP.DesktopServices.ModalFormManager.ModalFormClosedEventHandler ModalFormClosed;
         #endregion
 
         #endregion [...] Events

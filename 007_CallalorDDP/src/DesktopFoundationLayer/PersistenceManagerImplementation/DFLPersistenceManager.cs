@@ -213,22 +213,22 @@ namespace Callalor.DDP.DesktopFoundationLayer.PersistenceManagerImplementation
         {
             /* Handle empty string exception */
             paramValue = paramValue ?? String.Empty;
-            SaveParameterInfo(sectionID, paramID, paramValue, ParameterDataType.StringType);
+            SaveParameterInfo(sectionID, paramID, paramValue, ParameterDataType.typeString);
         }
 
         void IPersistenceManager.SaveParameterInfo(string sectionID, string paramID, int paramValue)
         {
-            SaveParameterInfo(sectionID, paramID, paramValue, ParameterDataType.IntType);
+            SaveParameterInfo(sectionID, paramID, paramValue, ParameterDataType.typeInt);
         }
 
         void IPersistenceManager.SaveParameterInfo(string sectionID, string paramID, long paramValue)
         {
-            SaveParameterInfo(sectionID, paramID, paramValue, ParameterDataType.LongType);
+            SaveParameterInfo(sectionID, paramID, paramValue, ParameterDataType.typeLong);
         }
 
         void IPersistenceManager.SaveParameterInfo(string sectionID, string paramID, double paramValue)
         {
-            SaveParameterInfo(sectionID, paramID, paramValue, ParameterDataType.DoubleType);
+            SaveParameterInfo(sectionID, paramID, paramValue, ParameterDataType.typeDouble);
         }
 
         void IPersistenceManager.SaveParameterInfo(string sectionID, string paramID, char[] paramValue)
@@ -237,7 +237,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.PersistenceManagerImplementation
             // RestoreParameterInfo.
             Encoding encoding = Encoding.UTF8;
             byte[] bytes = encoding.GetBytes(paramValue);
-            SaveParameterInfo(sectionID, paramID, bytes, ParameterDataType.ByteArrayType);
+            SaveParameterInfo(sectionID, paramID, bytes, ParameterDataType.typeByteArray);
         }
 
         /// <summary>
@@ -247,7 +247,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.PersistenceManagerImplementation
         {
             string rv = defaultValue;
             // A null stored value means nothing was found, and the caller's default is returned.
-            object storedValue = RestoreParameterInfo(sectionID, paramID, ParameterDataType.StringType);
+            object storedValue = RestoreParameterInfo(sectionID, paramID, ParameterDataType.typeString);
             if (storedValue != null)
             {
                 rv = (string)storedValue;
@@ -260,7 +260,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.PersistenceManagerImplementation
             int rv = defaultValue;
 
             object storedValue =
-                RestoreParameterInfo(sectionID, paramID, ParameterDataType.IntType);
+                RestoreParameterInfo(sectionID, paramID, ParameterDataType.typeInt);
             if (storedValue != null)
             {
                 rv = (int)storedValue;
@@ -273,7 +273,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.PersistenceManagerImplementation
             long rv = defaultValue;
 
             object storedValue =
-                RestoreParameterInfo(sectionID, paramID, ParameterDataType.LongType);
+                RestoreParameterInfo(sectionID, paramID, ParameterDataType.typeLong);
             if (storedValue != null)
             {
                 rv = (long)storedValue;
@@ -286,7 +286,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.PersistenceManagerImplementation
             double rv = defaultValue;
 
             object storedValue =
-                RestoreParameterInfo(sectionID, paramID, ParameterDataType.DoubleType);
+                RestoreParameterInfo(sectionID, paramID, ParameterDataType.typeDouble);
             if (storedValue != null)
             {
                 rv = (double)storedValue;
@@ -298,7 +298,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.PersistenceManagerImplementation
         {
             char[] rv = defaultValue;
             object storedValue =
-                RestoreParameterInfo(sectionID, paramID, ParameterDataType.ByteArrayType);
+                RestoreParameterInfo(sectionID, paramID, ParameterDataType.typeByteArray);
             if (storedValue != null)
             {
                 Byte[] bytes = (Byte[])storedValue;
@@ -372,7 +372,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.PersistenceManagerImplementation
             return key;
         }
 
-        private void EraseXMLInfo(string sectionID)
+        internal void EraseXMLInfo(string sectionID)
         {
             try
             {
@@ -421,7 +421,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.PersistenceManagerImplementation
         /// <summary>
         /// RestoreXMLInfo
         /// </summary>
-        private string RestoreXMLInfo(string guid)
+        internal string RestoreXMLInfo(string guid)
         {
             try
             {
@@ -435,7 +435,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.PersistenceManagerImplementation
         /// <summary>
         /// Save Method
         /// </summary> 
-        private void SaveXMLInfo(string guid, string xmlInfo)
+        internal void SaveXMLInfo(string guid, string xmlInfo)
         {
             try
             {

@@ -1,5 +1,6 @@
 #region Using directives
 
+using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.Windows;
 using Callalor.DDP.DesktopServices.DocumentWindowManager;
 

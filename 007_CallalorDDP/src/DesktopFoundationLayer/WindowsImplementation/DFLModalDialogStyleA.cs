@@ -195,7 +195,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.WindowsImplementation
             // The base runs first, and the positions below then override the slots for each button
             // set. Sets not listed keep what the base left.
             base.ConfigureButtons();
-            if (modalForm.ModalDialogButtons == ModalDialogButtons.None)
+            if (modalForm.ModalDialogButtons == ModalDialogButtons.UserDefined)
             {
                 dialogButtonC.Location = locationC;
                 dialogButtonB.Location = locationB;
@@ -204,12 +204,12 @@ namespace Callalor.DDP.DesktopFoundationLayer.WindowsImplementation
 
             // A single button takes slot C. In two-button sets B takes slot C and A takes slot B,
             // leaving slot A unused.
-            if (modalForm.ModalDialogButtons == ModalDialogButtons.OK)
+            if (modalForm.ModalDialogButtons == ModalDialogButtons.Ok)
             {
                 dialogButtonA.Location = locationC;
             }
 
-            if (modalForm.ModalDialogButtons == ModalDialogButtons.OKCancel)
+            if (modalForm.ModalDialogButtons == ModalDialogButtons.OkCancel)
             {
                 dialogButtonB.Location = locationC;
                 dialogButtonA.Location = locationB;

@@ -46,9 +46,9 @@ namespace Callalor.DDP.DesktopFoundationLayer.WindowsImplementation
             // Each call builds a fresh dialog. The previous one is released here unless it is
             // still shown.
             DisposeDialog();
-            // The Default layout gives the bottom-row StyleA, and any other value gives the
+            // The Bottom layout gives the bottom-row StyleA, and any other value gives the
             // right-column StyleB.
-            if (ModalDialogLayoutStyle == ModalDialogLayoutStyle.Default)
+            if (ModalDialogLayoutStyle == ModalDialogLayoutStyle.Bottom)
             {
                 _modalDialog = new DFLModalDialogStyleA();
             }

@@ -24,7 +24,13 @@ namespace Callalor.DDP.InternalServices.LayoutManager
     /// <summary>
     /// Files exist but could not be loaded, unlike DefaultSet where no file exists.
     /// </summary>
-    Error                       //Datei(en) vorhanden aber nicht ladbar.
+    Error,                      //Datei(en) vorhanden aber nicht ladbar.
+    // The names the engineering desktop's layout manager uses.
+    Success = LastLayoutFileLoaded,
+    LastSuccessful = LastSuccessfulLayoutFileLoaded,
+    Default = DefaultLayoutFileLoaded,
+    Reset = DefaultSet,
+    Failure = Error
   }
 
 

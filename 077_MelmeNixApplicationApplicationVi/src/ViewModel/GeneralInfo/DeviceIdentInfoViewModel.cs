@@ -1,7 +1,6 @@
 using System.Globalization;
 using Cinch;
 using MelmeNix.Application.Infrastructure;
-using RuntimeFrame.Interfaces;
 
 namespace MelmeNix.Application.ApplicationViews.ViewModel.GeneralInfo
 {

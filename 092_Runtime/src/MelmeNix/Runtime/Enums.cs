@@ -1,23 +1,41 @@
 namespace MelmeNix.Runtime
 {
     /// <summary>
-    /// State of a DTM instance, as the runtime reports it. Names that callers spell in two ways
-    /// stand for the same state.
+    /// State of a DTM instance, as the runtime reports it. The order counts: callers compare
+    /// states by value, every state from <see cref="Offline"/> on means a started DTM, and the
+    /// online states follow it. Names of older runtime versions stand for the same state.
     /// </summary>
     public enum DTMStateEnum
     {
         NotRunning = 0,
         NOT_RUNNING = NotRunning,
-        DTMRunning,
+        DtmNotInstalled,
+        OpenFailed,
+        Terminated,
+        DTMDestroyed,
+        NeverAddressed,
+        NOTACCESSABLE,
+
+        /// <summary>
+        /// Started, not connected.
+        /// </summary>
         Offline,
+        DTMRunning = Offline,
         OFFLINE_RUNNING = Offline,
+        OFFLINEWITHDATAONLINE,
         DTMGoingOnline,
-        DTMOnline,
+
+        /// <summary>
+        /// Connected to its device.
+        /// </summary>
         OnlineAssigned,
+        DTMOnline = OnlineAssigned,
         OnlineChanged,
         OnlineConfigConsistent,
         OnlineConfigFaulty,
         OnlineConsistencyCalculation,
+        DTMCommunicationSet,
+        DTMCommProblemDetected,
         DTMGoingOffline,
         DTMBusy,
         DTM_BUSY = DTMBusy,
@@ -27,19 +45,10 @@ namespace MelmeNix.Runtime
         BrowseCommunication,
         AUTODETECT_RUNNING,
         ServiceExecuting,
-        DTMCommunicationSet,
-        DTMCommProblemDetected,
-        Terminated,
-        DTMDestroyed,
-        OpenFailed,
-        DtmNotInstalled,
-        NeverAddressed,
-        OFFLINEWITHDATAONLINE,
         BUSSYONLINE,
         IDLEONLINE,
         INPROCESSONLINE,
         INMASTERDMODE,
-        NOTACCESSABLE,
     }
 
     /// <summary>

@@ -87,11 +87,11 @@ namespace MelmeNix.Runtime
 
     public delegate void DTMStateChangedEventHandler (object sender, string dtmId, DTMStateEnum dtmState, CommunicationError error);
 
-    public delegate void NodeAddedEventHandler (object sender, string nodeId, string parentNodeId);
+    public delegate void TopologyNodeAddedEventHandler (object sender, string nodeId, string parentNodeId);
 
-    public delegate void NodeRemovedEventHandler (object sender, string nodeId, string parentNodeId);
+    public delegate void TopologyNodeRemovedEventHandler (object sender, string nodeId, string parentNodeId);
 
-    public delegate void NodeMovedEventHandler (object sender, string nodeId, string fromTopologyNodeId, string fromChannelId, string toTopologyNodeId, string toChannelId);
+    public delegate void TopologyNodeMovedEventHandler (object sender, string nodeId, string fromTopologyNodeId, string fromChannelId, string toTopologyNodeId, string toChannelId);
 
     public delegate void CatalogChangedEventHandler (object sender);
 
@@ -106,6 +106,29 @@ namespace MelmeNix.Runtime
     public delegate void FoundDtmDeviceTypesEventHandler (object sender, FoundDtmDeviceTypesEventArgs args);
 
     public delegate void GenericActionHandler ();
+
+    public delegate void DtmUiFunctionInitializedEventHandler (object sender, DtmUiFunctionInitializedEventArgs args);
+
+    /// <summary>
+    /// A user interface function of a DTM was set up, or failed to be.
+    /// </summary>
+    public class DtmUiFunctionInitializedEventArgs : EventArgs
+    {
+        public DtmUiFunctionInitializedEventArgs (string dtmId, Exception failedReason)
+        {
+            this.DtmId = dtmId;
+            this.FailedReason = failedReason;
+        }
+
+        public string DtmId { get; private set; }
+
+        public bool IsSucceeded
+        {
+            get { return this.FailedReason == null; }
+        }
+
+        public Exception FailedReason { get; private set; }
+    }
 
     /// <summary>
     /// A DTM the catalogue update found; a handler may keep it out of the catalogue.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using Fdt;
 using Fdt.Dtm;
+using Fdt.Interfaces;
 
 namespace MelmeNix.Runtime
 {
@@ -34,7 +35,7 @@ namespace MelmeNix.Runtime
 
         IDeviceTypeInfoEntry [ ] DeviceTypeQuery (string filterExpression, string sort);
 
-        IDeviceTypeInfoEntry [ ] DeviceTypeByProtocolQuery (BusProtocol requiredProtocol);
+        IDeviceTypeInfoEntry [ ] DeviceTypeByProtocolQuery (BusCategory protocol);
 
         IDeviceTypeInfoEntry [ ] DeviceTypesMatchingDeviceIdentQuery (string filterExpression, string sort);
 
@@ -155,15 +156,17 @@ namespace MelmeNix.Runtime
 
         IDeviceIdentificationEntry [ ] DeviceIdentifications { get; }
 
-        BusProtocol [ ] RequiredProtocols { get; }
+        IDtmTypeEntry Type { get; }
 
-        BusProtocol [ ] SupportedProtocols { get; }
+        IProtocolEntry [ ] RequiredProtocols { get; }
 
-        string [ ] SupportedLanguages { get; }
+        IProtocolEntry [ ] SupportedProtocols { get; }
 
-        string CurrentDataSetFormatInfo { get; }
+        ILanguageEntry [ ] SupportedLanguages { get; }
 
-        string [ ] SupportedDataSetFormatInfos { get; }
+        IDataSetFormatEntry CurrentDataSetFormatInfo { get; }
+
+        ISupportedDataSetFormatEntry [ ] SupportedDataSetFormatInfos { get; }
 
         /// <summary>
         /// The device type as the runtime creates DTM instances of it.
@@ -183,7 +186,10 @@ namespace MelmeNix.Runtime
     /// </summary>
     public interface IDeviceIdentificationEntry : ICatalogEntry
     {
-        IDeviceTypeInfoEntry [ ] DeviceTypes { get; }
+        /// <summary>
+        /// The device type this identification belongs to.
+        /// </summary>
+        IDeviceTypeInfoEntry DeviceTypes { get; }
 
         string ProtocolID { get; }
 

@@ -9,9 +9,9 @@ using MelmeNix.Runtime.Xml;
 namespace MelmeNix.Runtime
 {
     /// <summary>
-    /// The frame's handle on a running DTM. Disposing it releases the DTM.
+    /// The frame's handle on a running DTM. Disposing it ends the handle; the DTM runs on.
     /// </summary>
-    public interface IDTMProxy : IDisposable
+    public interface IDTMProxy : IProxyBaseOnline, IDisposable
     {
         string DTMID { get; }
 
@@ -29,8 +29,6 @@ namespace MelmeNix.Runtime
         /// The DTM's function list (command, user interface and document functions).
         /// </summary>
         FunctionInfo DTMFunctions { get; }
-
-        SupportedTransfer SupportedOnlineTransfer { get; }
 
         IEnumerable<CommChannelInfo> CommChannelInfos { get; }
 
@@ -57,6 +55,19 @@ namespace MelmeNix.Runtime
         void SetChildBusAddresses (string [ ] childDtmIds);
     }
 
+    /// <summary>
+    /// What a proxy does with the device online.
+    /// </summary>
+    public interface IProxyBaseOnline
+    {
+        SupportedTransfer SupportedOnlineTransfer { get; }
+
+        /// <summary>
+        /// Stops a running hardware scan; false when none runs.
+        /// </summary>
+        bool CancelScanHardware ();
+    }
+
     public interface IDTMProxyEvents
     {
         event DTMUploadFinishedEventHandler DTMUploadFinished;
@@ -76,6 +87,11 @@ namespace MelmeNix.Runtime
     public interface IFDT12xDTMProxy : IDTMProxy
     {
         IDtmFunctionXml DtmFunctionXml { get; }
+
+        /// <summary>
+        /// Whether the function of the DTM's function document shows checked.
+        /// </summary>
+        bool GetFunctionStatusChecked (int functionId);
     }
 
     /// <summary>
@@ -125,6 +141,12 @@ namespace MelmeNix.Runtime
     {
         CommChannelInfo Info { get; }
 
+        string ChannelID { get; }
+
+        string ChannelLabel { get; }
+
+        BusProtocol [ ] SupportedProtocols { get; }
+
         Fdt.Frame.ICommunicationChannelProxy FdtChannel { get; }
     }
 
@@ -135,9 +157,30 @@ namespace MelmeNix.Runtime
         void Execute (int functionId, FdtList<FunctionArgument> inputArguments);
     }
 
-    public delegate void StaticFunctionFinishedEventHandler (object sender, FunctionResult result, Exception error);
+    public delegate void StaticFunctionFinishedEventHandler (object sender, Guid staticFunctionTag, int functionId, AsyncOperationResult<FunctionResult> result);
 
-    public delegate void StaticFunctionProgressEventHandler (object sender, ProgressInfo progress);
+    public delegate void StaticFunctionProgressEventHandler (object sender, Guid staticFunctionTag, ProgressInfo progressInfo);
+
+    /// <summary>
+    /// The end of an asynchronous operation: its result, or the error it ended with.
+    /// </summary>
+    public sealed class AsyncOperationResult<T>
+    {
+        public AsyncOperationResult (T result, Exception error)
+        {
+            this.Result = result;
+            this.Error = error;
+        }
+
+        public T Result { get; private set; }
+
+        public Exception Error { get; private set; }
+
+        public bool Succeeded
+        {
+            get { return this.Error == null; }
+        }
+    }
 
     public interface IStaticFunctionEvents
     {

@@ -127,6 +127,8 @@ namespace MelmeNix.Runtime
         event DTMProgressOperationStartedEventHandler DtmProgressOperationStarted;
 
         event DTMProgressOperationStoppedEventHandler DtmProgressOperationStopped;
+
+        event DtmUiFunctionInitializedEventHandler DtmUiFunctionInitialized;
     }
 
     /// <summary>
@@ -158,7 +160,8 @@ namespace MelmeNix.Runtime
         ICustomBusAddress GetCustomBusAddress (Guid protocolId);
 
         /// <summary>
-        /// Starts the DTM when needed and hands out a proxy to it; disposing the proxy releases it.
+        /// Starts the DTM when needed and hands out a proxy to it; disposing the proxy ends only
+        /// the handle, the DTM runs on with the project.
         /// </summary>
         IDTMProxy OpenDTM ();
     }
@@ -213,11 +216,11 @@ namespace MelmeNix.Runtime
 
     public interface ITopologyEvents
     {
-        event NodeAddedEventHandler NodeAdded;
+        event TopologyNodeAddedEventHandler NodeAdded;
 
-        event NodeMovedEventHandler NodeMoved;
+        event TopologyNodeMovedEventHandler NodeMoved;
 
-        event NodeRemovedEventHandler NodeRemoved;
+        event TopologyNodeRemovedEventHandler NodeRemoved;
 
         event ProgressEventHandler Progress;
     }
@@ -234,6 +237,21 @@ namespace MelmeNix.Runtime
         ITopologyNodeCollection ChildNodes { get; }
 
         ITopologyNodeCollection ParentNodes { get; }
+
+        /// <summary>
+        /// The channel of the parent the node hangs on.
+        /// </summary>
+        string GetCommChannelID (string parentNodeId);
+
+        /// <summary>
+        /// The label of the parent's channel the node hangs on.
+        /// </summary>
+        string GetCommChannelLabel (string parentNodeId);
+
+        /// <summary>
+        /// The children hanging on one channel of this node, in their order.
+        /// </summary>
+        ITopologyNodeCollection GetChildrenInChannel (string channelId);
     }
 
     /// <summary>
@@ -244,11 +262,6 @@ namespace MelmeNix.Runtime
         ITopologyNode TopologyNode { get; }
 
         ITopologyNodeCollection Parents { get; }
-
-        /// <summary>
-        /// The channel of the parent the node hangs on.
-        /// </summary>
-        string GetCommChannelID (string parentNodeId);
 
         ITopologyNodeCollection GetSiblingNodes (bool includeSelf, bool sameChannelOnly);
     }

@@ -1,6 +1,6 @@
 using System;
 
-namespace Callalor.DORVEFEN.EngineeringDesktop
+namespace Callalor.DDP.EngineeringDesktop
 {
     /// <summary>
     /// Immutable event data: both handle values are fixed at construction, so every listener sees

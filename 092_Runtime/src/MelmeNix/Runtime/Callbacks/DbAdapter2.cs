@@ -190,3 +190,14 @@ namespace MelmeNix.Runtime.Callbacks
         }
     }
 }
+
+namespace MelmeNix.Runtime.Callbacks
+{
+    /// <summary>
+    /// Id of an image (bitmap) a DTM provides, kept with the project's DTM bitmaps; the values
+    /// come from the DTMs.
+    /// </summary>
+    public enum FdtImageId
+    {
+    }
+}

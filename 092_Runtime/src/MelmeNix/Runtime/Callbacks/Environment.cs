@@ -1,6 +1,11 @@
 using System;
 using System.Windows;
+using Fdt;
+using Fdt.Communication;
 using Fdt.Dtm;
+using Fdt.Dtm.AccessControl;
+using Fdt.Dtm.DataAccess;
+using Fdt.Dtm.Ui;
 using Fdt.Dtm.Functions;
 using Fdt.Dtm.Network;
 using Fdt.Frame.Ui;
@@ -94,18 +99,57 @@ namespace MelmeNix.Runtime.Callbacks
         IUiStatusFacade UiStatus { get; }
     }
 
+    public delegate void DataSourceChangedEventHandler (DataSource newDataSource);
+
+    public delegate void ModifiedChangedEventHandler (Guid dtmSystemTag, bool modified);
+
+    public delegate void DeviceStatusChangedEventHandler (Guid dtmSystemTag, DeviceStatus newDeviceStatus);
+
+    public delegate void ServiceModeActiveChangedEventHandler (bool serviceModeIsActive, string descriptor);
+
+    public delegate void ParametersSummaryStateChangedEventHandler (ParametersSummaryState newSummaryState);
+
     /// <summary>
-    /// Status of a DTM user interface (busy, modified, valid) the frame shows around it.
+    /// Status of the DTM behind a user interface (online, communicating, modified, device
+    /// status) that the frame shows around it.
     /// </summary>
     public interface IUiStatusFacade
     {
-        bool IsBusy { get; }
+        bool IsCommunicationAllowed { get; }
 
-        bool IsModified { get; }
+        OnlineState OnlineState { get; }
 
-        bool IsValid { get; }
+        bool CommunicationInProgress { get; }
 
-        event EventHandler StatusChanged;
+        DataSource DataSource { get; }
+
+        ModificationInDtm ModifiedInDtm { get; }
+
+        ModificationInDevice ModifiedInDevice { get; }
+
+        bool ServiceModeIsActive { get; }
+
+        ParametersSummaryState ParameterSummaryState { get; }
+
+        event CommunicationInProgressChangedEventHandler CommunicationInProgressChanged;
+
+        event DataSourceChangedEventHandler DataSourceChanged;
+
+        event ModifiedChangedEventHandler ModifiedInDtmChanged;
+
+        event ModifiedChangedEventHandler ModifiedInDeviceChanged;
+
+        event ParametersSummaryStateChangedEventHandler ParametersSummaryStateChanged;
+
+        event OnlineStateChangedEventHandler OnlineStateChanged;
+
+        event ServiceModeActiveChangedEventHandler ServiceModeActiveChanged;
+
+        event DeviceStatusChangedEventHandler DeviceStatusChanged;
+
+        IAsyncResult BeginReadDeviceStatus (ProgressCallback progress, AsyncCallback callback, object asyncState);
+
+        DeviceStatus EndReadDeviceStatus (IAsyncResult asyncResult);
     }
 
     /// <summary>

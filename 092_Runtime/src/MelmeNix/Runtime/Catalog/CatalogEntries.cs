@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Fdt;
 using Fdt.Dtm;
+using Fdt.Interfaces;
 
 namespace MelmeNix.Runtime.Catalog
 {
@@ -123,29 +124,34 @@ namespace MelmeNix.Runtime.Catalog
             get { return new IDeviceIdentificationEntry [ 0 ]; }
         }
 
-        public BusProtocol [ ] RequiredProtocols
+        public IDtmTypeEntry Type
         {
-            get { return this.m_typeInfo.RequiredProtocols; }
+            get { return new DtmTypeEntry (this.DTMType, new IDeviceTypeInfoEntry [ ] { this }); }
         }
 
-        public BusProtocol [ ] SupportedProtocols
+        public IProtocolEntry [ ] RequiredProtocols
         {
-            get { return this.m_typeInfo.SupportedProtocols; }
+            get { return this.m_typeInfo.RequiredProtocols.Select (protocol => (IProtocolEntry)new ProtocolEntry (protocol, new IDeviceTypeInfoEntry [ ] { this })).ToArray (); }
         }
 
-        public string [ ] SupportedLanguages
+        public IProtocolEntry [ ] SupportedProtocols
         {
-            get { return new string [ 0 ]; }
+            get { return this.m_typeInfo.SupportedProtocols.Select (protocol => (IProtocolEntry)new ProtocolEntry (protocol, new IDeviceTypeInfoEntry [ 0 ])).ToArray (); }
         }
 
-        public string CurrentDataSetFormatInfo
+        public ILanguageEntry [ ] SupportedLanguages
         {
-            get { return string.Empty; }
+            get { return new ILanguageEntry [ 0 ]; }
         }
 
-        public string [ ] SupportedDataSetFormatInfos
+        public IDataSetFormatEntry CurrentDataSetFormatInfo
         {
-            get { return new string [ 0 ]; }
+            get { return null; }
+        }
+
+        public ISupportedDataSetFormatEntry [ ] SupportedDataSetFormatInfos
+        {
+            get { return new ISupportedDataSetFormatEntry [ 0 ]; }
         }
 
         public ITypeInfoProvider TypeInfo

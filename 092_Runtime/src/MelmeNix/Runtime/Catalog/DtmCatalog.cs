@@ -190,9 +190,12 @@ namespace MelmeNix.Runtime.Catalog
             return Query (this.AllDeviceTypes (), filterExpression, sort);
         }
 
-        public IDeviceTypeInfoEntry [ ] DeviceTypeByProtocolQuery (BusProtocol requiredProtocol)
+        /// <summary>
+        /// The device types that require the protocol.
+        /// </summary>
+        public IDeviceTypeInfoEntry [ ] DeviceTypeByProtocolQuery (BusCategory protocol)
         {
-            return this.AllDeviceTypes ().Where (deviceType => deviceType.RequiredProtocols.Contains (requiredProtocol)).ToArray ();
+            return this.AllDeviceTypes ().Where (deviceType => deviceType.RequiredProtocols.Any (required => required.ProtocolId == protocol.ProtocolId)).ToArray ();
         }
 
         public IDeviceTypeInfoEntry [ ] DeviceTypesMatchingDeviceIdentQuery (string filterExpression, string sort)
@@ -204,9 +207,9 @@ namespace MelmeNix.Runtime.Catalog
         {
             List<IDeviceTypeInfoEntry> deviceTypes = this.AllDeviceTypes ().ToList ();
             IEnumerable<ProtocolEntry> protocols = deviceTypes
-                .SelectMany (deviceType => deviceType.RequiredProtocols.Concat (deviceType.SupportedProtocols))
+                .SelectMany (deviceType => deviceType.TypeInfo.RequiredProtocols.Concat (deviceType.TypeInfo.SupportedProtocols))
                 .Distinct ()
-                .Select (protocol => new ProtocolEntry (protocol, deviceTypes.Where (deviceType => deviceType.RequiredProtocols.Contains (protocol)).ToArray ()));
+                .Select (protocol => new ProtocolEntry (protocol, deviceTypes.Where (deviceType => deviceType.TypeInfo.RequiredProtocols.Contains (protocol)).ToArray ()));
             return Query (protocols, filterExpression, sort);
         }
 

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Fdt;
+using Fdt.Communication;
 using Fdt.Dtm;
 using Fdt.Dtm.AccessControl;
+using Fdt.Dtm.Channels;
 using Fdt.Frame;
 using MelmeNix.Runtime.Callbacks;
 using MelmeNix.Runtime.Catalog;
@@ -105,7 +107,7 @@ namespace MelmeNix.Runtime.Project
 
         public bool IsOnline
         {
-            get { return this.m_dtm != null && this.m_state == DTMStateEnum.DTMOnline; }
+            get { return this.m_dtm != null && this.m_state >= DTMStateEnum.OnlineAssigned; }
         }
 
         /// <summary>
@@ -203,6 +205,11 @@ namespace MelmeNix.Runtime.Project
 
                 dtm.Run ();
                 dtm.OnlineStateChanged += this.OnOnlineStateChanged;
+                if (dtm.Functions != null)
+                {
+                    dtm.Functions.FunctionsChanged += this.OnFunctionsChanged;
+                }
+
                 this.m_dtm = dtm;
             }
             catch (Exception exception)
@@ -280,6 +287,11 @@ namespace MelmeNix.Runtime.Project
             }
 
             dtm.OnlineStateChanged -= this.OnOnlineStateChanged;
+            if (dtm.Functions != null)
+            {
+                dtm.Functions.FunctionsChanged -= this.OnFunctionsChanged;
+            }
+
             dtm.EndRelease (dtm.BeginRelease (deleteInstance, null, null, null));
             this.m_dtm = null;
             this.SetState (DTMStateEnum.Terminated, null);
@@ -321,6 +333,11 @@ namespace MelmeNix.Runtime.Project
                     this.SetState (DTMStateEnum.DTMRunning, error);
                     break;
             }
+        }
+
+        private void OnFunctionsChanged (Guid dtmSystemTag, Fdt.Dtm.Functions.FunctionInfo functions)
+        {
+            this.m_project.OnDtmFunctionChanged (this.DTMID);
         }
 
         private void OnDatasetChanged (object sender, EventArgs e)

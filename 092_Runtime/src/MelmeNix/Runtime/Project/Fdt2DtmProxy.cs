@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Fdt;
+using Fdt.Communication;
 using Fdt.Dtm;
 using Fdt.Dtm.AccessControl;
 using Fdt.Dtm.Channels;
@@ -143,6 +144,8 @@ namespace MelmeNix.Runtime.Project
             {
                 handler (this, this.DTMID, success);
             }
+
+            this.m_item.Project.OnDtmTransferFinished (this.DTMID, true, success);
         }
 
         public void DownloadParameters ()
@@ -154,6 +157,8 @@ namespace MelmeNix.Runtime.Project
             {
                 handler (this, this.DTMID, success);
             }
+
+            this.m_item.Project.OnDtmTransferFinished (this.DTMID, false, success);
         }
 
         /// <summary>
@@ -200,6 +205,14 @@ namespace MelmeNix.Runtime.Project
         }
 
         /// <summary>
+        /// The runtime runs no hardware scans, so there is none to stop.
+        /// </summary>
+        public bool CancelScanHardware ()
+        {
+            return false;
+        }
+
+        /// <summary>
         /// An FDT 2 DTM sets its children's addresses through its own network data; the frame has
         /// nothing to hand on.
         /// </summary>
@@ -242,6 +255,7 @@ namespace MelmeNix.Runtime.Project
         {
             DTMStateEnum previousState = this.m_item.DTMState;
             this.m_item.SetState (transferState, null);
+            this.m_item.Project.OnDtmOperation (this.DTMID, true);
             try
             {
                 transfer (this.OnProgress);
@@ -255,6 +269,7 @@ namespace MelmeNix.Runtime.Project
             finally
             {
                 this.m_item.SetState (previousState, null);
+                this.m_item.Project.OnDtmOperation (this.DTMID, false);
             }
         }
 
@@ -302,6 +317,21 @@ namespace MelmeNix.Runtime.Project
         }
 
         public CommChannelInfo Info { get; private set; }
+
+        public string ChannelID
+        {
+            get { return this.Info.Id; }
+        }
+
+        public string ChannelLabel
+        {
+            get { return this.Info.Label; }
+        }
+
+        public BusProtocol [ ] SupportedProtocols
+        {
+            get { return this.Info.SupportedProtocols; }
+        }
 
         public ICommunicationChannelProxy FdtChannel { get; private set; }
     }

@@ -15,13 +15,13 @@ namespace MelmeNix.Runtime.Project
     internal sealed class Topology : ITopology, ITopologyEvents
     {
         private readonly FrameProject m_project;
-        private readonly List<TopologyNode> m_nodes = new List<TopologyNode> ();
+        private readonly List<DtmTopologyNode> m_nodes = new List<DtmTopologyNode> ();
 
-        public event NodeAddedEventHandler NodeAdded;
+        public event TopologyNodeAddedEventHandler NodeAdded;
 
-        public event NodeMovedEventHandler NodeMoved;
+        public event TopologyNodeMovedEventHandler NodeMoved;
 
-        public event NodeRemovedEventHandler NodeRemoved;
+        public event TopologyNodeRemovedEventHandler NodeRemoved;
 
         public event ProgressEventHandler Progress;
 
@@ -50,7 +50,7 @@ namespace MelmeNix.Runtime.Project
             get { return this.Find (nodeId); }
         }
 
-        internal IEnumerable<TopologyNode> Nodes
+        internal IEnumerable<DtmTopologyNode> Nodes
         {
             get
             {
@@ -84,7 +84,7 @@ namespace MelmeNix.Runtime.Project
                 throw new TopologyValidateException ("The project holds no DTM " + dtmId + ".");
             }
 
-            TopologyNode parent = null;
+            DtmTopologyNode parent = null;
             if (parentNodeId != null)
             {
                 parent = this.Find (parentNodeId);
@@ -99,10 +99,10 @@ namespace MelmeNix.Runtime.Project
                 }
             }
 
-            TopologyNode node = this.Find (dtmId);
+            DtmTopologyNode node = this.Find (dtmId);
             if (node == null)
             {
-                node = new TopologyNode (this, item);
+                node = new DtmTopologyNode (this, item);
                 lock (this.m_nodes)
                 {
                     this.m_nodes.Add (node);
@@ -120,7 +120,7 @@ namespace MelmeNix.Runtime.Project
                 parent.Children.Insert (Math.Max (0, Math.Min (index, parent.Children.Count)), dtmId);
             }
 
-            NodeAddedEventHandler handler = this.NodeAdded;
+            TopologyNodeAddedEventHandler handler = this.NodeAdded;
             if (handler != null)
             {
                 handler (this, dtmId, parentNodeId);
@@ -147,7 +147,7 @@ namespace MelmeNix.Runtime.Project
                 throw new TopologyValidateException ("The DTM " + dtmId + " can not be removed from below " + (parentNodeId ?? "the root") + ".");
             }
 
-            TopologyNode node = this.Find (dtmId);
+            DtmTopologyNode node = this.Find (dtmId);
             if (node == null)
             {
                 return;
@@ -156,7 +156,7 @@ namespace MelmeNix.Runtime.Project
             if (parentNodeId != null)
             {
                 node.Links.RemoveAll (link => link.Item1 == parentNodeId);
-                TopologyNode parent = this.Find (parentNodeId);
+                DtmTopologyNode parent = this.Find (parentNodeId);
                 if (parent != null)
                 {
                     parent.Children.Remove (dtmId);
@@ -167,7 +167,7 @@ namespace MelmeNix.Runtime.Project
             {
                 foreach (Tuple<string, string> link in node.Links.ToList ())
                 {
-                    TopologyNode parent = this.Find (link.Item1);
+                    DtmTopologyNode parent = this.Find (link.Item1);
                     if (parent != null)
                     {
                         parent.Children.Remove (dtmId);
@@ -188,7 +188,7 @@ namespace MelmeNix.Runtime.Project
                 }
             }
 
-            NodeRemovedEventHandler handler = this.NodeRemoved;
+            TopologyNodeRemovedEventHandler handler = this.NodeRemoved;
             if (handler != null)
             {
                 handler (this, dtmId, parentNodeId);
@@ -202,13 +202,13 @@ namespace MelmeNix.Runtime.Project
         /// </summary>
         public void MoveDTM (string dtmId, string oldParentNodeId, string newParentNodeId, string channelId, bool validate)
         {
-            TopologyNode node = this.Find (dtmId);
+            DtmTopologyNode node = this.Find (dtmId);
             if (node == null)
             {
                 throw new TopologyValidateException ("The topology holds no node " + dtmId + ".");
             }
 
-            TopologyNode newParent = null;
+            DtmTopologyNode newParent = null;
             if (newParentNodeId != null)
             {
                 newParent = this.Find (newParentNodeId);
@@ -227,7 +227,7 @@ namespace MelmeNix.Runtime.Project
             if (oldLink != null)
             {
                 node.Links.Remove (oldLink);
-                TopologyNode oldParent = this.Find (oldParentNodeId);
+                DtmTopologyNode oldParent = this.Find (oldParentNodeId);
                 if (oldParent != null)
                 {
                     oldParent.Children.Remove (dtmId);
@@ -240,7 +240,7 @@ namespace MelmeNix.Runtime.Project
                 newParent.Children.Add (dtmId);
             }
 
-            NodeMovedEventHandler handler = this.NodeMoved;
+            TopologyNodeMovedEventHandler handler = this.NodeMoved;
             if (handler != null)
             {
                 handler (this, dtmId, oldParentNodeId, oldLink == null ? null : oldLink.Item2, newParentNodeId, channelId);
@@ -260,7 +260,7 @@ namespace MelmeNix.Runtime.Project
                 return true;
             }
 
-            TopologyNode parent = this.Find (parentNodeId);
+            DtmTopologyNode parent = this.Find (parentNodeId);
             if (parent == null || parent.Item.DTMTypeInfo == null)
             {
                 return false;
@@ -271,13 +271,13 @@ namespace MelmeNix.Runtime.Project
 
         public bool ValidateRemoveDTM (string dtmId, string parentNodeId)
         {
-            TopologyNode node = this.Find (dtmId);
+            DtmTopologyNode node = this.Find (dtmId);
             if (node == null || node.Item.IsOnline)
             {
                 return false;
             }
 
-            return parentNodeId == null ? node.Links.Count == 0 || true : node.Links.Any (link => link.Item1 == parentNodeId);
+            return parentNodeId == null || node.Links.Any (link => link.Item1 == parentNodeId);
         }
 
         /// <summary>
@@ -285,7 +285,7 @@ namespace MelmeNix.Runtime.Project
         /// </summary>
         public bool ValidateReplaceDtm (string dtmId, ITypeInfoProvider newType)
         {
-            TopologyNode node = this.Find (dtmId);
+            DtmTopologyNode node = this.Find (dtmId);
             if (node == null || !(newType is Fdt2TypeInfoProvider) || node.Item.IsOnline)
             {
                 return false;
@@ -320,7 +320,7 @@ namespace MelmeNix.Runtime.Project
             return this.Find (nodeId) != null;
         }
 
-        internal TopologyNode Find (string nodeId)
+        internal DtmTopologyNode Find (string nodeId)
         {
             lock (this.m_nodes)
             {
@@ -333,13 +333,13 @@ namespace MelmeNix.Runtime.Project
         /// </summary>
         internal Tuple<string, string> GetParentLink (string nodeId)
         {
-            TopologyNode node = this.Find (nodeId);
+            DtmTopologyNode node = this.Find (nodeId);
             return node == null ? null : node.Links.FirstOrDefault ();
         }
 
         internal IEnumerable<string> GetChildIds (string nodeId)
         {
-            TopologyNode node = this.Find (nodeId);
+            DtmTopologyNode node = this.Find (nodeId);
             return node == null ? new string [ 0 ] : node.Children.ToList ();
         }
 
@@ -348,7 +348,7 @@ namespace MelmeNix.Runtime.Project
         /// </summary>
         internal void Restore (DtmListItem item, IEnumerable<Tuple<string, string>> links, IEnumerable<string> children)
         {
-            var node = new TopologyNode (this, item);
+            var node = new DtmTopologyNode (this, item);
             node.Links.AddRange (links);
             node.Children.AddRange (children);
             lock (this.m_nodes)
@@ -359,14 +359,14 @@ namespace MelmeNix.Runtime.Project
 
         private bool IsBelow (string nodeId, string ancestorId)
         {
-            TopologyNode node = this.Find (nodeId);
+            DtmTopologyNode node = this.Find (nodeId);
             return node != null && node.Links.Any (link => link.Item1 == ancestorId || this.IsBelow (link.Item1, ancestorId));
         }
 
         /// <summary>
         /// The parent must have the channel, and the channel must offer a protocol the DTM requires.
         /// </summary>
-        private void ValidateChannel (DtmListItem item, TopologyNode parent, string channelId)
+        private void ValidateChannel (DtmListItem item, DtmTopologyNode parent, string channelId)
         {
             using (IDTMProxy parentProxy = parent.Item.OpenDTM ())
             {
@@ -383,25 +383,16 @@ namespace MelmeNix.Runtime.Project
                 }
             }
         }
-
-        private void OnProgress (int percent, string message)
-        {
-            ProgressEventHandler handler = this.Progress;
-            if (handler != null)
-            {
-                handler (this, new ProgressEventArgs (ProgressEventArgs.ProgressType.Known, percent, message, percent < 100));
-            }
-        }
     }
 
     /// <summary>
     /// A node of the topology.
     /// </summary>
-    internal sealed class TopologyNode : IDTMTopologyNode
+    internal sealed class DtmTopologyNode : IDTMTopologyNode
     {
         private readonly Topology m_topology;
 
-        public TopologyNode (Topology topology, DtmListItem item)
+        public DtmTopologyNode (Topology topology, DtmListItem item)
         {
             this.m_topology = topology;
             this.Item = item;
@@ -457,9 +448,32 @@ namespace MelmeNix.Runtime.Project
             return link == null ? null : link.Item2;
         }
 
+        public string GetCommChannelLabel (string parentNodeId)
+        {
+            string channelId = this.GetCommChannelID (parentNodeId);
+            DtmTopologyNode parent = this.m_topology.Find (parentNodeId);
+            if (channelId == null || parent == null)
+            {
+                return null;
+            }
+
+            using (IDTMProxy parentProxy = parent.Item.OpenDTM ())
+            {
+                CommChannelInfo channel = parentProxy.CommChannelInfos.FirstOrDefault (info => info.Id == channelId);
+                return channel == null ? channelId : channel.Label;
+            }
+        }
+
+        public ITopologyNodeCollection GetChildrenInChannel (string channelId)
+        {
+            return new TopologyNodeCollection (this.Children
+                .Select (this.m_topology.Find)
+                .Where (child => child != null && child.GetCommChannelID (this.NodeID) == channelId));
+        }
+
         public ITopologyNodeCollection GetSiblingNodes (bool includeSelf, bool sameChannelOnly)
         {
-            IEnumerable<TopologyNode> siblings = this.Links.Count == 0
+            IEnumerable<DtmTopologyNode> siblings = this.Links.Count == 0
                 ? this.m_topology.Nodes.Where (node => node.Links.Count == 0)
                 : this.Links.SelectMany (link => this.m_topology.Nodes.Where (node => node.Links.Any (other => other.Item1 == link.Item1 && (!sameChannelOnly || other.Item2 == link.Item2))));
             return new TopologyNodeCollection (siblings.Distinct ().Where (node => includeSelf || node != this));
@@ -475,7 +489,7 @@ namespace MelmeNix.Runtime.Project
     {
         private readonly List<ITopologyNode> m_nodes;
 
-        public TopologyNodeCollection (IEnumerable<TopologyNode> nodes)
+        public TopologyNodeCollection (IEnumerable<DtmTopologyNode> nodes)
         {
             this.m_nodes = nodes.Cast<ITopologyNode> ().ToList ();
         }

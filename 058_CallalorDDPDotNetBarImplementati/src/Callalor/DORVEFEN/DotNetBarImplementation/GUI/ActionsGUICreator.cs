@@ -4,20 +4,19 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.Drawing;
 using DevComponents.DotNetBar;
-using Callalor.DORVEFEN.BarImplementation;
-using Callalor.DORVEFEN.BarInterface;
-using Callalor.DORVEFEN.DesktopFoundationLayer;
-using Callalor.DORVEFEN.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
-using Callalor.DORVEFEN.DesktopFoundationLayer.DesktopFrameManagerImplementation;
-using Callalor.DORVEFEN.DesktopFoundationLayer.WindowsImplementation;
-using Callalor.DORVEFEN.DesktopObjects;
-using Callalor.DORVEFEN.DesktopObjects.Actions;
-using Callalor.DORVEFEN.DesktopObjects.Collections;
-using Callalor.DORVEFEN.DesktopObjects.DesktopFrameManager;
-using Callalor.DORVEFEN.DesktopServices.DesktopFrameManager;
-using Callalor.DORVEFEN.FoundationObjects.Services;
+using Callalor.DDP.BarImplementation;
+using Callalor.DDP.BarInterface;
+using Callalor.DDP.DesktopFoundationLayer;
+using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
+using Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation;
+using Callalor.DDP.DesktopFoundationLayer.WindowsImplementation;
+using Callalor.DDP.DesktopObjects;
+using Callalor.DDP.DesktopObjects.Actions;
+using Callalor.DDP.DesktopObjects.Collections;
+using Callalor.DDP.DesktopServices.DesktopFrameManager;
+using Callalor.DDP.FoundationObjects.Services;
 
-namespace Callalor.DORVEFEN.DotNetBarImplementation.GUI
+namespace Callalor.DDP.DotNetBarImplementation.GUI
 {
     public class ActionsGUICreator
     {
@@ -342,7 +341,7 @@ namespace Callalor.DORVEFEN.DotNetBarImplementation.GUI
             GUISeparatorHelper.RefreshSeparators(popup.SubItems);
         }
 
-        internal void ProcessContextMenu(ContextMenu contextMenu)
+        internal void ProcessContextMenu(Callalor.DDP.DesktopObjects.Actions.ContextMenu contextMenu)
         {
             StructuredLayerRoot layerRoot = StructuredLayerRoot.GetInstance();
             string key = ActionImplKeyGenerator.GetKeyForDesktopObject(contextMenu);

@@ -1,0 +1,64 @@
+using System.Windows.Forms;
+using Callalor.DDP.ApplicationBaseClasses;
+using Callalor.DDP.DesktopObjects.DesktopObjectPools;
+using Callalor.DDP.DesktopObjects.Statusbar;
+using Callalor.DDP.DesktopObjects.Windows;
+using Callalor.DDP.DesktopServices.DesktopApplication;
+
+namespace DDP.EngineeringDesktop.Tests
+{
+    /// <summary>
+    /// The desktop application of the tests, named in Config\DDP.LoadingSequenceForTests.xml: a
+    /// toolbar and a menu with one command, a status bar, two tool windows and a document window,
+    /// each hosting a text box.
+    /// </summary>
+    public class TestApplication : ApplicationFoundation
+    {
+        public const string PoolGuid = "{6D2A9E41-0B7C-4F35-8E16-2C9B4A7D53F0}";
+
+        /// <summary>The instance the desktop created last.</summary>
+        public static TestApplication Instance;
+
+        public TestApplication() : base("TestRes", "Test")
+        {
+            useDefaultTokens = true;
+            fixedGUID = PoolGuid;
+            Instance = this;
+        }
+
+        public DesktopObjectPool Pool
+        {
+            get { return desktopObjectPool; }
+        }
+
+        public ToolWindow Explorer { get; private set; }
+
+        public ToolWindow Output { get; private set; }
+
+        public DocumentWindow Editor { get; private set; }
+
+        protected override void DoCreateActions()
+        {
+            AddCommandAction("Start");
+        }
+
+        protected override void DoCreate(IDesktopApplicationCreateInfo createInfo)
+        {
+            AddToolbar("TestBar");
+            AddMenuDesc("TestMenu");
+            AddItemToContainer("Start", "TestBar");
+            AddItemToContainer("Start", "TestMenu");
+
+            AddHostedUserControlDescription("TextBox", typeof(TextBox).Assembly.FullName, typeof(TextBox).FullName);
+            Explorer = AddToolWindow("Explorer", ToolWindowDefaultPosition.TopLeft, true);
+            Output = AddToolWindow("Output", ToolWindowDefaultPosition.BottomLeft, true);
+            Editor = AddDocumentWindow("Editor");
+            SetHostedControl("Explorer", "TextBox");
+            SetHostedControl("Output", "TextBox");
+            SetHostedControl("Editor", "TextBox");
+
+            Statusbar statusbar = AddStatusbar("TestStatus");
+            statusbar.Panels.Add(AddStatusbarTextPanel("Ready", "Ready", true, BorderStyle.None, StatusbarPanelAutoSize.None, 100));
+        }
+    }
+}

@@ -1,0 +1,250 @@
+using System;
+using System.IO;
+using System.Linq;
+using Fdt.Dtm;
+using Fdt.Dtm.Functions;
+using MelmeNix.Runtime;
+using MelmeNix.Runtime.BackwardCompatible;
+using MelmeNix.Runtime.Callbacks;
+using MelmeNix.Runtime.Exceptions;
+using Xunit;
+
+namespace SensorStudio2.Runtime.Tests
+{
+    /// <summary>
+    /// The runtime frame's jobs, run against the stand-in DTM pair installed in bin/DTMs.
+    /// </summary>
+    public class RuntimeFrameTests : IDisposable
+    {
+        private readonly string m_catalogFile = Path.Combine (Path.GetTempPath (), "DtmCatalog-" + Guid.NewGuid ().ToString ("N") + ".xml");
+        private readonly TestEnvironment m_environment = new TestEnvironment ();
+        private readonly IRuntimeFrame m_frame;
+
+        public RuntimeFrameTests ()
+        {
+            string dtms = Path.Combine (AppDomain.CurrentDomain.BaseDirectory, "DTMs");
+            string configuration = "<configuration><appSettings><directorypaths>"
+                + "<add key=\"DTMs\" value=\"" + dtms + "\"/>"
+                + "<add key=\"DTMCatalog\" value=\"" + this.m_catalogFile + "\"/>"
+                + "</directorypaths></appSettings></configuration>";
+            this.m_frame = new RuntimeFrameReflectionFactory ().CreateRuntimeFrame (configuration);
+        }
+
+        public void Dispose ()
+        {
+            this.m_frame.DisposeRequest (true);
+            File.Delete (this.m_catalogFile);
+        }
+
+        [Fact]
+        public void StartRuntimeFrame ()
+        {
+            this.m_frame.Start (this.m_environment, new UserInformation { UserName = "test", UserRole = UserRoleEnum.Engineer }, null);
+
+            Assert.IsAssignableFrom<IRuntimeFrameFdt2> (this.m_frame);
+            Assert.NotNull (this.m_frame.RuntimeFactory);
+        }
+
+        [Fact]
+        public void UpdateCatalogueFindsTheStandInDtmsAndKeepsThem ()
+        {
+            using (IDTMCatalog catalog = this.m_frame.GetDTMCatalog (DataAccessModeEnum.ReadWrite, null))
+            {
+                Assert.True (catalog.DTMInstallationChanged);
+                catalog.Update ();
+                catalog.Save ();
+
+                Assert.Equal ("Communication Device", string.Join (" ", catalog.DeviceTypeQuery (string.Empty, "DTMType").Select (d => d.DTMType)));
+                Assert.Single (catalog.DeviceTypeQuery ("DTMType = 'Device'", string.Empty));
+            }
+
+            using (IDTMCatalog reopened = this.m_frame.GetDTMCatalog (DataAccessModeEnum.ReadOnly, null))
+            {
+                Assert.False (reopened.DTMInstallationChanged);
+                Assert.Equal (2, reopened.DeviceTypeQuery (string.Empty, string.Empty).Length);
+            }
+        }
+
+        [Fact]
+        public void CatalogueKeepsOutDeviceTypesAHandlerRejects ()
+        {
+            using (IDTMCatalog catalog = this.m_frame.GetDTMCatalog (DataAccessModeEnum.ReadWrite, null))
+            {
+                catalog.Events.BeforeUpdated += (sender, args) =>
+                    args.FoundDtmDeviceTypeInfos.Where (info => info.DeviceTypeInfo.DTMType == DtmCategory.Device).ToList ().ForEach (info => info.UseForDtmCatalogue = false);
+                catalog.Update ();
+
+                Assert.Equal (DtmCategory.Communication, Assert.Single (catalog.DeviceTypeQuery (string.Empty, string.Empty)).DTMType);
+            }
+        }
+
+        [Fact]
+        public void CreateProject ()
+        {
+            IFrameProject project = this.m_frame.CreateProject ("P", this.m_environment, null);
+
+            Assert.Equal ("P", project.ProjectName);
+            Assert.Empty (project.DTMs);
+            Assert.Empty (project.Topology.AllNodes);
+        }
+
+        [Fact]
+        public void AddCommunicationAndDeviceDtmUnderItsChannel ()
+        {
+            IFrameProject project;
+            IDTMListItem comm, device;
+            this.CreateNetwork (out project, out comm, out device);
+
+            ITopologyNode root = Assert.Single (project.Topology.RootNodes);
+            Assert.Equal (comm.DTMID, root.NodeID);
+            Assert.Equal (device.DTMID, Assert.Single (root.ChildNodes).NodeID);
+            Assert.Equal ("Channel1", ((IDTMTopologyNode)project.Topology [ device.DTMID ]).GetCommChannelID (comm.DTMID));
+        }
+
+        [Fact]
+        public void DeviceDoesNotFitBelowItselfOrAChannelItDoesNotSpeak ()
+        {
+            IFrameProject project;
+            IDTMListItem comm, device;
+            this.CreateNetwork (out project, out comm, out device);
+            IDTMListItem otherComm = project.DTMs.AddDtm (this.DeviceType (DtmCategory.Communication));
+
+            Assert.Throws<TopologyValidateException> (() => project.Topology.AddDTM (otherComm.DTMID, comm.DTMID, "NoSuchChannel"));
+            Assert.Throws<TopologyValidateException> (() => project.Topology.MoveDTM (comm.DTMID, null, device.DTMID, "Channel1", false));
+        }
+
+        [Fact]
+        public void MoveRenameAndRemoveANode ()
+        {
+            IFrameProject project;
+            IDTMListItem comm, device;
+            this.CreateNetwork (out project, out comm, out device);
+            IDTMListItem secondComm = project.DTMs.AddDtm (this.DeviceType (DtmCategory.Communication));
+            project.Topology.AddDTM (secondComm.DTMID, null, null);
+            string changed = null;
+            project.DTMs.Events.DTMChanged += (sender, dtmId) => changed = dtmId;
+
+            project.Topology.MoveDTM (device.DTMID, comm.DTMID, secondComm.DTMID, "Channel1", true);
+            device.TAG = "PT-200";
+            Assert.Equal (device.DTMID, project.Topology [ secondComm.DTMID ].ChildNodes.Single ().NodeID);
+            Assert.Empty (project.Topology [ comm.DTMID ].ChildNodes);
+            Assert.Equal (device.DTMID, changed);
+
+            project.Topology.RemoveDTM (device.DTMID, secondComm.DTMID);
+            project.DTMs.RemoveDTM (device.DTMID);
+            Assert.False (project.Topology.AllNodes.Contains (device.DTMID));
+            Assert.Null (project.DTMs [ device.DTMID ]);
+        }
+
+        [Fact]
+        public void GoOnlineAndOffline ()
+        {
+            IFrameProject project;
+            IDTMListItem comm, device;
+            this.CreateNetwork (out project, out comm, out device);
+
+            using (IDTMProxy proxy = device.OpenDTM ())
+            {
+                proxy.GoOnline (ConnectMode.Online);
+                Assert.Equal (DTMStateEnum.DTMOnline, device.DTMState);
+                Assert.Equal (DTMStateEnum.DTMOnline, comm.DTMState);
+
+                Assert.Throws<DTMOfflineRequestException> (() => comm.OpenDTM ().GoOffline (false));
+                proxy.GoOffline (false);
+                Assert.Equal (DTMStateEnum.DTMRunning, device.DTMState);
+            }
+        }
+
+        [Fact]
+        public void UploadAndDownload ()
+        {
+            IFrameProject project;
+            IDTMListItem comm, device;
+            this.CreateNetwork (out project, out comm, out device);
+            var finished = new System.Collections.Generic.List<bool> ();
+
+            using (IDTMProxy proxy = device.OpenDTM ())
+            {
+                proxy.Events.DTMDownloadFinished += (sender, dtmId, success) => finished.Add (success);
+                proxy.Events.DTMUploadFinished += (sender, dtmId, success) => finished.Add (success);
+                proxy.UploadParameters ();
+                proxy.GoOnline (ConnectMode.Online);
+                proxy.DownloadParameters ();
+                proxy.UploadParameters ();
+                Assert.Equal (DTMStateEnum.DTMOnline, proxy.DTMState);
+            }
+
+            Assert.Equal (new [ ] { false, true, true }, finished);
+        }
+
+        [Fact]
+        public void ListFunctionsAndRunTheCommandFunction ()
+        {
+            IFrameProject project;
+            IDTMListItem comm, device;
+            this.CreateNetwork (out project, out comm, out device);
+
+            using (IDTMProxy proxy = device.OpenDTM ())
+            {
+                FunctionItem [ ] items = proxy.DTMFunctions.FunctionItems.ToArray ();
+                CommandFunction command = items.OfType<CommandFunction> ().First ();
+
+                Assert.NotNull (proxy.ExecuteFunction (command));
+                Assert.Throws<DTMFunctionNotSupportedException> (() => proxy.ExecuteFunction (items.OfType<UiFunction> ().First ()));
+            }
+        }
+
+        [Fact]
+        public void HandTheProjectToTheDbAdapterAndOpenItAgain ()
+        {
+            IFrameProject project;
+            IDTMListItem comm, device;
+            this.CreateNetwork (out project, out comm, out device);
+            project.CustomAttributes.Add ("Plant", "North", true);
+
+            project.SaveProject (true);
+            var database = (MemoryDbAdapter)this.m_environment.Database;
+            Assert.Equal (2, database.Projects [ "P" ].DTMTable.Count ());
+            Assert.Equal (2, database.Projects [ "P" ].TopologyTable.Count ());
+            project.DisposeRequest (true);
+
+            UserInformation [ ] competitiveUsers;
+            IFrameProject opened = this.m_frame.OpenProject ("P", this.m_environment, DataAccessModeEnum.ReadWrite, out competitiveUsers, null);
+            Assert.Equal ("North", opened.CustomAttributes [ "Plant" ]);
+            Assert.Equal (device.TAG, opened.DTMs [ device.DTMID ].TAG);
+            Assert.Equal (device.DTMID, opened.Topology [ comm.DTMID ].ChildNodes.Single ().NodeID);
+            using (IDTMProxy proxy = opened.DTMs [ device.DTMID ].OpenDTM ())
+            {
+                Assert.Equal (DTMStateEnum.DTMRunning, proxy.DTMState);
+            }
+        }
+
+        private void CreateNetwork (out IFrameProject project, out IDTMListItem comm, out IDTMListItem device)
+        {
+            project = this.m_frame.CreateProject ("P", this.m_environment, null);
+            comm = project.DTMs.AddDtm (this.DeviceType (DtmCategory.Communication));
+            project.Topology.AddDTM (comm.DTMID, null, null);
+            ITypeInfoProvider deviceType = this.DeviceType (DtmCategory.Device);
+            using (IDTMProxy commProxy = comm.OpenDTM ())
+            {
+                CommChannelInfo channel = commProxy.CommChannelInfos.First (c => c.SupportedProtocols.Any (sp => deviceType.RequiredProtocols.Any (rp => rp.ProtocolId == sp.ProtocolId)));
+                device = project.DTMs.AddDtm (deviceType);
+                project.Topology.AddDTM (device.DTMID, comm.DTMID, channel.Id);
+            }
+        }
+
+        private ITypeInfoProvider DeviceType (DtmCategory category)
+        {
+            using (IDTMCatalog catalog = this.m_frame.GetDTMCatalog (DataAccessModeEnum.ReadWrite, null))
+            {
+                if (catalog.DTMInstallationChanged)
+                {
+                    catalog.Update ();
+                    catalog.Save ();
+                }
+
+                return this.m_frame.RuntimeFactory.CreateTypeInfoProvider (catalog.DeviceTypeQuery (string.Empty, string.Empty).Single (d => d.DTMType == category));
+            }
+        }
+    }
+}
