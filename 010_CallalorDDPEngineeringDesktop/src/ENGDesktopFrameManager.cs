@@ -22,6 +22,16 @@ namespace Callalor.DDP.EngineeringDesktop
 		}
 
 		/// <summary>
+		/// Sets up the cache of the resource items before the frame manager builds its desktop
+		/// object pool, whose resources go through that cache.
+		/// </summary>
+		public override void Initialize()
+		{
+			InitializeItemsCache();
+			base.Initialize();
+		}
+
+		/// <summary>
 		/// The state of the desktop (starting, closing ...).
 		/// </summary>
 		public DesktopState DesktopState

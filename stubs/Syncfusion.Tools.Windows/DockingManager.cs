@@ -129,6 +129,11 @@ namespace Syncfusion.Windows.Forms.Tools
 		/// </summary>
 		public void DockControl(Control control, Control parent, DockingStyle style, int size)
 		{
+			// Docking a control enables docking for it.
+			if (control != null && !_states.ContainsKey(control))
+			{
+				SetEnableDocking(control, true);
+			}
 			DockState state = GetState(control);
 			BeginOperation(state);
 			try
@@ -166,6 +171,11 @@ namespace Syncfusion.Windows.Forms.Tools
 		/// <summary>Floats the control in its own tool window with the given screen bounds.</summary>
 		public void FloatControl(Control control, Rectangle screenBounds)
 		{
+			// Floating a control enables docking for it.
+			if (control != null && !_states.ContainsKey(control))
+			{
+				SetEnableDocking(control, true);
+			}
 			DockState state = GetState(control);
 			BeginOperation(state);
 			try

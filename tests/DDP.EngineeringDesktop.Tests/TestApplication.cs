@@ -37,6 +37,11 @@ namespace DDP.EngineeringDesktop.Tests
 
         public DocumentWindow Editor { get; private set; }
 
+        public DocumentWindow Notes { get; private set; }
+
+        /// <summary>Set when the desktop has destroyed the application.</summary>
+        public bool Destroyed { get; private set; }
+
         protected override void DoCreateActions()
         {
             AddCommandAction("Start");
@@ -53,12 +58,19 @@ namespace DDP.EngineeringDesktop.Tests
             Explorer = AddToolWindow("Explorer", ToolWindowDefaultPosition.TopLeft, true);
             Output = AddToolWindow("Output", ToolWindowDefaultPosition.BottomLeft, true);
             Editor = AddDocumentWindow("Editor");
+            Notes = AddDocumentWindow("Notes");
             SetHostedControl("Explorer", "TextBox");
             SetHostedControl("Output", "TextBox");
             SetHostedControl("Editor", "TextBox");
+            SetHostedControl("Notes", "TextBox");
 
             Statusbar statusbar = AddStatusbar("TestStatus");
             statusbar.Panels.Add(AddStatusbarTextPanel("Ready", "Ready", true, BorderStyle.None, StatusbarPanelAutoSize.None, 100));
+        }
+
+        protected override void DoDestroy(IDesktopApplicationDestroyInfo destroyInfo)
+        {
+            Destroyed = true;
         }
     }
 }

@@ -32,5 +32,33 @@ namespace DDP.FoundationLayer.Tests
             Assert.Equal(Path.Combine(userRoot, "Config", "Test.Shared.xml"), manager.GetConfigurationFile("Test.Shared.xml"));
             Assert.Null(manager.GetConfigurationFile("Test.Missing.xml"));
         }
+
+        [Fact]
+        public void TheDesktopConfigurationFileGivesTheTitleAndTheCloseQuery()
+        {
+            string configDirectory = Path.Combine(Path.GetDirectoryName(typeof(DFLConfigurationFileManager).Assembly.Location), "Config");
+            Directory.CreateDirectory(configDirectory);
+            string configFile = Path.Combine(configDirectory, "DDP.Config.xml");
+            File.WriteAllText(configFile,
+                "<DDPConfiguration><Desktop><TitlebarText>Plant Desktop</TitlebarText><AskOnClose>1</AskOnClose></Desktop><FileSettings/></DDPConfiguration>");
+            try
+            {
+                using (TestFrameWindow frame = new TestFrameWindow())
+                {
+                    Assert.Equal("Plant Desktop", frame.ConfigurationFileLoader.TitlebarText);
+                    Assert.True(frame.ConfigurationFileLoader.AskOnClose);
+                }
+            }
+            finally
+            {
+                File.Delete(configFile);
+            }
+
+            using (TestFrameWindow frame = new TestFrameWindow())
+            {
+                // Without the file the loader's defaults apply.
+                Assert.False(frame.ConfigurationFileLoader.AskOnClose);
+            }
+        }
     }
 }

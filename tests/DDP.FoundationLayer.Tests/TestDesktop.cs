@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Reflection;
+using Callalor.DDP.DesktopObjects.Factory;
+using Callalor.DDP.DotNetBarImplementation.GUI;
 using Callalor.DDP.DesktopFoundationLayer;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopServices.DesktopObjectPoolManager;
@@ -8,6 +12,14 @@ using Callalor.DDP.DesktopServices.DesktopApplicationManager;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
 using Callalor.DDP.DesktopServices.PersistenceManager;
 using Callalor.DDP.FoundationObjects.Services;
+using Callalor.DDP.DesktopFoundationLayer.ContextManagerImplementation;
+using Callalor.DDP.DesktopFoundationLayer.KeyStrokeManager;
+using Callalor.DDP.DesktopFoundationLayer.ModalFormManagerImplementation;
+using Callalor.DDP.DesktopFoundationLayer.ThreadSafeEventManagerImplementation;
+using Callalor.DDP.DesktopServices.ContextManager;
+using Callalor.DDP.DesktopServices.KeyStrokeManager;
+using Callalor.DDP.DesktopServices.ModalFormManager;
+using Callalor.DDP.DesktopServices.ThreadSafeEventManager;
 using Callalor.DDP.DesktopFoundationLayer.DesktopApplicationManagerImplementation;
 using Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation;
 using Callalor.DDP.DesktopFoundationLayer.DesktopObjectPoolManagerImplementation;
@@ -25,8 +37,11 @@ namespace DDP.FoundationLayer.Tests
         /// <summary>The desktop object pools created since the frame was made, by GUID.</summary>
         public readonly Dictionary<string, DesktopObjectPool> Pools = new Dictionary<string, DesktopObjectPool>();
 
+        private readonly Container _components = new Container();
+
         public TestFrameWindow()
         {
+            DesktopObjectFactory.Instance = new TestFactory();
             CreateManagers();
         }
 
@@ -38,6 +53,31 @@ namespace DDP.FoundationLayer.Tests
         public DFLDesktopApplicationManager ApplicationManager
         {
             get { return desktopApplicationManager; }
+        }
+
+        public BarGUIManager BarManager
+        {
+            get { return (BarGUIManager)_barManager; }
+        }
+
+        public DFLKeyStrokeManager KeyStrokeManager
+        {
+            get { return keyStrokeManager; }
+        }
+
+        public DFLThreadSafeEventManager ThreadSafeEventManager
+        {
+            get { return threadSafeEventManager; }
+        }
+
+        public DFLContextManager ContextManager
+        {
+            get { return contextManager; }
+        }
+
+        public DFLModalFormManager ModalFormManager
+        {
+            get { return modalFormManager; }
         }
 
         public DFLPersistenceManager PersistenceManager
@@ -60,6 +100,13 @@ namespace DDP.FoundationLayer.Tests
             persistenceManager = new DFLPersistenceManager(desktopFrameManager);
             configurationFileLoader = new DFLDesktopConfigurationFileLoader(persistenceManager, null, null, "DDP.Config.xml", false, null);
             desktopApplicationManager = new DFLDesktopApplicationManager();
+            keyStrokeManager = new DFLKeyStrokeManager(keyboardHook, this);
+            modalFormManager = new DFLModalFormManager();
+            threadSafeEventManager = new DFLThreadSafeEventManager(dflWindowsMessenger);
+            contextManager = new DFLContextManager();
+            BarGUIManager barManager = new BarGUIManager(_components, "Callalor.DDP.DesktopFoundationLayer.DesktopFoundationLayerResources", typeof(DFLFrameWindow).Assembly.GetName(), true);
+            barManager.ParentForm = this;
+            _barManager = barManager;
             // As the desktop implementation's frame manager does when it starts.
             ResourceItemCache.Desktop = "FoundationLayerTests";
             ResourceItemCache.Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "FoundationLayerTests");
@@ -72,6 +119,8 @@ namespace DDP.FoundationLayer.Tests
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            // The bars are not rebuilt while the pools go.
+            Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer.StructuredLayerRoot.GetInstance().HandleChanges = false;
             foreach (DesktopObjectPool pool in Pools.Values)
             {
                 if (pool.State == DesktopObjectState.Created)
@@ -81,7 +130,8 @@ namespace DDP.FoundationLayer.Tests
             }
             Pools.Clear();
             // The next test's frame registers its own managers.
-            foreach (string guid in new[] { DesktopObjectPoolManagerService.GUID, DesktopFrameManagerService.GUID, PersistenceManagerService.GUID, DesktopApplicationManagerService.GUID })
+            foreach (string guid in new[] { DesktopObjectPoolManagerService.GUID, DesktopFrameManagerService.GUID, PersistenceManagerService.GUID, DesktopApplicationManagerService.GUID,
+                KeyStrokeManagerService.GUID, ModalFormManagerService.GUID, ThreadSafeEventManagerService.GUID, ContextManagerService.GUID })
             {
                 ServiceManager.GetInstance().UnRegisterService(guid);
             }

@@ -248,6 +248,7 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 				_desktopLayoutManager.FinalizeLayout();
 				_desktopLayoutManager.FinalizeWindowsDocWinLayout();
 				_isWindowFinalizationDone = true;
+				_windowManager.CreateHostedControls();
 
 				_startUpPerformance.StartDetailed("DesktopStarted");
 				_windowManager.WindowCreatorManager.StartFocusHook();

@@ -290,7 +290,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 
       internal void EnforceCreate()
       {
-         if (State == DsObs.DesktopObjectState.Constructed)
+         if (State == DsObs.DesktopObjectState.Created)
          {
             // get tool window creator
             ENGToolWindowCreator toolWindowCreator = GetToolWindowCreator(true);
@@ -350,7 +350,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 
          ENGToolWindowCreator twCreator = null;
          bool twCreating = false;
-         if (State == DsObs.DesktopObjectState.Constructed)
+         if (State == DsObs.DesktopObjectState.Created)
          {
             twCreator = GetToolWindowCreator(true, out twCreating);
             // If the creator is in the middle of hiding, activating would undo the hide, so the
@@ -373,7 +373,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
          try
          {
             base.Activate();
-            if (State == DsObs.DesktopObjectState.Constructed)
+            if (State == DsObs.DesktopObjectState.Created)
             {
                if (twCreator == null && m_creationDelayed)
                {
@@ -430,7 +430,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
          try
          {
             base.Show();
-            if (State == DsObs.DesktopObjectState.Constructed)
+            if (State == DsObs.DesktopObjectState.Created)
             {
                // boolean to check if create process is running
                bool creating = false;
@@ -493,7 +493,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
          try
          {
             base.Hide();
-            if (State == DsObs.DesktopObjectState.Constructed)
+            if (State == DsObs.DesktopObjectState.Created)
             {
                ENGToolWindowCreator toolWindowCreator = GetToolWindowCreator(false);
                if (toolWindowCreator != null)
@@ -530,7 +530,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 
          try
          {
-            if (State == DsObs.DesktopObjectState.Constructed)
+            if (State == DsObs.DesktopObjectState.Created)
             {
                //get tool window creator
                ENGToolWindowCreator toolWindowCreator = GetToolWindowCreator(true);
@@ -609,7 +609,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 
          try
          {
-            if (State == DsObs.DesktopObjectState.Constructed)
+            if (State == DsObs.DesktopObjectState.Created)
             {
                //get tool window creator
                ENGToolWindowCreator sourceCreator = GetToolWindowCreator(true);
@@ -670,7 +670,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 
          try
          {
-            if (State == DsObs.DesktopObjectState.Constructed)
+            if (State == DsObs.DesktopObjectState.Created)
             {
                ENGToolWindowCreator toolWindowCreator = GetToolWindowCreator(false);
                if (toolWindowCreator != null)
@@ -813,7 +813,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 
       protected override bool InternalGetActive()
       {
-         if (this.State == DsObs.DesktopObjectState.Constructed)
+         if (this.State == DsObs.DesktopObjectState.Created)
          {
             return GetActiveState();
          }
@@ -987,7 +987,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
       private void DefaultPositionHasChanged(object sender, EventArgs e)
       {
          // the operations will only performed if  the state  of the object is in the DSL - cycle constructed
-         if (this.State == DsObs.DesktopObjectState.Constructed)
+         if (this.State == DsObs.DesktopObjectState.Created)
          {
             // Get tool window creator
             ENGToolWindowCreator toolWindowCreator = GetToolWindowCreator(false);

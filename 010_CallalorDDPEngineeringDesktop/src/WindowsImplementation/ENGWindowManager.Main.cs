@@ -363,6 +363,28 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
         }
 
         /// <summary>
+        /// Creates the hosted controls of the windows made during start-up, which leaves them out
+        /// until the layout of the windows is final, and fits them into their hosts.
+        /// </summary>
+        internal void CreateHostedControls()
+        {
+            for (int i = 0; i < _windowCreatorManager.WindowCreatorsCollection.Count; i++)
+            {
+                ENGWindowCreator windowCreator = _windowCreatorManager.WindowCreatorsCollection[i];
+                windowCreator.CreateHostedControl();
+                if (windowCreator.ToolWindow != null)
+                {
+                    windowCreator.ToolWindow.DockInnerControl(true);
+                    windowCreator.ToolWindow.SetInnerControlVisible(true);
+                }
+                if (windowCreator.DocumentWindow != null)
+                {
+                    windowCreator.DocumentWindow.DockInnerControl(true);
+                }
+            }
+        }
+
+        /// <summary>
         /// Lets the placement helpers of all windows read their layout infos again.
         /// </summary>
         internal void ReloadLayoutInfo()

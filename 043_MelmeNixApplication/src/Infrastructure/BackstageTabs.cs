@@ -13,6 +13,9 @@ namespace MelmeNix.Application.Infrastructure
         Export = 5,
         Close = 6,
         About = 7,
-        Options = 8
+        Options = 8,
+        // The names the shell and the views use.
+        OpenTab = Open,
+        RecentProject = 9
     }
 }

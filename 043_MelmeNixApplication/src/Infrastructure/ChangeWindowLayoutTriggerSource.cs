@@ -14,6 +14,11 @@ namespace MelmeNix.Application.Infrastructure
         /// </summary>
         TileLayoutChanged,
         SingleTab,
-        None
+        None,
+        // The sources the shell names.
+        FromToolBar = 3,
+        FromAppOption = 4,
+        GlobalConfigurationFile = 5,
+        Application = 6
     }
 }

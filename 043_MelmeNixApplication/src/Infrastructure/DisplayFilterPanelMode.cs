@@ -8,5 +8,9 @@ namespace MelmeNix.Application.Infrastructure
         Default,
         Always,
         Never,
+        // The names the contextual grids use.
+        Defer = Default,
+        Show = Always,
+        Hide = Never
     }
 }

@@ -7,6 +7,11 @@ namespace MelmeNix.Application.Infrastructure
     {
         NotOpened,
         Succeed,
-        Failure
+        Failure,
+        // The names the views use.
+        Success = Succeed,
+        Failed = Failure,
+        FailToOpen = Failure,
+        Finished = 3
     }
 }

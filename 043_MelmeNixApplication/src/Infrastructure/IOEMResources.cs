@@ -14,6 +14,11 @@ namespace MelmeNix.Application.Infrastructure
         Assembly OemResourcesAssembly { get; }
 
         /// <summary>
+        /// The vendor's custom logic assembly once the launcher has loaded it, else null.
+        /// </summary>
+        Assembly OemCustomLogicAssembly { get; }
+
+        /// <summary>
         /// Must run before the getters, because it loads the named assembly.
         /// </summary>
         void Initialize(string oemResourcesAssemblyName);

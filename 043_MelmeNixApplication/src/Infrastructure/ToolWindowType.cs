@@ -10,6 +10,19 @@ namespace MelmeNix.Application.Infrastructure
         Monitor,
         ErrorLog,
         DeviceCatalog,
-        GeneralInfo
+        GeneralInfo,
+        // The names the shell and the views use.
+        NetWork = Network,
+        NetworkView = Network,
+        DeviceCatalogue = DeviceCatalog,
+        MonitorView = Monitor,
+        ErrorLogView = ErrorLog,
+        Default = None,
+        NoDefaultTool = 6,
+        ErrorMessage = 7,
+        Device = 8,
+        LogViewTab = 9,
+        MonitorLogger = 10,
+        ApplicationErrorLogger = 11
     }
 }

@@ -6,6 +6,12 @@ namespace MelmeNix.Application.Model
     public enum AddButtonState
     { 
         AllowedAdd,
-        NotAllowAdd
+        NotAllowAdd,
+        // The names the views use.
+        Allowed = AllowedAdd,
+        NotAllowed = NotAllowAdd,
+        Normal = 2,
+        Visible = 3,
+        InVisible = 4
     }
 }

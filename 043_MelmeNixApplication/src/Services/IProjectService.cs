@@ -18,6 +18,12 @@ namespace MelmeNix.Application.Services
 	    DtmDefinition,
 	    // ReSharper disable once InconsistentNaming
 	    Customer,
+	    // The names the sorting dialog and controller use.
+	    Dtm = DtmDefinition,
+	    Custom = Customer,
+	    Manual = 3,
+	    Disabled = 4,
+	    Ascending = 5
 	}
 	
 	/// <summary>
@@ -33,6 +39,18 @@ namespace MelmeNix.Application.Services
         V3ReadOnly,
         V4,
         V4ReadOnly,
+        // The names the project management uses.
+        Version2 = V2,
+        Version3 = V3,
+        Version4 = V4,
+        Version4ReadWrite = V4,
+        Version4ReadOnly = V4ReadOnly,
+        NotValid = Invalid,
+        FileLocked = 7,
+        WriteProtected = 8,
+        OutofDateJalbetoSqlCe35 = 9,
+        OutofDateJalbetoSqlCe40 = 10,
+        OutofDateJalbetoPostgreSql = 11
 	}
 	
 	// Enumeration of actions affected by the operation context.
@@ -53,6 +71,22 @@ namespace MelmeNix.Application.Services
         Naming = 1 << 1,
         Online = 1 << 2,
         DTM = 1 << 3,
+        // The contexts the actions name, one bit each.
+        OnlyWithFrameProject = 1 << 4,
+        FrameProject = 1 << 5,
+        ProjectOpened = 1 << 6,
+        DeviceAvailable = 1 << 7,
+        DeviceOnline = 1 << 8,
+        DtmView = 1 << 9,
+        DtmNode = 1 << 10,
+        NetworkView = 1 << 11,
+        Project = 1 << 12,
+        Edit = 1 << 13,
+        Device = 1 << 14,
+        ProjectNode = 1 << 15,
+        Paste = 1 << 16,
+        OfflineMode = 1 << 17,
+        IsNewProject = 1 << 18
     }
     
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
 using System.Diagnostics;
 using System.Globalization;
 using System.Reflection;
@@ -51,6 +52,7 @@ namespace MelmeNix.Application.FoundationObjects.Service
         /// Log calls through this field, so Instance must have been read at least once before Log
         /// is used.
         /// </summary>
+        [Export(typeof(ILog4NetService))]
         public static Log4NetService Instance
         {
             get

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.Composition;
 using System.Text;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;
@@ -9,10 +10,13 @@ namespace MelmeNix.Application.FoundationObjects.Titlebar
     /// Builds the window title from the OEM application name and raises WindowTitleChanged each
     /// time it is rebuilt. The desktop frame manager is stored but never read here.
     /// </summary>
+    [Export(typeof(ITitleBarManager))]
+    [PartCreationPolicy(CreationPolicy.Shared)]
     public class TitleBarManager : ITitleBarManager
     {
         private readonly IDesktopFrameManager _desktopFrameManager;
 
+        [ImportingConstructor]
         public TitleBarManager(IDesktopFrameManager desktopFrameManager, IOEMSettings oemSettings)
         {
             _desktopFrameManager = desktopFrameManager;

@@ -56,6 +56,21 @@ namespace MelmeNix.Application.Infrastructure.OnlineHelp
         AddDeviceDialog = 41,
         GeneralInfoDialog = 42,
         HowToCommandLine = 43,
-        ReplaceDtm = 44
+        ReplaceDtm = 44,
+        // The topics the dialogs and views name; they have no page in the topic map.
+        ChangeAssignmentDialog = ChangeAssignment,
+        DtmGeneralInfoView = 45,
+        FDTContainerOpenSaveDialog = 46,
+        DialogSelectProtocolForNewChannel = 47,
+        DialogSelectProtocolForNewDevice = 48,
+        General = 49,
+        CatalogDeviceIdentExport = 50,
+        TopologyImport = 51,
+        dialog_downloadandsave = 52,
+        ProjectManagement_OpenProject = 53,
+        Overview_Tab = 54,
+        ManualSave = 55,
+        HomePage = 56,
+        HelpSaveAsProject = 57
     }
 }

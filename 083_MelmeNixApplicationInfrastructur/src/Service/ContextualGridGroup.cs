@@ -127,7 +127,7 @@ namespace MelmeNix.Application.Infrastructure.Service
                     ActiveGridChanged(this, EventArgs.Empty);
                     return;
                 }
-                var toolWindowType = dockingWindowEventArgs.Window.GetToolWindowType();
+                var toolWindowType = DockingWindowExtension.GetToolWindowType(dockingWindowEventArgs.Window);
                 // The active window type is saved so it can be restored after masking.
                 _toolWindowType = _windowsManagerService.ActiveWindow.ToolWindowType;
                 // Only closing a window of the same type as the active window changes the grids.

@@ -8,6 +8,7 @@ namespace MelmeNix.Application.Infrastructure.Service
     using System.Linq;
     using System.Reflection;
     using System.Threading;
+    using System.ComponentModel.Composition;
     using MelmeNix.Application.Infrastructure.Utility;
     using MelmeNix.Application.OEMInterfaces;
     using WPFLocalizeExtension.Engine;
@@ -100,6 +101,7 @@ namespace MelmeNix.Application.Infrastructure.Service
             return null;
         }
 
+        [Export(typeof(ILocalizeService))]
         public static ILocalizeService Current
         {
             get { return _theOne; }

@@ -20,8 +20,6 @@ namespace MelmeNix.Application.Infrastructure.Service
     /// <summary>
     /// 需根据具体客户业务需求重写并导出
     /// </summary>
-    [Export(typeof(IOemResourcesManager))]
-    [PartCreationPolicy(CreationPolicy.Shared)]
     public class OEMResourcesManager : NotifyPropertyChangedBase, IOemResourcesManager
     {
         #region Field and Initialization
@@ -72,6 +70,16 @@ namespace MelmeNix.Application.Infrastructure.Service
         /// Current, Setting and ProjectTemplateSetting all return the same object viewed through
         /// different interfaces.
         /// </summary>
+        /// <summary>
+        /// The shared instance as the MEF export of IOemResourcesManager.
+        /// </summary>
+        [Export(typeof(IOemResourcesManager))]
+        public static IOemResourcesManager Manager
+        {
+            get { return _current ?? (_current = new OEMResourcesManager()); }
+        }
+
+        [Export(typeof(IOEMResources))]
         public static IOEMResources Current
         {
             // The lazy creation is not synchronized, so two threads reading at once could each
@@ -79,11 +87,13 @@ namespace MelmeNix.Application.Infrastructure.Service
             get { return _current ?? (_current = new OEMResourcesManager()); }
         }
 
+        [Export(typeof(IOEMSettings))]
         public static IOEMSettings Setting
         {
             get { return _current ?? (_current = new OEMResourcesManager()); }
         }
 
+        [Export(typeof(IProjectTemplateSetting))]
         public static IProjectTemplateSetting ProjectTemplateSetting
         {
             get { return _current ?? (_current = new OEMResourcesManager()); }
@@ -212,6 +222,11 @@ namespace MelmeNix.Application.Infrastructure.Service
         {
             get { return GetImage("PDFReportApplicationLogo"); }
         }
+
+        /// <summary>
+        /// Set by the launcher when it has loaded the vendor's custom logic assembly.
+        /// </summary>
+        public Assembly OemCustomLogicAssembly { get; set; }
 
         public Assembly OemResourcesAssembly
         {

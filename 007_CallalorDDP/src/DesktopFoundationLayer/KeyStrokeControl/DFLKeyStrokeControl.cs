@@ -1116,7 +1116,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.KeyStrokeControl
                 IDesktopFrameManager desktopFrameManager = ServiceManager.GetInstance().QueryService(DesktopFrameManagerService.GUID) as IDesktopFrameManager;
                 if (desktopFrameManager == null)
                 {
-                    throw new NotImplementedException("IDesktopFrameManager not available !");
+                    throw new System.NotImplementedException("IDesktopFrameManager not available !");
                 }
                 string path = string.Empty;
                 if (desktopFrameManager.DesktopImplementation.IsDefaultConfigurationActive)

@@ -24,6 +24,9 @@ namespace Callalor.DDP.DesktopFoundationLayer.ThreadSafeEventManagerImplementati
 		public DFLWindowsMessenger()
 		{
 			Visible = false;
+			// The handle ties the messenger to the thread that makes it (the frame's thread),
+			// also while it stays hidden.
+			CreateHandle();
 		}
 
 		/// <summary>
@@ -39,10 +42,6 @@ namespace Callalor.DDP.DesktopFoundationLayer.ThreadSafeEventManagerImplementati
 		/// </summary>
 		public void PostWindowsMessage(int id, IntPtr arg)
 		{
-			if (!IsHandleCreated)
-			{
-				CreateHandle();
-			}
 			BeginInvoke(new WindowsMessageHandler(OnWindowsMessageRecieved), id, arg);
 		}
 
@@ -51,10 +50,6 @@ namespace Callalor.DDP.DesktopFoundationLayer.ThreadSafeEventManagerImplementati
 		/// </summary>
 		public void SendWindowsMessage(int id, IntPtr arg)
 		{
-			if (!IsHandleCreated)
-			{
-				CreateHandle();
-			}
 			if (InvokeRequired)
 			{
 				Invoke(new WindowsMessageHandler(OnWindowsMessageRecieved), id, arg);

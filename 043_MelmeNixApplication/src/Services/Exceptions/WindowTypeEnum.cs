@@ -5,6 +5,9 @@ namespace MelmeNix.Application.Services.Exceptions
     /// </summary>
     public enum WindowTypeEnum {
         ToolWindow,
-        DockingWindow
+        DockingWindow,
+        // The names the shell uses.
+        Document = 2,
+        Dockings = DockingWindow
     }
 }

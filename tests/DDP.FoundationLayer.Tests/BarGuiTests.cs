@@ -1,0 +1,102 @@
+using System.Windows.Forms;
+using Callalor.DDP.BarInterface;
+using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
+using Callalor.DDP.DesktopObjects.Actions;
+using Callalor.DDP.DesktopObjects.DesktopObjectPools;
+using Callalor.DDP.DesktopServices.DesktopObjectPoolManager;
+using Callalor.DDP.FoundationObjects.Services;
+using DevComponents.DotNetBar;
+using Xunit;
+
+namespace DDP.FoundationLayer.Tests
+{
+    public class BarGuiTests
+    {
+        private static BaseItem FindItem(SubItemsCollection items, string text)
+        {
+            foreach (BaseItem item in items)
+            {
+                if (item.Text == text)
+                {
+                    return item;
+                }
+                BaseItem found = FindItem(item.SubItems, text);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        [Fact]
+        public void MenusAndToolbarsOfAPoolShowItsActionsAndAClickRunsThem()
+        {
+            using (TestFrameWindow frame = new TestFrameWindow())
+            {
+                frame.Show();
+                DesktopObjectPool pool = DesktopObjectPool.NewDesktopObjectPool();
+                pool.GUID = "{5B1F3D32-64D4-4E43-9C05-2D1C7B2F0A11}";
+                CommandAction run = pool.NewCommandAction();
+                run.Name = "Run";
+                run.Text.ConstantText = "Run";
+                int clicks = 0;
+                run.Click += delegate { clicks++; };
+                pool.Actions.Add(run);
+                Toolbar toolbar = pool.NewToolbar();
+                toolbar.Name = "Tools";
+                pool.Toolbars.Add(toolbar);
+                ActionViewItem view = pool.NewActionViewItem();
+                view.Name = "RunView";
+                view.ActionReference.SetByObject(run);
+                toolbar.SubItems.Add(view);
+                ToggleStateAction wrap = pool.NewToggleStateAction();
+                wrap.Name = "Wrap";
+                wrap.Text.ConstantText = "Wrap";
+                pool.Actions.Add(wrap);
+                ActionViewItem wrapView = pool.NewActionViewItem();
+                wrapView.Name = "WrapView";
+                wrapView.ActionReference.SetByObject(wrap);
+                toolbar.SubItems.Add(wrapView);
+                // A menu bar with a sub-list that offers the same command.
+                Menubar menubar = pool.NewMenubar();
+                menubar.Name = "Main";
+                pool.Menubars.Add(menubar);
+                ActionSubListItem subList = pool.NewActionSubListItem();
+                subList.Name = "Tools";
+                subList.Text.ConstantText = "Tools";
+                menubar.SubItems.Add(subList);
+                ActionViewItem menuView = pool.NewActionViewItem();
+                menuView.Name = "RunMenuView";
+                menuView.ActionReference.SetByObject(run);
+                subList.SubItems.Add(menuView);
+
+                ((IDesktopObjectPoolManager)ServiceManager.GetInstance().QueryService(DesktopObjectPoolManagerService.GUID)).CreateDesktopObjectPool(pool);
+                frame.Pools[pool.GUID] = pool;
+                // The default bar layout, as the desktop's layout manager builds it.
+                StructuredLayerRoot root = StructuredLayerRoot.GetInstance();
+                root.ResetContainers();
+                new StructuredLayerCreator(root).Create();
+                root.HandleChanges = true;
+                ((IActionCreator)frame.BarManager).Create(false, GUICreatorFlags.Default);
+
+                BaseItem button = null;
+                BaseItem toggle = null;
+                BaseItem tools = null;
+                foreach (Bar bar in frame.BarManager.Bars)
+                {
+                    button = button ?? FindItem(bar.Items, "Run");
+                    toggle = toggle ?? FindItem(bar.Items, "Wrap");
+                    tools = tools ?? FindItem(bar.Items, "Tools");
+                }
+                Assert.NotNull(button);
+                button.RaiseClick();
+                Assert.Equal(1, clicks);
+                toggle.RaiseClick();
+                Assert.True(wrap.CurrentState);
+                FindItem(tools.SubItems, "Run").RaiseClick();
+                Assert.Equal(2, clicks);
+            }
+        }
+    }
+}

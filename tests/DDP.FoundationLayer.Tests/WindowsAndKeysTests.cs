@@ -1,0 +1,213 @@
+using System;
+using System.Windows.Forms;
+using Callalor.DDP.DesktopFoundationLayer.KeyStrokeControl;
+using Callalor.DDP.DesktopFoundationLayer.KeyStrokeManager;
+using Callalor.DDP.OptionDialogService;
+using System.Reflection;
+using Callalor.DDP.DesktopFoundationLayer.WindowsImplementation;
+using Callalor.DDP.DesktopObjects.Actions;
+using Callalor.DDP.DesktopObjects.Contexts;
+using Callalor.DDP.DesktopObjects.DesktopObjectPools;
+using Callalor.DDP.DesktopObjects.Windows;
+using Callalor.DDP.DesktopServices.ContextManager;
+using Callalor.DDP.DesktopServices.DesktopObjectPoolManager;
+using Callalor.DDP.DesktopServices.KeyStrokeManager;
+using Callalor.DDP.DesktopServices.ModalFormManager;
+using Callalor.DDP.DesktopServices.PersistenceManager;
+using Callalor.DDP.FoundationObjects.Services;
+using Xunit;
+
+namespace DDP.FoundationLayer.Tests
+{
+    public class WindowsAndKeysTests
+    {
+        private const string PoolGuid = "{0C5E9A51-7C0B-4D8E-8B2A-3F4D2E6B9A10}";
+
+        private static IDesktopObjectPoolManager PoolManager
+        {
+            get { return (IDesktopObjectPoolManager)ServiceManager.GetInstance().QueryService(DesktopObjectPoolManagerService.GUID); }
+        }
+
+        private static DesktopObjectPool CreatePoolWithShortcut(TestFrameWindow frame, out CommandAction action)
+        {
+            DesktopObjectPool pool = DesktopObjectPool.NewDesktopObjectPool();
+            pool.GUID = PoolGuid;
+            action = pool.NewCommandAction();
+            action.Name = "Save";
+            action.Key.Key = Keys.Control | Keys.S;
+            pool.Actions.Add(action);
+            PoolManager.CreateDesktopObjectPool(pool);
+            frame.Pools[pool.GUID] = pool;
+            return pool;
+        }
+
+        [Fact]
+        public void ShortcutsKeepTheUsersKeysAcrossRegistrationAndRestartAndResetToTheDefaults()
+        {
+            using (TestFrameWindow frame = new TestFrameWindow())
+            {
+                CommandAction save;
+                DesktopObjectPool pool = CreatePoolWithShortcut(frame, out save);
+                DFLKeyStrokeManager keys = frame.KeyStrokeManager;
+                Assert.Same(save, keys.FindKeyStrokeInfo(Keys.Control | Keys.S, null).DesktopObject);
+
+                // The user assigns other keys; the default stays known.
+                save.Key.Key = Keys.F6;
+                Assert.Same(save, keys.FindKeyStrokeInfo(Keys.F6, null).DesktopObject);
+                Assert.Null(keys.FindKeyStrokeInfo(Keys.Control | Keys.S, null));
+                Assert.Same(save, keys.FindKeyStrokeInfoDefaultKeys(Keys.Control | Keys.S, null).DesktopObject);
+                keys.SaveKeyInfo();
+                ((IPersistenceManager)frame.PersistenceManager).Flush();
+
+                // The application goes and comes back: its action gets the user's keys again.
+                PoolManager.DestroyDesktopObjectPool(pool);
+                frame.Pools.Remove(PoolGuid);
+                CreatePoolWithShortcut(frame, out save);
+                Assert.Equal(Keys.F6, save.Key.Key);
+
+                keys.ResetKeysToDefaultState();
+                Assert.Equal(Keys.Control | Keys.S, save.Key.Key);
+            }
+
+            using (TestFrameWindow frame = new TestFrameWindow())
+            {
+                // After a restart the persisted keys are read before the applications load.
+                frame.KeyStrokeManager.LoadKeyInfo();
+                CommandAction save;
+                CreatePoolWithShortcut(frame, out save);
+                Assert.Equal(Keys.F6, save.Key.Key);
+            }
+        }
+
+        [Fact]
+        public void TheShortcutsPageGivesTheSelectedActionTheTypedKeysWhenSaved()
+        {
+            using (TestFrameWindow frame = new TestFrameWindow())
+            using (Form host = new Form())
+            {
+                CommandAction save;
+                CreatePoolWithShortcut(frame, out save);
+                DFLKeyStrokeControl page = new DFLKeyStrokeControl();
+                page.Dock = DockStyle.Fill;
+                host.Controls.Add(page);
+                host.Show();
+                IOptionControl option = page;
+                option.Load();
+                ListBox categories = (ListBox)page.Controls.Find("_categories", true)[0];
+                DFLListBox actions = (DFLListBox)page.Controls.Find("_actions", true)[0];
+                TextBox newShortcut = (TextBox)page.Controls.Find("_newShortcut", true)[0];
+                Button assign = (Button)page.Controls.Find("_assignShortCut", true)[0];
+                for (int i = 0; i < categories.Items.Count && actions.SelectedIndex < 0; i++)
+                {
+                    categories.SelectedIndex = i;
+                    for (int j = 0; j < actions.Items.Count; j++)
+                    {
+                        if (((DFLListBoxItem)actions.Items[j]).Tag == save)
+                        {
+                            actions.SelectedIndex = j;
+                        }
+                    }
+                }
+
+                // The user presses F7 in the new-shortcut box and assigns it.
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(newShortcut, new object[] { new KeyEventArgs(Keys.F7) });
+                Assert.True(assign.Enabled);
+                assign.PerformClick();
+                Assert.True(option.IsDirty);
+                Assert.Equal(Keys.Control | Keys.S, save.Key.Key);
+
+                option.Save();
+                Assert.Equal(Keys.F7, save.Key.Key);
+                Assert.False(option.IsDirty);
+                page.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ContextsRegisterWithTheContextManagerWhichSwitchesThem()
+        {
+            using (TestFrameWindow frame = new TestFrameWindow())
+            {
+                DesktopObjectPool pool = DesktopObjectPool.NewDesktopObjectPool();
+                pool.GUID = PoolGuid;
+                Context context = pool.NewContext();
+                context.Name = "Editing";
+                context.GUID = "{7D0B7E55-2A5B-4F4A-9F0A-6C1B2D3E4F50}";
+                context.Enabled = true;
+                pool.Contexts.Add(context);
+                Context created = null;
+                IContextManager contexts = frame.ContextManager;
+                contexts.Events.ContextCreated += delegate(object sender, ContextCreatedEventArgs args) { created = args.Context; };
+                int stateChanges = 0;
+                context.ContextStateChanged += delegate { stateChanges++; };
+
+                PoolManager.CreateDesktopObjectPool(pool);
+                frame.Pools[pool.GUID] = pool;
+                contexts.ActivateContext(context.GUID, false);
+                int changesWhenSwitchedOff = stateChanges;
+                contexts.ActivateContext(context.GUID, false);
+
+                Assert.Same(context, created);
+                Assert.False(context.Enabled);
+                Assert.True(changesWhenSwitchedOff > 0);
+                Assert.Equal(changesWhenSwitchedOff, stateChanges);
+                contexts.ActivateContext(context.GUID, true);
+                Assert.True(context.Enabled);
+            }
+        }
+
+        [Fact]
+        public void ModalFormsShowTheirButtonsInTheRowOrColumnOfTheirStyle()
+        {
+            using (TestFrameWindow frame = new TestFrameWindow())
+            {
+                IModalFormManager modalForms = frame.ModalFormManager;
+                foreach (ModalDialogLayoutStyle style in new[] { ModalDialogLayoutStyle.Bottom, ModalDialogLayoutStyle.Right })
+                {
+                    DFLModalForm form = new DFLModalForm();
+                    form.ModalDialogButtons = ModalDialogButtons.OkCancel;
+                    form.ModalDialogLayoutStyle = style;
+                    Form shown = null;
+                    Button ok = null;
+                    Button cancel = null;
+                    Timer timer = new Timer();
+                    timer.Interval = 50;
+                    timer.Tick += delegate
+                    {
+                        foreach (Form open in Application.OpenForms)
+                        {
+                            if (open is DFLModalDialogBase)
+                            {
+                                timer.Stop();
+                                shown = open;
+                                ok = (Button)open.AcceptButton;
+                                cancel = (Button)open.CancelButton;
+                                ok.PerformClick();
+                                return;
+                            }
+                        }
+                    };
+                    timer.Start();
+
+                    DialogResult result = modalForms.Show(form);
+                    timer.Dispose();
+
+                    Assert.Equal(DialogResult.OK, result);
+                    Assert.Equal("OK", ok.Text);
+                    Assert.Equal("Cancel", cancel.Text);
+                    if (style == ModalDialogLayoutStyle.Bottom)
+                    {
+                        Assert.IsType<DFLModalDialogStyleA>(shown);
+                        Assert.Equal(ok.Top, cancel.Top);
+                        Assert.True(ok.Left < cancel.Left);
+                    }
+                    else
+                    {
+                        Assert.IsType<DFLModalDialogStyleB>(shown);
+                        Assert.Equal(ok.Left, cancel.Left);
+                    }
+                }
+            }
+        }
+    }
+}
