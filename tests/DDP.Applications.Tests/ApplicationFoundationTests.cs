@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using Callalor.DDP.ApplicationBaseClasses;
+using Callalor.DDP.DesktopFoundationLayer.DesktopObjectPoolManagerImplementation;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopObjects.Resources;
@@ -45,30 +46,6 @@ namespace DDP.Applications.Tests
         }
     }
 
-    /// <summary>Creates and destroys the pools handed to the desktop object pool manager service, as the frame's manager does.</summary>
-    internal class RecordingPoolManager : IDesktopObjectPoolManager
-    {
-        public DesktopObjectPool Created;
-        public DesktopObjectPool Destroyed;
-
-        public void CreateDesktopObjectPool(DesktopObjectPool createDesktopObjectPool)
-        {
-            Created = createDesktopObjectPool;
-            ((IDesktopObjectPoolInternal)createDesktopObjectPool).Create();
-        }
-
-        public void DestroyDesktopObjectPool(DesktopObjectPool destroyDesktopObjectPool)
-        {
-            Destroyed = destroyDesktopObjectPool;
-            ((IDesktopObjectPoolInternal)destroyDesktopObjectPool).Destroy(false);
-        }
-
-        public DesktopObjectPoolManagerEvents Events
-        {
-            get { return null; }
-        }
-    }
-
     public class ApplicationFoundationTests
     {
         static ApplicationFoundationTests()
@@ -88,8 +65,12 @@ namespace DDP.Applications.Tests
                 MultiDesktopServiceInstancesManager.RegisterThreadId("applicationsDesktop");
                 try
                 {
-                    RecordingPoolManager poolManager = new RecordingPoolManager();
-                    ServiceManager.GetInstance().RegisterService(DesktopObjectPoolManagerService.GUID, poolManager);
+                    // The frame's pool manager registers itself as the desktop object pool manager service.
+                    DFLDesktopObjectPoolManager poolManager = new DFLDesktopObjectPoolManager();
+                    DesktopObjectPool created = null;
+                    DesktopObjectPool destroyed = null;
+                    poolManager.DesktopObjectPoolCreated += (sender, args) => created = args.Created;
+                    poolManager.DesktopObjectPoolDestroyed += (sender, args) => destroyed = args.Destroyed;
 
                     // As the desktop application loader initialises a loaded application.
                     TrendApplication application = new TrendApplication();
@@ -97,7 +78,7 @@ namespace DDP.Applications.Tests
                     ((IDesktopApplication)application).Create(null);
 
                     DesktopObjectPool pool = application.Pool;
-                    Assert.Same(pool, poolManager.Created);
+                    Assert.Same(pool, created);
                     Assert.Equal(TrendApplication.PoolGuid, pool.GUID);
 
                     CommandAction start = (CommandAction)pool.Actions["Start"];
@@ -121,7 +102,7 @@ namespace DDP.Applications.Tests
                     Assert.Equal("TrendViewIcon", view.Icon.Token);
 
                     ((IDesktopApplication)application).Destroy(null);
-                    Assert.Same(pool, poolManager.Destroyed);
+                    Assert.Same(pool, destroyed);
                     Assert.Null(pool.OwnerObject);
                 }
                 catch (Exception ex)

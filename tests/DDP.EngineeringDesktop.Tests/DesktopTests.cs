@@ -124,13 +124,15 @@ namespace DDP.EngineeringDesktop.Tests
                 ToolWindowManager.Dock(explorer, ToolWindowDockTargetType.Framewindow, WindowDockStyle.Right, null, new Size(200, 300));
                 Assert.True(explorer.Docked);
 
+                // Auto-hidden, it leaves the frame's edge but stays docked there.
                 explorer.Activate();
                 Desktop.Pump();
+                Assert.True(ShowsOnScreen(explorer));
                 ToggleStateActionImpl autoHide = (ToggleStateActionImpl)Desktop.FindAction(AutoHideGuid);
                 autoHide.SetCurrentState(true);
                 autoHide.FireClickEvent();
                 Desktop.Pump();
-                Assert.True(explorer.Visible);
+                Assert.True(explorer.Docked);
                 Assert.False(ShowsOnScreen(explorer));
 
                 // Documents open as tabs of the document area.
@@ -141,9 +143,7 @@ namespace DDP.EngineeringDesktop.Tests
                 TabHost tabs = FindTabHost(frame);
                 Assert.Equal(2, tabs.MDITabPanel.TabPages.Count);
 
-                // As classic MDI windows they cascade and tile.
-                DocumentWindowManager.MDIStyle = DocumentWindowMDIStyle.SDI;
-                Desktop.Pump();
+                // The window menu cascades and tiles them.
                 Form[] documents = frame.MdiChildren;
                 Assert.Equal(2, documents.Length);
                 ((CommandActionImpl)Desktop.FindAction(CascadeGuid)).FireClickEvent();

@@ -14,7 +14,7 @@ namespace DDP.FoundationLayer.Tests
             string binDirectory = Path.GetDirectoryName(typeof(DFLConfigurationFileManager).Assembly.Location);
             string configDirectory = Path.Combine(binDirectory, "Config");
             Directory.CreateDirectory(configDirectory);
-            string userRoot = Path.Combine(Path.GetTempPath(), "ddp-user-" + Guid.NewGuid().ToString("N"));
+            string userRoot = Path.Combine(binDirectory, "TestUser");
             File.WriteAllText(Path.Combine(configDirectory, "Test.AppSettings.xml"),
                 "<AppSettings><AppSetting key=\"userDirectoryPath\" value=\"" + userRoot + "\"/>" +
                 "<AppSetting key=\"ddpApplicationDirectory\" value=\"TestDDP\"/></AppSettings>");

@@ -1,9 +1,9 @@
 using System;
-using System.Collections.Generic;
+using System.IO;
 using System.Threading;
-using System.Xml.Schema;
 using Callalor.DDP.CoreServices;
-using Callalor.DDP.DesktopServices.ConfigurationFileManager;
+using Callalor.DDP.DesktopFoundationLayer;
+using Callalor.DDP.DesktopObjects.Factory;
 using Callalor.DDP.FoundationObjects;
 using Callalor.DDP.FoundationObjects.Services;
 using Xunit;
@@ -30,32 +30,6 @@ namespace DDP.Services.Tests
         private const string ServiceGuid = "{3F1B6C2A-9D47-4E85-B0A3-6C2E1F9D8B54}";
         private const string BrokenGuid = "{8C4D2E1F-7A36-4B95-A1C2-3D4E5F607182}";
 
-        /// <summary>The application settings the desktop reads from its configuration files.</summary>
-        private class AppSettings : IConfigurationFileManager
-        {
-            public readonly Dictionary<string, string> Settings = new Dictionary<string, string>();
-            public XmlSchemaSet XmlSchemaSet { get { return null; } }
-            public string ConfigDirectoryPath { get { return null; } }
-            public string SchemaDirectoryPath { get { return null; } }
-            public string BinPath { get { return null; } }
-            public string UserConfigDirectoryPath { get { return null; } }
-            public string UserDirectoryPath { get { return null; } }
-            public string DesktopsDirectoryPath { get { return null; } }
-            public string CurrentDesktopDirectoryPath { get { return null; } }
-            public string LayoutDirectoryPath { get { return null; } }
-            public string LayoutDirectory { get { return null; } }
-
-            public string GetAppSetting(string key)
-            {
-                string value;
-                return Settings.TryGetValue(key, out value) ? value : null;
-            }
-
-            public string GetConfigurationFile(string fileName) { return null; }
-
-            public void CheckAndCreateValidDirectory(string fileName) { }
-        }
-
         [Fact]
         public void CoreServiceIsLoadedFromItsAssemblyAndTypeSetting()
         {
@@ -65,10 +39,13 @@ namespace DDP.Services.Tests
                 MultiDesktopServiceInstancesManager.RegisterThreadId("coreServicesDesktop");
                 try
                 {
-                    AppSettings settings = new AppSettings();
-                    settings.Settings[ServiceGuid] = "DDP.Services.Tests#DDP.Services.Tests.RecordingCoreService";
-                    settings.Settings[BrokenGuid] = "DDP.Services.Tests#DDP.Services.Tests.NoSuchService#Extra";
-                    ServiceManager.GetInstance().RegisterService(ConfigurationFileManagerService.GUID, settings);
+                    // The frame's configuration file manager reads the settings file in Config beside the binaries.
+                    string configDirectory = Path.Combine(Path.GetDirectoryName(typeof(DesktopObjectFactory).Assembly.Location), "Config");
+                    Directory.CreateDirectory(configDirectory);
+                    File.WriteAllText(Path.Combine(configDirectory, "CoreServices.AppSettings.xml"), "<AppSettings>"
+                        + "<AppSetting key=\"" + ServiceGuid + "\" value=\"DDP.Services.Tests#DDP.Services.Tests.RecordingCoreService\"/>"
+                        + "<AppSetting key=\"" + BrokenGuid + "\" value=\"DDP.Services.Tests#DDP.Services.Tests.NoSuchService#Extra\"/></AppSettings>");
+                    new DFLConfigurationFileManager("CoreServices.AppSettings.xml");
 
                     RecordingCoreService service = CoreServiceManager.GetInstance().LoadCoreService(ServiceGuid) as RecordingCoreService;
                     Assert.NotNull(service);
