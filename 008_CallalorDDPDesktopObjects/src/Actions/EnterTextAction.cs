@@ -142,40 +142,6 @@ namespace Callalor.DDP.DesktopObjects.Actions
         }
         #endregion
 
-        #region Protected Properties
-        /// <summary>
-        /// Sets the value as entered on the platform side and raises ValueChanged directly.
-        /// </summary>
-        protected string SetValue
-        {
-            set
-            {
-                _value = value;
-                if (_valueChanged != null)
-                {
-                    _valueChanged(this, EventArgs.Empty);
-                }
-                NotifyParent(this);
-            }
-        }
-
-        /// <summary>
-        /// Sets the width as changed on the platform side and raises WidthChanged directly.
-        /// </summary>
-        protected int SetWidth
-        {
-            set
-            {
-                _width = value;
-                if (_widthChanged != null)
-                {
-                    _widthChanged(this, EventArgs.Empty);
-                }
-                NotifyParent(this);
-            }
-        }
-        #endregion
-
         #region protected methods
         protected virtual void OnValueChanged()
         {

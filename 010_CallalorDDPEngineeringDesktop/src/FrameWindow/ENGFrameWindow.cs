@@ -93,8 +93,10 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 			//
 			// _statusStrip
 			//
+			this._statusStrip.AutoSize = false;
 			this._statusStrip.Name = "_statusStrip";
 			this._statusStrip.Dock = DockStyle.Bottom;
+			this._statusStrip.Size = new System.Drawing.Size(1024, 22);
 			//
 			// ENGFrameWindow
 			//

@@ -20,7 +20,6 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 			long mainTickCount = Win32APIHelper.GetTickCount();
 			long startTickCount = mainTickCount - (long)(DateTime.Now - Process.GetCurrentProcess().StartTime).TotalMilliseconds;
 
-			Application.EnableVisualStyles();
 			Application.Run(new ENGFrameWindow(args, startTickCount, mainTickCount));
 		}
 	}

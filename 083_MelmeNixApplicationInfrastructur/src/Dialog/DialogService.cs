@@ -18,11 +18,6 @@ namespace MelmeNix.Application.Infrastructure.Dialog
 
         public bool? ShowDialog(IDialogViewModel viewModel)
         {
-            if (viewModel == null)
-            {
-                throw new ArgumentNullException("viewModel");
-            }
-
             var attribute = viewModel.GetType().GetCustomAttributes(typeof(DialogViewModelAttribute), true)
                 .OfType<DialogViewModelAttribute>().FirstOrDefault();
             if (attribute == null || attribute.DialogType == null)

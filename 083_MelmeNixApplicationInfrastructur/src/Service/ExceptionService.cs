@@ -23,11 +23,6 @@ namespace MelmeNix.Application.Infrastructure.Service
 
         public void HandleException(Exception exception)
         {
-            if (exception == null)
-            {
-                return;
-            }
-
             Log4NetService.Instance.LogError(this, exception.ToString());
             _messageBoxService.Show(exception.Message, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }

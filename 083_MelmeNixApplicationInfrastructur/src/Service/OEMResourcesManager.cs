@@ -67,10 +67,6 @@ namespace MelmeNix.Application.Infrastructure.Service
         #region Proporty
 
         /// <summary>
-        /// Current, Setting and ProjectTemplateSetting all return the same object viewed through
-        /// different interfaces.
-        /// </summary>
-        /// <summary>
         /// The shared instance as the MEF export of IOemResourcesManager.
         /// </summary>
         [Export(typeof(IOemResourcesManager))]
@@ -79,6 +75,10 @@ namespace MelmeNix.Application.Infrastructure.Service
             get { return _current ?? (_current = new OEMResourcesManager()); }
         }
 
+        /// <summary>
+        /// Current, Setting and ProjectTemplateSetting all return the same object viewed through
+        /// different interfaces.
+        /// </summary>
         [Export(typeof(IOEMResources))]
         public static IOEMResources Current
         {
