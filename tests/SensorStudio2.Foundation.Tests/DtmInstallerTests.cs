@@ -25,13 +25,13 @@ namespace SensorStudio2.Foundation.Tests
         {
             string dtms = Directory.CreateDirectory(Path.Combine(_folder, "DTMs")).FullName;
             string setup = Path.Combine(_folder, "setup.sh");
-            File.WriteAllText(setup, "#!/bin/sh\n: '" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DtmSetup", "StandInDtms.dll") + "' '" + dtms + "'\n");
+            File.WriteAllText(setup, "#!/bin/sh\ncp -n '" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DtmSetup", "StandInDtms.dll") + "' '" + dtms + "'\n");
             Process.Start("chmod", "+x " + setup).WaitForExit();
             IRuntimeFrame frame = new RuntimeFrameReflectionFactory().CreateRuntimeFrame("<configuration><appSettings><directorypaths><add key=\"DTMs\" value=\"" + dtms
                 + "\"/><add key=\"DTMCatalog\" value=\"" + Path.Combine(_folder, "DtmCatalog.xml") + "\"/></directorypaths></appSettings></configuration>");
             try
             {
-                IDTMCatalog catalogue = frame.GetDTMCatalog(DataAccessModeEnum.ReadWrite, null);
+                IDTMCatalog catalogue = frame.GetDTMCatalog(DataAccessModeEnum.Normal, null);
                 // The message box is only shown for a missing setup, and needs WPF.
                 var installer = new DtmInstaller(new RuntimeCatalogueService(catalogue), null, LocalizeService.Current);
 
