@@ -1,10 +1,9 @@
-using System.Windows.Forms;
-using Callalor.DDP.BarInterface;
-using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopServices.DesktopObjectPoolManager;
+using Callalor.DDP.EngineeringDesktop.FrameWindow;
 using Callalor.DDP.FoundationObjects.Services;
+using DDP.EngineeringDesktop.Tests;
 using DevComponents.DotNetBar;
 using Xunit;
 
@@ -32,9 +31,15 @@ namespace DDP.FoundationLayer.Tests
         [Fact]
         public void MenusAndToolbarsOfAPoolShowItsActionsAndAClickRunsThem()
         {
-            using (TestFrameWindow frame = new TestFrameWindow())
+            Desktop.ForgetUserData();
+            Desktop.Run(MenusAndToolbarsOfAPoolShowItsActionsAndAClickRunsThemJob);
+        }
+
+        private static void MenusAndToolbarsOfAPoolShowItsActionsAndAClickRunsThemJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
             {
-                frame.Show();
                 DesktopObjectPool pool = DesktopObjectPool.NewDesktopObjectPool();
                 pool.GUID = "{5B1F3D32-64D4-4E43-9C05-2D1C7B2F0A11}";
                 CommandAction run = pool.NewCommandAction();
@@ -72,18 +77,12 @@ namespace DDP.FoundationLayer.Tests
                 subList.SubItems.Add(menuView);
 
                 ((IDesktopObjectPoolManager)ServiceManager.GetInstance().QueryService(DesktopObjectPoolManagerService.GUID)).CreateDesktopObjectPool(pool);
-                frame.Pools[pool.GUID] = pool;
-                // The default bar layout, as the desktop's layout manager builds it.
-                StructuredLayerRoot root = StructuredLayerRoot.GetInstance();
-                root.ResetContainers();
-                new StructuredLayerCreator(root).Create();
-                root.HandleChanges = true;
-                ((IActionCreator)frame.BarManager).Create(false, GUICreatorFlags.Default);
+                Desktop.Pump();
 
                 BaseItem button = null;
                 BaseItem toggle = null;
                 BaseItem tools = null;
-                foreach (Bar bar in frame.BarManager.Bars)
+                foreach (Bar bar in frame.DotNetBarManager.Bars)
                 {
                     button = button ?? FindItem(bar.Items, "Run");
                     toggle = toggle ?? FindItem(bar.Items, "Wrap");
@@ -96,6 +95,10 @@ namespace DDP.FoundationLayer.Tests
                 Assert.True(wrap.CurrentState);
                 FindItem(tools.SubItems, "Run").RaiseClick();
                 Assert.Equal(2, clicks);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
             }
         }
     }

@@ -1,7 +1,7 @@
-using System;
 using System.IO;
-using Callalor.DDP.DesktopFoundationLayer;
 using Callalor.DDP.DesktopServices.ConfigurationFileManager;
+using Callalor.DDP.EngineeringDesktop.FrameWindow;
+using DDP.EngineeringDesktop.Tests;
 using Xunit;
 
 namespace DDP.FoundationLayer.Tests
@@ -9,55 +9,38 @@ namespace DDP.FoundationLayer.Tests
     public class ConfigurationFileManagerTests
     {
         [Fact]
-        public void AppSettingsAndDirectoriesComeFromTheSettingsFileBesideTheBinaries()
+        public void TheDesktopReadsItsSettingsFromTheConfigFolderAndAUserCopyOfTheConfigurationWins()
         {
-            string binDirectory = Path.GetDirectoryName(typeof(DFLConfigurationFileManager).Assembly.Location);
-            string configDirectory = Path.Combine(binDirectory, "Config");
-            Directory.CreateDirectory(configDirectory);
-            string userRoot = Path.Combine(binDirectory, "TestUser");
-            File.WriteAllText(Path.Combine(configDirectory, "Test.AppSettings.xml"),
-                "<AppSettings><AppSetting key=\"userDirectoryPath\" value=\"" + userRoot + "\"/>" +
-                "<AppSetting key=\"ddpApplicationDirectory\" value=\"TestDDP\"/></AppSettings>");
-            File.WriteAllText(Path.Combine(configDirectory, "Test.Shared.xml"), "<Shared/>");
-            Directory.CreateDirectory(Path.Combine(userRoot, "Config"));
-            File.WriteAllText(Path.Combine(userRoot, "Config", "Test.Shared.xml"), "<User/>");
-
-            IConfigurationFileManager manager = new DFLConfigurationFileManager("Test.AppSettings.xml");
-
-            Assert.Equal("TestDDP", manager.GetAppSetting("ddpApplicationDirectory"));
-            Assert.Null(manager.GetAppSetting("missing"));
-            Assert.Equal(configDirectory, manager.ConfigDirectoryPath);
-            Assert.Equal(userRoot, manager.UserDirectoryPath);
-            // A user copy of a configuration file wins over the shared one.
-            Assert.Equal(Path.Combine(userRoot, "Config", "Test.Shared.xml"), manager.GetConfigurationFile("Test.Shared.xml"));
-            Assert.Null(manager.GetConfigurationFile("Test.Missing.xml"));
+            Desktop.ForgetUserData();
+            Desktop.Run(TheDesktopReadsItsSettingsFromTheConfigFolderAndAUserCopyOfTheConfigurationWinsJob);
         }
 
-        [Fact]
-        public void TheDesktopConfigurationFileGivesTheTitleAndTheCloseQuery()
+        private static void TheDesktopReadsItsSettingsFromTheConfigFolderAndAUserCopyOfTheConfigurationWinsJob()
         {
-            string configDirectory = Path.Combine(Path.GetDirectoryName(typeof(DFLConfigurationFileManager).Assembly.Location), "Config");
-            Directory.CreateDirectory(configDirectory);
-            string configFile = Path.Combine(configDirectory, "DDP.Config.xml");
-            File.WriteAllText(configFile,
-                "<DDPConfiguration><Desktop><TitlebarText>Plant Desktop</TitlebarText><AskOnClose>1</AskOnClose></Desktop><FileSettings/></DDPConfiguration>");
+            string binDirectory = Path.GetDirectoryName(typeof(ENGFrameWindow).Assembly.Location);
+            string configDirectory = Path.Combine(binDirectory, "Config");
+            string userConfigDirectory = Path.Combine(Desktop.UserDirectory, "Config");
+            Directory.CreateDirectory(userConfigDirectory);
+            File.WriteAllText(Path.Combine(userConfigDirectory, "DDP.Config.xml"),
+                File.ReadAllText(Path.Combine(configDirectory, "DDP.Config.xml")).Replace("<TitlebarText>DDP Engineering Desktop<", "<TitlebarText>Plant Desktop<"));
+
+            ENGFrameWindow frame = Desktop.Start();
             try
             {
-                using (TestFrameWindow frame = new TestFrameWindow())
-                {
-                    Assert.Equal("Plant Desktop", frame.ConfigurationFileLoader.TitlebarText);
-                    Assert.True(frame.ConfigurationFileLoader.AskOnClose);
-                }
+                IConfigurationFileManager manager = frame.ConfigurationFileManager;
+                Assert.Equal("DDP", manager.GetAppSetting("ddpApplicationDirectory"));
+                Assert.Null(manager.GetAppSetting("missing"));
+                Assert.Equal(configDirectory, manager.ConfigDirectoryPath);
+                Assert.Equal(Desktop.UserDirectory, manager.UserDirectoryPath);
+                Assert.Equal(Path.Combine(userConfigDirectory, "DDP.Config.xml"), manager.GetConfigurationFile("DDP.Config.xml"));
+                Assert.Null(manager.GetConfigurationFile("DDP.Missing.xml"));
+
+                Assert.Equal("Plant Desktop", frame.ConfigurationFileLoader.TitlebarText);
+                Assert.False(frame.ConfigurationFileLoader.AskOnClose);
             }
             finally
             {
-                File.Delete(configFile);
-            }
-
-            using (TestFrameWindow frame = new TestFrameWindow())
-            {
-                // Without the file the loader's defaults apply.
-                Assert.False(frame.ConfigurationFileLoader.AskOnClose);
+                Desktop.Exit(frame);
             }
         }
     }

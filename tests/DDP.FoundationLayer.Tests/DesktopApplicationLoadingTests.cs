@@ -1,15 +1,17 @@
-using System;
-using System.Collections.Generic;
 using Callalor.DDP.DesktopFoundationLayer.DesktopApplicationManagerImplementation;
 using Callalor.DDP.DesktopServices.DesktopApplication;
 using Callalor.DDP.DesktopServices.DesktopApplicationManager;
+using Callalor.DDP.EngineeringDesktop.FrameWindow;
 using Callalor.DDP.FoundationObjects.Exceptions;
-using Callalor.DDP.XmlDoc;
+using DDP.EngineeringDesktop.Tests;
 using Xunit;
 
 namespace DDP.FoundationLayer.Tests
 {
-    /// <summary>A desktop application as a plug-in part provides it.</summary>
+    /// <summary>
+    /// A desktop application as a plug-in part provides it, named in
+    /// Config\DDP.LoadingSequenceForFoundationLayerTests.xml.
+    /// </summary>
     public class SampleDesktopApplication : IDesktopApplication
     {
         public static SampleDesktopApplication Created;
@@ -31,35 +33,24 @@ namespace DDP.FoundationLayer.Tests
         [Fact]
         public void LoadingSequenceCreatesTheNamedTypeWithItsConfiguredXml()
         {
-            using (TestFrameWindow frame = new TestFrameWindow())
-            {
-                Xml sequence = new Xml();
-                sequence.LoadXml(
-                    "<LoadingSequence>" +
-                    "<LoadApplications><LoadApplication AppID=\"Sample\"/><LoadApplication AppID=\"Unknown\"/></LoadApplications>" +
-                    "<ApplicationInfos>" +
-                    "<ApplicationInfo AppID=\"Sample\" assembly=\"DDP.FoundationLayer.Tests\" type=\"DDP.FoundationLayer.Tests.SampleDesktopApplication\">" +
-                    "<Settings Color=\"Blue\"/></ApplicationInfo>" +
-                    "</ApplicationInfos></LoadingSequence>");
-                SampleDesktopApplication.Created = null;
-                List<Exception> reported = new List<Exception>();
-                ExceptionReportEventHandler report = delegate(ExceptionReportEventArgs args) { reported.Add(args.Exception); };
-                ExceptionReport.ReportExceptionEvent += report;
-                try
-                {
-                    frame.ApplicationManager.ProcessConfigDocument(sequence);
-                    frame.ApplicationManager.CreateLoadedApplications();
-                }
-                finally
-                {
-                    ExceptionReport.ReportExceptionEvent -= report;
-                }
+            Desktop.ForgetUserData();
+            Desktop.Run(LoadingSequenceCreatesTheNamedTypeWithItsConfiguredXmlJob);
+        }
 
+        private static void LoadingSequenceCreatesTheNamedTypeWithItsConfiguredXmlJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
                 Assert.NotNull(SampleDesktopApplication.Created);
                 Assert.Contains("Color=\"Blue\"", SampleDesktopApplication.Created.ConfiguredInfo);
                 // The entry without an application info is reported and skipped.
-                Assert.IsType<ApplicationLoadException>(Assert.Single(reported));
-                Assert.True(((IDesktopApplicationManager)frame.ApplicationManager).IsApplicationRunning("DDP.FoundationLayer.Tests", "DDP.FoundationLayer.Tests.SampleDesktopApplication"));
+                Assert.IsType<ApplicationLoadException>(Assert.Single(Desktop.Reports));
+                Assert.True(((IDesktopApplicationManager)frame.DesktopApplicationManager).IsApplicationRunning("DDP.FoundationLayer.Tests", "DDP.FoundationLayer.Tests.SampleDesktopApplication"));
+            }
+            finally
+            {
+                Desktop.Exit(frame);
             }
         }
     }

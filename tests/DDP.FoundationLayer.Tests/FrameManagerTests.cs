@@ -1,66 +1,62 @@
 using System.Windows.Forms;
 using Callalor.DDP.DesktopObjects.Actions;
-using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
+using Callalor.DDP.EngineeringDesktop.FrameWindow;
+using DDP.EngineeringDesktop.Tests;
 using Xunit;
-using Action = Callalor.DDP.DesktopObjects.Actions.Action;
 
 namespace DDP.FoundationLayer.Tests
 {
     public class FrameManagerTests
     {
-        private const string ExitActionName = "FrameManagerExitCommand";
-
-        private static Action FindFrameAction(TestFrameWindow frame, string name)
-        {
-            foreach (DesktopObjectPool pool in frame.Pools.Values)
-            {
-                if (pool.Actions[name] != null)
-                {
-                    return pool.Actions[name];
-                }
-            }
-            return null;
-        }
+        // The frame manager's actions.
+        private const string ExitGuid = "{eddb63ea-5fd5-424d-8f70-cfa158738a42}";
+        private const string MenuBarAndTitleBarGuid = "{76939F1E-C3C7-41df-ABDD-E07BB7C4F35F}";
 
         [Fact]
         public void ExitClosesTheFrameUnlessAPlugInRefuses()
         {
-            using (TestFrameWindow frame = new TestFrameWindow())
+            Desktop.ForgetUserData();
+            Desktop.Run(ExitClosesTheFrameUnlessAPlugInRefusesJob);
+        }
+
+        private static void ExitClosesTheFrameUnlessAPlugInRefusesJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            bool refuse = true;
+            ((IDesktopFrameManager)frame.DesktopFrameManager).Events.DesktopQueryClose += delegate(object sender, DesktopQueryCloseEventArgs args)
             {
-                frame.Show();
-                Application.DoEvents();
-                bool refuse = true;
-                ((IDesktopFrameManager)frame.FrameManager).Events.DesktopQueryClose += delegate(object sender, DesktopQueryCloseEventArgs args)
+                if (refuse)
                 {
-                    if (refuse)
-                    {
-                        args.Close = CloseDesktop.Cancel;
-                    }
-                };
-                CommandAction exit = (CommandAction)FindFrameAction(frame, ExitActionName);
+                    args.Close = CloseDesktop.Cancel;
+                }
+            };
+            CommandAction exit = (CommandAction)Desktop.FindAction(ExitGuid);
 
-                exit.DoClick();
-                Application.DoEvents();
-                Assert.True(frame.Visible);
+            exit.DoClick();
+            Desktop.Pump();
+            Assert.True(frame.Visible);
 
-                refuse = false;
-                exit.DoClick();
-                Application.DoEvents();
-                Assert.False(frame.Visible);
-            }
+            refuse = false;
+            exit.DoClick();
+            Desktop.Pump();
+            Assert.False(frame.Visible);
         }
 
         [Fact]
         public void FullScreenAndMenuBarActionsToggleTheFrame()
         {
-            using (TestFrameWindow frame = new TestFrameWindow())
+            Desktop.ForgetUserData();
+            Desktop.Run(FullScreenAndMenuBarActionsToggleTheFrameJob);
+        }
+
+        private static void FullScreenAndMenuBarActionsToggleTheFrameJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
             {
-                frame.Show();
-                Application.DoEvents();
-                frame.FrameManager.OnDesktopStarted();
-                ToggleStateAction fullScreen = (ToggleStateAction)FindFrameAction(frame, DesktopFrameManagerService.FullScreenActionGUID);
-                CommandAction menuBar = (CommandAction)FindFrameAction(frame, "MenuBarAndTitleBarAction");
+                ToggleStateAction fullScreen = (ToggleStateAction)Desktop.FindAction(DesktopFrameManagerService.FullScreenActionGUID);
+                CommandAction menuBar = (CommandAction)Desktop.FindAction(MenuBarAndTitleBarGuid);
 
                 fullScreen.SetCurrentState(true);
                 Assert.Equal(FormBorderStyle.None, frame.FormBorderStyle);
@@ -68,12 +64,16 @@ namespace DDP.FoundationLayer.Tests
                 Assert.Equal(FormBorderStyle.Sizable, frame.FormBorderStyle);
 
                 menuBar.DoClick();
-                Assert.False(((IDesktopFrameManager)frame.FrameManager).ShowMenuBarsAndTitleBar);
+                Assert.False(((IDesktopFrameManager)frame.DesktopFrameManager).ShowMenuBarsAndTitleBar);
                 Assert.False(Menubar.ShowMenuBars);
                 Assert.Equal(FormBorderStyle.None, frame.FormBorderStyle);
                 menuBar.DoClick();
                 Assert.True(Menubar.ShowMenuBars);
                 Assert.Equal(FormBorderStyle.Sizable, frame.FormBorderStyle);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
             }
         }
     }

@@ -5,6 +5,9 @@ using System.Windows.Forms;
 using Callalor.DDP.DesktopObjects.Events;
 using Callalor.DDP.DesktopServices.PersistenceManager;
 using Callalor.DDP.DesktopServices.ThreadSafeEventManager;
+using Callalor.DDP.EngineeringDesktop.FrameWindow;
+using Callalor.DDP.FoundationObjects.Services;
+using DDP.EngineeringDesktop.Tests;
 using Xunit;
 
 namespace DDP.FoundationLayer.Tests
@@ -14,10 +17,16 @@ namespace DDP.FoundationLayer.Tests
         [Fact]
         public void AMessagePostedFromAWorkerArrivesOnTheFrameThreadWithItsObject()
         {
-            using (TestFrameWindow frame = new TestFrameWindow())
+            Desktop.ForgetUserData();
+            Desktop.Run(AMessagePostedFromAWorkerArrivesOnTheFrameThreadWithItsObjectJob);
+        }
+
+        private static void AMessagePostedFromAWorkerArrivesOnTheFrameThreadWithItsObjectJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
             {
-                frame.Show();
-                IThreadSafeEventManager events = frame.ThreadSafeEventManager;
+                IThreadSafeEventManager events = (IThreadSafeEventManager)ServiceManager.GetInstance().QueryService(ThreadSafeEventManagerService.GUID);
                 int id = events.GenerateMessageID();
                 Assert.NotEqual(id, events.GenerateMessageID());
                 int receivedOnThread = -1;
@@ -44,12 +53,23 @@ namespace DDP.FoundationLayer.Tests
                 Assert.Equal("payload", received);
                 Assert.Equal(Thread.CurrentThread.ManagedThreadId, receivedOnThread);
             }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
         }
 
         [Fact]
         public void PersistenceManagerKeepsParametersAndXmlAndTellsTheirListeners()
         {
-            using (TestFrameWindow frame = new TestFrameWindow())
+            Desktop.ForgetUserData();
+            Desktop.Run(PersistenceManagerKeepsParametersAndXmlAndTellsTheirListenersJob);
+        }
+
+        private static void PersistenceManagerKeepsParametersAndXmlAndTellsTheirListenersJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
             {
                 IPersistenceManager persistence = frame.PersistenceManager;
                 string savedParameter = null;
@@ -68,8 +88,11 @@ namespace DDP.FoundationLayer.Tests
                 Assert.Equal("Main", persistence.RestoreParameterInfo("Section", "Name", string.Empty));
                 Assert.Equal(7, persistence.RestoreParameterInfo("Section", "Missing", 7));
                 Assert.Equal("<Layout Docked=\"1\"/>", persistence.RestoreXMLInfo("Layout"));
-                string file = frame.PersistenceManager.FileName;
-                Assert.Contains("Main", File.ReadAllText(file));
+                Assert.Contains("Main", File.ReadAllText(frame.PersistenceManager.FileName));
+            }
+            finally
+            {
+                Desktop.Exit(frame);
             }
         }
     }

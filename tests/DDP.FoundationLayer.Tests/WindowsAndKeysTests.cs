@@ -13,8 +13,9 @@ using Callalor.DDP.DesktopServices.ContextManager;
 using Callalor.DDP.DesktopServices.DesktopObjectPoolManager;
 using Callalor.DDP.DesktopServices.KeyStrokeManager;
 using Callalor.DDP.DesktopServices.ModalFormManager;
-using Callalor.DDP.DesktopServices.PersistenceManager;
+using Callalor.DDP.EngineeringDesktop.FrameWindow;
 using Callalor.DDP.FoundationObjects.Services;
+using DDP.EngineeringDesktop.Tests;
 using Xunit;
 
 namespace DDP.FoundationLayer.Tests
@@ -28,7 +29,12 @@ namespace DDP.FoundationLayer.Tests
             get { return (IDesktopObjectPoolManager)ServiceManager.GetInstance().QueryService(DesktopObjectPoolManagerService.GUID); }
         }
 
-        private static DesktopObjectPool CreatePoolWithShortcut(TestFrameWindow frame, out CommandAction action)
+        private static DFLKeyStrokeManager KeyStrokeManager
+        {
+            get { return (DFLKeyStrokeManager)ServiceManager.GetInstance().QueryService(KeyStrokeManagerService.GUID); }
+        }
+
+        private static DesktopObjectPool CreatePoolWithShortcut(out CommandAction action)
         {
             DesktopObjectPool pool = DesktopObjectPool.NewDesktopObjectPool();
             pool.GUID = PoolGuid;
@@ -37,18 +43,25 @@ namespace DDP.FoundationLayer.Tests
             action.Key.Key = Keys.Control | Keys.S;
             pool.Actions.Add(action);
             PoolManager.CreateDesktopObjectPool(pool);
-            frame.Pools[pool.GUID] = pool;
             return pool;
         }
 
         [Fact]
         public void ShortcutsKeepTheUsersKeysAcrossRegistrationAndRestartAndResetToTheDefaults()
         {
-            using (TestFrameWindow frame = new TestFrameWindow())
+            Desktop.ForgetUserData();
+            Desktop.Run(TheUserAssignsOtherKeysAndExits);
+            Desktop.Run(RestartWithTheUsersKeysAndResetThem);
+        }
+
+        private static void TheUserAssignsOtherKeysAndExits()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
             {
                 CommandAction save;
-                DesktopObjectPool pool = CreatePoolWithShortcut(frame, out save);
-                DFLKeyStrokeManager keys = frame.KeyStrokeManager;
+                DesktopObjectPool pool = CreatePoolWithShortcut(out save);
+                DFLKeyStrokeManager keys = KeyStrokeManager;
                 Assert.Same(save, keys.FindKeyStrokeInfo(Keys.Control | Keys.S, null).DesktopObject);
 
                 // The user assigns other keys; the default stays known.
@@ -56,37 +69,52 @@ namespace DDP.FoundationLayer.Tests
                 Assert.Same(save, keys.FindKeyStrokeInfo(Keys.F6, null).DesktopObject);
                 Assert.Null(keys.FindKeyStrokeInfo(Keys.Control | Keys.S, null));
                 Assert.Same(save, keys.FindKeyStrokeInfoDefaultKeys(Keys.Control | Keys.S, null).DesktopObject);
-                keys.SaveKeyInfo();
-                ((IPersistenceManager)frame.PersistenceManager).Flush();
 
                 // The application goes and comes back: its action gets the user's keys again.
                 PoolManager.DestroyDesktopObjectPool(pool);
-                frame.Pools.Remove(PoolGuid);
-                CreatePoolWithShortcut(frame, out save);
+                CreatePoolWithShortcut(out save);
+                Assert.Equal(Keys.F6, save.Key.Key);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
+
+        private static void RestartWithTheUsersKeysAndResetThem()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                // The keys saved at exit are read before the applications load.
+                CommandAction save;
+                CreatePoolWithShortcut(out save);
                 Assert.Equal(Keys.F6, save.Key.Key);
 
-                keys.ResetKeysToDefaultState();
+                KeyStrokeManager.ResetKeysToDefaultState();
                 Assert.Equal(Keys.Control | Keys.S, save.Key.Key);
             }
-
-            using (TestFrameWindow frame = new TestFrameWindow())
+            finally
             {
-                // After a restart the persisted keys are read before the applications load.
-                frame.KeyStrokeManager.LoadKeyInfo();
-                CommandAction save;
-                CreatePoolWithShortcut(frame, out save);
-                Assert.Equal(Keys.F6, save.Key.Key);
+                Desktop.Exit(frame);
             }
         }
 
         [Fact]
         public void TheShortcutsPageGivesTheSelectedActionTheTypedKeysWhenSaved()
         {
-            using (TestFrameWindow frame = new TestFrameWindow())
-            using (Form host = new Form())
+            Desktop.ForgetUserData();
+            Desktop.Run(TheShortcutsPageGivesTheSelectedActionTheTypedKeysWhenSavedJob);
+        }
+
+        private static void TheShortcutsPageGivesTheSelectedActionTheTypedKeysWhenSavedJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
             {
                 CommandAction save;
-                CreatePoolWithShortcut(frame, out save);
+                CreatePoolWithShortcut(out save);
+                Form host = new Form();
                 DFLKeyStrokeControl page = new DFLKeyStrokeControl();
                 page.Dock = DockStyle.Fill;
                 host.Controls.Add(page);
@@ -119,14 +147,25 @@ namespace DDP.FoundationLayer.Tests
                 option.Save();
                 Assert.Equal(Keys.F7, save.Key.Key);
                 Assert.False(option.IsDirty);
-                page.Dispose();
+                host.Dispose();
+            }
+            finally
+            {
+                Desktop.Exit(frame);
             }
         }
 
         [Fact]
         public void ContextsRegisterWithTheContextManagerWhichSwitchesThem()
         {
-            using (TestFrameWindow frame = new TestFrameWindow())
+            Desktop.ForgetUserData();
+            Desktop.Run(ContextsRegisterWithTheContextManagerWhichSwitchesThemJob);
+        }
+
+        private static void ContextsRegisterWithTheContextManagerWhichSwitchesThemJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
             {
                 DesktopObjectPool pool = DesktopObjectPool.NewDesktopObjectPool();
                 pool.GUID = PoolGuid;
@@ -142,7 +181,6 @@ namespace DDP.FoundationLayer.Tests
                 context.ContextStateChanged += delegate { stateChanges++; };
 
                 PoolManager.CreateDesktopObjectPool(pool);
-                frame.Pools[pool.GUID] = pool;
                 contexts.ActivateContext(context.GUID, false);
                 int changesWhenSwitchedOff = stateChanges;
                 contexts.ActivateContext(context.GUID, false);
@@ -154,14 +192,25 @@ namespace DDP.FoundationLayer.Tests
                 contexts.ActivateContext(context.GUID, true);
                 Assert.True(context.Enabled);
             }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
         }
 
         [Fact]
         public void ModalFormsShowTheirButtonsInTheRowOrColumnOfTheirStyle()
         {
-            using (TestFrameWindow frame = new TestFrameWindow())
+            Desktop.ForgetUserData();
+            Desktop.Run(ModalFormsShowTheirButtonsInTheRowOrColumnOfTheirStyleJob);
+        }
+
+        private static void ModalFormsShowTheirButtonsInTheRowOrColumnOfTheirStyleJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
             {
-                IModalFormManager modalForms = frame.ModalFormManager;
+                IModalFormManager modalForms = (IModalFormManager)ServiceManager.GetInstance().QueryService(ModalFormManagerService.GUID);
                 foreach (ModalDialogLayoutStyle style in new[] { ModalDialogLayoutStyle.Bottom, ModalDialogLayoutStyle.Right })
                 {
                     DFLModalForm form = new DFLModalForm();
@@ -207,6 +256,10 @@ namespace DDP.FoundationLayer.Tests
                         Assert.Equal(ok.Left, cancel.Left);
                     }
                 }
+            }
+            finally
+            {
+                Desktop.Exit(frame);
             }
         }
     }

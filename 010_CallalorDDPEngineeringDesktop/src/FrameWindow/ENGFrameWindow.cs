@@ -291,12 +291,12 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 			desktopObjectPoolManager = new DFLDesktopObjectPoolManager();
 			factoryHookManager = new DFLFactoryHookManager();
 			contextManager = new DFLContextManager();
+			keyStrokeManager = new DFLKeyStrokeManager(keyboardHook, this);
 			modalFormManager = new DFLModalFormManager();
 			threadSafeEventManager = new DFLThreadSafeEventManager(dflWindowsMessenger);
 			desktopFrameManager = new ENGDesktopFrameManager(this);
 			persistenceManager = new DFLPersistenceManager(desktopFrameManager);
 			desktopApplicationManager = new DFLDesktopApplicationManager();
-			keyStrokeManager = new DFLKeyStrokeManager(keyboardHook, this);
 			statusBarManager = new DFLStatusbarManager();
 
 			BarGUIManager barManager = new BarGUIManager(components, ResourceBaseName, Assembly.GetExecutingAssembly().GetName(), true);
