@@ -33,6 +33,8 @@ namespace DevComponents.DotNetBar
 		public Bar()
 		{
 			_rootItem = new GenericItemContainer(this);
+			// A bar does not take the keyboard focus from the form's controls.
+			SetStyle(ControlStyles.Selectable, false);
 			CanHide = true;
 			CanCustomize = true;
 			CanDockTop = true;

@@ -41,7 +41,8 @@ HANDLE GetFocus(void) { return 0; }
 HANDLE SetFocus(HANDLE hWnd) { (void)hWnd; return 0; }
 BOOL SetForegroundWindow(HANDLE hWnd) { (void)hWnd; return 0; }
 BOOL IsWindowVisible(HANDLE hWnd) { (void)hWnd; return 0; }
-BOOL IsWindowEnabled(HANDLE hWnd) { (void)hWnd; return 0; }
+/* Windows count as enabled, so that the keystroke manager handles the keys of the frame. */
+BOOL IsWindowEnabled(HANDLE hWnd) { (void)hWnd; return 1; }
 BOOL ShowWindow(HANDLE hWnd, int32_t command) { (void)hWnd; (void)command; return 0; }
 BOOL MoveWindow(HANDLE hWnd, int32_t x, int32_t y, int32_t width, int32_t height, BOOL repaint)
 { (void)hWnd; (void)x; (void)y; (void)width; (void)height; (void)repaint; return 1; }
