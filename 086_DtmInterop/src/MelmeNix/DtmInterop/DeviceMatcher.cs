@@ -145,6 +145,38 @@ namespace MelmeNix.DtmInterop
         #region DeviceManager Implementation
 
         /// <summary>
+        /// The FDT 2 DTMs' matches; when there are none, a result without DTM.
+        /// </summary>
+        public MatchingDeviceResult[] MatchDeviceScanInfoFdt2(DeviceScanInfo scanInfo)
+        {
+            var matchingResult = new List<MatchingDeviceResult>();
+            MatchFdt2Device(scanInfo, matchingResult);
+            if (matchingResult.Count == 0)
+            {
+                MatchDrivelessDTM(scanInfo, matchingResult);
+            }
+
+            return matchingResult.ToArray();
+        }
+
+        /// <summary>
+        /// The FDT 3 DTMs' matches, then those of the FDT 1 DTMs; when there are none, a result
+        /// without DTM.
+        /// </summary>
+        public MatchingDeviceResult[] MatchDeviceScanInfoFdt3(DeviceScanInfo scanInfo)
+        {
+            var matchingResult = new List<MatchingDeviceResult>();
+            MatchFdt3Device(scanInfo, matchingResult);
+            MatchDtmDevice(scanInfo, matchingResult);
+            if (matchingResult.Count == 0)
+            {
+                MatchDrivelessDTM2(scanInfo, matchingResult);
+            }
+
+            return matchingResult.ToArray();
+        }
+
+        /// <summary>
         /// Ranks matching catalog entries for the scan protocol. When HART interoperability is
         /// enabled, it also adds entries for the other HART variant, then appends each entry to
         /// matchingResult unless an equal one is already there.

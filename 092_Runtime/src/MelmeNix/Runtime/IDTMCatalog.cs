@@ -4,6 +4,7 @@ using System.Drawing;
 using Fdt;
 using Fdt.Dtm;
 using Fdt.Interfaces;
+using MelmeNix.Runtime.Utilities;
 
 namespace MelmeNix.Runtime
 {
@@ -217,7 +218,7 @@ namespace MelmeNix.Runtime
 
         bool SupportsFdt1Versions { get; }
 
-        DeviceSupportLevel SupportLevel { get; }
+        IdentAttribute SupportLevel { get; }
     }
 
     /// <summary>
@@ -244,6 +245,14 @@ namespace MelmeNix.Runtime
         public string Name { get; private set; }
 
         public string Value { get; private set; }
+
+        /// <summary>
+        /// True when the scanned attribute has this attribute's value (letter case aside).
+        /// </summary>
+        public virtual bool Match (SimpleIdentAttribute scannedAttribute)
+        {
+            return scannedAttribute != null && string.Equals ((this.Value ?? string.Empty).Trim (), (scannedAttribute.Value ?? string.Empty).Trim (), StringComparison.OrdinalIgnoreCase);
+        }
     }
 
     /// <summary>
