@@ -52,6 +52,10 @@ namespace Fdt.Fits
     /// </summary>
     public interface IDtmWebUiFunction
     {
+        /// <summary>
+        /// Connects the web user interface to its DTM's messaging and trace.
+        /// </summary>
+        void Connect(IDtmWebUiMessaging uiMessaging, IWebTrace webTrace);
     }
 
     /// <summary>
