@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 using System.Xml;
 using MelmeNix.Application.ExtensionLibrary;
-using MelmeNix.Application.ExtensionLibrary.DefaultProtocolAddressHandler;
+using static MelmeNix.Application.ExtensionLibrary.DefaultProtocolAddressHandler;
 
 namespace MelmeNix.Application.FFH1ProtocolHandler
 {
