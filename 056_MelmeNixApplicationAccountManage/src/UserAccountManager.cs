@@ -8,8 +8,9 @@ namespace MelmeNix.Application.AccountManagement.Services
     /// Stages role password and enabled-flag changes in memory; nothing reaches the registry until
     /// Commit, and RollBack discards all staged entries.
     /// </summary>
-    public class UserAccountManager : IUserAccountServiceAdministration
+    public partial class UserAccountManager : IUserAccountServiceAdministration
     {
+        [System.ComponentModel.Composition.ImportingConstructor]
         public UserAccountManager(ISecurePasswordService securePasswordService, IUserAccountPersistService userAccountPersistService)
         {
             _securePasswordService = securePasswordService;
@@ -195,6 +196,7 @@ namespace MelmeNix.Application.AccountManagement.Services
 
         public void LogIn(UserInformation user)
         {
+            _currentUser = user;
         }
 
         public void RollBack()

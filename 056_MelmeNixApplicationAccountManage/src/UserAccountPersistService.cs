@@ -16,7 +16,7 @@ namespace MelmeNix.Application.AccountManagement.Services
         }
 
         /// <summary>
-        /// True only when a registry key exists for every one of the five roles; values inside the
+        /// True only when a registry key exists for every one of the six roles; values inside the
         /// keys are not checked.
         /// </summary>
         public bool CheckUserRoleData()
@@ -42,6 +42,11 @@ namespace MelmeNix.Application.AccountManagement.Services
             }
 
             if (!CheckUserRoleInfo(UserRoleEnum.OemStaff))
+            {
+                return false;
+            }
+
+            if (!CheckUserRoleInfo(UserRoleEnum.Observer))
             {
                 return false;
             }
@@ -149,6 +154,7 @@ namespace MelmeNix.Application.AccountManagement.Services
             CreateDefaultUserRoleInfo(UserRoleEnum.Operator);
             CreateDefaultUserRoleInfo(UserRoleEnum.Maintenance);
             CreateDefaultUserRoleInfo(UserRoleEnum.OemStaff);
+            CreateDefaultUserRoleInfo(UserRoleEnum.Observer);
         }
         private RegistryKey GetUserRoleKey(UserRoleEnum userRole, bool withWriteAccess)
         {

@@ -87,11 +87,11 @@ namespace MelmeNix.Application.Services {
         Support,
         Register,
         CatalogueDeviceIdentExport,
-        // The operations the actions and views check.
+        // The operations the actions and views check; numbered after the ones above.
         SaveAsProject = SaveProjectAs,
         Save = SaveProject,
         SaveAs = SaveProjectAs,
-        UserAccessingProjectInfo,
+        UserAccessingProjectInfo = CatalogueDeviceIdentExport + 1,
         DtmImport,
         DtmRename,
         MakeOnlineChanges,

@@ -211,8 +211,8 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
         {
             var userRoles = new List<string>();
             // Enum.GetValues returns members in order of their underlying values, and that order
-            // decides the order of the list.
-            foreach (UserRoleEnum value in Enum.GetValues(typeof(UserRoleEnum)))
+            // decides the order of the list; a role with several names is listed once.
+            foreach (UserRoleEnum value in Enum.GetValues(typeof(UserRoleEnum)).Cast<UserRoleEnum>().Distinct())
             {
                 // None is never offered, and roles the administration service reports as disabled
                 // are left out.

@@ -76,23 +76,25 @@ namespace MelmeNix.Runtime
     }
 
     /// <summary>
-    /// Role of the user working with the frame.
+    /// Role of the user working with the frame, lowest rights first. The account manager (056)
+    /// and the dialogs and views (076, 077) spell some roles differently: those names stand for
+    /// the same role.
     /// </summary>
     public enum UserRoleEnum
     {
         None = 0,
         Observer,
-        Viewer,
+        Viewer = Observer,
         Operator,
         Maintenance,
-        MaintenanceEngineer,
+        MaintenanceEngineer = Maintenance,
         Engineer,
-        PlanningEngineer,
-        Service,
+        PlanningEngineer = Engineer,
         OemStaff,
+        Service = OemStaff,
+        Satadmin = OemStaff,
         Administrator,
         Administrators = Administrator,
-        Satadmin,
     }
 
     /// <summary>
