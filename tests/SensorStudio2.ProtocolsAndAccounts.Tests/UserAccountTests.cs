@@ -80,13 +80,18 @@ namespace SensorStudio2.ProtocolsAndAccounts.Tests
             Assert.True(Administration.IsRoleEnabled(UserRoleEnum.Administrator));
         }
 
-        [Fact]
-        public void LogInWithRoleAndPasswordAndChangePassword()
+        private void StorePlanningEngineerPassword()
         {
             Service.RestoreUserAccountData();
             Administration.EnableRole(UserRoleEnum.PlanningEngineer, true);
             Administration.ChangePassword(UserRoleEnum.PlanningEngineer, "plan");
             Administration.Commit();
+        }
+
+        [Fact]
+        public void LogInWithRoleAndPassword()
+        {
+            StorePlanningEngineerPassword();
             Assert.False(Service.IsOperationValid(UserAccountOperationEnum.OpenProject));
 
             // The login dialog: the role by its shown name, then the password.
@@ -99,8 +104,13 @@ namespace SensorStudio2.ProtocolsAndAccounts.Tests
             Assert.True(Service.IsOperationValid(UserAccountOperationEnum.AddDevice));
             Assert.True(Service.IsOperationValid("ScanNetwork"));
             Assert.False(Service.IsOperationValid(UserAccountOperationEnum.UserManagement));
+        }
 
-            // The change password dialog: takes effect on commit.
+        [Fact]
+        public void ChangedPasswordTakesEffectOnCommit()
+        {
+            StorePlanningEngineerPassword();
+            var role = UserRoleEnum.PlanningEngineer;
             Administration.ChangePassword(role, "engineer");
             Assert.True(Administration.ValidatePassword(role, "plan"));
             Administration.Commit();
