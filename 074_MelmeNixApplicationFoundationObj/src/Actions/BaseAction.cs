@@ -71,11 +71,12 @@ namespace MelmeNix.Application.FoundationObjects.Actions
             get { return false; }
         }
 
-        public bool Toggle { get; protected set; }
+        public bool Toggle { get; set; }
 
         public virtual bool Enabled
         {
             get { return _enabled; }
+            protected set { _enabled = value; }
         }
 
         protected virtual bool IsExecutable

@@ -156,7 +156,7 @@ namespace MelmeNix.Application.FoundationObjects.Actions
             UpdateProgress(Math.Min(100, current + progress));
         }
 
-        protected void SetIndeterminateMode(string title, string label)
+        protected void SetIndeterminateMode(string title, string label, bool isIndeterminate)
         {
             IProgressBar progressBar = CurrentProgressBar;
             if (progressBar == null)
@@ -166,7 +166,7 @@ namespace MelmeNix.Application.FoundationObjects.Actions
 
             progressBar.Title = title;
             progressBar.SetLabelValue(label);
-            progressBar.SetIndeterminateMode(true);
+            progressBar.SetIndeterminateMode(isIndeterminate);
         }
 
         protected void OnIsMultipleThreadWorkFinished()

@@ -35,5 +35,36 @@ namespace MelmeNix.Application.FoundationObjects.WinApi
                 }
             }
         }
+
+        /// <summary>
+        /// Brings the application's main window to the front, restoring it when minimized.
+        /// </summary>
+        public static void BringWindowToFront()
+        {
+            System.Windows.Application application = System.Windows.Application.Current;
+            if (application == null)
+            {
+                return;
+            }
+
+            application.Dispatcher.Invoke(() =>
+            {
+                System.Windows.Window window = application.MainWindow;
+                if (window == null)
+                {
+                    return;
+                }
+
+                if (window.WindowState == System.Windows.WindowState.Minimized)
+                {
+                    window.WindowState = System.Windows.WindowState.Normal;
+                }
+
+                window.Activate();
+                window.Topmost = true;
+                window.Topmost = false;
+                window.Focus();
+            });
+        }
     }
 }

@@ -7,6 +7,7 @@ using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
+using Fdt.Communication;
 
 namespace MelmeNix.Application.Actions
 {

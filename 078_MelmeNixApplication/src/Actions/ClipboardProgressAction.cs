@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 
-using MelmeNix.Application.OEMControl;
 using MelmeNix.Application.Services;
 
 namespace MelmeNix.Application.Actions

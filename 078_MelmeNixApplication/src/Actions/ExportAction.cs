@@ -1,10 +1,10 @@
 using System;
+using System.Linq;
 using System.IO;
 using System.Text;
 using System.Collections;
 using System.ComponentModel.Composition;
 
-using Cynorix.ClrExtension.Interfaces;
 using Fdt.Frame.ImportExport;
 
 using MelmeNix.Runtime;
@@ -14,7 +14,6 @@ using MelmeNix.Application.Services;
 using MelmeNix.Application.PersistencyControl;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.OnlineHelp;
-using MelmeNix.Application.OEMControl;
 using MelmeNix.Application.FoundationObjects.Service;
 using CommonServiceLocator;
 

@@ -23,6 +23,13 @@ namespace MelmeNix.Application.Actions
 
         private TreeView _copyTopologyTreeView = null;
 
+        [ImportingConstructor]
+        public ExtendedCopyAction(IClipboardUtility clipboardUtility)
+            : base(TokenBundle.CopyTopology_Text_Title, string.Empty)
+        {
+            _clipboardUtility = clipboardUtility;
+        }
+
         #region Overrides
 
         /// <summary>

@@ -19,6 +19,14 @@ namespace MelmeNix.Application.Actions
         private readonly IProjectNodeSelectionManager _projectNodeSelectionManager;
         private readonly IClipboardUtility _clipboardUtility;
 
+        [ImportingConstructor]
+        public ExtendedPasteAction(IProjectNodeSelectionManager projectNodeSelectionManager, IClipboardUtility clipboardUtility)
+            : base(TokenBundle.ResourceManager.GetString(TokenBundle.Application.CopyAndPaste.PasteTopologyOperationTitle), string.Empty)
+        {
+            _projectNodeSelectionManager = projectNodeSelectionManager;
+            _clipboardUtility = clipboardUtility;
+        }
+
         /// <summary>
         /// A typed clipboard entry is checked for fitting under the active node. Otherwise the
         /// system clipboard must hold a CopyNode that validates against the active node's topology,

@@ -1,9 +1,9 @@
 using System.ComponentModel.Composition;
 
-using MelmeNix.Application.OEMControl;
 using MelmeNix.Application.Resources;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
+using Fdt.Communication;
 using MelmeNix.Application.FoundationObjects.Actions;
 
 

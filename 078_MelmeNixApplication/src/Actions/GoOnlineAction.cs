@@ -2,9 +2,9 @@ using System.ComponentModel.Composition;
 
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.Services;
-using MelmeNix.Application.OEMControl;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Runtime;
+using Fdt.Communication;
 
 namespace MelmeNix.Application.Actions
 {

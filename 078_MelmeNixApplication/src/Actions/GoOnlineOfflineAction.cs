@@ -3,6 +3,7 @@ using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Resources;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
+using Fdt.Communication;
 using System;
 using System.ComponentModel.Composition;
 using Fdt.Dtm;

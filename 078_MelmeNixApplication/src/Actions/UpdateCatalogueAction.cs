@@ -1,7 +1,6 @@
 using CommonServiceLocator;
 using MelmeNix.Application.Resources;
 using MelmeNix.Application.Services;
-using MelmeNix.Application.Services.Export.Contracts;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Runtime;
 using System;
@@ -129,7 +128,7 @@ namespace MelmeNix.Application.Actions
             // Without a message the template is shown as it stands. With one, it fills the
             // template's placeholder, e.g. "Updating {0}" with "X" gives "Updating X".
             var label = eventArgs.Message != null ? string.Format(_labelTemplate, eventArgs.Message) : _labelTemplate;
-            eventArgs = new ProgressEventArgs(eventArgs.ProgressingType, eventArgs.Progress, label, eventArgs.Show);
+            eventArgs = new ProgressEventArgs(eventArgs.Type, eventArgs.Progress, label, eventArgs.Show);
 
             base.OnProgressEvent(sender, eventArgs);
         }

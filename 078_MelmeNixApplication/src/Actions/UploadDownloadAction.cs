@@ -47,7 +47,7 @@ namespace MelmeNix.Application.Actions
         /// <summary>
         /// Flag to indicate if operation was cancelled
         /// </summary>
-        private bool m_canceled;
+        protected bool m_canceled;
 
         /// <summary>
         /// Flag to indicate if operation will take place in whole project or not
@@ -57,7 +57,7 @@ namespace MelmeNix.Application.Actions
         /// <summary>
         /// List of error messages
         /// </summary>
-        private IList m_errorList;
+        protected IList m_errorList;
 
         /// <summary>
         /// Event to indicate that last operation was finished
@@ -221,7 +221,7 @@ namespace MelmeNix.Application.Actions
         /// Tell whether the action is executable for the specified project node
         /// </summary>
         /// <param name="node">Project node.</param>
-        public bool IsExecutableFor(IProjectNode node)
+        public bool IsExecutableFor(IProjectNode node = null)
         {
             // With no node selected, the action applies to the whole project. It is refused when
             // data access is not initialised. It is allowed only when the topology has roots, or

@@ -5,7 +5,7 @@ namespace MelmeNix.Application.Resources
     /// <summary>
     /// Holds resource key strings only. The localized text is looked up through ResourceManager.
     /// </summary>
-    public class TokenBundle
+    public partial class TokenBundle
     {
         private static StandardResourceManager s_resourceManager;
 

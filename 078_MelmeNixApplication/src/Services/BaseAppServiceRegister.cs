@@ -6,7 +6,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using Fdt;
-using Cynorix.ClrExtension.FdtHelpers;
 using Fdt.FrameExtensions;
 using CommonServiceLocator;
 using MelmeNix.Application.FoundationObjects.Service;

@@ -6,7 +6,6 @@ using MelmeNix.Application.FoundationObjects.Service;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.Utility;
 using MelmeNix.Application.PersistencyControl;
-using MelmeNix.Application.Windows.Docking.Views;
 using Microsoft.Win32;
 using CommonServiceLocator;
 using System.Windows.Threading;

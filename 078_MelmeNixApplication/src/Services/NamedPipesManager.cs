@@ -379,7 +379,7 @@ namespace MelmeNix.Application.Services
         /// </summary>
         private void ForcedBringWindowToFront()
         {
-            WinApi.Utilities.BringWindowToFront();
+            FoundationObjects.WinApi.Utilities.BringWindowToFront();
         }
     }
 }

@@ -109,7 +109,7 @@ namespace MelmeNix.Application.Services
         public bool IsAlive
         {
             // A node with no list item, or with an item not instantiated, counts as not alive.
-            get { return (m_item != null) && (m_item.DTMState != DTMState.DTM_NOT_INSTANTIATED); }
+            get { return (m_item != null) && (m_item.DTMState != DTMStateEnum.NotRunning); }
         }
 
         public bool BringToFront(IEnvironmentWindow window)

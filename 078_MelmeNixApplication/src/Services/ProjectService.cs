@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows.Threading;
+using Fdt.Communication;
 using Fdt;
 using Fdt.Dtm;
 using Fdt.Dtm.Functions;

@@ -144,7 +144,7 @@ namespace MelmeNix.Application.Services
                         {
                             // Only the first device identification decides deprecation. The enum
                             // name is compared case-insensitively against the stored text.
-                            string supportLevel = dtmInfo.TypeInfoEntry.DeviceIdentifications[0].SupportLevel.Value;
+                            string supportLevel = dtmInfo.TypeInfoEntry.DeviceIdentifications[0].SupportLevel.ToString();
                             if (string.Equals(supportLevel, DeviceSupportLevel.Deprecated.ToString(), StringComparison.OrdinalIgnoreCase))
                             {
                                 continue;

@@ -48,6 +48,16 @@ namespace MelmeNix.Runtime
         FunctionResult ExecuteFunction (FunctionItem functionItem);
 
         /// <summary>
+        /// Runs the function the DTM names as its default one.
+        /// </summary>
+        void ExecuteDefaultFunction ();
+
+        /// <summary>
+        /// Whether a user interface of the DTM is open.
+        /// </summary>
+        bool IsGUIOpened { get; }
+
+        /// <summary>
         /// Asks the running operation to stop; true when there was one.
         /// </summary>
         bool CancelOperation ();

@@ -73,6 +73,8 @@ namespace MelmeNix.Runtime
     {
         IDTMListItem this [ string dtmId ] { get; }
 
+        bool Contains (string dtmId);
+
         int Count { get; }
 
         IDTMListEvents Events { get; }
@@ -193,6 +195,8 @@ namespace MelmeNix.Runtime
 
         ITopologyNode AddDTM (string dtmId, string parentNodeId, string channelId, bool validate);
 
+        ITopologyNode AddDTM (string dtmId, string parentNodeId, string channelId, DTMAddActionEnum addAction);
+
         ITopologyNode AddDTM (string dtmId, string parentNodeId, string channelId, string preSiblingId, bool validate);
 
         void RemoveDTM (string dtmId, string parentNodeId);
@@ -269,6 +273,8 @@ namespace MelmeNix.Runtime
     public interface ITopologyNodeCollection : IEnumerable<ITopologyNode>
     {
         ITopologyNode this [ string nodeId ] { get; }
+
+        ITopologyNode this [ int index ] { get; }
 
         bool Contains (string nodeId);
     }

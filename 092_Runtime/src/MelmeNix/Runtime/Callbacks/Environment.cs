@@ -239,6 +239,8 @@ namespace MelmeNix.Runtime.Callbacks
             DefaultMessageButton,
             DefaultMessageButtonsMsgBoxHelp,
             DefaultMessageButtonsMsgBoxSetForeground,
+            DefaultMessageButton2,
+            DefaultMessageButton3,
         }
 
         public enum MessageTypeEnum

@@ -26,6 +26,11 @@ namespace MelmeNix.Runtime.Project
             get { return this.Get (dtmId); }
         }
 
+        public bool Contains (string dtmId)
+        {
+            return dtmId != null && this.Get (dtmId) != null;
+        }
+
         public int Count
         {
             get

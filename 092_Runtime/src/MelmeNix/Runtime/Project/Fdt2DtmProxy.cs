@@ -192,6 +192,31 @@ namespace MelmeNix.Runtime.Project
             }
         }
 
+        /// <summary>
+        /// Runs the function the DTM names as its default one.
+        /// </summary>
+        public void ExecuteDefaultFunction ()
+        {
+            FunctionInfo functions = this.DTMFunctions;
+            ExecutableFunction defaultFunction = functions.DefaultFunctionId.HasValue
+                ? functions.FunctionItems.OfType<ExecutableFunction> ().FirstOrDefault (function => function.FunctionId == functions.DefaultFunctionId.Value)
+                : null;
+            if (defaultFunction == null)
+            {
+                throw new DTMFunctionNotSupportedException (this.DTMID, "The DTM names no default function.");
+            }
+
+            this.ExecuteFunction (defaultFunction);
+        }
+
+        /// <summary>
+        /// The runtime opens no user interface of the DTM itself, so none is open through it.
+        /// </summary>
+        public bool IsGUIOpened
+        {
+            get { return false; }
+        }
+
         public bool CancelOperation ()
         {
             IAsyncResult running = this.m_runningCommand;

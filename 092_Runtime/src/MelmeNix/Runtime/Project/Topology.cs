@@ -72,6 +72,14 @@ namespace MelmeNix.Runtime.Project
         }
 
         /// <summary>
+        /// A pasted DTM is checked against its parent as an added one is.
+        /// </summary>
+        public ITopologyNode AddDTM (string dtmId, string parentNodeId, string channelId, DTMAddActionEnum addAction)
+        {
+            return this.AddDTM (dtmId, parentNodeId, channelId, null, true);
+        }
+
+        /// <summary>
         /// Hangs the project's DTM below a channel of its parent, after the sibling
         /// <paramref name="preSiblingId"/> (first when null), or makes it a root. A DTM already in
         /// the tree gets one more parent.
@@ -497,6 +505,11 @@ namespace MelmeNix.Runtime.Project
         public ITopologyNode this [ string nodeId ]
         {
             get { return this.m_nodes.FirstOrDefault (node => node.NodeID == nodeId); }
+        }
+
+        public ITopologyNode this [ int index ]
+        {
+            get { return this.m_nodes [ index ]; }
         }
 
         public bool Contains (string nodeId)
