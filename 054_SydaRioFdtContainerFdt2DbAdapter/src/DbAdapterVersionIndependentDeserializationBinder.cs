@@ -34,7 +34,7 @@ namespace SydaRio.FdtContainer.Fdt2DbAdapter
         /// is where we expect the FDT specification (i.e. all non-OEM FDT
         /// types) to be.
         /// </summary>
-        private static readonly Assembly RuntimeAssembly = typeof(IRuntimeFrameFactory).Assembly;
+        private static readonly Assembly RuntimeAssembly = typeof(IRuntimeFrame).Assembly;
 
         /// <summary>
         /// Name of the runtime assembly.

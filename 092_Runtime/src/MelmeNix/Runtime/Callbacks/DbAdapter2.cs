@@ -97,7 +97,7 @@ namespace MelmeNix.Runtime.Callbacks
     /// </summary>
     public interface IDTMInstanceData
     {
-        string FormatId { get; set; }
+        Guid FormatId { get; set; }
 
         IDTMInstanceDataRecord this [ int index ] { get; }
 
