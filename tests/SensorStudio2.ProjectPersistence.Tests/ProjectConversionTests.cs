@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using MelmeNix.Runtime;
+using MelmeNix.Runtime.BackwardCompatible;
+using MelmeNix.Runtime.Callbacks;
+using SydaRio.FdtContainer.DbAdapter;
+using SydaRio.FdtContainer.Fdt2DbAdapter;
+using Xunit;
+
+namespace SensorStudio2.ProjectPersistence.Tests
+{
+    /// <summary>
+    /// An FDT 2 (v3) project file converted to the current (v4) format, the way project management converts it.
+    /// </summary>
+    public class ProjectConversionTests : IDisposable
+    {
+        private readonly string m_directory = Path.Combine (Path.GetTempPath (), "Conversion-" + Guid.NewGuid ().ToString ("N"));
+        private readonly UserInformation m_user = new UserInformation { UserName = "test", UserRole = UserRoleEnum.Engineer };
+
+        public void Dispose ()
+        {
+            Directory.Delete (this.m_directory, true);
+        }
+
+        [Fact]
+        public void AVersion3ProjectIsConvertedToTheCurrentFormat ()
+        {
+            string v3File = Path.Combine (this.m_directory, "Old.fdt2");
+            string v4File = Path.Combine (this.m_directory, "Converted.s2p");
+            string dtmId = Guid.NewGuid ().ToString ();
+            UserInformation locker;
+            using (var adapter = new DBAdapter2 (null))
+            {
+                IProjectRecord2 project = ((IDBAdapter2) adapter).CreateNewProjectRecord ("Old", this.m_user);
+                project.Lock (this.m_user, out locker);
+                project.SaveCustomAttributes ("<Attributes/>");
+                IDTMRecord2 dtm = project.DTMTable.Add (dtmId);
+                dtm.Lock (this.m_user, out locker);
+                dtm.SaveEngineeringData (new byte [] { 4, 5 });
+                dtm.InstanceData.Add ("parameters").WriteData (new byte [] { 6 });
+                adapter.SaveAs (v3File);
+                dtm.Unlock ();
+                project.Unlock ();
+                project.Dispose ();
+                adapter.Close ();
+            }
+            Assert.Equal (ProjectFileState.NotExist, DBAdapter3.CheckProjectFile (v3File));
+            Assert.Equal (ProjectFileState.Writable, DBAdapter2.CheckProjectFile (v3File, this.m_directory));
+
+            var from = new DBAdapter2 (string.Empty);
+            var to = new DBAdapter3 (string.Empty);
+            Assert.True (from.Open (v3File, DataAccessModeEnum.dataAccessModeReadOnly, this.m_directory));
+            IDbAdapterConverter converter = new DbAdapterConverterReflectionFactory ().CreateDbAdapterConverter (null);
+            converter.Initialize ("TheOnlyOneProject", to);
+            Assert.True (converter.EndConvert (converter.BeginConvertFdt2DbAdapter (from.ProjectNames.ToList (), from, null, null, null)));
+            to.SaveAs (v4File);
+            from.Close ();
+            to.Close ();
+
+            Assert.Equal (ProjectFileState.Writable, DBAdapter3.CheckProjectFile (v4File));
+            using (var adapter = new DBAdapter3 (string.Empty))
+            {
+                Assert.True (adapter.Open (v4File, DataAccessModeEnum.Modify));
+                UserInformation [] others;
+                IProjectRecord2 project = ((IDBAdapter2) adapter).GetProjectRecord ("TheOnlyOneProject", this.m_user, DataAccessModeEnum.Read, out others);
+                Assert.Equal ("<Attributes/>", project.LoadCustomAttributes ());
+                Assert.Equal (new byte [] { 4, 5 }, project.DTMTable [ dtmId ].LoadEngineeringData ());
+                Assert.Equal (new byte [] { 6 }, project.DTMTable [ dtmId ].InstanceData [ "parameters" ].ReadData ());
+                project.Dispose ();
+            }
+        }
+    }
+}
