@@ -76,6 +76,14 @@ namespace MelmeNix.Application.FoundationObjects.Actions
         public virtual bool Enabled
         {
             get { return _enabled; }
+            set
+            {
+                if (value != _enabled)
+                {
+                    _enabled = value;
+                    RaiseCanExecuteChanged(EventArgs.Empty);
+                }
+            }
         }
 
         protected virtual bool IsExecutable

@@ -31,6 +31,14 @@ namespace MelmeNix.Application.FoundationObjects.Actions
 
         public virtual event EventHandler IsMultipleThreadWorkFinished;
 
+        /// <summary>
+        /// The arguments the command was started with.
+        /// </summary>
+        protected EventArgs EventArgs
+        {
+            get { return _eventArgs; }
+        }
+
         public string Title { get; set; }
 
         public string Label { get; set; }

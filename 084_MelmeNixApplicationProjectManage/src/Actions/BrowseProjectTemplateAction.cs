@@ -5,7 +5,6 @@ using MelmeNix.Application.FoundationObjects.Service;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.FileDialogExtension;
 using MelmeNix.Application.Infrastructure.FileDialogExtension.FileDialogs;
-using MelmeNix.Application.Interfaces;
 using MelmeNix.Application.ProjectManagement.Presentations;
 using MelmeNix.Application.ProjectManagement.Resources;
 using MelmeNix.Application.Services;

@@ -242,7 +242,7 @@ namespace MelmeNix.Application.ProjectManagement.Actions
         {
             var fileAccesdType = m_openFileInfo.GetFileAccessType();
 
-            if (fileAccesdType == OpenFileAccessType.CannotBeAccessed)
+            if (fileAccesdType == OpenFileAccessType.DoNothing)
             {
                 m_exitCode.Failure = Failure.NotFound;
                 return true;

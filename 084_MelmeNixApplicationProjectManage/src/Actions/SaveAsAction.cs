@@ -4,7 +4,6 @@ namespace MelmeNix.Application.ProjectManagement.Actions
    using CommonServiceLocator;
    using MelmeNix.Application.FoundationObjects;
    using MelmeNix.Application.FoundationObjects.Actions;
-   using MelmeNix.Application.FoundationObjects.Model;
    using MelmeNix.Application.FoundationObjects.Service;
    using MelmeNix.Application.Infrastructure;
    using MelmeNix.Application.PersistencyControl;
@@ -16,6 +15,7 @@ namespace MelmeNix.Application.ProjectManagement.Actions
    using System.ComponentModel.Composition;
    using System.IO;
    using System.Windows;
+   using MessageBoxResult = MelmeNix.Application.MessageBoxResult;
 
    /// <summary>
    /// Action Item handler for command "Save as..."
@@ -185,7 +185,7 @@ namespace MelmeNix.Application.ProjectManagement.Actions
             Filter = filter,
             InitialDirectory = defaultDirectory,
             ShowHelp = HelpManager.IsHelpAvailable,
-            HelpTopic = OnlineHelp.HelpTopic.HelpSaveAsProject.ToString()
+            HelpTopic = Infrastructure.OnlineHelp.HelpTopic.HelpSaveAsProject.ToString()
          };
 
          // When the open project is already a saved template, the dialog defaults to the template

@@ -6,7 +6,6 @@ using MelmeNix.Application.PersistencyControl;
 using MelmeNix.Application.ProjectManagement.Actions;
 using MelmeNix.Application.ProjectManagement.Resources;
 using MelmeNix.Application.Services;
-using MelmeNix.Application.ProjectManagement.FileConvert;
 using System.Windows;
 
 namespace MelmeNix.Application.ProjectManagement.Data

@@ -64,8 +64,8 @@ namespace MelmeNix.Application.ProjectManagement.Data
                 }
 
                 bool result = projectService.ConvertProject(projectFileVersion, projectFileName, newProjectFileName);
-                // None means success; any exception on this path is also reported as Failed.
-                return result ? ProjectConvertResult.None : ProjectConvertResult.Failed;
+                // Any exception on this path is also reported as Failed.
+                return result ? ProjectConvertResult.Succeed : ProjectConvertResult.Failed;
             }
             catch (Exception)
             {
