@@ -18,7 +18,11 @@ namespace lorveZa.Model.Device
         [EnumMember]
         Gateway,
         [EnumMember]
-        Communication
+        Communication,
+        [EnumMember]
+        HandHeldTerminal,
+        [EnumMember]
+        HostSubNetwork
     }
 
     /// <summary>

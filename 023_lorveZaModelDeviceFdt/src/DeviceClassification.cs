@@ -212,7 +212,10 @@ namespace lorveZa.Model.Device.Fdt
         CommunicationAdapter = 61,
 
         [EnumMember]
-        Gateway = 62
+        Gateway = 62,
+
+        [EnumMember]
+        Unknown = 63
 
         #endregion
     }

@@ -118,7 +118,7 @@ namespace MelmeNix.lorveZa.Integration
 				// Only FDT 1.x types get a technology extension. For any major version other than
 				// 1, CreateDeviceType has already thrown in GetDeviceInfo before this point is
 				// reached.
-				if(deviceTypeInfoEntry.FdtVersion.Major==1)
+				if(new MelmeNix.Runtime.FDTVersion(deviceTypeInfoEntry.FdtVersion).Major==1)
 				{
 					_progressCallback( progress, string.Format( CultureInfo.InvariantCulture, "Creating Device Type Manifest: {0}", deviceTypeInfoEntry.Name ) );
 
@@ -128,7 +128,7 @@ namespace MelmeNix.lorveZa.Integration
 				}
 
 				
-				if(deviceTypeInfoEntry.FdtVersion.Major==2)
+				if(new MelmeNix.Runtime.FDTVersion(deviceTypeInfoEntry.FdtVersion).Major==2)
 				{
 					_progressCallback( progress, string.Format( CultureInfo.InvariantCulture, "Creating Device Type Manifest: {0}", deviceTypeInfoEntry.Name ) );
 					
@@ -221,7 +221,7 @@ namespace MelmeNix.lorveZa.Integration
 
 		private string GetDeviceInfo( IDeviceTypeInfoEntry entry )
 		{
-			if ( entry.FdtVersion.Major == 1 )
+			if ( new MelmeNix.Runtime.FDTVersion(entry.FdtVersion).Major == 1 )
 			{
 				return GetInfoFromXml(entry.FDTXml);
 			}

@@ -17,6 +17,11 @@ namespace MelmeNix.lorveZa.Integration
             return GenerateDeviceTypeIdentifier(ITypeInfoProvider, true);
         }
 
+        public string GenerateDeviceTypeId(IDeviceTypeInfoEntry deviceTypeInfoEntry)
+        {
+            return GenerateDeviceTypeIdentifier(deviceTypeInfoEntry.TypeInfo, true);
+        }
+
         public string GenerateDeviceTypeIdWithoutVersion(ITypeInfoProvider ITypeInfoProvider)
         {
             return GenerateDeviceTypeIdentifier(ITypeInfoProvider, false);
@@ -30,10 +35,10 @@ namespace MelmeNix.lorveZa.Integration
 
             // FDT 2 types, and FDT 1.2.1 types that carry a non-empty ID, are keyed by their GUID;
             // other 1.x types fall back to vendor and name.
-            if (fdtVersion == FDTVersion.FdtVersion2 || (fdtVersion == FDTVersion.FdtVersion121 && ITypeInfoProvider.ID != Guid.Empty))
+            if (fdtVersion == FDTVersion.FdtVersion2 || (fdtVersion == FDTVersion.FdtVersion121 && Guid.TryParse(ITypeInfoProvider.ID, out Guid typeId) && typeId != Guid.Empty))
             {
                 deviceTypeIdentifierFragments.Add(GetFdtPrefix(fdtVersion));
-                deviceTypeIdentifierFragments.Add(ITypeInfoProvider.ID.ToString("D"));
+                deviceTypeIdentifierFragments.Add(new Guid(ITypeInfoProvider.ID).ToString("D"));
             }
             else if (fdtVersion.Major == 1)
             {

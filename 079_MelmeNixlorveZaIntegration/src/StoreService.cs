@@ -526,7 +526,7 @@ namespace MelmeNix.lorveZa.Integration
                         _loggingService.ErrorLogEvent(string.Empty, LogSource, "An additional file of the device package lies outside the package folder.");
                         return null;
                     }
-                    var dataFile = new AdditionalFileDataEntry(_fileSystem.FileInfo.FromFileName(additionalFilePath));
+                    var dataFile = new AdditionalFileDataEntry((FileInfoBase)_fileSystem.FileInfo.FromFileName(additionalFilePath));
                     downloadedPackage.AdditionalFiles.Add(dataFile);
                 }
 
@@ -570,8 +570,8 @@ namespace MelmeNix.lorveZa.Integration
                 {
                     // Both values are compared in serialized form. Unchanged settings cause no
                     // store update.
-                    var newValue = _dataContractHelper.Serialize(value, typeof(IThirdPartySettings));
-                    var oldValue = _dataContractHelper.Serialize(_thirdPartySettings, typeof(IThirdPartySettings));
+                    var newValue = _dataContractHelper.Serialize(value);
+                    var oldValue = _dataContractHelper.Serialize(_thirdPartySettings);
                     if (string.Equals(newValue, oldValue))
                     {
                         return;
@@ -1002,6 +1002,44 @@ namespace MelmeNix.lorveZa.Integration
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Describes a device type of the store as a DTM info, so that a type found only in the
+        /// store can be listed beside the installed ones.
+        /// </summary>
+        private void GetLocalInfoFromStoreInfo(StoreDeviceTypeInfo storeDeviceTypeInfo)
+        {
+            var deviceType = storeDeviceTypeInfo.DeviceType;
+            var dtmCategory = MapCategory(deviceType.Category);
+            var dtmInfo = new MelmeNix.Application.Model.DtmInfo
+            {
+                DtmId = storeDeviceTypeInfo.Key,
+                AutomationId = storeDeviceTypeInfo.Key,
+                DeviceName = deviceType.Name,
+                DeviceVendor = deviceType.Vendor,
+                DeviceVersion = deviceType.Version,
+                DtmCategory = dtmCategory,
+                DtmCategoryName = _categoryNameService.GetCategoryName(dtmCategory),
+                Protocol = deviceType.ProtocolsString,
+                ExtendedInfo = deviceType.ExtendedInfo
+            };
+            var fdtSpecificExtension = deviceType.TechnologySpecificExtension as FdtSpecificExtension;
+            if (fdtSpecificExtension != null)
+            {
+                dtmInfo.Classifications = fdtSpecificExtension.Classifications.ToString();
+            }
+            var fdt12XSpecificExtension = deviceType.TechnologySpecificExtension as Fdt12xSpecificExtension;
+            if (fdt12XSpecificExtension != null && fdt12XSpecificExtension.DtmInfo != null)
+            {
+                dtmInfo.DtmName = fdt12XSpecificExtension.DtmInfo.Name;
+                dtmInfo.DtmVendor = fdt12XSpecificExtension.DtmInfo.Vendor;
+                dtmInfo.DtmVersion = fdt12XSpecificExtension.DtmInfo.Version;
+                dtmInfo.DtmDate = fdt12XSpecificExtension.DtmInfo.Date;
+                dtmInfo.FdtVersion = fdt12XSpecificExtension.DtmInfo.FdtVersion;
+                dtmInfo.DtmProgId = fdt12XSpecificExtension.DtmInfo.ProgId;
+            }
+            storeDeviceTypeInfo.DtmInfo = dtmInfo;
         }
 
         private string GetClassifications(DeviceProperties entry)

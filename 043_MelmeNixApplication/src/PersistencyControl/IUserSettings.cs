@@ -57,5 +57,11 @@ namespace MelmeNix.Application.PersistencyControl
         /// Turns on developer mode for device drivers.
         /// </summary>
         bool IsDtmDeveloperMode { get; set; }
+
+        /// <summary>
+        /// The folder that keeps the device packages downloaded from the store, and its size limit in bytes.
+        /// </summary>
+        string DownloadCacheFolder { get; set; }
+        long DownloadCacheFolderSize { get; set; }
     }
 }

@@ -9,6 +9,10 @@ namespace MelmeNix.Application.lorveZa.Integration.Interface.Model
         Connecting,
         DownloadingInfos,
         Synchronized,
-        Error
+        Error,
+        Unconnected,
+        Connected,
+        SessionEstablished,
+        ConnectionFailed
     }
 }
