@@ -34,10 +34,10 @@ namespace lorveZa.Archive
                                       AdditionalFiles = new List<string>()
                                   };
 
-            // Everything up to and including the last backslash is the folder; with no backslash
-            // the index is 0, the folder is empty and the zip is created relative to the current
-            // directory.
-            var folderIndex = archiveTargetFile.LastIndexOf("\\", StringComparison.Ordinal) + 1;
+            // Everything up to and including the last backslash (or the platform's separator) is
+            // the folder; with none the index is 0, the folder is empty and the zip is created
+            // relative to the current directory.
+            var folderIndex = archiveTargetFile.LastIndexOfAny(new[] { '\\', Path.DirectorySeparatorChar }) + 1;
             var archiveTargetFileFolder = archiveTargetFile.Substring(0, folderIndex);
             if (archiveTargetFileFolder.Length > 0 && !Directory.Exists(archiveTargetFileFolder))
             {
