@@ -1,5 +1,4 @@
 using Callalor.DDP.ApplicationBaseClasses;
-using Callalor.DDP.ApplicationBaseClasses.EventArgs;
 
 namespace Callalor.DDP.ActionCategoryService
 {

@@ -2,14 +2,9 @@
 using System.Resources;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using Callalor.DDP.AppModel.ApplicationBase;
 using Callalor.DDP.ApplicationBaseClasses;
-using Destinator;
 
 using Callalor.DDP.DesktopServices;
-using Callalor.DDP.DesktopServices.ProjectModel;
-using Callalor.DDP.DesktopServices.Units;
-using Callalor.DDP.DesktopServices.DataDefinition;
 using Callalor.DDP.ActionQuickInfo;
 using Callalor.DDP.FoundationObjects.Services;
 #endregion

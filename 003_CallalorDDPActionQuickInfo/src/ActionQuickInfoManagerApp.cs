@@ -1,13 +1,9 @@
 using System.Resources;
 using System.Windows.Forms;
-using Destinator;
 using Callalor.DDP.ApplicationBaseClasses;
 using Callalor.DDP.ActionQuickInfo;
 using Callalor.DDP.DesktopServices;
-using Callalor.DDP.DesktopServices.ProjectModel;
 using Callalor.DDP.FoundationObjects.Services;
-using Callalor.DDP.FoundationObjects.ProjectModel;
-using Callalor.DDP.DesktopServices.DataDefinition;
 
 namespace Callalor.DDP.ActionQuickInfo
 {

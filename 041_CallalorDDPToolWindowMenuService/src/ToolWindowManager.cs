@@ -1,12 +1,10 @@
 using System;
 using System.Collections;
 using Callalor.DDP.DesktopObjects.Actions;
-using Callalor.DDP.DesktopObjects.Commands;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopObjects.Events;
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.DesktopObjects.Windows;
-using Callalor.DDP.DesktopServices.ActionCategoryService;
 using Callalor.DDP.FoundationObjects.Exceptions;
 using Callalor.DDP.FoundationObjects.Services;
 

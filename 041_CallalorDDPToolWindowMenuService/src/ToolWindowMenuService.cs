@@ -1,5 +1,4 @@
 using Callalor.DDP.ApplicationBaseClasses;
-using Callalor.DDP.DesktopObjects.Commands;
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.DesktopServices.DesktopApplication;
 

@@ -4,13 +4,15 @@ using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopObjects.Statusbar;
 using Callalor.DDP.DesktopObjects.Windows;
 using Callalor.DDP.DesktopServices.DesktopApplication;
+using Callalor.DDP.FoundationObjects.Services;
+using Callalor.DDP.ToolWindowMenuService;
 
 namespace DDP.EngineeringDesktop.Tests
 {
     /// <summary>
     /// The desktop application of the tests, named in Config\DDP.LoadingSequenceForTests.xml: a
     /// toolbar and a menu with one command, a status bar, two tool windows and a document window,
-    /// each hosting a text box.
+    /// each hosting a text box; the explorer is shown and hidden from the tool-window menu.
     /// </summary>
     public class TestApplication : ApplicationFoundation
     {
@@ -63,6 +65,10 @@ namespace DDP.EngineeringDesktop.Tests
             SetHostedControl("Output", "TextBox");
             SetHostedControl("Editor", "TextBox");
             SetHostedControl("Notes", "TextBox");
+
+            // The explorer's show/hide entry goes to the tool-window menu.
+            IToolWindowMenuService toolWindowMenu = (IToolWindowMenuService)ServiceManager.GetInstance().QueryService(GUIDs.ToolWindowServiceGUID);
+            toolWindowMenu.RegisterToolWindow(Explorer, "Test.Explorer");
 
             Statusbar statusbar = AddStatusbar("TestStatus");
             statusbar.Panels.Add(AddStatusbarTextPanel("Ready", "Ready", true, BorderStyle.None, StatusbarPanelAutoSize.None, 100));

@@ -64,6 +64,11 @@ namespace Callalor.DDP.DesktopObjects.Windows
 		protected ToolWindowState windowState;
 
 		/// <summary>
+		/// The keystroke that shows the <see cref="ToolWindow"/>.
+		/// </summary>
+		private readonly KeyStroke _keyStroke;
+
+		/// <summary>
 		/// Initializes a new instance of the <see cref="ToolWindow"/> class.
 		/// </summary>
 		protected internal ToolWindow()
@@ -72,6 +77,18 @@ namespace Callalor.DDP.DesktopObjects.Windows
 			// setter changes it.
 			this.defaultPosition = ToolWindowDefaultPosition.DesktopDefault;
 			this.active = true;
+			_keyStroke = new KeyStroke(this, "Key");
+		}
+
+		/// <summary>
+		/// Gets the keystroke that shows this <see cref="ToolWindow"/>.
+		/// </summary>
+		public KeyStroke Key
+		{
+			get
+			{
+				return _keyStroke;
+			}
 		}
 
 		/// <summary>
