@@ -15,6 +15,7 @@ using Callalor.DDP.BaseUtils.Utils;
 using Callalor.DDP.CoreServices.SystemInfoService;
 using Callalor.DDP.DesktopServices.ConfigurationFileManager;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
+using DesktopFrameManager = Callalor.DDP.DesktopServices.DesktopFrameManager;
 using Callalor.DDP.FoundationObjects;
 using Callalor.DDP.FoundationObjects.Exceptions;
 using Callalor.DDP.FoundationObjects.Localization;

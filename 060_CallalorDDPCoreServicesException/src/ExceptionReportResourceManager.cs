@@ -8,6 +8,7 @@ using System.Resources;
 using System.Xml.Serialization;
 using Callalor.DDP.BaseConfigLoader;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
+using DesktopFrameManager = Callalor.DDP.DesktopServices.DesktopFrameManager;
 using Callalor.DDP.FoundationObjects;
 using Callalor.DDP.FoundationObjects.Services;
 

@@ -84,9 +84,34 @@ namespace DDP.EngineeringDesktop.Tests
             }
         }
 
+        /// <summary>
+        /// While set, an exception report dialog of the desktop is closed as soon as it shows, as
+        /// a user acknowledges it; a test of the dialog itself clears it.
+        /// </summary>
+        internal static bool CloseReportDialogs = true;
+
+        private static Timer _reportDialogCloser;
+
         internal static ENGFrameWindow Start()
         {
             Reports.Clear();
+            if (_reportDialogCloser == null)
+            {
+                _reportDialogCloser = new Timer();
+                _reportDialogCloser.Interval = 100;
+                _reportDialogCloser.Tick += delegate
+                {
+                    foreach (Form form in Application.OpenForms)
+                    {
+                        if (CloseReportDialogs && form.Visible && form.GetType().Name == "ExceptionDisplayDialog")
+                        {
+                            form.Close();
+                            return;
+                        }
+                    }
+                };
+                _reportDialogCloser.Start();
+            }
             ENGFrameWindow frame = new ENGFrameWindow(new string[0], 0, 0);
             frame.Show();
             Pump();

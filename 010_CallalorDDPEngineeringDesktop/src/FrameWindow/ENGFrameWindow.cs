@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
 
+using Callalor.DDP.CoreServices;
 using Callalor.DDP.DesktopFoundationLayer;
 using Callalor.DDP.DesktopFoundationLayer.ContextManagerImplementation;
 using Callalor.DDP.DesktopFoundationLayer.DesktopApplicationManagerImplementation;
@@ -213,6 +214,9 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 
 				_startUpPerformance.StartDetailed("CreateManagers");
 				CreateManagers();
+				// From here on, an exception reported by the desktop or an application is shown to
+				// the user by the exception report core service of DDP.AppSettings.xml.
+				CoreServiceManager.GetInstance().LoadCoreService(ExceptionReportService.GUID);
 
 				_startUpPerformance.StartDetailed("LoadConfiguration");
 				desktopFrameManager.Initialize();

@@ -1,0 +1,100 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Callalor.DDP.CoreServices.ExceptionReportManager
+{
+    /// <summary>
+    /// Tells the user that an unexpected error occurred and offers its details, a copy of the
+    /// report on the clipboard and a report folder. The report manager shows it while it handles
+    /// the report, so Show waits until the user closes it.
+    /// </summary>
+    internal class ExceptionDisplayDialog : Form
+    {
+        private readonly Label _message;
+        private readonly TextBox _extraText;
+        private readonly Button _details;
+        private readonly Button _copyToClipboard;
+        private readonly Button _createErrorReport;
+        private readonly Button _close;
+
+        /// <summary>Raised when the user asks for the details of the error.</summary>
+        public event EventHandler DisplayDetails;
+
+        /// <summary>Raised when the user asks for a report folder.</summary>
+        public event EventHandler CreateErrorReport;
+
+        /// <summary>Raised when the user asks for the report on the clipboard.</summary>
+        public event EventHandler CopyToClipboard;
+
+        public ExceptionDisplayDialog()
+        {
+            _message = new Label { Name = "_message", Location = new Point(12, 12), Size = new Size(456, 40) };
+            _extraText = new TextBox { Name = "_extraText", Location = new Point(12, 56), Size = new Size(456, 60), Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
+            _details = CreateButton("_details", 12);
+            _copyToClipboard = CreateButton("_copyToClipboard", 128);
+            _createErrorReport = CreateButton("_createErrorReport", 244);
+            _close = CreateButton("_close", 360);
+            _details.Click += delegate { Raise(DisplayDetails); };
+            _copyToClipboard.Click += delegate { Raise(CopyToClipboard); };
+            _createErrorReport.Click += delegate { Raise(CreateErrorReport); };
+            _close.DialogResult = DialogResult.OK;
+
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = false;
+            MinimizeBox = false;
+            ShowInTaskbar = false;
+            StartPosition = FormStartPosition.CenterParent;
+            ClientSize = new Size(480, 164);
+            AcceptButton = _close;
+            CancelButton = _close;
+            Controls.AddRange(new Control[] { _message, _extraText, _details, _copyToClipboard, _createErrorReport, _close });
+            GetTranslatedText();
+        }
+
+        /// <summary>
+        /// Shows the dialog and waits until the user closes it.
+        /// </summary>
+        public new void Show(IWin32Window owner)
+        {
+            ShowDialog(owner);
+        }
+
+        /// <summary>
+        /// Shows the text that came with the report.
+        /// </summary>
+        public void SetExtraText(string extraText)
+        {
+            _extraText.Text = extraText ?? string.Empty;
+            _extraText.Visible = _extraText.Text.Length > 0;
+        }
+
+        /// <summary>
+        /// Takes the dialog's texts from the resources of the current UI culture and returns its
+        /// message, empty when the resources have none.
+        /// </summary>
+        public string GetTranslatedText()
+        {
+            Text = ExceptionReportResourceManager.BuildTitle();
+            _message.Text = ExceptionReportResourceManager.LoadString("ExceptionDisplayMessage") ?? string.Empty;
+            _details.Text = ExceptionReportResourceManager.LoadString("ExceptionDisplayDetails");
+            _copyToClipboard.Text = ExceptionReportResourceManager.LoadString("ExceptionDisplayCopyToClipboard");
+            _createErrorReport.Text = ExceptionReportResourceManager.LoadString("ExceptionDisplayCreateErrorReport");
+            _close.Text = ExceptionReportResourceManager.LoadString("ExceptionDisplayClose");
+            return _message.Text;
+        }
+
+        private Button CreateButton(string name, int left)
+        {
+            return new Button { Name = name, Location = new Point(left, 128), Size = new Size(108, 26) };
+        }
+
+        private void Raise(EventHandler handler)
+        {
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
+        }
+    }
+}
