@@ -11,8 +11,8 @@ namespace DDP.EngineeringDesktop.Tests
 {
     /// <summary>
     /// The desktop application of the tests, named in Config\DDP.LoadingSequenceForTests.xml: a
-    /// toolbar and a menu with one command, a status bar, two tool windows and a document window,
-    /// each hosting a text box; the explorer is shown and hidden from the tool-window menu.
+    /// toolbar and a menu with one command, a status bar, two tool windows and two document windows,
+    /// each hosting a text box, and a tool window with the window-list control; the explorer is shown and hidden from the tool-window menu.
     /// </summary>
     public class TestApplication : ApplicationFoundation
     {
@@ -36,6 +36,8 @@ namespace DDP.EngineeringDesktop.Tests
         public ToolWindow Explorer { get; private set; }
 
         public ToolWindow Output { get; private set; }
+
+        public ToolWindow WindowList { get; private set; }
 
         public DocumentWindow Editor { get; private set; }
 
@@ -65,6 +67,11 @@ namespace DDP.EngineeringDesktop.Tests
             SetHostedControl("Output", "TextBox");
             SetHostedControl("Editor", "TextBox");
             SetHostedControl("Notes", "TextBox");
+
+            // The document windows as a row of buttons, in a tool window of their own.
+            AddHostedUserControlDescription("WindowListControl", "Callalor.DDP.WindowListControlLibrary", "Callalor.DDP.WindowListControlLibrary.WindowListControl");
+            WindowList = AddToolWindow("WindowList", ToolWindowDefaultPosition.BottomLeft, true);
+            SetHostedControl("WindowList", "WindowListControl");
 
             // The explorer's show/hide entry goes to the tool-window menu.
             IToolWindowMenuService toolWindowMenu = (IToolWindowMenuService)ServiceManager.GetInstance().QueryService(GUIDs.ToolWindowServiceGUID);
