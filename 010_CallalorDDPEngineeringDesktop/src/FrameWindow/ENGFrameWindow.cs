@@ -12,6 +12,7 @@ using Callalor.DDP.DesktopFoundationLayer.DesktopObjectPoolManagerImplementation
 using Callalor.DDP.DesktopFoundationLayer.Exceptions;
 using Callalor.DDP.DesktopFoundationLayer.FactoryHookManagerImplementation;
 using Callalor.DDP.DesktopFoundationLayer.FrameWindow;
+using Callalor.DDP.DesktopFoundationLayer.HelpFileManagerImplementation;
 using Callalor.DDP.DesktopFoundationLayer.KeyStrokeManager;
 using Callalor.DDP.DesktopFoundationLayer.ModalFormManagerImplementation;
 using Callalor.DDP.DesktopFoundationLayer.PersistenceManagerImplementation;
@@ -57,6 +58,7 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 		private ENGWindowManager _windowManager;
 		private ENGDesktopLayoutManager _desktopLayoutManager;
 		private ENGWindowListManager _windowListManager;
+		private DFLHelpFileManager _helpFileManager;
 		private ResourceManager _resourceManager;
 
 		private bool _isStartupRunning;
@@ -308,6 +310,7 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 			_barManager = barManager;
 
 			configurationFileLoader = new DFLDesktopConfigurationFileLoader(persistenceManager, LoadingSequenceFileName, GetDerivedLoadingSequenceWildcard(), ConfigXMLFileName, true, this);
+			_helpFileManager = new DFLHelpFileManager(configurationFileLoader);
 		}
 
 		/// <summary>
