@@ -29,12 +29,12 @@ namespace Callalor.DDP.CoreServices.ExceptionReportManager
 
         public ExceptionDisplayDialog()
         {
-            _message = new Label { Name = "_message", Location = new Point(12, 12), Size = new Size(456, 40) };
-            _extraText = new TextBox { Name = "_extraText", Location = new Point(12, 56), Size = new Size(456, 60), Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
+            _message = new Label { Name = "_message", Location = new Point(12, 12), Size = new Size(516, 40) };
+            _extraText = new TextBox { Name = "_extraText", Location = new Point(12, 56), Size = new Size(516, 60), Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
             _details = CreateButton("_details", 12);
-            _copyToClipboard = CreateButton("_copyToClipboard", 128);
-            _createErrorReport = CreateButton("_createErrorReport", 244);
-            _close = CreateButton("_close", 360);
+            _copyToClipboard = CreateButton("_copyToClipboard", 144);
+            _createErrorReport = CreateButton("_createErrorReport", 276);
+            _close = CreateButton("_close", 408);
             _details.Click += delegate { Raise(DisplayDetails); };
             _copyToClipboard.Click += delegate { Raise(CopyToClipboard); };
             _createErrorReport.Click += delegate { Raise(CreateErrorReport); };
@@ -45,7 +45,7 @@ namespace Callalor.DDP.CoreServices.ExceptionReportManager
             MinimizeBox = false;
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(480, 164);
+            ClientSize = new Size(540, 164);
             AcceptButton = _close;
             CancelButton = _close;
             Controls.AddRange(new Control[] { _message, _extraText, _details, _copyToClipboard, _createErrorReport, _close });
@@ -86,7 +86,7 @@ namespace Callalor.DDP.CoreServices.ExceptionReportManager
 
         private Button CreateButton(string name, int left)
         {
-            return new Button { Name = name, Location = new Point(left, 128), Size = new Size(108, 26) };
+            return new Button { Name = name, Location = new Point(left, 128), Size = new Size(120, 26) };
         }
 
         private void Raise(EventHandler handler)

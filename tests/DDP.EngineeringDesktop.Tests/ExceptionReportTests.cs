@@ -82,9 +82,12 @@ namespace DDP.EngineeringDesktop.Tests
                 string exceptionInfo = File.ReadAllText(Path.Combine(report, "ExceptionInfo.txt"));
                 Assert.Contains("While opening the project", exceptionInfo);
                 Assert.Contains("System.InvalidOperationException: The device list cannot be read.", exceptionInfo);
-                using (System.Drawing.Image screenshot = System.Drawing.Image.FromFile(Path.Combine(report, "ScreenShot.jpg")))
+                // The screenshot shows the screen as it was when the error was reported: the desktop.
+                using (System.Drawing.Bitmap screenshot = new System.Drawing.Bitmap(Path.Combine(report, "ScreenShot.jpg")))
                 {
                     Assert.Equal(SystemInformation.VirtualScreen.Size, screenshot.Size);
+                    System.Drawing.Point middle = new System.Drawing.Point(frame.Left + frame.Width / 2, frame.Top + frame.Height / 2);
+                    Assert.True(screenshot.GetPixel(middle.X, middle.Y).GetBrightness() > 0.2);
                 }
             }
             finally
