@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Callalor.DDP.ActionCategoryService;
 using Callalor.DDP.ActionQuickInfo;
 using Callalor.DDP.BarImplementation.APILayer;
@@ -7,6 +8,7 @@ using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.EngineeringDesktop.FrameWindow;
 using Callalor.DDP.FoundationObjects.GlobalObjects;
 using Callalor.DDP.FoundationObjects.Services;
+using Callalor.DDP.ToolWindowMenuService;
 using Xunit;
 
 namespace DDP.EngineeringDesktop.Tests
@@ -113,6 +115,43 @@ namespace DDP.EngineeringDesktop.Tests
                 application.Explorer.Hide();
                 Desktop.Pump();
                 Assert.False(entry.CurrentState);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
+
+        [Fact]
+        public void TheOtherWindowsSubmenuIsSortedByIdWithASeparatorBetweenGroupsAndRefusesAnIdTwice()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(TheOtherWindowsSubmenuIsSortedByIdWithASeparatorBetweenGroupsAndRefusesAnIdTwiceJob);
+        }
+
+        private static void TheOtherWindowsSubmenuIsSortedByIdWithASeparatorBetweenGroupsAndRefusesAnIdTwiceJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                IToolWindowMenuService menu = (IToolWindowMenuService)ServiceManager.GetInstance().QueryService(GUIDs.ToolWindowServiceGUID);
+                DesktopObjectPool pool = (DesktopObjectPool)GlobalObjectManager.GetInstance().Get(ToolWindowMenuPoolGuid);
+                ActionGroup submenu = (ActionGroup)pool.ActionGroups["SubListGroup"];
+
+                menu.RegisterToolWindow(TestApplication.Instance.Output, "Log.Output");
+                Assert.Equal(new[] { "Log.Output", "Test.Explorer" }, Enumerable.Range(0, submenu.SubItems.Count).Select(i => submenu.SubItems[i].Name).ToArray());
+                Assert.False(((ActionViewItem)submenu.SubItems[0]).BeginGroup);
+                Assert.True(((ActionViewItem)submenu.SubItems[1]).BeginGroup);
+
+                Assert.Throws<DuplicateNameException>(() => menu.RegisterToolWindow(TestApplication.Instance.WindowList, "Log.Output"));
+
+                menu.UnRegisterToolWindow("Log.Output");
+                Assert.Equal(1, submenu.SubItems.Count);
+                Assert.False(((ActionViewItem)submenu.SubItems[0]).BeginGroup);
+
+                // The bars take the change a moment later (ActionsGUICreator's delay), before the user exits.
+                System.Threading.Thread.Sleep(100);
+                Desktop.Pump();
             }
             finally
             {
