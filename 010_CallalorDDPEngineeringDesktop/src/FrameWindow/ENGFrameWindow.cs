@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
 
+using Callalor.DDP.CoreServices;
 using Callalor.DDP.DesktopFoundationLayer;
 using Callalor.DDP.DesktopFoundationLayer.ContextManagerImplementation;
 using Callalor.DDP.DesktopFoundationLayer.DesktopApplicationManagerImplementation;
@@ -11,6 +12,7 @@ using Callalor.DDP.DesktopFoundationLayer.DesktopObjectPoolManagerImplementation
 using Callalor.DDP.DesktopFoundationLayer.Exceptions;
 using Callalor.DDP.DesktopFoundationLayer.FactoryHookManagerImplementation;
 using Callalor.DDP.DesktopFoundationLayer.FrameWindow;
+using Callalor.DDP.DesktopFoundationLayer.HelpFileManagerImplementation;
 using Callalor.DDP.DesktopFoundationLayer.KeyStrokeManager;
 using Callalor.DDP.DesktopFoundationLayer.ModalFormManagerImplementation;
 using Callalor.DDP.DesktopFoundationLayer.PersistenceManagerImplementation;
@@ -56,6 +58,7 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 		private ENGWindowManager _windowManager;
 		private ENGDesktopLayoutManager _desktopLayoutManager;
 		private ENGWindowListManager _windowListManager;
+		private DFLHelpFileManager _helpFileManager;
 		private ResourceManager _resourceManager;
 
 		private bool _isStartupRunning;
@@ -213,6 +216,9 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 
 				_startUpPerformance.StartDetailed("CreateManagers");
 				CreateManagers();
+				// From here on, an exception reported by the desktop or an application is shown to
+				// the user by the exception report core service of DDP.AppSettings.xml.
+				CoreServiceManager.GetInstance().LoadCoreService(ExceptionReportService.GUID);
 
 				_startUpPerformance.StartDetailed("LoadConfiguration");
 				desktopFrameManager.Initialize();
@@ -304,6 +310,7 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 			_barManager = barManager;
 
 			configurationFileLoader = new DFLDesktopConfigurationFileLoader(persistenceManager, LoadingSequenceFileName, GetDerivedLoadingSequenceWildcard(), ConfigXMLFileName, true, this);
+			_helpFileManager = new DFLHelpFileManager(configurationFileLoader);
 		}
 
 		/// <summary>
