@@ -88,6 +88,14 @@ namespace MelmeNix.Application.Presentations.WizardBase
        [Import]
         private IMessageBoxService _messageBoxService;
 
+        /// <summary>
+        /// The application's message box service, taken from the service locator on first use.
+        /// </summary>
+        private IMessageBoxService MessageBoxService
+        {
+            get { return _messageBoxService ?? (_messageBoxService = CommonServiceLocator.ServiceLocator.Current.GetInstance<IMessageBoxService>()); }
+        }
+
         private WizardData _wizardData;
 
         private WizardPageCollection _wizardPages;
@@ -386,7 +394,7 @@ namespace MelmeNix.Application.Presentations.WizardBase
            if (_wizardState == WizardState.Working)
            {
                e.Cancel = true;
-               MessageBoxResult result = _messageBoxService.Show(ResourceHelper.GetInstance().GetString("ConfirmCancelWork"), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
+               MessageBoxResult result = MessageBoxService.Show(ResourceHelper.GetInstance().GetString("ConfirmCancelWork"), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
                if (result == MessageBoxResult.Yes)
                {
                    _wizardState = WizardState.Canceling;
@@ -398,7 +406,7 @@ namespace MelmeNix.Application.Presentations.WizardBase
            }
            else if (_wizardState == WizardState.Normal)
            {
-               MessageBoxResult result =_messageBoxService.Show(ResourceHelper.GetInstance().GetString("ConfirmCancelWork"), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
+               MessageBoxResult result =MessageBoxService.Show(ResourceHelper.GetInstance().GetString("ConfirmCancelWork"), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
                if (result == MessageBoxResult.Cancel)
                {
                    e.Cancel = true;
