@@ -49,6 +49,7 @@ namespace SensorStudio2.Application.Tests
             Assert.Equal(new[] { "Communication", "Device" }, catalogue.QueryForDeviceType(string.Empty, "DTMType").Select(type => type.DTMType.ToString()));
             Assert.Single(catalogue.QueryForDeviceType("DTMType = 'Device'", string.Empty));
             Assert.False(catalogue.Changed);
+            Assert.Equal(new[] { "StandInDtms", "StandInDtms" }, catalogue.QueryForDtmInfo(string.Empty, string.Empty).Select(dtm => ((IDtmInfoEntryFdt2)dtm).DtmRefFdt2.AssemblyInfo.Name));
         }
 
         [Fact]

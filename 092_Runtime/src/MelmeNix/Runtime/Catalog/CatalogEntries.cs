@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Fdt;
+using Fdt.Deployment;
 using Fdt.Dtm;
 using Fdt.Interfaces;
 
@@ -49,7 +51,7 @@ namespace MelmeNix.Runtime.Catalog
     /// <summary>
     /// An installed FDT 2 DTM: its class and the device types it handles.
     /// </summary>
-    internal sealed class DtmInfoEntry : CatalogEntry, IDtmInfoEntry
+    internal sealed class DtmInfoEntry : CatalogEntry, IDtmInfoEntryFdt2
     {
         public DtmInfoEntry (string dtmRootPath, string assemblyPath, Type dtmClass, DtmInfo dtmInfo, FdtList<DeviceTypeInfo> deviceTypes, Version fdtVersion)
         {
@@ -58,6 +60,12 @@ namespace MelmeNix.Runtime.Catalog
             this.DtmInitData = dtmClass.FullName;
             this.DtmRootPath = dtmRootPath;
             this.AssemblyPath = assemblyPath;
+            AssemblyName assemblyName = dtmClass.Assembly.GetName ();
+            this.DtmRefFdt2 = new DynamicClassReference
+            {
+                AssemblyInfo = new AssemblyInfo { Name = assemblyName.Name, Version = assemblyName.Version, Path = new Uri (assemblyPath, UriKind.RelativeOrAbsolute) },
+                ClassName = dtmClass.FullName
+            };
             this.Name = dtmInfo.Name;
             this.Description = dtmInfo.Name;
             this.Vendor = new VendorEntry (dtmInfo.Vendor);
@@ -73,6 +81,8 @@ namespace MelmeNix.Runtime.Catalog
         }
 
         public string AssemblyPath { get; private set; }
+
+        public DynamicClassReference DtmRefFdt2 { get; private set; }
 
         public string DtmTypeId { get; private set; }
 
