@@ -148,6 +148,11 @@ namespace MelmeNix.Application.Actions
                 case CommChannelSelect:
                     action = (CommChannelSelectionAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(CommChannelSelectionAction));
                     break;
+
+                case DTMContextMenu:
+                    action = (DTMContextMenuEntryAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(DTMContextMenuEntryAction));
+                    break;
+
                 case AddCatalogueDevice:
                     action = (AddCatalogueDeviceAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(AddCatalogueDeviceAction));
                     break;
