@@ -49,6 +49,7 @@ namespace SensorStudio2.Application.Tests
             Assert.Equal(new[] { "Communication", "Device" }, catalogue.QueryForDeviceType(string.Empty, "DTMType").Select(type => type.DTMType.ToString()));
             Assert.Single(catalogue.QueryForDeviceType("DTMType = 'Device'", string.Empty));
             Assert.False(catalogue.Changed);
+            Assert.Equal(new[] { "StandInDtms", "StandInDtms" }, catalogue.QueryForDtmInfo(string.Empty, string.Empty).Select(dtm => ((IDtmInfoEntryFdt2)dtm).DtmRefFdt2.AssemblyInfo.Name));
         }
 
         [Fact]
@@ -108,21 +109,6 @@ namespace SensorStudio2.Application.Tests
             {
                 AskedVersions.Add(majorFdtVersion);
                 return majorFdtVersion == _allowedVersion;
-            }
-        }
-
-        private sealed class RecordingExceptionService : IExceptionService
-        {
-            private readonly List<Exception> _exceptions;
-
-            public RecordingExceptionService(List<Exception> exceptions)
-            {
-                _exceptions = exceptions;
-            }
-
-            public void HandleException(Exception exception)
-            {
-                _exceptions.Add(exception);
             }
         }
 
