@@ -277,6 +277,7 @@ namespace Fdt.Dtm
         {
             DeviceClassifications = new FdtList<DeviceClassification>();
             BusCategories = new FdtList<BusCategory>();
+            Bitmaps = new FdtList<FdtBitmapInfo>();
         }
 
         [DataMember]
@@ -284,6 +285,23 @@ namespace Fdt.Dtm
 
         [DataMember]
         public FdtList<BusCategory> BusCategories { get; set; }
+
+        /// <summary>
+        /// The pictures of the device that the DTM holds; the DTM gives their bytes by id.
+        /// </summary>
+        [DataMember]
+        public FdtList<FdtBitmapInfo> Bitmaps { get; set; }
+    }
+
+    /// <summary>
+    /// Names one picture that a DTM holds.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class FdtBitmapInfo : FdtDatatype<FdtBitmapInfo>
+    {
+        [DataMember]
+        public string Id { get; set; }
     }
 
     [Serializable]
@@ -426,6 +444,11 @@ namespace Fdt.Dtm
         /// The device types the DTM serves; the frame's catalogue lists these.
         /// </summary>
         FdtList<DeviceTypeInfo> DeviceTypes { get; }
+
+        /// <summary>
+        /// The bytes of the picture with the id (see DeviceTypeInfo.Bitmaps); null when the DTM holds none.
+        /// </summary>
+        byte[] GetFdtBitmap(string id);
     }
     /// <summary>
     /// The FDT 2 DTM.

@@ -55,6 +55,14 @@ namespace StandInDtms
 
         public abstract FdtList<DeviceTypeInfo> DeviceTypes { get; }
 
+        /// <summary>
+        /// The stand-in DTMs hold no device pictures.
+        /// </summary>
+        public byte[] GetFdtBitmap(string id)
+        {
+            return null;
+        }
+
         public IDtmInformation DtmInformation
         {
             get { return this; }

@@ -22,6 +22,10 @@ namespace MelmeNix.Application.Services
         IAction Upload { get; }
 
         IAction Download { get; }
+
+        IAction UploadAllDevices { get; }
+
+        IAction DownloadAllDevices { get; }
         
         IAction OpenDTMGUI { get; }
 

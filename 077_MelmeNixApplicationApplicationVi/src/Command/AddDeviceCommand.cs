@@ -85,12 +85,12 @@ namespace MelmeNix.Application.ApplicationViews.Command
             Runtime.ITypeInfoProvider typeInfoProvider = parameter as Runtime.ITypeInfoProvider;
             if (typeInfoProvider != null)
             {
-                var e = new Model.DTMDeviceTypeInfoEventArgs(typeInfoProvider);
+                var e = new MelmeNix.Application.Model.DTMDeviceTypeInfoEventArgs(typeInfoProvider);
                 _addDeviceAction.ExecuteAction(e);
             }
             else if (_deviceCatalogueSelection.SelectedDevice != null)
             {
-                var e = new Model.DTMDeviceTypeInfoEventArgs(_deviceCatalogueSelection.SelectedDevice.TypeInfo);
+                var e = new MelmeNix.Application.Model.DTMDeviceTypeInfoEventArgs(_deviceCatalogueSelection.SelectedDevice.TypeInfo);
                 _addDeviceAction.ExecuteAction(e);
             }
         }

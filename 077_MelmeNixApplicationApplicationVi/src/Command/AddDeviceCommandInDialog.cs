@@ -79,14 +79,14 @@ namespace MelmeNix.Application.ApplicationViews.Command
             Runtime.ITypeInfoProvider typeInfoPrivider = parameter as Runtime.ITypeInfoProvider;
             if (typeInfoPrivider != null)
             {
-                var e = new Model.DTMDeviceTypeInfoEventArgs(typeInfoPrivider);
+                var e = new MelmeNix.Application.Model.DTMDeviceTypeInfoEventArgs(typeInfoPrivider);
                 _baseApplicationActions.AddCatalogueDevice.ExecuteAction(e);
             }
             else
             {
                 // The dialog selection object itself is passed as the type-info source, not a
                 // TypeInfo property of it.
-                var e = new Model.DTMDeviceTypeInfoEventArgs(_deviceCatalogueSelection.SelectedDeviceInDialog);
+                var e = new MelmeNix.Application.Model.DTMDeviceTypeInfoEventArgs(_deviceCatalogueSelection.SelectedDeviceInDialog);
                 _baseApplicationActions.AddCatalogueDevice.ExecuteAction(e);
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.ComponentModel.Composition;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;
@@ -39,6 +40,15 @@ namespace MelmeNix.Application.ApplicationViews.Command
         protected virtual bool IsExecutableFor(IDTMProxy dtmProxy)
         {
             return true;
+        }
+
+        /// <summary>
+        /// Whether a node of the open project has nodes below it.
+        /// </summary>
+        protected bool ContainsSubNodes()
+        {
+            var rootNodes = ProjectService.RootNodes;
+            return rootNodes != null && rootNodes.Any(node => node.Children != null && node.Children.Length > 0);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace MelmeNix.Application.ApplicationViews.Model
 	using Fdt.Dtm;
 	using MelmeNix.Runtime;
 	using MelmeNix.Runtime.Callbacks;
-	using CancelEventArgs = MelmeNix.Application.Services.CancelEventArgs;
+	using CancelEventArgs = System.ComponentModel.CancelEventArgs;
 
 	/// <summary>
 	/// Composes the network info.
@@ -709,7 +709,7 @@ namespace MelmeNix.Application.ApplicationViews.Model
 			ProjectGenerated(this, EventArgs.Empty);
 		}
 
-		private void OnDtmStateChanged(object sender, string dtmId, DTMStateEnum dtmState, MelmeNix.Runtime.CommunicationError error)
+		private void OnDtmStateChanged(object sender, string dtmId, DTMStateEnum dtmState, Fdt.Communication.CommunicationError error)
 		{
 			// While a block operation is running, state, progress, navigation, add and remove
 			// events are ignored. The tree is not brought up to date when the block ends.

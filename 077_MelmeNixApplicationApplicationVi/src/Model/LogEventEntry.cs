@@ -158,7 +158,7 @@ namespace MelmeNix.Application.ApplicationViews.Model
         {
             // A missing DTM, or one whose state is NOT_DEFINED, yields an empty id.
             // TranslateSystemTag then returns an empty source for it.
-            if (dtmInfo == null || dtmInfo.DTMState == DTMState.NOT_DEFINED)
+            if (dtmInfo == null || dtmInfo.DTMState == DTMStateEnum.NOT_DEFINED)
             {
                 return string.Empty;
             }

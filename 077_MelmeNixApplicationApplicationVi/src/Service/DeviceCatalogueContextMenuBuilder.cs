@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Model;
 using MelmeNix.Application.UiAutomation;
+using AutomationId = MelmeNix.Application.UiAutomation.AutomationId;
 using Item = MelmeNix.Application.Model.MenuBuilderItem;
 
 namespace MelmeNix.Application.ApplicationViews.Service

@@ -48,7 +48,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
 
             try
             {
-                return icon.CreateBitmapFromIcon(BitmapSizeOptions.FromWidthAndHeight((int)preferSize, (int)preferSize));
+                return IconExtension.CreateBitmapFromIcon(icon, BitmapSizeOptions.FromWidthAndHeight((int)preferSize, (int)preferSize));
             }
 
             catch (COMException)

@@ -77,7 +77,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
 
             // Only FDT major versions 1 to 3 are supported; any other version yields an empty
             // path.
-            switch (entry.DTM.FdtVersion.Major)
+            switch (new Version(entry.DTM.FdtVersion).Major)
             {
                 case 1:
                     return GetFdt1DtmExecutablePath(entry);
@@ -174,7 +174,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
                 DtmVersion = entry.DTM.Version,
                 DeviceDate = entry.Date,
                 DtmName = entry.DTM.Name,
-                DeviceIcon = deviceTypeInfoProvider.DeviceIcon,
+                DeviceIcon = (deviceTypeInfoProvider as ITypeInfoProviderFdt1)?.DeviceIcon,
                 Protocol = _protocolValueService.GetProtocolValue(entry),
                 Classifications = GetClassifications(entry),
                 DtmCategoryName = _categoryNameService.GetCategoryName(entry.DTMType),

@@ -9,28 +9,25 @@ namespace MelmeNix.Application.ApplicationViews.Service
     using ApplicationId = Fdt.ApplicationId;
     using Fdt.Dtm;
     using Infrastructure;
-    using Interfaces.Services;
-    using FoundationObjects.Services;
     using ServiceInterface;
     using MelmeNix.Application.Model;
     using Resources;
-    using Utility;
+    using Infrastructure.Utility;
 
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
     using Cinch;
-    using Localization;
 
 
     using MelmeNix.Application.Services;
     using MelmeNix.Application.UiAutomation;
+    using AutomationId = MelmeNix.Application.UiAutomation.AutomationId;
 
     using Runtime;
 
     using ApplicationViews.Model;
 
-    using Model.DynamicFunctions;
-    using Utilities;
+    using Runtime.Utilities;
 
     using NetworkViewElements = MelmeNix.Application.UiAutomation.AutomationId.ContextMenu.NetworkView.NetworkViewElements;
 

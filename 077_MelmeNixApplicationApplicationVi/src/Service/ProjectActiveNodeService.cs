@@ -101,7 +101,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
             _blockOperationActive = true;
         }
 
-        private void OnClosingProject(object sender, MelmeNix.Application.Services.CancelEventArgs args)
+        private void OnClosingProject(object sender, System.ComponentModel.CancelEventArgs args)
         {
             if (_projectService.FrameProject != null && _projectService.FrameProject.DTMs != null)
             {

@@ -3,7 +3,6 @@ namespace MelmeNix.Application.ApplicationViews.Service
     using System;
     using System.ComponentModel.Composition;
     using System.IO;
-    using System.Windows.Forms;
     using MelmeNix.Application.FoundationObjects.Actions;
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Infrastructure.Utility;

@@ -1,4 +1,5 @@
 using System;
+using MelmeNix.Application.FoundationObjects.WinApi;
 
 namespace MelmeNix.Application.ApplicationViews.Service
 {

@@ -8,7 +8,6 @@ namespace MelmeNix.Application.ApplicationViews.View
 
     using MelmeNix.Application.ApplicationViews.ViewModel;
     using MelmeNix.Application.Infrastructure.RegionSupport;
-    using MelmeNix.Application.Model.Common;
 
     [ViewExport(RegionName="NetworkRegion")]
     [PartCreationPolicy(CreationPolicy.NonShared)]

@@ -16,5 +16,13 @@ namespace MelmeNix.Application.ApplicationViews.View
         {
             this.InitializeComponent();
         }
+
+        /// <summary>
+        /// Gets the button that cancels the running operation.
+        /// </summary>
+        public System.Windows.Controls.Button CloseButton
+        {
+            get { return this.CancelButton; }
+        }
     }
 }

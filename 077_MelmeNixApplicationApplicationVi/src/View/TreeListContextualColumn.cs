@@ -1,4 +1,5 @@
 using System.ComponentModel.Composition;
+using MelmeNix.Application.ApplicationViews.Service;
 using MelmeNix.Application.Infrastructure;
 
 namespace MelmeNix.Application.ApplicationViews.View

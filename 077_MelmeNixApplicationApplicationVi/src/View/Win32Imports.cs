@@ -1,4 +1,5 @@
 using System;
+using MelmeNix.Application.FoundationObjects.WinApi;
 using System.ComponentModel.Composition;
 using MelmeNix.Application.ApplicationViews.ServiceInterface;
 

@@ -43,7 +43,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
             rowFilterEventArgs.Handled = true;
         }
 
-        public void FilterTreeListView(TreeListControl treeListControl, TreeList.TreeListNodeFilterEventArgs rowFilterEventArgs, string[] operandCharacters)
+        public void FilterTreeListView(TreeListControl treeListControl, DevExpress.Xpf.Grid.TreeList.TreeListNodeFilterEventArgs rowFilterEventArgs, string[] operandCharacters)
         {
             var searchString = treeListControl.View.SearchString;
             var filterCriteria = treeListControl.IsFilterEnabled ? treeListControl.FilterCriteria : null;

@@ -11,7 +11,6 @@ using System.Windows.Media.Imaging;
 using MelmeNix.Application.ApplicationViews.Command;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Model;
-using MelmeNix.Application.ViewModel;
 using MelmeNix.Application.PersistencyControl;
 
 using DevExpress.Xpf.Bars;

@@ -24,6 +24,7 @@ using MelmeNix.Application.Infrastructure.View;
 using MelmeNix.Application.Model;
 using MelmeNix.Application.Services;
 using MelmeNix.Application.UiAutomation;
+using AutomationId = MelmeNix.Application.UiAutomation.AutomationId;
 using DevExpress.Xpf.Mvvm;
 using IMessageBoxService = MelmeNix.Application.Infrastructure.IMessageBoxService;
 
@@ -145,6 +146,14 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
         /// Focuses the first visible tree node whose AutomationId starts with the requested one,
         /// using ordinal comparison; does nothing if none matches.
         /// </summary>
+        /// <summary>
+        /// Hides the column whose header menu was opened (the parameter is the column's menu info).
+        /// </summary>
+        private void RemoveColumnMethod(object menuInfo)
+        {
+            ((GridMenuInfo)menuInfo).Column.Visible = false;
+        }
+
         private void OnTreeItemRequiredEvent(object sender, RowRequiredEventArgs rowRequiredEventArgs)
         {
             var allNodes = new List<TreeListNode>();
@@ -176,7 +185,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
             }
         }
 
-        private void OnOpeningProject(object sender, MelmeNix.Application.Services.CancelEventArgs args)
+        private void OnOpeningProject(object sender, System.ComponentModel.CancelEventArgs args)
         {
             HasNoProject = false;
         }

@@ -30,6 +30,8 @@ namespace MelmeNix.Application.Actions
         public const string GoOffline = "actionGoOffline";
         public const string Upload = "actionUpload";
         public const string Download = "actionDownload";
+        public const string UploadAllDevices = "actionUploadAllDevices";
+        public const string DownloadAllDevices = "actionDownloadAllDevices";
         public const string OpenDTMGUI = "actionOpenDTMGUI";
         public const string Import = "actionImport";
         public const string ImportFromXml = "actionImportFromXml";
@@ -111,6 +113,14 @@ namespace MelmeNix.Application.Actions
 
                 case Download:
                     action = (DownloadAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(DownloadAction));
+                    break;
+
+                case UploadAllDevices:
+                    action = (UploadAllDevicesAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(UploadAllDevicesAction));
+                    break;
+
+                case DownloadAllDevices:
+                    action = (DownloadAllDevicesAction)CommonServiceLocator.ServiceLocator.Current.GetInstance(typeof(DownloadAllDevicesAction));
                     break;
 
                 case OpenDTMGUI:

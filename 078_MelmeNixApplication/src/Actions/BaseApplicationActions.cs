@@ -81,6 +81,14 @@ namespace MelmeNix.Application.Actions
             }
         }
 
+        public IAction DownloadAllDevices
+        {
+            get
+            {
+                return ActionFactory.Instance.CreateAction(ActionFactory.DownloadAllDevices);
+            }
+        }
+
         public IAction Drop
         {
             get
@@ -206,6 +214,14 @@ namespace MelmeNix.Application.Actions
             get
             {
                 return ActionFactory.Instance.CreateAction("actionUpload");
+            }
+        }
+
+        public IAction UploadAllDevices
+        {
+            get
+            {
+                return ActionFactory.Instance.CreateAction(ActionFactory.UploadAllDevices);
             }
         }
         #endregion Public Properties

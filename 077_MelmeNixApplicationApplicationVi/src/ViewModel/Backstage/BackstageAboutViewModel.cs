@@ -116,7 +116,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel.Backstage
         {
             // The file version from the assembly's file resource is shown, which may differ from
             // its assembly version.
-            return FileVersionInfo.GetVersionInfo(typeof(RuntimeFrameFactory).Assembly.Location).FileVersion;
+            return FileVersionInfo.GetVersionInfo(typeof(MelmeNix.Runtime.BackwardCompatible.RuntimeFrameReflectionFactory).Assembly.Location).FileVersion;
         }
 
         private string GetDefaultApplicationVersion()

@@ -15,6 +15,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel.Backstage
     using MelmeNix.Application.Resources.Ui;
     using MelmeNix.Application.Services;
     using MelmeNix.Application.UiAutomation;
+    using AutomationId = MelmeNix.Application.UiAutomation.AutomationId;
 
     /// <summary>
     /// Single shared instance, also exported as IContentControlSelected so selecting its backstage

@@ -254,6 +254,22 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel.GeneralInfo
             }
         }
 
+        /// <summary>
+        /// The first picture of the node's FDT 2 device type, read from the opened DTM; the node's
+        /// large icon where the type has none.
+        /// </summary>
+        private ImageSource GetRealisticDeviceIcon(IDTMProxy dtmProxy, MelmeNix.Application.Services.INetworkInfo node)
+        {
+            var typeInfo = node.DtmListItem == null ? null : node.DtmListItem.DTMTypeInfo as ITypeInfoProviderFdt2;
+            var bitmaps = typeInfo?.DeviceTypeInfo?.Bitmaps;
+            if (bitmaps == null || bitmaps.Count == 0)
+            {
+                return node.DtmLargeIcon;
+            }
+
+            return dtmProxy is IFdt3DtmProxy ? GetImageSourceByBitmap(dtmProxy, bitmaps[0], node) : GetImageSourceByFdt2Bitmap(dtmProxy, bitmaps[0], node);
+        }
+
         private ImageSource GetImageSourceByBitmap(IDTMProxy dtmProxy, FdtBitmapInfo bitmap, MelmeNix.Application.Services.INetworkInfo node)
         {
             var dtmInformation = dtmProxy as IFdt3DtmProxy;
@@ -294,7 +310,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel.GeneralInfo
                 return node.DtmLargeIcon;
             }
 
-            return bitmapValue.ToWpfBitmap();
+            return ByteArrayToBitmap(bitmapValue).ToWpfBitmap();
         }
     }
 }

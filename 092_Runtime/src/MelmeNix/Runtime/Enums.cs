@@ -7,6 +7,11 @@ namespace MelmeNix.Runtime
     /// </summary>
     public enum DTMStateEnum
     {
+        /// <summary>
+        /// No state known; below every other, so no comparison counts it as started.
+        /// </summary>
+        NOT_DEFINED = -1,
+
         NotRunning = 0,
         NOT_RUNNING = NotRunning,
         DtmNotInstalled,

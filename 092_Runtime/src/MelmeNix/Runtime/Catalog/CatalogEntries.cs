@@ -49,7 +49,7 @@ namespace MelmeNix.Runtime.Catalog
     /// <summary>
     /// An installed FDT 2 DTM: its class and the device types it handles.
     /// </summary>
-    internal sealed class DtmInfoEntry : CatalogEntry, IDtmInfoEntry
+    internal sealed class DtmInfoEntry : CatalogEntry, IDtmInfoEntryFdt2
     {
         public DtmInfoEntry (string dtmRootPath, string assemblyPath, Type dtmClass, DtmInfo dtmInfo, FdtList<DeviceTypeInfo> deviceTypes, Version fdtVersion)
         {
@@ -58,6 +58,11 @@ namespace MelmeNix.Runtime.Catalog
             this.DtmInitData = dtmClass.FullName;
             this.DtmRootPath = dtmRootPath;
             this.AssemblyPath = assemblyPath;
+            this.DtmRefFdt2 = new DynamicClassReference
+            {
+                ClassName = dtmClass.FullName,
+                AssemblyInfo = new Fdt.Deployment.AssemblyInfo { Name = dtmClass.Assembly.GetName ().Name, Path = new Uri (System.IO.Path.GetFullPath (assemblyPath)), Version = dtmClass.Assembly.GetName ().Version }
+            };
             this.Name = dtmInfo.Name;
             this.Description = dtmInfo.Name;
             this.Vendor = new VendorEntry (dtmInfo.Vendor);
@@ -75,6 +80,8 @@ namespace MelmeNix.Runtime.Catalog
         public string AssemblyPath { get; private set; }
 
         public string DtmTypeId { get; private set; }
+
+        public DynamicClassReference DtmRefFdt2 { get; private set; }
 
         public string DtmRootPath { get; private set; }
 
