@@ -1,6 +1,7 @@
 namespace MelmeNix.Application.ApplicationViews.View
 {
     using System.ComponentModel.Composition;
+    using MelmeNix.Application.ApplicationViews.ViewModel;
     using MelmeNix.Application.Infrastructure.RegionSupport;
 
     /// <summary>
@@ -13,6 +14,17 @@ namespace MelmeNix.Application.ApplicationViews.View
         public DeviceCatalogueView()
         {
             this.InitializeComponent();
+
+            var viewModel = this.DataContext as DeviceCatalogueViewModel;
+            if (viewModel == null)
+            {
+                return;
+            }
+
+            // The view model works on the grid of this view: its columns, grouping and filter.
+            viewModel.DeviceCatalogueControl = this.DeviceCatalogueGrid;
+            this.Loaded += (sender, e) => viewModel.LoadedCommand.Execute(e);
+            this.Unloaded += (sender, e) => viewModel.UnloadedCommand.Execute(e);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using ActiproSoftware.Windows.Controls.Docking;
 using Fdt.Frame.Ui;
+using MelmeNix.Application.ButtonlessUi;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Model;
 using MelmeNix.Application.PersistencyControl;
@@ -28,6 +29,7 @@ namespace MelmeNix.Application.Presentations
         private readonly IUserSettings _userSettings;
 
         private WpfEnvironmentUC _environmentControl;
+        private DtmUiStatusArea _statusArea;
         private DtmDocumentWindow _documentWindow;
         private DtmModelDialog _dialog;
         private string _caption;
@@ -100,6 +102,7 @@ namespace MelmeNix.Application.Presentations
             DTMID = dtmId;
             FunctionID = functionId;
             _environmentControl = new WpfEnvironmentUC { Sizable = sizable };
+            AddStatusArea(dtmId);
             _documentWindow = _windowsManagerService.CreateDtmDocumentWindow();
             _documentWindow.DtmId = dtmId;
             _documentWindow.FunctionId = functionId;
@@ -122,6 +125,7 @@ namespace MelmeNix.Application.Presentations
             DTMID = dtmId;
             FunctionID = string.Empty;
             _environmentControl = new WpfEnvironmentUC { Sizable = sizable };
+            AddStatusArea(dtmId);
             _dialog = new DtmModelDialog
             {
                 ToolTip = tooltip,
@@ -218,9 +222,32 @@ namespace MelmeNix.Application.Presentations
             Release();
         }
 
+        /// <summary>
+        /// Puts the FDT 2 status area (connection, data source, parameter and diagnosis state)
+        /// under the user interface of a DTM whose callback gives the UI status.
+        /// </summary>
+        private void AddStatusArea(string dtmId)
+        {
+            if (!DtmUiStatusArea.SupportStatusArea(_callback))
+            {
+                return;
+            }
+
+            var serviceLocator = CommonServiceLocator.ServiceLocator.Current;
+            _statusArea = new DtmUiStatusArea(serviceLocator.GetInstance<ILocalizeService>(), serviceLocator.GetInstance<IMarshal>(), dtmId);
+            _statusArea.Initialize((IEnvironmentWindowCallbackFdt2)_callback);
+            _environmentControl.AddStatusArea(_statusArea);
+        }
+
         private void Release()
         {
             _environmentGui.RemoveWindow(this);
+            if (_statusArea != null)
+            {
+                _statusArea.Dispose();
+                _statusArea = null;
+            }
+
             if (_environmentControl != null)
             {
                 _environmentControl.Dispose();

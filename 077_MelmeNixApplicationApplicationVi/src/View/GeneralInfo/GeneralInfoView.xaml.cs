@@ -1,0 +1,27 @@
+namespace MelmeNix.Application.ApplicationViews.View.GeneralInfo
+{
+    using System.ComponentModel.Composition;
+    using MelmeNix.Application.ApplicationViews.ViewModel.GeneralInfo;
+    using MelmeNix.Application.Infrastructure.RegionSupport;
+
+    /// <summary>
+    /// The general info panel: device, DTM and notes of the node selected in the network view
+    /// or the catalogue.
+    /// </summary>
+    [ViewExport(RegionName = "GeneralInfoRegion")]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    public partial class GeneralInfoView
+    {
+        public GeneralInfoView()
+        {
+            this.InitializeComponent();
+
+            var viewModel = this.DataContext as GeneralInfoViewModel;
+            if (viewModel != null)
+            {
+                this.Loaded += (sender, e) => viewModel.LoadedCommand.Execute(e);
+                this.Unloaded += (sender, e) => viewModel.UnloadedCommand.Execute(e);
+            }
+        }
+    }
+}
