@@ -60,11 +60,10 @@ namespace MelmeNix.Runtime.Catalog
             this.DtmInitData = dtmClass.FullName;
             this.DtmRootPath = dtmRootPath;
             this.AssemblyPath = assemblyPath;
-            AssemblyName assemblyName = dtmClass.Assembly.GetName ();
             this.DtmRefFdt2 = new DynamicClassReference
             {
-                AssemblyInfo = new AssemblyInfo { Name = assemblyName.Name, Version = assemblyName.Version, Path = new Uri (assemblyPath, UriKind.RelativeOrAbsolute) },
-                ClassName = dtmClass.FullName
+                ClassName = dtmClass.FullName,
+                AssemblyInfo = new Fdt.Deployment.AssemblyInfo { Name = dtmClass.Assembly.GetName ().Name, Path = new Uri (System.IO.Path.GetFullPath (assemblyPath)), Version = dtmClass.Assembly.GetName ().Version }
             };
             this.Name = dtmInfo.Name;
             this.Description = dtmInfo.Name;
