@@ -6,6 +6,7 @@ namespace MelmeNix.Application.HTMLExport
     using System.IO;
     using System.Text;
     using CommonServiceLocator;
+    using MelmeNix.Application.Model;
     using MelmeNix.Application.Services;
     using MelmeNix.Application.Services.Exceptions;
 
@@ -71,6 +72,64 @@ namespace MelmeNix.Application.HTMLExport
         [Import]
         internal IFDTCONTAINERService FdtContainerService { get; private set; }
         
+        /// <summary>
+        /// Exports the descriptor's node, or the whole project when it has none, as HTML pages.
+        /// </summary>
+        /// <param name="descriptor">The printable object to be printed</param>
+        /// <param name="isForPdfReport">True if print operation is for PDF report</param>
+        /// <returns>The main page's path and the project page's XML, which names each device's page.</returns>
+        public HtmlInfoForReport Print(IPrintDescriptor descriptor, bool isForPdfReport)
+        {
+            if (descriptor == null || descriptor.PrintLocation == null)
+            {
+                throw new PrintException(
+                    PrintResourceBundle.Resources.GetString(
+                    "Print_Text_InitializationError"));
+            }
+
+            try
+            {
+                ExportJob exportJob = this.CreateExportJob(descriptor, isForPdfReport);
+
+                XmlExporter xmlExporter = ServiceLocator.Current.GetInstance<XmlExporter>();
+                xmlExporter.Events.Progress += this._events.OnProgress;
+                this._cancelled = new CancelRequestEventHandler(xmlExporter.CancelHandler);
+                try
+                {
+                    xmlExporter.Export(exportJob);
+                }
+                finally
+                {
+                    xmlExporter.Events.Progress -= this._events.OnProgress;
+                }
+                this._cancelled = null;
+
+                // Read before the HTML stage overwrites the main page's XML file.
+                HtmlInfoForReport info = new HtmlInfoForReport
+                {
+                    FileHierarchy = exportJob.MainPage.XmlContents,
+                    MainPagePath = Path.Combine(exportJob.SaveLocation, exportJob.MainPage.Filename)
+                };
+
+                HtmlExporterInit initExporter
+                    = new HtmlExporterInit(
+                        isForPdfReport ? descriptor.StyleSheetForPdfReport : descriptor.StyleSheet,
+                        this.FdtContainerService.FDTSchemaPath);
+
+                HtmlExporter exporter = new HtmlExporter(this);
+                this._cancelled = new CancelRequestEventHandler(exporter.CancelHandler);
+                exporter.Initialise(initExporter);
+                exporter.Export(exportJob);
+
+                this._cancelled = null;
+                return info;
+            }
+            catch (System.Exception ex)
+            {
+                throw new PrintException(ex.Message, ex);
+            }
+        }
+
         /// <summary>
         /// Prints a the current selection with the specified settings
         /// </summary>

@@ -7,7 +7,6 @@ using MelmeNix.Application.Exceptions;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.PersistencyControl;
 using MelmeNix.Application.Services;
-using MelmeNix.Application.ViewModels;
 using MelmeNix.Runtime;
 using System;
 using System.Collections;

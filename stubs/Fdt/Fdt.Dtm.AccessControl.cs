@@ -76,8 +76,17 @@ namespace Fdt.Dtm.AccessControl
     {
     }
 
+    /// <summary>
+    /// The reports a DTM writes about its device.
+    /// </summary>
     public interface IReporting
     {
+        Fdt.Dtm.Reporting.ReportInfo AvailableReports { get; }
+
+        /// <summary>
+        /// Writes the report into the folder and returns the name of the file written.
+        /// </summary>
+        string GetReport(int reportId, Uri location);
     }
 
     /// <summary>

@@ -1,7 +1,10 @@
 // Stand-in DTM pair (a communication DTM and a device DTM) for the frame's own code to run against; not a vendor's DTM.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Security;
+using System.Text;
 using Fdt;
 using Fdt.Communication;
 using Fdt.Deployment;
@@ -12,6 +15,7 @@ using Fdt.Dtm.DataAccess;
 using Fdt.Dtm.Functions;
 using Fdt.Dtm.Network;
 using Fdt.Dtm.ProcessImage;
+using Fdt.Dtm.Reporting;
 using Fdt.Frame;
 
 namespace StandInDtms
@@ -21,7 +25,7 @@ namespace StandInDtms
     /// data set, the function list (a command function and a user interface function), the
     /// messaging the user interface uses, and the online state.
     /// </summary>
-    public abstract class DtmBase : IDtm2, IDtmInformation, IFunction, ICommandFunction, IInstanceData, IDtmUiMessaging
+    public abstract class DtmBase : IDtm2, IDtmInformation, IFunction, ICommandFunction, IInstanceData, IDtmUiMessaging, IReporting
     {
         public const int ResetParametersFunctionId = 1;
         public const int ParametersUiFunctionId = 2;
@@ -165,7 +169,50 @@ namespace StandInDtms
 
         public IReporting Reporting
         {
-            get { return null; }
+            get { return this; }
+        }
+
+        /// <summary>
+        /// One report: the parameter set, linked to the parameter user interface function.
+        /// </summary>
+        public ReportInfo AvailableReports
+        {
+            get
+            {
+                var info = new ReportInfo();
+                info.AvailableReports.Add(new ExecutableReport
+                {
+                    ReportId = ParametersUiFunctionId,
+                    LinkedFunctionId = ParametersUiFunctionId,
+                    ApplicationId = Fdt.ApplicationId.OfflineParameter,
+                    Label = "Parameters"
+                });
+                return info;
+            }
+        }
+
+        /// <summary>
+        /// Writes the parameter set as an XHTML table into the folder.
+        /// </summary>
+        public string GetReport(int reportId, Uri location)
+        {
+            if (reportId != ParametersUiFunctionId)
+            {
+                throw new FdtOperationFailedException("Unknown report: " + reportId);
+            }
+
+            var builder = new StringBuilder();
+            builder.Append("<html xmlns=\"http://www.w3.org/1999/xhtml\"><head><title>Parameters</title></head><body><table>");
+            foreach (KeyValuePair<string, string> parameter in GetParameters().OrderBy(pair => pair.Key))
+            {
+                builder.Append("<tr><td>").Append(SecurityElement.Escape(parameter.Key)).Append("</td><td>")
+                    .Append(SecurityElement.Escape(parameter.Value)).Append("</td></tr>");
+            }
+
+            builder.Append("</table></body></html>");
+            const string fileName = "Parameters.html";
+            File.WriteAllText(Path.Combine(location.LocalPath, fileName), builder.ToString());
+            return fileName;
         }
 
         public string DtmRootPath { get; private set; }

@@ -1,4 +1,5 @@
 using MelmeNix.Application.HTMLExport.Data;
+using MelmeNix.Application.Model;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
 using System;
@@ -35,6 +36,43 @@ namespace MelmeNix.Application.HTMLExport.Services
         public HtmlExportServiceEvents Events
         {
             get { return _events; }
+        }
+
+        /// <summary />
+        public HtmlInfoForReport Export(IProjectNode node, string functionId, string saveLocation, bool isForPdfReport)
+        {
+            // As for ExportDtmParameters: one export at a time, failures are logged and give null.
+            if (_printManager != null) return null;
+            try
+            {
+                _printManager = ServiceLocator.Current.GetInstance<IPrintManager>();
+                _printManager.Events.Progress += OnPrintManagerProgress;
+                return _printManager.Print(new DefaultHtmlPrintDescriptor(node, functionId, saveLocation), isForPdfReport);
+            }
+            catch (Exception exception)
+            {
+                if (_loggingService != null)
+                {
+                    _loggingService.FdtLogEvent(LogEventTypeEnum.Error, exception.Source, exception.Message);
+                }
+                return null;
+            }
+            finally
+            {
+                if (_printManager != null)
+                {
+                    _printManager.Events.Progress -= OnPrintManagerProgress;
+                }
+                _printManager = null;
+            }
+        }
+
+        /// <summary>
+        /// Hands the print manager's progress on to this service's listeners.
+        /// </summary>
+        private void OnPrintManagerProgress(object sender, ProgressEventArgs args)
+        {
+            _events.OnProgress(sender, args);
         }
 
         /// <summary />

@@ -63,6 +63,16 @@ namespace MelmeNix.Runtime
         bool CancelOperation ();
 
         void SetChildBusAddresses (string [ ] childDtmIds);
+
+        /// <summary>
+        /// The reports the DTM offers; an empty list when it offers none.
+        /// </summary>
+        Fdt.Dtm.Reporting.ReportInfo AvailableReports { get; }
+
+        /// <summary>
+        /// Has the DTM write a report into the folder; returns the name of the file written.
+        /// </summary>
+        string GetReport (int reportId, Uri saveLocation);
     }
 
     /// <summary>

@@ -253,6 +253,26 @@ namespace MelmeNix.Runtime.Project
             this.m_item.Project.DtmStateChanged -= this.OnDtmStateChanged;
         }
 
+        public Fdt.Dtm.Reporting.ReportInfo AvailableReports
+        {
+            get
+            {
+                IReporting reporting = this.Dtm.Reporting;
+                return reporting == null ? new Fdt.Dtm.Reporting.ReportInfo () : reporting.AvailableReports;
+            }
+        }
+
+        public string GetReport (int reportId, Uri saveLocation)
+        {
+            IReporting reporting = this.Dtm.Reporting;
+            if (reporting == null)
+            {
+                throw new DTMFunctionNotSupportedException (this.DTMID, "The DTM writes no reports.");
+            }
+
+            return reporting.GetReport (reportId, saveLocation);
+        }
+
         private IDtm2 Dtm
         {
             get
