@@ -20,7 +20,7 @@
             <img src="{PageInfo/@image}/Logo.png" alt="" style="float:right;"/>
           </xsl:if>
           <h1><xsl:value-of select="PageInfo/@title"/></h1>
-          <p><xsl:value-of select="PageInfo/ApplicationInfo/@name"/><xsl:text> </xsl:text><xsl:value-of select="PageInfo/ApplicationInfo/@version"/></p>
+          <p><xsl:value-of select="concat(PageInfo/ApplicationInfo/@name, ' ', PageInfo/ApplicationInfo/@version)"/></p>
           <p><xsl:value-of select="PageInfo/@file"/></p>
           <table class="info">
             <xsl:for-each select="//Info[@label != '' and not(ancestor::DeviceNode)]">
@@ -49,9 +49,9 @@
 
   <xsl:template match="DeviceNode">
     <li>
-      <xsl:value-of select="@channel"/><xsl:text> </xsl:text>
+      <xsl:value-of select="concat(@channel, ' ')"/>
       <a href="{@file}"><xsl:value-of select="@name"/></a>
-      <xsl:text> </xsl:text><xsl:value-of select="@bus"/>
+      <xsl:value-of select="concat(' ', @bus)"/>
       <xsl:if test="DeviceNodes/DeviceNode">
         <ul class="topology">
           <xsl:apply-templates select="DeviceNodes/DeviceNode"/>
