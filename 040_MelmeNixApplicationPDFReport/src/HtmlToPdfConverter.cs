@@ -3,12 +3,12 @@ namespace MelmeNix.Application.PDFReport
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
+    using System.Configuration;
     using System.Diagnostics;
     using System.Globalization;
     using System.IO;
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Infrastructure.Service;
-    using MelmeNix.Application.Resources.MessageBox;
     using MelmeNix.Application.Services;
 
     /// <summary>
@@ -26,6 +26,8 @@ namespace MelmeNix.Application.PDFReport
         private const string PdfPageStyleArgumentsFormat = "--margin-top 10mm --dpi {0}";
 
         private const string WkhtmltopdfPath = @"wkhtmltopdf\wkhtmltopdf.exe";
+
+        private const string WkhtmltopdfPathSetting = "WkhtmltopdfPath";
 
         private const string OSConditions = "PdfReport_Text_OSConditions";
 
@@ -108,7 +110,11 @@ namespace MelmeNix.Application.PDFReport
                _messageBoxService.Show(osConditionsText, MessageBoxButtons.OK, MessageBoxIcon.Information);
            }
 
-            _wkhtmltopdfFullPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, WkhtmltopdfPath);
+            // A machine that has the converter installed elsewhere names it in the frame's configuration.
+            var configuredPath = ConfigurationManager.AppSettings[WkhtmltopdfPathSetting];
+            _wkhtmltopdfFullPath = string.IsNullOrEmpty(configuredPath)
+                ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, WkhtmltopdfPath)
+                : configuredPath;
         }
 
         private void ProcessRunner_Progress(object sender, EventArgs args)

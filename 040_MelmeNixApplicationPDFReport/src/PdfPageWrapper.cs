@@ -3,7 +3,6 @@ namespace MelmeNix.Application.PDFReport
     using System;
     using System.Windows;
     using System.Windows.Media.Imaging;
-    using MelmeNix.Application.Resources.PdfReport;
     using MelmeNix.Application.PDFReport.TextFormats;
     using PdfSharp.Drawing;
     using PdfSharp.Drawing.Layout;
@@ -99,7 +98,12 @@ namespace MelmeNix.Application.PDFReport
 
         public XSize DrawImage(BitmapSource bitmap, Point point, bool alignRight = false)
         {
-            var image = XImage.FromBitmapSource(bitmap);
+            // The served PDFsharp build reads images from streams, so the bitmap is handed on as PNG.
+            var encoder = new PngBitmapEncoder();
+            encoder.Frames.Add(BitmapFrame.Create(bitmap));
+            var stream = new System.IO.MemoryStream();
+            encoder.Save(stream);
+            var image = XImage.FromStream(stream);
             var size = new XSize(image.PointWidth, image.PointHeight);
             var x = point.X;
             if (alignRight)

@@ -376,7 +376,7 @@ namespace MelmeNix.Application.PDFReport.Actions
                 return true;
             }
 
-            _messageBoxService.Show(PdfReportTokenBundle.ResourceManager.GetString("ExportHTML_Error_UnAllowed"),
+            _messageBoxService.Show(TokenBundle.ResourceManager.GetString("ExportHTML_Error_UnAllowed"),
                                    MessageBoxButtons.OK, MessageBoxIcon.Error);
             return false;
         }

@@ -54,13 +54,13 @@ namespace MelmeNix.Application.Infrastructure
         /// Gets Bitmap of company logo
         /// Can't return null.
         /// </summary>
-        BitmapSource PDFReportCompanyLogo { get; }
+        BitmapImage PDFReportCompanyLogo { get; }
 
         /// <summary>
         /// Gets Bitmap of Application logo 
         /// can't return null.
         /// </summary>
-        BitmapSource PDFReportApplicationLogo { get; }
+        BitmapImage PDFReportApplicationLogo { get; }
 
         /// <summary>
         /// This setting is to specifity the field count of the application version.

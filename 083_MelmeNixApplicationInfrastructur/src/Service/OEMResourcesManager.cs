@@ -213,12 +213,12 @@ namespace MelmeNix.Application.Infrastructure.Service
             get { return GetString("PDFReportProjectTitle"); }
         }
 
-        public BitmapSource PDFReportCompanyLogo
+        public BitmapImage PDFReportCompanyLogo
         {
             get { return GetImage("PDFReportCompanyLogo"); }
         }
 
-        public BitmapSource PDFReportApplicationLogo
+        public BitmapImage PDFReportApplicationLogo
         {
             get { return GetImage("PDFReportApplicationLogo"); }
         }
