@@ -8,6 +8,7 @@ using CommonServiceLocator;
 using MelmeNix.Application.AccountManagement.Services;
 using MelmeNix.Application.FoundationObjects.Service;
 using MelmeNix.Application.HTMLExport;
+using MelmeNix.Application.PDFReport;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.Service;
 using MelmeNix.Application.PersistencyControl;
@@ -79,6 +80,24 @@ namespace SensorStudio2.Application.Tests
         }
 
         [Fact]
+        public void ExportForThePdfReportNamesEachDevicesPageForTheReport()
+        {
+            IPrintManager printManager = _container.GetExportedValue<IPrintManager>();
+            var info = printManager.Print(new Descriptor(null, null, Path.Combine(_outputFolder, "Main.Html")), true);
+            var analyser = _container.GetExportedValue<IPdfReportXmlAnalyser>();
+
+            analyser.Initialize(info.FileHierarchy);
+
+            string devicePage = analyser.GetDeviceHtmlFileNameByDeviceId(_device.ListItem.DTMID);
+            Assert.Equal("Main - Print_Text_DocumentationRelativePath/Print_Text_ProjectReportFilePrefix_1.html", devicePage);
+            string page = File.ReadAllText(Path.Combine(_outputFolder, devicePage));
+            Assert.Contains("<td>Address</td>", page);
+            // A report page leaves out the page header fields (title, name, address, parent).
+            Assert.DoesNotContain("Print_Text_UserDefinedName", page);
+            Assert.Equal(string.Empty, analyser.GetDeviceHtmlFileNameByDeviceId(Guid.NewGuid().ToString()));
+        }
+
+        [Fact]
         public void ExportDtmParametersWritesTheDtmsParameterReport()
         {
             IPrintManager printManager = _container.GetExportedValue<IPrintManager>();
@@ -100,7 +119,7 @@ namespace SensorStudio2.Application.Tests
             _container = new CompositionContainer(new TypeCatalog(
                 application.GetType("MelmeNix.Application.Services.FDTContainerService", true),
                 typeof(CustomBusAddressService), typeof(DtmProxyService), typeof(UserAccountManager), typeof(SecurePasswordService), typeof(UserAccountPersistService),
-                typeof(HtmlPrintManager), htmlExport.GetType("MelmeNix.Application.HTMLExport.XmlExporter", true)), CompositionOptions.DisableSilentRejection);
+                typeof(HtmlPrintManager), htmlExport.GetType("MelmeNix.Application.HTMLExport.XmlExporter", true), typeof(PdfReportXmlAnalyser)), CompositionOptions.DisableSilentRejection);
             var batch = new CompositionBatch();
             batch.AddExportedValue<IProjectPersistence>(null);
             batch.AddExportedValue<ILoggingService>(null);
