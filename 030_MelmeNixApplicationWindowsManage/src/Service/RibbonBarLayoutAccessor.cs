@@ -7,9 +7,7 @@ namespace MelmeNix.Application.WindowsManagement.Service
     using MelmeNix.Application.UiAutomation;
     using MelmeNix.Application.PersistencyControl;
     using MelmeNix.Application.WindowsManagement.Views;
-    using MelmeNix.CustomizedUiControls;
     using static MelmeNix.Runtime.ApplicationLogger;
-    using MelmeNix.Application.Infrastructure.Resources;
     using MelmeNix.Application.Infrastructure.Utility;
 
     /// <summary>

@@ -6,7 +6,6 @@ using System.Windows.Threading;
 using ActiproSoftware.Windows.Controls.Docking;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.Extension;
-using MelmeNix.Application.Infrastructure.Helper;
 using MelmeNix.Application.Services.Exceptions;
 
 namespace MelmeNix.Application.WindowsManagement.Service

@@ -526,7 +526,7 @@ namespace MelmeNix.Application.WindowsManagement.ViewModel
 		/// </summary>
 		private bool IsWorkspaceWindow(ToolWindow toolWindow)
 		{
-			var parent = toolWindow.ParentContainer;
+			DependencyObject parent = toolWindow.ParentContainer;
 
 			while (parent != null && !(parent is Workspace))
 			{

@@ -27,8 +27,8 @@ namespace MelmeNix.Application.WindowsManagement.ViewModel
     using MelmeNix.Application.Resources.Ui;
     using MelmeNix.Application.Services;
     using MelmeNix.Application.UiAutomation;
+    using AutomationId = MelmeNix.Application.UiAutomation.AutomationId;
     using MelmeNix.Application.WindowsManagement.Views;
-    using MelmeNix.CustomizedUiControls;
     using MelmeNix.Runtime;
     using static MelmeNix.Runtime.ApplicationLogger;
 

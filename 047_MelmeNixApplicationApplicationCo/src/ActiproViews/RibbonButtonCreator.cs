@@ -1,4 +1,5 @@
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
+using MelmeNix.Application.ApplicationControls.Ribbon.Constants;
 using MelmeNix.Application.ApplicationControls.Ribbon.Utilities;
 using MelmeNix.Application.ApplicationControls.Ribbon.ViewModels;
 using System.Linq;
@@ -14,7 +15,7 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
     /// </summary>
     internal class RibbonButtonCreator
     {
-        public static Button CreateButton(RibbonButtonViewModel ribbonButtonViewModel, string defaultStyle)
+        public static Button CreateButton(RibbonButtonViewModel ribbonButtonViewModel, string defaultStyle = DefaultStyles.RibbonButtonStyle)
         {
             // The command is handed to the constructor rather than bound, so replacing Command on
             // the view model later does not reach this button.

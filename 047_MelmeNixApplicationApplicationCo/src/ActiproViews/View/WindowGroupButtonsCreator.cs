@@ -4,6 +4,7 @@ using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives;
 using MelmeNix.Application.ApplicationControls.Ribbon.Utilities;
 using MelmeNix.Application.ApplicationControls.Ribbon.ViewModels;
+using MelmeNix.Application.Infrastructure.Utility;
 
 namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews.View {
     /// <summary>

@@ -7,6 +7,7 @@ using MelmeNix.Application.ApplicationControls.Ribbon.ViewModels.Adapters;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.UiAutomation;
 using MelmeNix.Application.WindowsManagement.Util;
+using AutomationId = MelmeNix.Application.UiAutomation.AutomationId;
 
 namespace MelmeNix.Application.WindowsManagement.Service.Ribbon.BuildIn
 {

@@ -14,6 +14,7 @@ using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.Service;
 using MelmeNix.Application.Model;
 using MelmeNix.Application.UiAutomation;
+using AutomationId = MelmeNix.Application.UiAutomation.AutomationId;
 
 namespace MelmeNix.Application.WindowsManagement.Service.Ribbon.BuildIn
 {

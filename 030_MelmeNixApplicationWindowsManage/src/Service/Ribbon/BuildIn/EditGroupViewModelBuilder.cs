@@ -3,6 +3,7 @@ using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.UiAutomation;
 using MelmeNix.Application.WindowsManagement.Util;
 using System.Collections.Generic;
+using AutomationId = MelmeNix.Application.UiAutomation.AutomationId;
 
 namespace MelmeNix.Application.WindowsManagement.Service.Ribbon.BuildIn
 {

@@ -4,6 +4,7 @@ using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;
 using MelmeNix.Application.UiAutomation;
 using System;
+using AutomationId = MelmeNix.Application.UiAutomation.AutomationId;
 
 namespace MelmeNix.Application.WindowsManagement.Service.Ribbon.BuildIn
 {

@@ -5,6 +5,7 @@ using MelmeNix.Application.Resources;
 using MelmeNix.Application.UiAutomation;
 using System;
 using System.ComponentModel;
+using AutomationId = MelmeNix.Application.UiAutomation.AutomationId;
 
 namespace MelmeNix.Application.WindowsManagement.Service.Ribbon.BuildIn
 {
@@ -98,16 +99,16 @@ namespace MelmeNix.Application.WindowsManagement.Service.Ribbon.BuildIn
 			// Orientation groups are added in display order. Each button below picks its group by
 			// the name given as its last argument. Renaming one here means renaming it in every
 			// matching item.
-			RibbonGroupOrientationGroup ribbonGroupOrientationGroup = new RibbonGroupOrientationGroup("WindowCloseAutoHide", GroupChildrenOrientation.Vertical, isCollapsed: true);
+			RibbonGroupOrientationGroup ribbonGroupOrientationGroup = new RibbonGroupOrientationGroup("WindowCloseAutoHide", GroupChildrenOrientation.Vertical, separateWithPrevious: true);
 			ribbonGroupViewModel.OrientationGroups.Add(ribbonGroupOrientationGroup);
-			ribbonGroupOrientationGroup = new RibbonGroupOrientationGroup("WindowChangeWidth", GroupChildrenOrientation.Vertical, isCollapsed: true);
+			ribbonGroupOrientationGroup = new RibbonGroupOrientationGroup("WindowChangeWidth", GroupChildrenOrientation.Vertical, separateWithPrevious: true);
 			ribbonGroupViewModel.OrientationGroups.Add(ribbonGroupOrientationGroup);
-			ribbonGroupOrientationGroup = new RibbonGroupOrientationGroup("WindowChangeHeight", GroupChildrenOrientation.Vertical, isCollapsed: true);
+			ribbonGroupOrientationGroup = new RibbonGroupOrientationGroup("WindowChangeHeight", GroupChildrenOrientation.Vertical, separateWithPrevious: true);
 			ribbonGroupViewModel.OrientationGroups.Add(ribbonGroupOrientationGroup);
 			// The only horizontal group in this ribbon group, holding the two large device-UI
 			// buttons. Those buttons pass both small and large images, while the vertical-group
 			// buttons pass only a small one.
-			ribbonGroupOrientationGroup = new RibbonGroupOrientationGroup("WindowDeviceUiShowClose", GroupChildrenOrientation.Horizontal, isCollapsed: false);
+			ribbonGroupOrientationGroup = new RibbonGroupOrientationGroup("WindowDeviceUiShowClose", GroupChildrenOrientation.Horizontal, separateWithPrevious: false);
 			ribbonGroupViewModel.OrientationGroups.Add(ribbonGroupOrientationGroup);
 			RibbonGroupItemViewModel ribbonGroupItemViewModel = CreateButtonViewModel("CloseDockingWindow", "RibbonButton_Text_Close", AutomationId.MainPage.Ribbon.View.ViewElements.Close, "C", "RibbonButton_Description_Close", string.Empty, "/MelmeNix.Application.Resources;component/Images/Image16/window_close.png", _layoutCommands.CloseDockingWindowCommand, "WindowCloseAutoHide");
 			ribbonGroupViewModel.GroupItems.Add(ribbonGroupItemViewModel);
