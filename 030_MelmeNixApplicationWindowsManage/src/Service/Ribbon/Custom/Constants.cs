@@ -24,7 +24,8 @@ namespace MelmeNix.Application.WindowsManagement.Service.Ribbon.Custom
             public const string CustomStyle = nameof(CustomStyle);
             public const string GroupPriority = nameof(GroupPriority);
             public const string GroupItemType = nameof(GroupItemType);
-            public const string ButtonType = nameof(ButtonType);
+            // The GroupItemType value of a button.
+            public const string ButtonType = "Button";
             public const string SmallIcon = nameof(SmallIcon);
             public const string LargeIcon = nameof(LargeIcon);
             public const string SeparateWithPrevious = nameof(SeparateWithPrevious);
