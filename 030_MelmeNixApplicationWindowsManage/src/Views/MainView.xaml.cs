@@ -1,0 +1,94 @@
+using System;
+using System.ComponentModel.Composition;
+using System.Windows;
+using Microsoft.Practices.Prism.Events;
+using MelmeNix.Application.Infrastructure;
+using MelmeNix.Application.Infrastructure.Utility;
+using MelmeNix.Application.WindowsManagement.ViewModel;
+
+namespace MelmeNix.Application.WindowsManagement.Views
+{
+    /// <summary>
+    /// The main view: the ribbon above the dock site, whose workspace holds the documents. Once
+    /// built it hands the ribbon and the dock site to the windows manager (MainViewStartedEvent),
+    /// and it tells when it has loaded (MainViewLoadedEvent).
+    /// </summary>
+    [Export(typeof(IMainView))]
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public partial class MainView : IMainView
+    {
+        private static readonly double MinimizedRibbonHeight = 24;
+
+        private readonly IEventAggregator _eventAggregator;
+
+        private bool _isRibbonMinimized;
+
+        /// <summary>
+        /// The windows manager is imported so that it has subscribed before the main view starts.
+        /// </summary>
+        [ImportingConstructor]
+        public MainView(IEventAggregator eventAggregator, IWindowsManagerService windowsManagerService)
+        {
+            _eventAggregator = eventAggregator;
+            InitializeComponent();
+
+            _eventAggregator.GetEvent<MainViewStartedEvent>().Publish(
+                new MainViewStartedEventArgs(MainRibbon, MainDockSite, MainTabbedMdiHost, MainTabbedMdiContainer));
+            Loaded += OnLoaded;
+        }
+
+        /// <summary>
+        /// A minimized ribbon shows its tab headers only.
+        /// </summary>
+        public bool IsRibbonMinimized
+        {
+            get { return _isRibbonMinimized; }
+            set
+            {
+                _isRibbonMinimized = value;
+                MainRibbon.MaxHeight = value ? MinimizedRibbonHeight : double.PositiveInfinity;
+            }
+        }
+
+        public void ShowContextualRibbonTabGroups()
+        {
+            GroupAndFilterTab.Visibility = Visibility.Visible;
+        }
+
+        public void HideContextualRibbonTabGroups()
+        {
+            GroupAndFilterTab.Visibility = Visibility.Collapsed;
+        }
+
+        private ShellViewModel ShellViewModel
+        {
+            get { return DataContext as ShellViewModel; }
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (ShellViewModel != null)
+            {
+                ViewCommands.Run(ShellViewModel.MainViewLoadedCommand, sender, e);
+            }
+
+            _eventAggregator.GetEvent<MainViewLoadedEvent>().Publish(EventArgs.Empty);
+        }
+
+        private void OnRibbonSizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            if (ShellViewModel != null)
+            {
+                ViewCommands.Run(ShellViewModel.RibbonSizeChangedCommand, sender, e);
+            }
+        }
+
+        private void OnRibbonApplicationMenuOpenChanged(object sender, EventArgs e)
+        {
+            if (ShellViewModel != null)
+            {
+                ViewCommands.Run(ShellViewModel.ApplicationMenuOpenChangedCommand, sender, e);
+            }
+        }
+    }
+}
