@@ -4,6 +4,7 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
     using System.ComponentModel.Composition;
     using System.Windows;
     using CommonServiceLocator;
+    using Microsoft.Practices.Prism.Regions;
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Infrastructure.Utility;
     using MelmeNix.Application.Services;
@@ -25,6 +26,7 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
         private readonly IDesktopFrameManager _desktopFrameManager;
         private readonly IShellContentController _shellContentController;
         private readonly ICommandLineArgsManager _commandLineArgsManager;
+        private readonly IRegionManager _regionManager;
 
         private ShellWindow _shellWindow;
 
@@ -34,12 +36,14 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
 
         [ImportingConstructor]
         public StartupWorkflow(IBaseAppServiceRegister baseAppServiceRegister, IDesktopFrameManager desktopFrameManager,
-            IShellContentController shellContentController, ICommandLineArgsManager commandLineArgsManager)
+            IShellContentController shellContentController, ICommandLineArgsManager commandLineArgsManager,
+            IRegionManager regionManager)
         {
             _baseAppServiceRegister = baseAppServiceRegister;
             _desktopFrameManager = desktopFrameManager;
             _shellContentController = shellContentController;
             _commandLineArgsManager = commandLineArgsManager;
+            _regionManager = regionManager;
         }
 
         #endregion Constructors
@@ -71,12 +75,13 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
         #region Methods
 
         /// <summary>
-        /// Creates the shell window with both views hidden, hands it to the desktop frame manager
-        /// and shows it.
+        /// Creates the shell window with both views hidden, gives it the region manager that the
+        /// views' regions register with, hands it to the desktop frame manager and shows it.
         /// </summary>
         public void Initialize()
         {
             _shellWindow = new ShellWindow();
+            RegionManager.SetRegionManager(_shellWindow, _regionManager);
             _shellContentController.RegisterShellContainer(_shellWindow.StartViewContainer, _shellWindow.MainViewContainer);
             _shellContentController.HideStartView();
             _shellContentController.HideMainView();
