@@ -75,6 +75,15 @@ namespace MelmeNix.Application.WindowsManagement.Views
             _eventAggregator.GetEvent<MainViewLoadedEvent>().Publish(EventArgs.Empty);
         }
 
+        private void OnGroupAndFilterTabLoaded(object sender, RoutedEventArgs e)
+        {
+            var contextualTabGroupViewModel = GroupAndFilterTab.DataContext as GroupAndFilterContextualTabGroupViewModel;
+            if (contextualTabGroupViewModel != null)
+            {
+                ViewCommands.Run(contextualTabGroupViewModel.ContextualGroupLoadedCommand, sender, e);
+            }
+        }
+
         private void OnRibbonSizeChanged(object sender, SizeChangedEventArgs e)
         {
             if (ShellViewModel != null)
