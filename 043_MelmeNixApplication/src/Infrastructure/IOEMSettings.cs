@@ -38,6 +38,16 @@ namespace MelmeNix.Application.Infrastructure
 
         string CompanyEmail { get; }
 
+        /// <summary>
+        /// The address that the product registration is mailed to.
+        /// </summary>
+        string RegistrationEmail { get; }
+
+        /// <summary>
+        /// The fax number that the printed product registration is sent to.
+        /// </summary>
+        string ProductRegistrationFaxNumber { get; }
+
         bool IsContactSupportPageVisible { get; }
         
         bool IsProductWebSiteVisible { get; }

@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Threading;
 using MelmeNix.Application.ApplicationDialogs.Model;
-using MelmeNix.Application.Base;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Resources;
 using MelmeNix.Runtime;

@@ -124,7 +124,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
             {
                 var supportedProtocols = commChannelProxy.SupportedProtocols;
 
-                if (supportedProtocols.Count > 0)
+                if (supportedProtocols.Length > 0)
                 {
                     string protocolNames = _protocolHelper.FormatProtocolList(dtmCatalogue, supportedProtocols);
 

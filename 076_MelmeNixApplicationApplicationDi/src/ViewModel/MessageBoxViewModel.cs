@@ -13,7 +13,6 @@ using MelmeNix.Application.ApplicationDialogs.Model;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.Dialog;
 using MelmeNix.Application.Interfaces;
-using MelmeNix.Application.Interfaces.Wizards;
 using MelmeNix.Application.Model;
 using MelmeNix.Application.Services;
 using MelmeNix.Application.UiAutomation;

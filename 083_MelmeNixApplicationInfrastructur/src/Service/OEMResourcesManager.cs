@@ -158,6 +158,16 @@ namespace MelmeNix.Application.Infrastructure.Service
             get { return GetString("CompanyEmail"); }
         }
 
+        public string RegistrationEmail
+        {
+            get { return GetString("RegistrationEmail"); }
+        }
+
+        public string ProductRegistrationFaxNumber
+        {
+            get { return GetString("ProductRegistrationFaxNumber"); }
+        }
+
         public bool IsContactSupportPageVisible
         {
             get { return GetBoolean("IsContactSupportPageVisible"); }

@@ -52,7 +52,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
                 oemSettings.ApplicationName);
             // The warning starts hidden. It is re-evaluated only when the folder changes.
             WarningTextVisibility = Visibility.Collapsed;
-            AutomationId = AutomationId.Dialog.OptionDialog.OptionElements.AuditTrailTab;
+            AutomationId = MelmeNix.Application.UiAutomation.AutomationId.Dialog.OptionDialog.OptionElements.AuditTrailTab;
         }
 
         public string TitleText { get; set; }

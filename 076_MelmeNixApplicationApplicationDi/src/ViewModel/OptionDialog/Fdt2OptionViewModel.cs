@@ -114,7 +114,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
                         "OptionTab_Text_Title"),
                     oemSettings.ApplicationName);
 
-            this.AutomationId = AutomationId.Dialog.OptionDialog.OptionElements.Fdt2OptionsTab;
+            this.AutomationId = MelmeNix.Application.UiAutomation.AutomationId.Dialog.OptionDialog.OptionElements.Fdt2OptionsTab;
         }
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
                     {
                         Name = this.criticalLevel,
                         IsItemChecked = false,
-                        AutomationId = AutomationId.Dialog.OptionDialog.Fdt2Options.Fdt2OptionsElements.CriticalCheckBox
+                        AutomationId = MelmeNix.Application.UiAutomation.AutomationId.Dialog.OptionDialog.Fdt2Options.Fdt2OptionsElements.CriticalCheckBox
                     });
 
             this.TraceLevel.Add(
@@ -271,7 +271,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
                     {
                         Name = this.errorLevel,
                         IsItemChecked = false,
-                        AutomationId = AutomationId.Dialog.OptionDialog.Fdt2Options.Fdt2OptionsElements.ErrorCheckBox
+                        AutomationId = MelmeNix.Application.UiAutomation.AutomationId.Dialog.OptionDialog.Fdt2Options.Fdt2OptionsElements.ErrorCheckBox
                     });
 
             this.TraceLevel.Add(
@@ -279,7 +279,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
                     {
                         Name = this.warningLevel,
                         IsItemChecked = false,
-                        AutomationId = AutomationId.Dialog.OptionDialog.Fdt2Options.Fdt2OptionsElements.WarningCheckBox
+                        AutomationId = MelmeNix.Application.UiAutomation.AutomationId.Dialog.OptionDialog.Fdt2Options.Fdt2OptionsElements.WarningCheckBox
                     });
 
             this.TraceLevel.Add(
@@ -287,7 +287,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
                     {
                         Name = this.infoLevel,
                         IsItemChecked = false,
-                        AutomationId = AutomationId.Dialog.OptionDialog.Fdt2Options.Fdt2OptionsElements.InfoCheckBox
+                        AutomationId = MelmeNix.Application.UiAutomation.AutomationId.Dialog.OptionDialog.Fdt2Options.Fdt2OptionsElements.InfoCheckBox
                     });
 
             this.TraceLevel.Add(
@@ -295,7 +295,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
                     {
                         Name = this.verboseLevel,
                         IsItemChecked = false,
-                        AutomationId = AutomationId.Dialog.OptionDialog.Fdt2Options.Fdt2OptionsElements.VerboseCheckBox
+                        AutomationId = MelmeNix.Application.UiAutomation.AutomationId.Dialog.OptionDialog.Fdt2Options.Fdt2OptionsElements.VerboseCheckBox
                     });
         }
     }

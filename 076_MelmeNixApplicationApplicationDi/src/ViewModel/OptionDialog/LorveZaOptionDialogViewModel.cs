@@ -241,7 +241,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
             // IOEMSettings must already be registered when this tab is composed.
             IOEMSettings settings = ServiceLocator.Current.GetInstance<IOEMSettings>();
             this.TitleText = string.Format(CultureInfo.CurrentCulture, this._localizeService.GetLocalizedStringByKey(ResourceCategory.Text, "OptionDialog_lorveZa_Title"), settings.ApplicationName);
-            this.AutomationId = AutomationId.Dialog.OptionDialog.OptionElements.SettingsTab;
+            this.AutomationId = MelmeNix.Application.UiAutomation.AutomationId.Dialog.OptionDialog.OptionElements.SettingsTab;
 
             this.SettingsServiceConnectTestCommand = new DelegateCommand(this.TestSettingsServiceConnection);
             this.LoadedCommand = new DelegateCommand(this.Loaded);

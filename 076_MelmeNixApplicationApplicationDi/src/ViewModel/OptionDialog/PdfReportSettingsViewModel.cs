@@ -89,7 +89,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
                 string.Format(System.Globalization.CultureInfo.CurrentCulture,
                               localizeService.GetLocalizedStringByKey(ResourceCategory.UiString, "PdfReportSettingsTab_Text_Title"),
                               oemSetting.ApplicationName);
-            AutomationId = AutomationId.Dialog.OptionDialog.OptionElements.PdfReportTab;
+            AutomationId = MelmeNix.Application.UiAutomation.AutomationId.Dialog.OptionDialog.OptionElements.PdfReportTab;
         }
 
         private void Loaded(object obj)

@@ -131,7 +131,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
       TitleText = String.Format(System.Globalization.CultureInfo.CurrentCulture, localizer.GetLocalizedStringByKey(ResourceCategory.OEM, "OptionDialog_UserAccount_Title"), settings.ApplicationName);
 
       // Set AutomationId
-      AutomationId = AutomationId.Dialog.OptionDialog.OptionElements.UserAccountTab;
+      AutomationId = MelmeNix.Application.UiAutomation.AutomationId.Dialog.OptionDialog.OptionElements.UserAccountTab;
     }
 
     #endregion

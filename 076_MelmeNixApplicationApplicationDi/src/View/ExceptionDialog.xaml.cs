@@ -1,0 +1,13 @@
+namespace MelmeNix.Application.ApplicationDialogs.View
+{
+	/// <summary>
+	/// Interaction logic for ExceptionDialog.xaml
+	/// </summary>
+	public partial class ExceptionDialog
+	{
+		public ExceptionDialog()
+		{
+			InitializeComponent();
+		}
+	}
+}

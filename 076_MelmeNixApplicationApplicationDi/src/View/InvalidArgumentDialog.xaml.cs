@@ -1,0 +1,13 @@
+namespace MelmeNix.Application.ApplicationDialogs.View
+{
+	/// <summary>
+	/// Interaction logic for InvalidArgumentDialog.xaml
+	/// </summary>
+	public partial class InvalidArgumentDialog
+	{
+		public InvalidArgumentDialog()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace MelmeNix.Application.ApplicationDialogs.View
+{
+	/// <summary>
+	/// Interaction logic for ReplaceDtmSelectionDialog.xaml
+	/// </summary>
+	public partial class ReplaceDtmSelectionDialog
+	{
+		public ReplaceDtmSelectionDialog()
+		{
+			InitializeComponent();
+		}
+	}
+}
