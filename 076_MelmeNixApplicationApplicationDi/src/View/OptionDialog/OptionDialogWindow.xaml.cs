@@ -1,3 +1,7 @@
+using System.Windows;
+using System.Windows.Input;
+using MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog;
+
 namespace MelmeNix.Application.ApplicationDialogs.View.OptionDialog
 {
 	/// <summary>
@@ -8,6 +12,38 @@ namespace MelmeNix.Application.ApplicationDialogs.View.OptionDialog
 		public OptionDialogWindow()
 		{
 			InitializeComponent();
+		}
+
+		/// <summary>
+		/// The tabs read their stored values when their page is shown: the page's Loaded runs the
+		/// tab's LoadedCommand.
+		/// </summary>
+		private void OptionTab_OnLoaded(object sender, RoutedEventArgs e)
+		{
+			object tab = ((FrameworkElement)sender).DataContext;
+			ICommand loadedCommand = null;
+
+			if(tab is GeneralOptionViewModel)
+			{
+				loadedCommand = ((GeneralOptionViewModel)tab).LoadedCommand;
+			}
+			else if(tab is PdfReportSettingsViewModel)
+			{
+				loadedCommand = ((PdfReportSettingsViewModel)tab).LoadedCommand;
+			}
+			else if(tab is LoggingOptionViewModel)
+			{
+				loadedCommand = ((LoggingOptionViewModel)tab).LoadedCommand;
+			}
+			else if(tab is AuditTrailOptionViewModel)
+			{
+				loadedCommand = ((AuditTrailOptionViewModel)tab).LoadedCommand;
+			}
+
+			if(loadedCommand != null && loadedCommand.CanExecute(e))
+			{
+				loadedCommand.Execute(e);
+			}
 		}
 	}
 }
