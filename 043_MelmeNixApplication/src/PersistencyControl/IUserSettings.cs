@@ -14,6 +14,11 @@ namespace MelmeNix.Application.PersistencyControl
         bool IsAskBeforeExit { get; set; }
         bool IsShowStartScreen { get; set; }
 
+        /// <summary>
+        /// Whether the device catalogue is updated after a device package from the store was installed.
+        /// </summary>
+        bool IfUpdateCatalogAfterDtmInstallation { get; set; }
+
         bool IsShowChannelNameInDeviceSummary { get; set; }
         bool IsStartUpMaximized { get; set; }
         

@@ -20,6 +20,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Infrastructure.Dialog;
     using MelmeNix.Application.Infrastructure.FileDialogExtension;
+    using FileDialogs = MelmeNix.Application.Infrastructure.FileDialogExtension.FileDialogs;
     using MelmeNix.Application.Infrastructure.Service;
     using MelmeNix.Application.Infrastructure.ViewModel;
     using Application = System.Windows.Application;
@@ -189,7 +190,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
                     }
 
                     DtmSetupInformation.AdditionalFiles.Insert(DtmSetupInformation.AdditionalFiles.Count,
-                        new AdditionalFileDataEntry(_fileSystem.FileInfo.FromFileName(fileDialog.FileName)));
+                        new AdditionalFileDataEntry((FileInfoBase)_fileSystem.FileInfo.FromFileName(fileDialog.FileName)));
                 }
             }
 
