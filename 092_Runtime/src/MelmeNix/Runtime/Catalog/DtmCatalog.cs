@@ -266,7 +266,8 @@ namespace MelmeNix.Runtime.Catalog
 
         /// <summary>
         /// Filters and sorts entries with a DataView expression over their common columns
-        /// (Id, IdVersion, Name, Description, Vendor, Version, Date, FdtVersion, DTMType).
+        /// (Id, IdVersion, Name, Description, Vendor, Version, Date, FdtVersion, DTMType), and a protocol's id
+        /// (ProtocolID, as the protocol dialogs filter it).
         /// </summary>
         private static T [ ] Query<T> (IEnumerable<T> entries, string filterExpression, string sort)
             where T : ICatalogEntry
@@ -280,7 +281,7 @@ namespace MelmeNix.Runtime.Catalog
             using (var table = new DataTable ("Entries") { Locale = CultureInfo.InvariantCulture })
             {
                 table.Columns.Add ("Index", typeof (int));
-                foreach (string column in new [ ] { "Id", "IdVersion", "Name", "Description", "Vendor", "Version", "Date", "FdtVersion", "DTMType" })
+                foreach (string column in new [ ] { "Id", "IdVersion", "Name", "Description", "Vendor", "Version", "Date", "FdtVersion", "DTMType", "ProtocolID" })
                 {
                     table.Columns.Add (column, typeof (string));
                 }
@@ -288,7 +289,7 @@ namespace MelmeNix.Runtime.Catalog
                 for (int i = 0; i < list.Count; i++)
                 {
                     T entry = list [ i ];
-                    table.Rows.Add (i, entry.Id, entry.IdVersion, entry.Name, entry.Description, entry.Vendor == null ? null : entry.Vendor.Name, entry.Version, entry.Date, entry.FdtVersion, entry.DTMType.ToString ());
+                    table.Rows.Add (i, entry.Id, entry.IdVersion, entry.Name, entry.Description, entry.Vendor == null ? null : entry.Vendor.Name, entry.Version, entry.Date, entry.FdtVersion, entry.DTMType.ToString (), entry is IProtocolEntry ? ((IProtocolEntry)entry).ProtocolId.ToString () : null);
                 }
 
                 return table.Select (filterExpression, sort).Select (row => list [ (int)row [ "Index" ] ]).ToArray ();
