@@ -153,6 +153,7 @@ namespace LorveZa.Tests
         public bool IsFilterOnAllowed { get; set; }
         public bool IsAskBeforeExit { get; set; }
         public bool IsShowStartScreen { get; set; }
+        public bool IfUpdateCatalogAfterDtmInstallation { get; set; }
         public bool IsShowChannelNameInDeviceSummary { get; set; }
         public bool IsStartUpMaximized { get; set; }
         public bool IsAskBeforeUpdating => false;
