@@ -1,0 +1,52 @@
+using System.Windows.Forms;
+using Callalor.DDP.BarImplementation.APILayer;
+using Callalor.DDP.DesktopServices.DesktopFrameManager;
+using Callalor.DDP.EngineeringDesktop.FrameWindow;
+using Callalor.DDP.OptionDialogManager;
+using Callalor.DDP.OptionDialogService;
+using Xunit;
+
+namespace DDP.EngineeringDesktop.Tests
+{
+    public class OptionDialogTests
+    {
+        [Fact]
+        public void AChangeOnTheFramePageAppliesWhenOkIsPressed()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(AChangeOnTheFramePageAppliesWhenOkIsPressedJob);
+        }
+
+        private static void AChangeOnTheFramePageAppliesWhenOkIsPressedJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                IDesktopFrameManager frameManager = frame.DesktopFrameManager;
+                Assert.True(frameManager.ShowMenuBarsAndTitleBar);
+                string pages = null;
+                AboutBoxTests.WhenShown<OptionDialogForm>(delegate(OptionDialogForm dialog)
+                {
+                    TreeView tree = (TreeView)dialog.Controls["OptionTree"];
+                    pages = tree.Nodes[0].Text + ":" + tree.Nodes[0].Nodes[0].Text + "," + tree.Nodes[0].Nodes[1].Text;
+                    // The dialog opens on the frame page, as IWOptions.xml names it.
+                    Control page = dialog.Controls["PageHost"].Controls[0];
+                    CheckBox menuBarVisible = (CheckBox)page.Controls.Find("menuBarVisible", true)[0];
+                    Assert.True(menuBarVisible.Checked);
+                    menuBarVisible.Checked = false;
+                    ((Button)dialog.Controls["OkButton"]).PerformClick();
+                });
+                ((CommandActionImpl)Desktop.FindAction(OptionDialogManagerService.ActionGUID)).FireClickEvent();
+                Desktop.Pump();
+
+                Assert.Equal("Environment:General,Shortcuts", pages);
+                Assert.False(frameManager.ShowMenuBarsAndTitleBar);
+                Assert.Empty(Desktop.Reports);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
+    }
+}
