@@ -400,9 +400,10 @@ namespace Callalor.DDP.PerspectiveManager
 
         protected void SelectDefaultPerspectiveEntry()
         {
-            // A default GUID not in the map gives null, which leaves the combo box with no
+            // A default GUID not in the map, or none stored yet, leaves the combo box with no
             // selection, for example when the default perspective cannot be activated on startup.
-            comboBoxDefaultPerspectives.SelectedItem = _perspectiveMapper[PerspectiveManager.DefaultPerspective];
+            string defaultPerspective = PerspectiveManager.DefaultPerspective;
+            comboBoxDefaultPerspectives.SelectedItem = defaultPerspective == null ? null : _perspectiveMapper[defaultPerspective];
         }
         #endregion
 

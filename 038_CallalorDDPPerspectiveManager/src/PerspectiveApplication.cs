@@ -3,8 +3,6 @@ using System.Reflection;
 using System.Resources;
 using Callalor.DDP.ApplicationBaseClasses;
 using Callalor.DDP.DesktopObjects.Actions;
-using Callalor.DDP.DesktopObjects.Interfaces;
-using Callalor.DDP.DesktopObjects.ListObjects;
 using Callalor.DDP.DesktopObjects.References;
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.DesktopServices.DesktopPerspectiveManager;
@@ -16,10 +14,8 @@ using Callalor.DDP.InternalInterfaces;
 using Callalor.DDP.InternalServices.LayoutManager;
 using Callalor.DDP.DesktopServices.DesktopApplicationManager;
 using System.Xml.Serialization;
-using Callalor.DDP.DesktopServices.DesktopChangeManager;
 using Callalor.DDP.DesktopServices.DesktopLayoutManager;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
-using Callalor.DDP.DesktopServices.DesktopApplicationManager.Interfaces;
 
 namespace Callalor.DDP.PerspectiveManager
 {
@@ -192,6 +188,12 @@ namespace Callalor.DDP.PerspectiveManager
 				{
 					sinkPerspective.Action.Click +=
 							OnPerspectiveActionClick;
+
+					// The menu entry that OnPerspectiveUnRegistering removes by this name.
+					ActionViewItem menuItem = desktopObjectPool.NewActionViewItem();
+					menuItem.Name = "Menu" + GuidHelper.NormalizeGUID(args.Guid);
+					menuItem.ActionReference.SetByObject(sinkPerspective.Action);
+					m_menuProgrammaticallyPerspectives.SubItems.Add(menuItem);
 				}
 			}
 			catch (Exception exception)
@@ -215,11 +217,11 @@ namespace Callalor.DDP.PerspectiveManager
 							OnPerspectiveActionClick;
 				}
 
-				// Menu entries are keyed as "Menu" plus the normalized guid, so the guid has to be
-				// normalized the same way the entry was named.
+				// Menu entries are named "Menu" plus the normalized guid (a GUID cannot carry the
+				// prefix), so the guid has to be normalized the same way the entry was named.
 				string normalizedGUID = GuidHelper.NormalizeGUID(args.Guid);
 
-				m_menuProgrammaticallyPerspectives.SubItems.RemoveByGuid(
+				m_menuProgrammaticallyPerspectives.SubItems.RemoveByID(
 						"Menu" + normalizedGUID);
 			}
 			catch (Exception exception)

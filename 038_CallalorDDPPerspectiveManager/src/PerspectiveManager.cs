@@ -8,9 +8,11 @@ using Callalor.DDP.DesktopServices.DesktopFrameManager;
 using Callalor.DDP.FoundationObjects.Misc;
 using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.DesktopServices.DesktopPerspectiveManager.Exceptions;
+// The perspective manager's own exceptions, not the foundation objects' ones of the same names.
+using RegisterException = Callalor.DDP.DesktopServices.DesktopPerspectiveManager.Exceptions.RegisterException;
+using UnRegisterException = Callalor.DDP.DesktopServices.DesktopPerspectiveManager.Exceptions.UnRegisterException;
 using Callalor.DDP.FoundationObjects.Exceptions;
 using Callalor.DDP.DesktopServices.DesktopApplicationManager;
-using Callalor.DDP.DesktopServices.DesktopApplicationManager.Interfaces;
 using Callalor.DDP.DesktopServices.DesktopLayoutManager;
 using Callalor.DDP.InternalServices.LayoutManager;
 using Callalor.DDP.DesktopObjects.Actions;

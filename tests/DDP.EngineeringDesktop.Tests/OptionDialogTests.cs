@@ -28,7 +28,8 @@ namespace DDP.EngineeringDesktop.Tests
                 AboutBoxTests.WhenShown<OptionDialogForm>(delegate(OptionDialogForm dialog)
                 {
                     TreeView tree = (TreeView)dialog.Controls["OptionTree"];
-                    pages = tree.Nodes[0].Text + ":" + tree.Nodes[0].Nodes[0].Text + "," + tree.Nodes[0].Nodes[1].Text;
+                    pages = tree.Nodes[0].Text + ":" + tree.Nodes[0].Nodes[0].Text + "," + tree.Nodes[0].Nodes[1].Text
+                        + ";" + tree.Nodes[1].Text + ":" + tree.Nodes[1].Nodes[0].Text;
                     // The dialog opens on the frame page, as IWOptions.xml names it.
                     Control page = dialog.Controls["PageHost"].Controls[0];
                     CheckBox menuBarVisible = (CheckBox)page.Controls.Find("menuBarVisible", true)[0];
@@ -39,7 +40,7 @@ namespace DDP.EngineeringDesktop.Tests
                 ((CommandActionImpl)Desktop.FindAction(OptionDialogManagerService.ActionGUID)).FireClickEvent();
                 Desktop.Pump();
 
-                Assert.Equal("Environment:General,Shortcuts", pages);
+                Assert.Equal("Environment:General,Shortcuts;Perspectives:General", pages);
                 Assert.False(frameManager.ShowMenuBarsAndTitleBar);
                 Assert.Empty(Desktop.Reports);
             }

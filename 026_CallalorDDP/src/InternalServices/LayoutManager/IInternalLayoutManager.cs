@@ -30,7 +30,12 @@ namespace Callalor.DDP.InternalServices.LayoutManager
     LastSuccessful = LastSuccessfulLayoutFileLoaded,
     Default = DefaultLayoutFileLoaded,
     Reset = DefaultSet,
-    Failure = Error
+    Failure = Error,
+    // The names the perspective manager checks after restoring a perspective's layout: files
+    // there but not loadable, no files (defaults set), or a tool window of the layout missing.
+    Invalid = Error,
+    Empty = DefaultSet,
+    LostToolWindow = Error + 1
   }
 
 
