@@ -11,7 +11,6 @@ using System.Reflection;
 
 using Callalor.DDP.FoundationObjects;           // For GUIDs.
 using Callalor.DDP.DesktopServices;             // For animation helper.
-using Callalor.DDP.CoreServices.InstrumentTags;
 using Callalor.DDP.FoundationObjects.Localization;
 
 namespace Callalor.DDP.ProgressBar

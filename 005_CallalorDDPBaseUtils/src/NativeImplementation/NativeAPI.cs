@@ -77,10 +77,10 @@ namespace Callalor.DDP.BaseUtils.NativeImplementation
                 this.bottom = bottom;
             }
 
-            public int Left { get { return left; } }
-            public int Top { get { return top; } }
-            public int Right { get { return right; } }
-            public int Bottom { get { return bottom; } }
+            public int Left { get { return left; } set { left = value; } }
+            public int Top { get { return top; } set { top = value; } }
+            public int Right { get { return right; } set { right = value; } }
+            public int Bottom { get { return bottom; } set { bottom = value; } }
             public int Width { get { return right - left; } }
             public int Height { get { return bottom - top; } }
             public Point Location { get { return new Point(left, top); } }

@@ -1,0 +1,83 @@
+using System;
+using System.Threading;
+using System.Windows.Forms;
+using Callalor.DDP.EngineeringDesktop.FrameWindow;
+using Callalor.DDP.FoundationObjects.Services;
+using Callalor.DDP.ProgressBar;
+using Xunit;
+
+namespace DDP.EngineeringDesktop.Tests
+{
+    public class ProgressBarTests
+    {
+        private static ProgressBar FindBar(Control parent)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                ProgressBar bar = control as ProgressBar ?? FindBar(control);
+                if (bar != null)
+                {
+                    return bar;
+                }
+            }
+            return null;
+        }
+
+        [Fact]
+        public void AJobOnTheBarsThreadMovesTheBarOfTheProgressDialog()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(AJobOnTheBarsThreadMovesTheBarOfTheProgressDialogJob);
+        }
+
+        private static void AJobOnTheBarsThreadMovesTheBarOfTheProgressDialogJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                IProgressBarManager manager = (IProgressBarManager)ServiceManager.GetInstance().QueryService(ProgressBarService.guid);
+                IProgressBar progress = manager.CreateProgressControl(null, "Loading");
+                Assert.Throws<DuplicateNameException>(() => manager.CreateProgressControl(null, "Loading"));
+
+                progress.HostControl(false, true);
+                progress.SetTitle("Loading the project");
+                Form dialog = progress.GetControl().FindForm();
+                Assert.True(dialog.Visible);
+                Assert.Equal("Loading the project", dialog.Text);
+
+                int uiThread = Thread.CurrentThread.ManagedThreadId;
+                int jobThread = uiThread;
+                ManualResetEvent done = new ManualResetEvent(false);
+                progress.GetThread(0).ProgressBarJob += delegate
+                {
+                    jobThread = Thread.CurrentThread.ManagedThreadId;
+                    for (int value = 10; value <= 60; value += 10)
+                    {
+                        progress.SetBarValue(0, value);
+                    }
+                    done.Set();
+                };
+                DateTime end = DateTime.Now.AddSeconds(20);
+                while (!done.WaitOne(10) && DateTime.Now < end)
+                {
+                    Application.DoEvents();
+                }
+
+                Assert.NotEqual(uiThread, jobThread);
+                Assert.Equal(60, FindBar(progress.GetControl()).Value);
+                Assert.Null(progress.GetThread(0).Exception);
+
+                progress.Close();
+                manager.DestroyProgressControl("Loading");
+                Desktop.Pump();
+                Assert.False(dialog.Visible);
+                Assert.Null(manager.GetProgressControl("Loading"));
+                Assert.Empty(Desktop.Reports);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
+    }
+}
