@@ -49,5 +49,55 @@ namespace DDP.EngineeringDesktop.Tests
                 Desktop.Exit(frame);
             }
         }
+        [Fact]
+        public void CancelLeavesTheSettingsAsTheyWere()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(CancelLeavesTheSettingsAsTheyWereJob);
+        }
+
+        private static CheckBox MenuBarVisible(OptionDialogForm dialog)
+        {
+            return (CheckBox)dialog.Controls["PageHost"].Controls[0].Controls.Find("menuBarVisible", true)[0];
+        }
+
+        private static void CancelLeavesTheSettingsAsTheyWereJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                CommandActionImpl openOptions = (CommandActionImpl)Desktop.FindAction(OptionDialogManagerService.ActionGUID);
+                bool applyBeforeChange = true;
+                bool applyAfterChange = false;
+                AboutBoxTests.WhenShown<OptionDialogForm>(delegate(OptionDialogForm dialog)
+                {
+                    applyBeforeChange = dialog.Controls["ApplyButton"].Enabled;
+                    MenuBarVisible(dialog).Checked = false;
+                    applyAfterChange = dialog.Controls["ApplyButton"].Enabled;
+                    ((Button)dialog.Controls["CancelButton"]).PerformClick();
+                });
+                openOptions.FireClickEvent();
+                Desktop.Pump();
+                Assert.False(applyBeforeChange);
+                Assert.True(applyAfterChange);
+                Assert.True(((IDesktopFrameManager)frame.DesktopFrameManager).ShowMenuBarsAndTitleBar);
+
+                // Opened again, the page shows the settings again, not the cancelled change.
+                bool shownAgain = false;
+                AboutBoxTests.WhenShown<OptionDialogForm>(delegate(OptionDialogForm dialog)
+                {
+                    shownAgain = MenuBarVisible(dialog).Checked;
+                    ((Button)dialog.Controls["CancelButton"]).PerformClick();
+                });
+                openOptions.FireClickEvent();
+                Desktop.Pump();
+                Assert.True(shownAgain);
+                Assert.Empty(Desktop.Reports);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
     }
 }
