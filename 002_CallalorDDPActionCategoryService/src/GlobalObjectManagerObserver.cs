@@ -57,8 +57,10 @@ namespace Callalor.DDP.ActionCategoryService
 			if(args.Added == true)
 			{
 				_action = args.Object as Action;
-				// The action is removed from the global object manager before its category is set.
-				GlobalObjectManager.GetInstance().Remove(_actionGUID);
+				// The observer is done once the action has come: it stops watching, and the action
+				// stays registered so that menus and lookups by GUID still find it.
+				GlobalObjectManager.GetInstance().RemoveObserver(
+					new GlobalObjectManager.ObjectAddedRemovedHandler(ObjectAdded), _actionGUID);
 				SetActionCategory();
 			}
 		}

@@ -3,18 +3,18 @@ using Callalor.DDP.FoundationObjects.Services;
 namespace Callalor.DDP.OptionDialogService
 {
     /// <summary>
-    /// The option dialog manager as a desktop service: the GUID it registers under, the GUID of
-    /// its command that opens the dialog, and the menu slot of that command.
+    /// The GUIDs of the option dialog service: the service itself, the command that opens the
+    /// dialog and the menu slot where that command is shown.
     /// </summary>
     public class OptionDialogManagerService : IServiceInfo
     {
-        /// <summary>The guid to get the option dialog manager as desktop service.</summary>
-        public static readonly string GUID = "{5B0C3E61-94A2-4F7D-8C1E-2A6F0D9B7E43}";
+        /// <summary>The GUID to query the <see cref="IOptionDialogManager"/> service by.</summary>
+        public static readonly string GUID = "{5C8E0B7A-2F4D-4A1B-9E63-7D18A4C2F5B0}";
 
-        /// <summary>The guid of the command action that opens the option dialog.</summary>
-        public static readonly string ActionGUID = "{C81D4A27-3E5F-4B90-A6D2-7F1E9C0B3A58}";
+        /// <summary>The GUID of the command that opens the option dialog.</summary>
+        public static readonly string ActionGUID = "{B3A41F6E-8C27-4D95-A0E2-61F9C7D84A13}";
 
-        /// <summary>The guid of the menu slot that shows the command.</summary>
-        public static readonly string MenuEntrySlotGUID = "{2E9F7B14-6A0C-4D38-B5E1-8C4D2F6A9B07}";
+        /// <summary>The GUID of the menu slot that shows the command.</summary>
+        public static readonly string MenuEntrySlotGUID = "{E7D2C95A-4B18-4F63-8A0D-3C6E1B92F7A4}";
     }
 }

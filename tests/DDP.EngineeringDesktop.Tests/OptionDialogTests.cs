@@ -1,0 +1,103 @@
+using System.Windows.Forms;
+using Callalor.DDP.BarImplementation.APILayer;
+using Callalor.DDP.DesktopServices.DesktopFrameManager;
+using Callalor.DDP.EngineeringDesktop.FrameWindow;
+using Callalor.DDP.OptionDialogManager;
+using Callalor.DDP.OptionDialogService;
+using Xunit;
+
+namespace DDP.EngineeringDesktop.Tests
+{
+    public class OptionDialogTests
+    {
+        [Fact]
+        public void AChangeOnTheFramePageAppliesWhenOkIsPressed()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(AChangeOnTheFramePageAppliesWhenOkIsPressedJob);
+        }
+
+        private static void AChangeOnTheFramePageAppliesWhenOkIsPressedJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                IDesktopFrameManager frameManager = frame.DesktopFrameManager;
+                Assert.True(frameManager.ShowMenuBarsAndTitleBar);
+                string pages = null;
+                AboutBoxTests.WhenShown<OptionDialogForm>(delegate(OptionDialogForm dialog)
+                {
+                    TreeView tree = (TreeView)dialog.Controls["OptionTree"];
+                    pages = tree.Nodes[0].Text + ":" + tree.Nodes[0].Nodes[0].Text + "," + tree.Nodes[0].Nodes[1].Text
+                        + ";" + tree.Nodes[1].Text + ":" + tree.Nodes[1].Nodes[0].Text;
+                    // The dialog opens on the frame page, as IWOptions.xml names it.
+                    Control page = dialog.Controls["PageHost"].Controls[0];
+                    CheckBox menuBarVisible = (CheckBox)page.Controls.Find("menuBarVisible", true)[0];
+                    Assert.True(menuBarVisible.Checked);
+                    menuBarVisible.Checked = false;
+                    ((Button)dialog.Controls["OkButton"]).PerformClick();
+                });
+                ((CommandActionImpl)Desktop.FindAction(OptionDialogManagerService.ActionGUID)).FireClickEvent();
+                Desktop.Pump();
+
+                Assert.Equal("Environment:General,Shortcuts;Perspectives:General", pages);
+                Assert.False(frameManager.ShowMenuBarsAndTitleBar);
+                Assert.Empty(Desktop.Reports);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
+        [Fact]
+        public void CancelLeavesTheSettingsAsTheyWere()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(CancelLeavesTheSettingsAsTheyWereJob);
+        }
+
+        private static CheckBox MenuBarVisible(OptionDialogForm dialog)
+        {
+            return (CheckBox)dialog.Controls["PageHost"].Controls[0].Controls.Find("menuBarVisible", true)[0];
+        }
+
+        private static void CancelLeavesTheSettingsAsTheyWereJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                CommandActionImpl openOptions = (CommandActionImpl)Desktop.FindAction(OptionDialogManagerService.ActionGUID);
+                bool applyBeforeChange = true;
+                bool applyAfterChange = false;
+                AboutBoxTests.WhenShown<OptionDialogForm>(delegate(OptionDialogForm dialog)
+                {
+                    applyBeforeChange = dialog.Controls["ApplyButton"].Enabled;
+                    MenuBarVisible(dialog).Checked = false;
+                    applyAfterChange = dialog.Controls["ApplyButton"].Enabled;
+                    ((Button)dialog.Controls["CancelButton"]).PerformClick();
+                });
+                openOptions.FireClickEvent();
+                Desktop.Pump();
+                Assert.False(applyBeforeChange);
+                Assert.True(applyAfterChange);
+                Assert.True(((IDesktopFrameManager)frame.DesktopFrameManager).ShowMenuBarsAndTitleBar);
+
+                // Opened again, the page shows the settings again, not the cancelled change.
+                bool shownAgain = false;
+                AboutBoxTests.WhenShown<OptionDialogForm>(delegate(OptionDialogForm dialog)
+                {
+                    shownAgain = MenuBarVisible(dialog).Checked;
+                    ((Button)dialog.Controls["CancelButton"]).PerformClick();
+                });
+                openOptions.FireClickEvent();
+                Desktop.Pump();
+                Assert.True(shownAgain);
+                Assert.Empty(Desktop.Reports);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
+    }
+}
