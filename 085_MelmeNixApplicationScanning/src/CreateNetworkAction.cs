@@ -102,6 +102,53 @@ namespace MelmeNix.Application.Scanning
     }
 
     /// <summary>
+    /// Asks a protocol for every channel of the selected node, scans each channel, matches the
+    /// devices found against the catalogue, shows the result and adds the devices the user keeps
+    /// to the topology. A cancel anywhere ends the whole run.
+    /// </summary>
+    public override void Execute(EventArgs eventArgs)
+    {
+      InitialiseMembers();
+      _cancelAll = false;
+      var channelIDs = new ArrayList();
+      if (!CollectChannelInfo(channelIDs))
+        return;
+
+      var node = _scanService.GetProjectNode();
+      using (var dtmProxy = _scanService.GetDTMProxy())
+      {
+        if (!dtmProxy.IsOnline)
+          dtmProxy.GoOnline(ConnectMode.Online);
+
+        var channels = dtmProxy.CommChannels.ToList();
+        foreach (string channelId in channelIDs)
+        {
+          var proxy = channels.First(channel => channel.ChannelID == channelId);
+          var args = CreateEventArgs(proxy, dtmProxy);
+          ActionFactory.GetInstance().CreateAction(ActionFactory.ChannelScan).CommandHandler(this, args);
+          if (args.Canceled)
+          {
+            _cancelAll = true;
+            return;
+          }
+          if (args.IScanResult == null)
+            continue;
+
+          var queryResults = dtmProxy is IFdt3DtmProxy
+            ? _scanService.PerformMatching(args.IScanResult.DeviceScanInfos)
+            : _scanService.PerformMatchingFdt2(args.IScanResult.DeviceScanInfos);
+          AddMatchingResults(queryResults, proxy);
+        }
+      }
+
+      var devicesToBeAddedToTopology = new ArrayList();
+      DisplayResult(node, devicesToBeAddedToTopology);
+      if (_cancelAll)
+        return;
+      ContinueScanning(devicesToBeAddedToTopology);
+    }
+
+    /// <summary>
     /// Cleanup my resources
     /// </summary>
     public override void Dispose()

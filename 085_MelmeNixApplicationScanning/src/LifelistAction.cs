@@ -99,6 +99,55 @@ namespace MelmeNix.Application.Scanning
     }
 
     /// <summary>
+    /// The live list: scans the channels and protocols the user picks, matches the devices found
+    /// against the catalogue and shows them; the devices the user keeps are added to the topology.
+    /// </summary>
+    public override void Execute(EventArgs eventArgs)
+    {
+      InitialiseMembers();
+      ArrayList channelIDs = new ArrayList();
+      if (!GetUserInput(channelIDs))
+        return;
+
+      IProjectNode node = _scanService.GetProjectNode();
+      using (IDTMProxy dtmProxy = _scanService.GetDTMProxy())
+      {
+        if (!dtmProxy.IsOnline)
+          dtmProxy.GoOnline(ConnectMode.Online);
+
+        var channels = new List<ICommChannelProxy>(dtmProxy.CommChannels);
+        foreach (string channelId in channelIDs)
+        {
+          ICommChannelProxy proxy = channels.Find(channel => channel.ChannelID == channelId);
+          ScanActionEventArgs args = MakeEventArgs(proxy, dtmProxy);
+          ActionFactory.GetInstance().CreateAction(ActionFactory.ChannelScan).CommandHandler(this, args);
+          if (args.Canceled)
+            return;
+          if (args.IScanResult == null)
+            continue;
+
+          List<MatchingDeviceResult[]> queryResults = dtmProxy is IFdt3DtmProxy
+            ? _scanService.PerformMatching(args.IScanResult.DeviceScanInfos)
+            : _scanService.PerformMatchingFdt2(args.IScanResult.DeviceScanInfos);
+          AddMatchingResults(queryResults, proxy);
+        }
+      }
+
+      if (_matchingResults.Count == 0)
+        return;
+
+      ArrayList devicesToBeAddedToTopology = new ArrayList();
+      using (IScanResultsDialog scanResultDialog = (IScanResultsDialog)GuiFactory.GetInstance().CreateForm(GuiFactory.Forms.OverviewMatchedIScanResultsWindow))
+      {
+        if (scanResultDialog.ShowDialog(_desktopFrameManager.MainWindow, _matchingResults, node, devicesToBeAddedToTopology, false) != DialogResult.OK)
+          return;
+      }
+
+      var addIScanResultToTopologyAction = ServiceLocator.Current.GetInstance<AddIScanResultToTopologyAction>();
+      addIScanResultToTopologyAction.CommandHandler(this, new AddIScanResultEventArgs(devicesToBeAddedToTopology, this));
+    }
+
+    /// <summary>
     /// Cleanup my resources
     /// </summary>
     public override void Dispose()

@@ -338,7 +338,7 @@ namespace MelmeNix.Application.Scanning
                   ITypeInfoProvider.ID;
 
             var protocolId = ITypeInfoProvider.RequiredProtocols.ToArray()[0].ProtocolId;
-            if (ITypeInfoProvider.RequiredProtocols.Count > 1)
+            if (ITypeInfoProvider.RequiredProtocols.Count() > 1)
             {
                 foreach (var parentEntry in node.ListItem.DTMTypeInfo.SupportedProtocols)
                 {
@@ -417,7 +417,7 @@ namespace MelmeNix.Application.Scanning
                 // parent supports is used instead. The break only leaves the inner loop, so a
                 // match for a later parent protocol replaces an earlier one.
                 var protocolId = listItem.DTMTypeInfo.RequiredProtocols.ToArray()[0].ProtocolId;
-                if (listItem.DTMTypeInfo.RequiredProtocols.Count > 1)
+                if (listItem.DTMTypeInfo.RequiredProtocols.Count() > 1)
                 {
                     foreach (var parentEntry in parentNode.ListItem.DTMTypeInfo.SupportedProtocols)
                     {

@@ -332,6 +332,24 @@ namespace Fdt.Dtm
 
         [DataMember]
         public FdtList<ProtocolSpecificProperty> ProtocolSpecificProperties { get; set; }
+
+        [DataMember]
+        public ScanIdentAttribute ManufacturerId { get; set; }
+
+        [DataMember]
+        public ScanIdentAttribute DeviceTypeId { get; set; }
+
+        [DataMember]
+        public ScanIdentAttribute ProtocolIdentificationProfile { get; set; }
+
+        [DataMember]
+        public ScanIdentAttribute SoftwareRevision { get; set; }
+
+        [DataMember]
+        public ScanIdentAttribute HardwareRevision { get; set; }
+
+        [DataMember]
+        public ScanIdentAttribute SerialNumber { get; set; }
     }
 
     /// <summary>

@@ -3,16 +3,22 @@ using System;
 using System.Collections.Generic;
 using Fdt;
 using Fdt.Communication;
+using Fdt.Dtm;
+using Fdt.Dtm.Network;
 using Fdt.Frame;
 
 namespace StandInDtms
 {
     /// <summary>
     /// The communication DTM's channel. It answers parameter transactions from the devices' memory
-    /// it keeps, one set of parameters per device address.
+    /// it keeps, one set of parameters per device address. A scan reports the devices on the bus:
+    /// the stand-in device connected at address 1 (the device DTM's default address) and every
+    /// address a transaction has reached.
     /// </summary>
-    public class StandInChannel : ICommunicationChannelProxy, ICommunication
+    public class StandInChannel : ICommunicationChannelProxy, ICommunication, IScanning
     {
+        public const string ConnectedDeviceAddress = "1";
+
         private readonly object _lock = new object();
         private readonly Dictionary<string, Dictionary<string, string>> _devices = new Dictionary<string, Dictionary<string, string>>();
         private readonly HashSet<Guid> _connections = new HashSet<Guid>();
@@ -22,6 +28,7 @@ namespace StandInDtms
         {
             Id = id;
             _isOnline = isOnline;
+            _devices.Add(ConnectedDeviceAddress, new Dictionary<string, string>());
         }
 
         public string Id { get; private set; }
@@ -110,6 +117,59 @@ namespace StandInDtms
         public DisconnectResponse EndDisconnect(IAsyncResult asyncResult)
         {
             return AsyncOperation<DisconnectResponse>.End(asyncResult);
+        }
+
+        public IAsyncResult BeginScan(Guid protocolId, ProgressCallback<FdtList<DeviceScanInfo>> progressCallback, AsyncCallback asyncCallback, object state)
+        {
+            return AsyncOperation<FdtList<DeviceScanInfo>>.Start(operation =>
+            {
+                EnsureOnline();
+                var found = new FdtList<DeviceScanInfo>();
+                if (protocolId != StandInProtocol.ProtocolId)
+                {
+                    return found;
+                }
+
+                List<string> addresses;
+                lock (_lock)
+                {
+                    addresses = new List<string>(_devices.Keys);
+                }
+
+                addresses.Sort(StringComparer.Ordinal);
+                foreach (string address in addresses)
+                {
+                    if (operation.CancelRequested)
+                    {
+                        throw new OperationCanceledException();
+                    }
+
+                    found.Add(new DeviceScanInfo
+                    {
+                        ProtocolId = protocolId,
+                        Address = new DeviceAddress { Address = address },
+                        ManufacturerId = new ScanIdentAttribute("Stand-in", "string"),
+                        DeviceTypeId = new ScanIdentAttribute(DeviceDtm.DeviceTypeId.ToString("D"), "string"),
+                        SerialNumber = new ScanIdentAttribute(Id + "-" + address, "string")
+                    });
+                    if (progressCallback != null)
+                    {
+                        progressCallback(new ProgressInfo { PercentComplete = 100 * found.Count / addresses.Count }, found, state);
+                    }
+                }
+
+                return found;
+            }, asyncCallback, state);
+        }
+
+        public void CancelScan(IAsyncResult asyncResult)
+        {
+            AsyncOperation<FdtList<DeviceScanInfo>>.Cancel(asyncResult);
+        }
+
+        public FdtList<DeviceScanInfo> EndScan(IAsyncResult asyncResult)
+        {
+            return AsyncOperation<FdtList<DeviceScanInfo>>.End(asyncResult);
         }
 
         private TransactionResponse Answer(TransactionRequest request)

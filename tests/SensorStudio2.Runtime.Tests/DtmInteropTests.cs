@@ -159,7 +159,7 @@ namespace SensorStudio2.Runtime.Tests
         {
             var identification = new TestIdentification
             {
-                ProtocolID = protocolId.ToString (),
+                ProtocolID = new IdentAttribute ("ProtocolID", protocolId.ToString ()),
                 ManufacturerId = new IdentAttribute ("ManufacturerId", manufacturerId),
                 DeviceTypeId = new IdentAttribute ("DeviceTypeId", deviceTypeId),
                 SoftwareRevision = new IdentAttribute ("SoftwareRevision", softwareRevision),
@@ -188,6 +188,7 @@ namespace SensorStudio2.Runtime.Tests
         public IDeviceTypeInfoEntry [ ] DeviceTypeQuery (string filterExpression, string sort) => throw new NotSupportedException ();
         public IDeviceTypeInfoEntry [ ] DeviceTypeByProtocolQuery (Fdt.BusCategory protocol) => throw new NotSupportedException ();
         public IDeviceTypeInfoEntry [ ] DeviceTypesMatchingDeviceIdentQuery (string filterExpression, string sort) => throw new NotSupportedException ();
+        public MatchingDeviceResult [ ] DeviceTypesMatchingDeviceIdentQuery (Fdt.Dtm.Network.IScanIdentificationInfo scanIdentificationInfo, bool doesSupportSubTopologyInterface) => throw new NotSupportedException ();
         public IProtocolEntry [ ] ProtocolQuery (string filterExpression, string sort) => throw new NotSupportedException ();
         public IDtmInfoEntry [ ] DTMInfoQuery (string filterExpression, string sort) => throw new NotSupportedException ();
         public IDtmTypeEntry [ ] DTMTypeQuery (string filterExpression, string sort) => throw new NotSupportedException ();
@@ -209,7 +210,7 @@ namespace SensorStudio2.Runtime.Tests
         public DtmCategory DTMType { get; set; }
         public string FDTXml { get; set; }
         public IDeviceTypeInfoEntry DeviceTypes { get; set; }
-        public string ProtocolID { get; set; }
+        public IdentAttribute ProtocolID { get; set; }
         public IdentAttribute ManufacturerId { get; set; }
         public IdentAttribute DeviceTypeId { get; set; }
         public IdentAttribute BusProtocolVersion { get; set; }

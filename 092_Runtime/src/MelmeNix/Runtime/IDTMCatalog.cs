@@ -40,6 +40,11 @@ namespace MelmeNix.Runtime
 
         IDeviceTypeInfoEntry [ ] DeviceTypesMatchingDeviceIdentQuery (string filterExpression, string sort);
 
+        /// <summary>
+        /// The catalogue's FDT 1.2 identifications a device found by an FDT 1.2 scan matches.
+        /// </summary>
+        MatchingDeviceResult [ ] DeviceTypesMatchingDeviceIdentQuery (Fdt.Dtm.Network.IScanIdentificationInfo scanIdentificationInfo, bool doesSupportSubTopologyInterface);
+
         IProtocolEntry [ ] ProtocolQuery (string filterExpression, string sort);
 
         IDtmInfoEntry [ ] DTMInfoQuery (string filterExpression, string sort);
@@ -192,7 +197,7 @@ namespace MelmeNix.Runtime
         /// </summary>
         IDeviceTypeInfoEntry DeviceTypes { get; }
 
-        string ProtocolID { get; }
+        IdentAttribute ProtocolID { get; }
 
         IdentAttribute ManufacturerId { get; }
 
@@ -245,6 +250,11 @@ namespace MelmeNix.Runtime
         public string Name { get; private set; }
 
         public string Value { get; private set; }
+
+        public override string ToString ()
+        {
+            return this.Value;
+        }
 
         /// <summary>
         /// True when the scanned attribute has this attribute's value (letter case aside).

@@ -63,6 +63,11 @@ namespace MelmeNix.Runtime
         bool CancelOperation ();
 
         void SetChildBusAddresses (string [ ] childDtmIds);
+
+        /// <summary>
+        /// Runs the DTM's hardware scan; the callback receives what it found.
+        /// </summary>
+        void ScanHardware (DTMScanResultHandler callback);
     }
 
     /// <summary>
@@ -102,6 +107,10 @@ namespace MelmeNix.Runtime
         /// Whether the function of the DTM's function document shows checked.
         /// </summary>
         bool GetFunctionStatusChecked (int functionId);
+
+        void SetBusAddress (bool useUserInterface, Fdt1BusAddress busAddress);
+
+        void SetChildBusAddresses (ChildBusAddress [ ] childBusAddresses, ChildBusAddress.ShowUserInterfaceEnum showUserInterface);
     }
 
     /// <summary>
@@ -110,6 +119,8 @@ namespace MelmeNix.Runtime
     public interface IFDT2DTMProxy : IDTMProxy
     {
         IDtm2 FDTDTM { get; }
+
+        void SetChildBusAddresses (FdtList<Fdt.Dtm.Network.DeviceAddressInfo> deviceAddressInfos, Fdt.Communication.SetDeviceAddressMethod method);
     }
 
     /// <summary>
@@ -118,6 +129,8 @@ namespace MelmeNix.Runtime
     public interface IFdt3DtmProxy : IDTMProxy
     {
         IDtm2 FDTDTM { get; }
+
+        void SetChildBusAddresses (FdtList<Fdt.Dtm.Network.DeviceAddressInfo> deviceAddressInfos, Fdt.Communication.SetDeviceAddressMethod method);
     }
 
     /// <summary>
@@ -158,6 +171,17 @@ namespace MelmeNix.Runtime
         BusProtocol [ ] SupportedProtocols { get; }
 
         Fdt.Frame.ICommunicationChannelProxy FdtChannel { get; }
+
+        /// <summary>
+        /// Scans the channel's bus with the request's protocol; the finished callback receives
+        /// the devices found (null when the scan failed).
+        /// </summary>
+        void Scan (ScanRequestFdt1 request, DTMScanResultHandler progressCallback, DTMScanResultHandler finishedCallback);
+
+        /// <summary>
+        /// Stops the running scan; false when none runs.
+        /// </summary>
+        bool CancelScan ();
     }
 
     public interface IStaticFunctionProxyFdt3

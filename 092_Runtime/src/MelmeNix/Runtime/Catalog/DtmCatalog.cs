@@ -19,7 +19,7 @@ namespace MelmeNix.Runtime.Catalog
     /// public parameterless constructor) and reads its DTM and device type information. The
     /// catalogue file keeps the DTM classes taken, so that an opened catalogue needs no new search.
     /// </summary>
-    internal sealed class DtmCatalog : IDTMCatalog, IDtmCatalogEvents
+    internal sealed class DtmCatalog : IDTMCatalog, IDtmCatalogFdt2, IDtmCatalogEvents
     {
         private readonly object m_lock = new object ();
         private readonly IList<string> m_dtmDirectories;
@@ -201,6 +201,49 @@ namespace MelmeNix.Runtime.Catalog
         public IDeviceTypeInfoEntry [ ] DeviceTypesMatchingDeviceIdentQuery (string filterExpression, string sort)
         {
             return Query (this.AllDeviceTypes ().Where (deviceType => deviceType.DeviceIdentifications.Length > 0), filterExpression, sort);
+        }
+
+        /// <summary>
+        /// The catalogue holds FDT 2 DTMs only, so no FDT 1.2 identification matches.
+        /// </summary>
+        public MatchingDeviceResult [ ] DeviceTypesMatchingDeviceIdentQuery (Fdt.Dtm.Network.IScanIdentificationInfo scanIdentificationInfo, bool doesSupportSubTopologyInterface)
+        {
+            return new MatchingDeviceResult [ 0 ];
+        }
+
+        /// <summary>
+        /// A device type matches the scanned device when it requires the scan's protocol and its
+        /// vendor and id are the scanned manufacturer and device type (letter case aside). The
+        /// matches come in one result; with none, the result names no device type.
+        /// </summary>
+        public MatchingDeviceResult [ ] DeviceTypesMatchingDeviceScanInfoQuery (DeviceScanInfo deviceScanInfo)
+        {
+            string manufacturer = deviceScanInfo.ManufacturerId == null ? null : deviceScanInfo.ManufacturerId.Value;
+            string deviceTypeId = deviceScanInfo.DeviceTypeId == null ? null : deviceScanInfo.DeviceTypeId.Value;
+            List<IDeviceTypeInfoEntry> matches = this.AllDeviceTypes ()
+                .Where (deviceType => deviceType.TypeInfo.RequiredProtocols.Any (protocol => protocol.ProtocolId == deviceScanInfo.ProtocolId)
+                    && string.Equals (deviceType.Vendor.Name, manufacturer, StringComparison.OrdinalIgnoreCase)
+                    && SameId (deviceType.Id, deviceTypeId))
+                .ToList ();
+            var matchLevel = matches.Count == 0 ? Fdt.Interfaces.MatchLevel.strucDtmND : Fdt.Interfaces.MatchLevel.DeviceType;
+            var result = new MatchingDeviceResultFdt2 (new Fdt.Interfaces.DeviceIdentMatchResult (matchLevel), deviceScanInfo, new DeviceIdentInfo { ProtocolId = deviceScanInfo.ProtocolId }, null);
+            foreach (IDeviceTypeInfoEntry deviceType in matches)
+            {
+                result.Add (deviceType);
+            }
+
+            return new MatchingDeviceResult [ ] { result };
+        }
+
+        private static bool SameId (string catalogueId, string scannedId)
+        {
+            Guid catalogueGuid, scannedGuid;
+            if (Guid.TryParse (catalogueId, out catalogueGuid) && Guid.TryParse (scannedId, out scannedGuid))
+            {
+                return catalogueGuid == scannedGuid;
+            }
+
+            return string.Equals (catalogueId, scannedId, StringComparison.OrdinalIgnoreCase);
         }
 
         public IProtocolEntry [ ] ProtocolQuery (string filterExpression, string sort)

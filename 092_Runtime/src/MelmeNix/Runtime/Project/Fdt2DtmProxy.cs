@@ -20,6 +20,8 @@ namespace MelmeNix.Runtime.Project
     {
         private readonly DtmListItem m_item;
         private IAsyncResult m_runningCommand;
+        private volatile bool m_hardwareScanCanceled;
+        private ICommChannelProxy m_scanningChannel;
 
         public event DTMUploadFinishedEventHandler DTMUploadFinished;
 
@@ -120,7 +122,7 @@ namespace MelmeNix.Runtime.Project
             {
                 IChannels channels = this.Dtm.Channels;
                 return this.CommChannelInfos
-                    .Select (info => (ICommChannelProxy)new CommChannelProxy (info, channels.GetCommunicationChannel (info.Id)))
+                    .Select (info => (ICommChannelProxy)new CommChannelProxy (this.DTMID, info, channels.GetCommunicationChannel (info.Id)))
                     .ToList ();
             }
         }
@@ -230,11 +232,19 @@ namespace MelmeNix.Runtime.Project
         }
 
         /// <summary>
-        /// The runtime runs no hardware scans, so there is none to stop.
+        /// Stops the running hardware scan: the channel being scanned stops, the others are not started.
         /// </summary>
         public bool CancelScanHardware ()
         {
-            return false;
+            ICommChannelProxy channel = this.m_scanningChannel;
+            if (channel == null)
+            {
+                return false;
+            }
+
+            this.m_hardwareScanCanceled = true;
+            channel.CancelScan ();
+            return true;
         }
 
         /// <summary>
@@ -243,6 +253,82 @@ namespace MelmeNix.Runtime.Project
         /// </summary>
         public void SetChildBusAddresses (string [ ] childDtmIds)
         {
+        }
+
+        /// <summary>
+        /// Hands each address to the child DTM's network data; a child without network data keeps
+        /// the address it has.
+        /// </summary>
+        public void SetChildBusAddresses (FdtList<Fdt.Dtm.Network.DeviceAddressInfo> deviceAddressInfos, SetDeviceAddressMethod method)
+        {
+            foreach (Fdt.Dtm.Network.DeviceAddressInfo deviceAddressInfo in deviceAddressInfos)
+            {
+                DtmListItem child = this.m_item.Project.DtmListImpl.Get (deviceAddressInfo.ChildSystemTag.ToString ("D"));
+                if (child == null)
+                {
+                    continue;
+                }
+
+                child.EnsureRunning ();
+                Fdt.Dtm.Network.INetworkData networkData = child.Dtm.NetworkData;
+                if (networkData != null)
+                {
+                    var addressInfo = new Fdt.Dtm.Network.AddressInfo { ProtocolId = deviceAddressInfo.ProtocolId };
+                    addressInfo.DeviceAddresses.Add (deviceAddressInfo.Address);
+                    networkData.SetAddressInfo (addressInfo);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The DTM's hardware scan: each of its channels is scanned with the channel's first
+        /// protocol, one after the other on a worker thread; the callback receives all devices found
+        /// (null when a channel's scan failed or the scan was canceled).
+        /// </summary>
+        public void ScanHardware (DTMScanResultHandler callback)
+        {
+            List<ICommChannelProxy> channels = this.CommChannels.Where (channel => channel.SupportedProtocols.Length > 0).ToList ();
+            if (channels.Count == 0)
+            {
+                throw new DTMFunctionNotSupportedException (this.DTMID, "The DTM has no channel to scan.");
+            }
+
+            this.m_hardwareScanCanceled = false;
+            System.Threading.ThreadPool.QueueUserWorkItem (state =>
+            {
+                var found = new List<DeviceScanInfo> ();
+                bool failed = false;
+                foreach (ICommChannelProxy channel in channels)
+                {
+                    if (this.m_hardwareScanCanceled)
+                    {
+                        failed = true;
+                        break;
+                    }
+
+                    using (var finished = new System.Threading.ManualResetEvent (false))
+                    {
+                        IScanResult channelResult = null;
+                        this.m_scanningChannel = channel;
+                        channel.Scan (new ScanRequestFdt1 (channel.SupportedProtocols [ 0 ].ProtocolId, ScanMode.Full), null, (sender, dtmId, result) =>
+                        {
+                            channelResult = result;
+                            finished.Set ();
+                        });
+                        finished.WaitOne ();
+                        this.m_scanningChannel = null;
+                        if (channelResult == null)
+                        {
+                            failed = true;
+                            break;
+                        }
+
+                        found.AddRange (channelResult.DeviceScanInfos);
+                    }
+                }
+
+                callback (this, this.DTMID, failed ? null : new ScanResult (found.ToArray ()));
+            });
         }
 
         /// <summary>
@@ -335,8 +421,12 @@ namespace MelmeNix.Runtime.Project
     /// </summary>
     internal sealed class CommChannelProxy : ICommChannelProxy
     {
-        public CommChannelProxy (CommChannelInfo info, ICommunicationChannelProxy fdtChannel)
+        private readonly string m_dtmId;
+        private IAsyncResult m_runningScan;
+
+        public CommChannelProxy (string dtmId, CommChannelInfo info, ICommunicationChannelProxy fdtChannel)
         {
+            this.m_dtmId = dtmId;
             this.Info = info;
             this.FdtChannel = fdtChannel;
         }
@@ -359,5 +449,57 @@ namespace MelmeNix.Runtime.Project
         }
 
         public ICommunicationChannelProxy FdtChannel { get; private set; }
+
+        /// <summary>
+        /// Scans through the channel's FDT scanning interface; the progress callback receives the
+        /// devices found so far, the finished callback all of them (null when the scan failed or
+        /// was canceled).
+        /// </summary>
+        public void Scan (ScanRequestFdt1 request, DTMScanResultHandler progressCallback, DTMScanResultHandler finishedCallback)
+        {
+            var scanning = this.FdtChannel as IScanning;
+            if (scanning == null)
+            {
+                throw new DTMFunctionNotSupportedException (this.m_dtmId, "The channel '" + this.ChannelID + "' does not scan.");
+            }
+
+            ProgressCallback<FdtList<DeviceScanInfo>> progress = null;
+            if (progressCallback != null)
+            {
+                progress = (progressInfo, partialResult, state) => progressCallback (this, this.m_dtmId, new ScanResult (partialResult == null ? new DeviceScanInfo [ 0 ] : partialResult.ToArray ()));
+            }
+
+            this.m_runningScan = scanning.BeginScan (request.ProtocolId, progress, asyncResult =>
+            {
+                IScanResult result;
+                try
+                {
+                    result = new ScanResult (scanning.EndScan (asyncResult).ToArray ());
+                }
+                catch (Exception)
+                {
+                    result = null;
+                }
+
+                this.m_runningScan = null;
+                if (finishedCallback != null)
+                {
+                    finishedCallback (this, this.m_dtmId, result);
+                }
+            }, null);
+        }
+
+        public bool CancelScan ()
+        {
+            var scanning = this.FdtChannel as IScanning;
+            IAsyncResult running = this.m_runningScan;
+            if (scanning == null || running == null)
+            {
+                return false;
+            }
+
+            scanning.CancelScan (running);
+            return true;
+        }
     }
 }
