@@ -469,7 +469,7 @@ namespace MelmeNix.Runtime.Project
                 progress = (progressInfo, partialResult, state) => progressCallback (this, this.m_dtmId, new ScanResult (partialResult == null ? new DeviceScanInfo [ 0 ] : partialResult.ToArray ()));
             }
 
-            this.m_runningScan = scanning.BeginScan (request.ProtocolId, progress, asyncResult =>
+            IAsyncResult started = scanning.BeginScan (request.ProtocolId, progress, asyncResult =>
             {
                 IScanResult result;
                 try
@@ -481,12 +481,16 @@ namespace MelmeNix.Runtime.Project
                     result = null;
                 }
 
-                this.m_runningScan = null;
+                System.Threading.Interlocked.CompareExchange (ref this.m_runningScan, null, asyncResult);
                 if (finishedCallback != null)
                 {
                     finishedCallback (this, this.m_dtmId, result);
                 }
             }, null);
+            if (!started.IsCompleted)
+            {
+                System.Threading.Interlocked.CompareExchange (ref this.m_runningScan, started, null);
+            }
         }
 
         public bool CancelScan ()
