@@ -1,10 +1,11 @@
 using MelmeNix.Application.Infrastructure.Service;
 using MelmeNix.Application.Resources.Ui;
+
+namespace MelmeNix.Application.Bootstrapper;
+
 using Services = ActiproSoftware.Products.Docking;
 using ServicesRibbon = ActiproSoftware.Products.Ribbon;
 using ActiproLocalizationResx = MelmeNix.Application.Resources.Ui.ActiproLocalization;
-
-namespace MelmeNix.Application.Bootstrapper;
 
 /// <summary>
 /// Pushes localized texts from the application resources into the ribbon and docking string tables.

@@ -446,7 +446,7 @@ namespace MelmeNix.Application.Bootstrapper
                 if (!this.CheckRequiredEnvironments())
                 {
                     SplashScreenManager.CloseSplashScreen();
-                    this.DesktopFrameManager.Shutdown();
+                    this.DesktopFrameManager.Shutdown(DesktopShutdownReasons.Normal);
                     return;
                 }
 
@@ -691,7 +691,7 @@ namespace MelmeNix.Application.Bootstrapper
 
                     this.ExceptionHandler.HandleException(exception);
 
-                    this.DesktopFrameManager.ShutdownWithoutNotification();
+                    this.DesktopFrameManager.ShutdownWithoutNotification(DesktopShutdownReasons.Normal);
                 }
                 catch (Exception ex)
                 {

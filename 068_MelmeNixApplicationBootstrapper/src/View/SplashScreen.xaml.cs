@@ -5,6 +5,17 @@ using MelmeNix.Application.Infrastructure.Service;
 
 namespace MelmeNix.Application.Bootstrapper.View
 {
+    /// <summary>
+    /// The window shown while the application starts; it hosts the OEM's splash screen content.
+    /// </summary>
+    public partial class SplashScreen : System.Windows.Window
+    {
+        public SplashScreen()
+        {
+            InitializeComponent();
+        }
+    }
+
     public class SplashScreenViewModel
     {
         public SplashScreenViewModel()

@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.ComponentModel.Composition.Primitives;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using MEFedMVVM.ViewModelLocator;
+using Microsoft.Practices.Prism.MefExtensions;
+using MelmeNix.Application.Bootstrapper.Settings;
+using MelmeNix.Application.Infrastructure;
+using MelmeNix.Application.OEMInterfaces;
+using MelmeNix.Application.PersistencyControl;
+
+namespace MelmeNix.Application.WindowsManagement.Service.Launch
+{
+    /// <summary>
+    /// Composes the application: its catalogue holds the part assemblies beside the program that
+    /// the plug-ins validator accepts, and the settings and the command line manager the launcher
+    /// set up before composition. The shell is not created here; the startup workflow shows it.
+    /// </summary>
+    public class FdtBootstrapper : MefBootstrapper, IContainerProvider
+    {
+        /// <summary>
+        /// The assemblies that export the application's parts, as the build names them.
+        /// </summary>
+        public static readonly string[] PartAssemblyNames =
+        {
+            "MelmeNix.Application",
+            "MelmeNix.Application.FoundationObjects",
+            "MelmeNix.Application.Infrastructure",
+            "MelmeNix.Application.BaseApplication",
+            "MelmeNix.Application.WindowsManagement",
+            "MelmeNix.Application.ApplicationControls",
+            "MelmeNix.Application.ApplicationDialogs",
+            "MelmeNix.Application.ApplicationViews",
+            "MelmeNix.Application.AccountManagement",
+            "MelmeNix.Application.ProjectManagement",
+            "MelmeNix.Application.Scanning",
+            "MelmeNix.Application.HTMLExport",
+            "MelmeNix.Application.PDFReport",
+            "MelmeNix.lorveZa.Integration",
+            "MelmeNix.Application.HARTProtocolHandler",
+            "MelmeNix.Application.ProfibusDPV0ProtocolHandler",
+            "MelmeNix.Application.ProfibusDPV1ProtocolHandler",
+            "MelmeNix.Application.FFH1ProtocolHandler",
+            "MelmeNix.Application.FFHSEProtocolHandler",
+            "MelmeNix.Application.ModBusSerialProtocolHandler",
+            "MelmeNix.Application.ModBusTcpProtocolHandler",
+            "SensorStudio2.RibbonPlugin",
+            "SensorStudio2.CmdLinePlugin",
+            "SensorStudio2.CustomOptions",
+            "SensorStudio2.Services",
+        };
+
+        private readonly IPluginsValidator _pluginsValidator;
+
+        public FdtBootstrapper(IPluginsValidator pluginsValidator)
+        {
+            this._pluginsValidator = pluginsValidator;
+        }
+
+        /// <summary>
+        /// The catalogue the container was built from.
+        /// </summary>
+        public ComposablePartCatalog InitializeContainer()
+        {
+            return this.AggregateCatalog;
+        }
+
+        CompositionContainer IContainerProvider.CreateContainer()
+        {
+            return this.Container;
+        }
+
+        /// <summary>
+        /// The paths of the part assemblies in <paramref name="directory"/> that the validator
+        /// accepts; an assembly that isn't there is skipped.
+        /// </summary>
+        public static IEnumerable<string> GetValidPartAssemblyPaths(string directory, IPluginsValidator pluginsValidator)
+        {
+            var paths = PartAssemblyNames
+                .Select(name => Path.Combine(directory, name + ".dll"))
+                .Where(File.Exists)
+                .ToList();
+            return pluginsValidator == null ? paths : pluginsValidator.Validate(paths);
+        }
+
+        protected override void ConfigureAggregateCatalog()
+        {
+            base.ConfigureAggregateCatalog();
+            foreach (var path in GetValidPartAssemblyPaths(AppDomain.CurrentDomain.BaseDirectory, this._pluginsValidator))
+            {
+                this.AggregateCatalog.Catalogs.Add(new AssemblyCatalog(path));
+            }
+        }
+
+        protected override void ConfigureContainer()
+        {
+            base.ConfigureContainer();
+            // One instance each: the launcher reads and saves these before and after composition.
+            this.Container.ComposeExportedValue<IUserSettings>(UserSettings.Default);
+            this.Container.ComposeExportedValue<ILayoutSettings>(LayoutSettings.Default);
+            this.Container.ComposeExportedValue<ILoggingSettings>(LoggingSettings.Default);
+            this.Container.ComposeExportedValue<IPdfReportSettings>(PdfReportSettings.Default);
+            this.Container.ComposeExportedValue<IApplicationSettings>(ApplicationSettings.Default);
+            this.Container.ComposeExportedValue<ICommandLineArgsManager>(CommandLineArgsManager.Instance);
+            this.Container.ComposeExportedValue<ICommandLineParsingCustomizable>(CommandLineArgsManager.Instance);
+        }
+
+        protected override DependencyObject CreateShell()
+        {
+            return null;
+        }
+    }
+}
