@@ -4,8 +4,10 @@ namespace MelmeNix.Application.Infrastructure.Service
     using SensorStudio2.Interfaces.ViewMode;
     using System.ComponentModel.Composition;
 
-    [Export(typeof(IViewModeController))]
-    [PartCreationPolicy(CreationPolicy.Shared)]
+    /// <summary>
+    /// Holds the shared view mode; the composition's IViewModeController is SensorStudio2.Services'
+    /// ViewModeController, which switches the ribbon too and keeps this mode up to date.
+    /// </summary>
     public class ViewModeController : IViewModeController
     {
         public event EventHandler ViewModeChanged;

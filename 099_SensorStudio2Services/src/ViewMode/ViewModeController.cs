@@ -12,9 +12,15 @@ namespace SensorStudio2.Services.ViewMode
     using System.Windows;
     using SensorStudio2.Interfaces.ViewMode;
     [Export(typeof(IViewModeController))]
+    [Export(typeof(MelmeNix.Application.Infrastructure.Service.IViewModeController))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class ViewModeController : IViewModeController
+    public class ViewModeController : IViewModeController, MelmeNix.Application.Infrastructure.Service.IViewModeController
     {
+        /// <summary>
+        /// Raised after each switch, so the layout settings follow the view mode.
+        /// </summary>
+        public event System.EventHandler ViewModeChanged;
+
         private readonly ILayoutController _layoutController;
 
         /// <summary>
@@ -34,6 +40,12 @@ namespace SensorStudio2.Services.ViewMode
         }
 
         public ViewModes CurrentMode => _currentMode;
+
+        /// <summary>
+        /// The observable mode the infrastructure's bindings and layout settings read.
+        /// </summary>
+        MelmeNix.Application.Infrastructure.Service.IViewMode MelmeNix.Application.Infrastructure.Service.IViewModeController.CurrentMode
+            => MelmeNix.Application.Infrastructure.Service.ViewModeController.ViewMode;
 
         public void Initialize(ViewModes viewMode)
         {
@@ -85,6 +97,7 @@ namespace SensorStudio2.Services.ViewMode
             }
             // Set even when no ribbon was found, so a later call to the same mode will not retry.
             _currentMode = ViewModes.Expert;
+            OnViewModeChanged();
         }
 
         public void SwitchToStandardMode()
@@ -118,6 +131,13 @@ namespace SensorStudio2.Services.ViewMode
                 ribbon.SetCustomStyle(Constants.CustomRibbonStyle);
             }
             _currentMode = ViewModes.Standard;
+            OnViewModeChanged();
+        }
+
+        private void OnViewModeChanged()
+        {
+            MelmeNix.Application.Infrastructure.Service.ViewModeController.ViewMode.Mode = _currentMode;
+            ViewModeChanged?.Invoke(this, System.EventArgs.Empty);
         }
     }
 }
