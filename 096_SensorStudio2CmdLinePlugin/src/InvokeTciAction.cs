@@ -76,7 +76,7 @@ namespace SensorStudio2.CmdLinePlugin
 
                     if (function != null)
                     {
-                        dtmProxy.ExecuteCommandFunction(function, null);
+                        dtmProxy.ExecuteFunction(function);
                     }
                 }
             }

@@ -5,6 +5,7 @@ using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows;
 using MEFedMVVM.ViewModelLocator;
 using Microsoft.Practices.Prism.MefExtensions;
@@ -75,14 +76,14 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
         }
 
         /// <summary>
-        /// The paths of the part assemblies in <paramref name="directory"/> that the validator
-        /// accepts; an assembly that isn't there is skipped.
+        /// The program (its own parts first) and the part assemblies in <paramref name="directory"/>
+        /// that the validator accepts; an assembly that isn't there is skipped.
         /// </summary>
-        public static IEnumerable<string> GetValidPartAssemblyPaths(string directory, IPluginsValidator pluginsValidator)
+        public static IEnumerable<string> GetValidPartAssemblyPaths(string directory, string programPath, IPluginsValidator pluginsValidator)
         {
-            var paths = PartAssemblyNames
-                .Select(name => Path.Combine(directory, name + ".dll"))
-                .Where(File.Exists)
+            var paths = new[] { programPath }
+                .Concat(PartAssemblyNames.Select(name => Path.Combine(directory, name + ".dll")))
+                .Where(path => !string.IsNullOrEmpty(path) && File.Exists(path))
                 .ToList();
             return pluginsValidator == null ? paths : pluginsValidator.Validate(paths);
         }
@@ -90,7 +91,9 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
         protected override void ConfigureAggregateCatalog()
         {
             base.ConfigureAggregateCatalog();
-            foreach (var path in GetValidPartAssemblyPaths(AppDomain.CurrentDomain.BaseDirectory, this._pluginsValidator))
+            var program = Assembly.GetEntryAssembly();
+            var programPath = program == null ? null : program.Location;
+            foreach (var path in GetValidPartAssemblyPaths(AppDomain.CurrentDomain.BaseDirectory, programPath, this._pluginsValidator))
             {
                 this.AggregateCatalog.Catalogs.Add(new AssemblyCatalog(path));
             }

@@ -196,7 +196,7 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
             foreach (var entry in availableCommDtms)
             {
                 if (entry.DTMType == Fdt.Dtm.DtmCategory.Gateway &&
-                    entry.FdtVersion.Major == 1 &&
+                    new FDTVersion(entry.FdtVersion).Major == 1 &&
                     entry.SupportedProtocols.Any(sp => requiredProtocols.Any(rp => rp.ProtocolId == sp.ProtocolId)))
                 {
                     var commDtmTypeInfoProvider = _fdtCONTAINERService.RuntimeFactory.CreateTypeInfoProvider(entry) as ITypeInfoProviderFdt1;

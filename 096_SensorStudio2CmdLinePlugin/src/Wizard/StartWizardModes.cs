@@ -15,6 +15,10 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
         /// </summary>
         New,
         /// <summary>
+        /// The wizard of a start without a project: its welcome page creates the new project.
+        /// </summary>
+        StandardMode = New,
+        /// <summary>
         /// If the project was created from an empty template file.
         /// </summary>
         EmptyTemplate,
@@ -26,6 +30,10 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
         /// If the project was created from a template with a communication DTM and exact one real device DTM child.
         /// </summary>
         TemplateWithCommAndDeviceDtm,
+        /// <summary>
+        /// The name the wizard data gives a template with a communication DTM and its device DTM.
+        /// </summary>
+        TemplateWithDevice = TemplateWithCommAndDeviceDtm,
         /// <summary>
         /// If the template project contains more than one communication DTM.
         /// </summary>
