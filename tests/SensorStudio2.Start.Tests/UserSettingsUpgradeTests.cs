@@ -1,0 +1,28 @@
+using MelmeNix.Application.Bootstrapper.Settings;
+using Xunit;
+
+namespace SensorStudio2.Start.Tests
+{
+    /// <summary>
+    /// After an installation the launcher takes the previous version's settings over once; the
+    /// layout settings' flag tells it that this start is the first one.
+    /// </summary>
+    public class UserSettingsUpgradeTests
+    {
+        [Fact]
+        public void TheValuesOfThePreviousVersionAreTakenOverOnceAndTheFlagIsSaved()
+        {
+            var settings = LayoutSettings.Default;
+            settings.IsUpgradeFromPreviousSetting = true;
+            settings.UpdateSettings();
+            settings.Reload();
+            Assert.False(settings.IsUpgradeFromPreviousSetting);
+
+            // A later start takes nothing over again, so the values set since stay.
+            settings.RibbonBarSetting = "ribbon";
+            settings.UpdateSettings();
+
+            Assert.Equal("ribbon", settings.RibbonBarSetting);
+        }
+    }
+}
