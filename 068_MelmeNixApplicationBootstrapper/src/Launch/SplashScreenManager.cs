@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows;
+using System.Windows.Threading;
 using MelmeNix.Application.Bootstrapper.View;
 using MelmeNix.Application.Infrastructure.OEM;
 using MelmeNix.Application.Infrastructure.Service;
@@ -10,13 +12,21 @@ using MelmeNix.Application.OEMInterfaces.SplashScreen;
 namespace MelmeNix.Application.WindowsManagement.Service.Launch
 {
     /// <summary>
-    /// Shows the splash screen while the application composes and starts, and closes it when the
-    /// shell is up. The content is the OEM resources assembly's custom splash screen when it has a
+    /// Shows the splash screen while the application composes and starts. The splash screen runs on
+    /// a thread of its own, so it keeps drawing while the start blocks the UI thread, and it is no
+    /// window of the application (closing it never ends the application). It closes when the first
+    /// other window (login, start page, shell, dialog) is loaded, or when CloseSplashScreen is
+    /// called. The content is the OEM resources assembly's custom splash screen when it has a
     /// provider, else the OEM's splash screen XAML.
     /// </summary>
     public static class SplashScreenManager
     {
         private static MelmeNix.Application.Bootstrapper.View.SplashScreen _splashScreen;
+
+        static SplashScreenManager()
+        {
+            EventManager.RegisterClassHandler(typeof(Window), FrameworkElement.LoadedEvent, new RoutedEventHandler(OnWindowLoaded));
+        }
 
         public static void ShowSplashScreen(string oemResourcesAssemblyName)
         {
@@ -25,32 +35,62 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
                 return;
             }
 
-            _splashScreen = new MelmeNix.Application.Bootstrapper.View.SplashScreen();
-            var provider = CreateCustomSplashScreenProvider(OEMResourcesManager.Current.OemResourcesAssembly);
-            if (provider != null && provider.View is UIElement)
+            // Read on the UI thread: the OEM resources live in the application's resources.
+            var oemResourcesAssembly = OEMResourcesManager.Current.OemResourcesAssembly;
+            var viewModel = new SplashScreenViewModel();
+            using (var shown = new ManualResetEvent(false))
             {
-                provider.View.SetDataContext(provider.ViewModel);
-                _splashScreen.SplashScreenContent.Content = provider.View;
-                _splashScreen.DataContext = provider.ViewModel;
+                var splashThread = new Thread(() =>
+                {
+                    var splashScreen = CreateSplashScreen(oemResourcesAssembly, viewModel);
+                    splashScreen.Closed += (sender, args) => splashScreen.Dispatcher.InvokeShutdown();
+                    _splashScreen = splashScreen;
+                    splashScreen.Show();
+                    shown.Set();
+                    Dispatcher.Run();
+                });
+                splashThread.SetApartmentState(ApartmentState.STA);
+                splashThread.IsBackground = true;
+                splashThread.Start();
+                shown.WaitOne();
             }
-            else
-            {
-                _splashScreen.SplashScreenContent.Content = OEMResourcesManager.Current.GetXamlElement(SplashScreens.SplashScreenXaml);
-                _splashScreen.DataContext = new SplashScreenViewModel();
-            }
-
-            _splashScreen.Show();
         }
 
         public static void CloseSplashScreen()
         {
-            if (_splashScreen == null)
+            var splashScreen = Interlocked.Exchange(ref _splashScreen, null);
+            if (splashScreen != null)
             {
-                return;
+                splashScreen.Dispatcher.BeginInvoke(new Action(splashScreen.Close));
+            }
+        }
+
+        private static void OnWindowLoaded(object sender, RoutedEventArgs e)
+        {
+            var splashScreen = _splashScreen;
+            if (splashScreen != null && !ReferenceEquals(sender, splashScreen))
+            {
+                CloseSplashScreen();
+            }
+        }
+
+        private static MelmeNix.Application.Bootstrapper.View.SplashScreen CreateSplashScreen(Assembly oemResourcesAssembly, SplashScreenViewModel defaultViewModel)
+        {
+            var splashScreen = new MelmeNix.Application.Bootstrapper.View.SplashScreen();
+            var provider = CreateCustomSplashScreenProvider(oemResourcesAssembly);
+            if (provider != null && provider.View is UIElement)
+            {
+                provider.View.SetDataContext(provider.ViewModel);
+                splashScreen.SplashScreenContent.Content = provider.View;
+                splashScreen.DataContext = provider.ViewModel;
+            }
+            else
+            {
+                splashScreen.SplashScreenContent.Content = OEMResourcesManager.Current.GetXamlElement(SplashScreens.SplashScreenXaml);
+                splashScreen.DataContext = defaultViewModel;
             }
 
-            _splashScreen.Close();
-            _splashScreen = null;
+            return splashScreen;
         }
 
         /// <summary>
