@@ -4,6 +4,7 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
 using System.IO;
+using System.IO.Abstractions;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
@@ -110,6 +111,8 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
             this.Container.ComposeExportedValue<IApplicationSettings>(ApplicationSettings.Default);
             this.Container.ComposeExportedValue<ICommandLineArgsManager>(CommandLineArgsManager.Instance);
             this.Container.ComposeExportedValue<ICommandLineParsingCustomizable>(CommandLineArgsManager.Instance);
+            // The file system the lorveZa store's cache and uploads work on.
+            this.Container.ComposeExportedValue<IFileSystem>(new FileSystem());
         }
 
         protected override DependencyObject CreateShell()
