@@ -8,6 +8,10 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
+using ActiproSoftware.Windows.Controls.Docking;
+using CommonServiceLocator;
+using Microsoft.Practices.Prism.Regions;
+using MelmeNix.Application.Infrastructure.RegionSupport;
 using MEFedMVVM.ViewModelLocator;
 using Microsoft.Practices.Prism.MefExtensions;
 using MelmeNix.Application.Bootstrapper.Settings;
@@ -50,7 +54,7 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
             "MelmeNix.Application.FFHSEProtocolHandler",
             "MelmeNix.Application.ModBusSerialProtocolHandler",
             "MelmeNix.Application.ModBusTcpProtocolHandler",
-            "SensorStudio2.RibbonPlugin",
+            "Sensor Studio 2.RibbonPlugin",
             "SensorStudio2.CmdLinePlugin",
             "SensorStudio2.CustomOptions",
             "SensorStudio2.Services",
@@ -113,6 +117,20 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
             this.Container.ComposeExportedValue<ICommandLineParsingCustomizable>(CommandLineArgsManager.Instance);
             // The file system the lorveZa store's cache and uploads work on.
             this.Container.ComposeExportedValue<IFileSystem>(new FileSystem());
+        }
+
+        /// <summary>
+        /// The main view's dock site hosts the tool windows' region.
+        /// </summary>
+        protected override RegionAdapterMappings ConfigureRegionAdapterMappings()
+        {
+            var regionAdapterMappings = base.ConfigureRegionAdapterMappings();
+            if (regionAdapterMappings != null)
+            {
+                regionAdapterMappings.RegisterMapping(typeof(DockSite), ServiceLocator.Current.GetInstance<MefDockSiteRegionAdapter>());
+            }
+
+            return regionAdapterMappings;
         }
 
         protected override DependencyObject CreateShell()
