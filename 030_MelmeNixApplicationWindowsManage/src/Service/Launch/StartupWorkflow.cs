@@ -10,10 +10,11 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
     using MelmeNix.Application.Services;
     using MelmeNix.Application.WindowsManagement.ViewModel;
     using MelmeNix.Application.WindowsManagement.Views;
+    using MelmeNix.Runtime;
 
     /// <summary>
     /// The startup sequence that the launcher runs once the application is composed: it shows the
-    /// shell window, starts the FDT runtime, then shows the start view, or the main view when the
+    /// shell window, logs the user in, starts the FDT runtime, then shows the start view, or the main view when the
     /// command line names a project to open, a file to import or a new project.
     /// </summary>
     [Export(typeof(IStartupWorkflow))]
@@ -89,10 +90,21 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
         }
 
         /// <summary>
-        /// Starts the FDT runtime, then opens what the command line asks for, or the start view.
+        /// Logs the user in and starts the FDT runtime, then opens what the command line asks for, or the start view.
         /// </summary>
         public void DoWorkflow(bool firstTimeRunning)
         {
+            // Without a login (role data corrupt, or the role not active) the user works as viewer.
+            if (!ServiceLocator.Current.GetInstance<ILoginService>().DoLogin())
+            {
+                ServiceLocator.Current.GetInstance<IUserAccountServiceAdministration>().LogIn(new UserInformation
+                {
+                    UserName = UserRoleEnum.Viewer.ToString(),
+                    UserRole = UserRoleEnum.Viewer,
+                    OperationPhase = OperationPhaseEnum.Normal
+                });
+            }
+
             _baseAppServiceRegister.RegisterServices(firstTimeRunning);
 
             var commandLineArgs = _commandLineArgsManager.CommandLineArgs;
