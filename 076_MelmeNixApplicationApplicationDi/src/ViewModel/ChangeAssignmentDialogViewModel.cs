@@ -581,6 +581,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
                 (IDeviceTypeInfoEntry)ActiveDeviceCatalogItem.Tag;
             // The assigned device is updated on every selection change, not only on OK, so it
             // always reflects the current selection.
+            _assignedDevice.DeviceTypeInfo = devType;
             _assignedDevice.DeviceIdentification = GetCorrectDeviceIdentification(devType, _info);
             _assignedDevice.AssignedDeviceAddress = _info.AssignedDeviceAddress;
             _assignedDevice.Proxy = _info.ChannelProxy;

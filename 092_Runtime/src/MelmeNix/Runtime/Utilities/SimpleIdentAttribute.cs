@@ -12,5 +12,10 @@ namespace MelmeNix.Runtime.Utilities
         }
 
         public string DataType { get; private set; }
+
+        /// <summary>
+        /// The protocol's name for a device specific identification value; null for the standard ones.
+        /// </summary>
+        public string ProtocolSpecificName { get; protected set; }
     }
 }
