@@ -1,17 +1,20 @@
 using System.ComponentModel.Composition;
 using Cinch;
+using MelmeNix.Application.Infrastructure;
 
 namespace MelmeNix.Application.WindowsManagement.ViewModel
 {
     /// <summary>
     /// View model of the ribbon's backstage (the application menu): its pages are the views that the
-    /// backstage regions hold; it hands them the shell's view model.
+    /// backstage regions hold; it hands them the shell's view model and holds the selected tab.
     /// </summary>
     [Export]
+    [Export(typeof(IBackstageTabSelection))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class BackstageViewModel : ViewModelBase
+    public class BackstageViewModel : ViewModelBase, IBackstageTabSelection
     {
         private ShellViewModel _shellViewModel;
+        private BackstageTabs _selectedTab;
 
         /// <summary>
         /// The shell's view model, set once the main window has loaded.
@@ -25,6 +28,22 @@ namespace MelmeNix.Application.WindowsManagement.ViewModel
                 {
                     _shellViewModel = value;
                     NotifyPropertyChanged(nameof(ShellViewModel));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The backstage tab shown; the dock site helper sets it when a tab is asked for.
+        /// </summary>
+        public BackstageTabs SelectedTab
+        {
+            get { return _selectedTab; }
+            set
+            {
+                if (_selectedTab != value)
+                {
+                    _selectedTab = value;
+                    NotifyPropertyChanged(nameof(SelectedTab));
                 }
             }
         }

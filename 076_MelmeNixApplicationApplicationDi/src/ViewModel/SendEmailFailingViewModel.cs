@@ -13,6 +13,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
     [Export("SendEmailFailing", typeof(IDialogViewModel))]
     public class SendEmailFailingViewModel : DialogViewModelBase
     {
+        [ImportingConstructor]
         public SendEmailFailingViewModel(IDialogService dialogService)
             : base(dialogService)
         {

@@ -1,6 +1,7 @@
 using MelmeNix.Application.Actions;
 using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.Infrastructure;
+using MelmeNix.Application.Services;
 using System;
 using System.ComponentModel.Composition;
 using CommonServiceLocator;
@@ -62,9 +63,9 @@ namespace MelmeNix.Application.HTMLExport.Actions
                 switch (actionId)
                 {
                     case ActionFactory.HtmlExport:
-                        // The type is resolved from the container, so its creation policy decides
-                        // whether callers share one instance.
-                        action = ServiceLocator.Current.GetInstance<HtmlExportAction>();
+                        // The action is resolved from the container by the contract it exports, so
+                        // its creation policy decides whether callers share one instance.
+                        action = (BaseAction)ServiceLocator.Current.GetInstance<IHtmlExportAction>();
                         break;
                     case ActionFactory.HtmlExportEverything:
                         action = ServiceLocator.Current.GetInstance<HtmlExportEverythingAction>();

@@ -2,15 +2,17 @@ namespace MelmeNix.Application.ApplicationViews.View.GeneralInfo
 {
     using System.ComponentModel.Composition;
     using MelmeNix.Application.ApplicationViews.ViewModel.GeneralInfo;
+    using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Infrastructure.RegionSupport;
 
     /// <summary>
     /// The general info panel: device, DTM and notes of the node selected in the network view
-    /// or the catalogue.
+    /// or the catalogue; the DTM info dialog shows one of its own.
     /// </summary>
     [ViewExport(RegionName = "GeneralInfoRegion")]
+    [Export(typeof(IGeneralInfoView))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public partial class GeneralInfoView
+    public partial class GeneralInfoView : IGeneralInfoView
     {
         public GeneralInfoView()
         {
