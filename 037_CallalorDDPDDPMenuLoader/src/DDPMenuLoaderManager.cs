@@ -10,6 +10,7 @@ using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopObjects.References;
 using Callalor.DDP.DesktopServices.DesktopApplicationManager;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
+using Callalor.DDP.FoundationObjects;
 using Callalor.DDP.FoundationObjects.GlobalObjects;
 using Callalor.DDP.FoundationObjects.Services;
 using Action = Callalor.DDP.DesktopObjects.Actions.Action;

@@ -6,13 +6,9 @@ using System.Drawing;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopObjects.References;
-using Callalor.DDP.DesktopObjects.Documents;
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.DesktopObjects.Collections;
 using Callalor.DDP.DesktopObjects.Events;
-using Callalor.DDP.DesktopObjects.Views;
-using Callalor.DDP.DesktopObjects.Science;
-using Callalor.DDP.DesktopObjects.Managers;
 
 namespace Callalor.DDP.DDPMenuEditor
 {

@@ -7,6 +7,7 @@ using Callalor.DDP.DesktopObjects.Events;
 using Callalor.DDP.DesktopObjects.References;
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.FoundationObjects;
+using DesktopObjectPools = Callalor.DDP.DesktopObjects.DesktopObjectPools;
 
 namespace Callalor.DDP.DDPMenuEditor
 {

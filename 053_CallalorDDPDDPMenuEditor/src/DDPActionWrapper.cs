@@ -9,7 +9,6 @@ using System.Drawing.Design;
 
 using Callalor.DDP.DesktopObjects;
 using Callalor.DDP.DesktopObjects.Actions;
-using Callalor.DDP.DesktopObjects.Descriptions;
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.DesktopObjects.References;
 using Callalor.DDP.DesktopObjects.Collections;

@@ -5,15 +5,10 @@ using System.Text;
 using System.Windows.Forms;
 
 using Callalor.DDP.FoundationObjects.Services;
-using Callalor.DDP.BaseDataTypes;
 using Callalor.DDP.DesktopObjects;
-using Callalor.DDP.DesktopServices.ResourceManager;
 using Callalor.DDP.DesktopObjects.Actions;
 using Action = Callalor.DDP.DesktopObjects.Actions.Action;
-using Callalor.DDP.BaseServices.PersistenceManager.XmlSerialization;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
-using Callalor.DDP.BaseServices.PersistenceManager;
-using Callalor.DDP.DesktopServices.ApplicationManager;
 using Callalor.DDP.DesktopServices.ModalFormManager;
 using Callalor.DDP.DesktopServices.DesktopObjectPoolManager;
 

@@ -1,5 +1,4 @@
 using System;
-using Callalor.DDP.BaseDataTypes;
 using Callalor.DDP.DesktopObjects;
 using Callalor.DDP.DesktopObjects.Actions;
 

@@ -9,6 +9,7 @@ using System.Xml.Serialization;
 using System.Xml.Schema;
 
 using Callalor.DDP.ApplicationBaseClasses;
+using Callalor.DDP.DesktopObjects;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.Windows;
 using Callalor.DDP.DesktopObjects.Resources;
@@ -49,9 +50,9 @@ namespace Callalor.DDP.DDPMenuEditor
 	/// <remarks>
 	/// Main responsibility of this To provide UI and To delegate UI commands to the managers involved in Menu Editor UI.
 	/// </remarks>
-    public class DDPMenuEditor : ApplicationFoundation
+    public class DDPMenuEditorApplication : ApplicationFoundation
     {
-        public DDPMenuEditor() : base("Callalor.DDP.DDPMenuEditor.DDPMenuEditor")
+        public DDPMenuEditorApplication() : base("Callalor.DDP.DDPMenuEditor.DDPMenuEditor")
         {
             // The GUID is fixed so the application keeps the same identity across runs.
             fixedGUID = "{4FAEB938-C31A-4bdc-B0A5-1A40FCBC3107}";
@@ -107,7 +108,7 @@ namespace Callalor.DDP.DDPMenuEditor
             DocumentWindow mainEditorDocumentWindow = AddDocumentWindow("MainEditorDocumentWindow");
 
             mainEditorDocumentWindow.WindowHostedControl.SetByObject(mainEditorDescription);
-            mainEditorDocumentWindow.Opened = true;
+            mainEditorDocumentWindow.Open();
             ToolWindow propertyViewerToolWindow    =  AddToolWindow("PropertyViewerToolWindow");
             propertyViewerToolWindow.WindowHostedControl.SetByObject(propertyHostDescription);
 			// These handlers keep the toggle action in step when the window is hidden or shown by
@@ -296,7 +297,7 @@ namespace Callalor.DDP.DDPMenuEditor
 
             errorFrame.Size    = new Size(500, 500);
             errorFrame.ModalDialogButtons     = ModalDialogButtons.Ok;
-            errorFrame.ModalDialogLayoutStyle = ModalDialogLayoutStyle.Vertical;
+            errorFrame.ModalDialogLayoutStyle = ModalDialogLayoutStyle.Right;
 
             errorFrame.WindowHostedControl.SetByObject(hostedURIDescription);
 

@@ -6,19 +6,12 @@ using System.IO;
 using System.Collections;
 using System.Reflection;
 using Callalor.DDP.FoundationObjects;
-using Callalor.DDP.FoundationObjects.Assemblies;
-using Callalor.DDP.FoundationObjects.Tracing;
 using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.FoundationObjects.Exceptions;
 using Callalor.DDP.FoundationObjects.GlobalObjects;
 using Callalor.DDP.DesktopServices.ConfigurationFileManager;
 using Callalor.DDP.DesktopObjects.Resources;
-using Callalor.DDP.DesktopObjects.Workspaces;
-using Callalor.DDP.DesktopObjects.Dialogs;
-using Callalor.DDP.DesktopObjects.Menus;
 using Callalor.DDP.DesktopObjects.Actions;
-using Callalor.DDP.DesktopObjects.Panels;	
-using Callalor.DDP.DesktopObjects.Desktops;
 
 namespace Callalor.DDP.DDPMenuEditor
 {

@@ -4,9 +4,6 @@ using System.Windows.Forms;
 
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.DesktopObjects.Actions;
-using Callalor.DDP.DesktopObjects.Menus;
-using Callalor.DDP.DesktopObjects.Panels;
-using Callalor.DDP.DesktopObjects.Desktops;
 
 namespace Callalor.DDP.DDPMenuEditor
 {

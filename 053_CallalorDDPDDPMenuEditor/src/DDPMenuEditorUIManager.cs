@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using Callalor.DDP.DesktopObjects.CommandImplementation;
 using Callalor.DDP.BaseUtils.NativeImplementation;
 using Callalor.DDP.FoundationObjects;
 

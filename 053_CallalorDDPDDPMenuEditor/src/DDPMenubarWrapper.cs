@@ -10,8 +10,6 @@ using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopObjects.Collections;
 using Callalor.DDP.DesktopObjects.Resources;
 
-using Callalor.DDP.DesktopObjects.Custom.Adapters;
-using Callalor.DDP.DesktopObjects.Custom.ActionAdapters;
 
 using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.DesktopServices.DesktopObjectPoolManager;

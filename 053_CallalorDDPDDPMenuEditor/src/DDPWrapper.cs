@@ -10,7 +10,6 @@ using Callalor.DDP.DesktopObjects.Collections;
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopServices;
-using Callalor.DDP.DesktopServices.Context;
 
 using ContextMenu = Callalor.DDP.DesktopObjects.Actions.ContextMenu;
 

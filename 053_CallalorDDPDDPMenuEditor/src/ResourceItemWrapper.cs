@@ -12,7 +12,6 @@ using Callalor.DDP.DesktopObjects;
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
-using Callalor.DDP.DesktopObjects.ListItems;
 using Action = Callalor.DDP.DesktopObjects.Actions.Action;
 
 namespace Callalor.DDP.DDPMenuEditor {

@@ -3,12 +3,14 @@
  * It holds only the functions that the DDP parts call through P/Invoke (no shell32 function is
  * called) and lets that code run:
  * each function returns a neutral value (no window found, nothing changed, 0) or success
- * where the caller needs it. It pretends to no more: no window, hook or message is real.
+ * where the caller needs it. It pretends to no more: no window, hook or message is real. Only
+ * GetKeyState answers from the X display's keyboard (Shift, Ctrl, Alt).
  */
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
+#include <dlfcn.h>
 
 typedef void *HANDLE;
 typedef int32_t BOOL;
@@ -113,7 +115,68 @@ UINT RegisterWindowMessageW(const uint16_t *name)
 
 /* ---- user32: keyboard, hooks, system ---- */
 
-int16_t GetKeyState(int32_t virtualKey) { (void)virtualKey; return 0; }
+/*
+ * Shift, Ctrl and Alt (left, right or either) read from the keyboard state of the X display that
+ * $DISPLAY names, so that shortcuts with modifier keys fire as the user presses them; libX11 is
+ * opened at run time. The high-order bit is set while the key is held; other keys, and any key
+ * when no display can be opened, report 0.
+ */
+typedef void *(*XOpenDisplayFunction)(const char *name);
+typedef int (*XQueryKeymapFunction)(void *display, char keys[32]);
+typedef uint8_t (*XKeysymToKeycodeFunction)(void *display, unsigned long keysym);
+
+static void *x11Display;
+static XQueryKeymapFunction xQueryKeymap;
+static XKeysymToKeycodeFunction xKeysymToKeycode;
+
+static int OpenDisplay(void)
+{
+	static int tried;
+	if (!tried)
+	{
+		void *library;
+		tried = 1;
+		library = dlopen("libX11.so.6", RTLD_LAZY);
+		if (library != 0)
+		{
+			XOpenDisplayFunction xOpenDisplay = (XOpenDisplayFunction)dlsym(library, "XOpenDisplay");
+			xQueryKeymap = (XQueryKeymapFunction)dlsym(library, "XQueryKeymap");
+			xKeysymToKeycode = (XKeysymToKeycodeFunction)dlsym(library, "XKeysymToKeycode");
+			if (xOpenDisplay != 0 && xQueryKeymap != 0 && xKeysymToKeycode != 0)
+				x11Display = xOpenDisplay(0);
+		}
+	}
+	return x11Display != 0;
+}
+
+static int KeysymHeld(const char keys[32], unsigned long keysym)
+{
+	uint8_t keycode = xKeysymToKeycode(x11Display, keysym);
+	return keycode != 0 && (keys[keycode / 8] & (1 << (keycode % 8))) != 0;
+}
+
+int16_t GetKeyState(int32_t virtualKey)
+{
+	/* X keysyms: Shift_L/R 0xffe1/2, Control_L/R 0xffe3/4, Alt_L/R 0xffe9/a */
+	unsigned long left, right;
+	char keys[32];
+	int held = 0;
+	switch (virtualKey)
+	{
+	case 0x10: case 0xA0: case 0xA1: left = 0xffe1; right = 0xffe2; break; /* VK_SHIFT, VK_LSHIFT, VK_RSHIFT */
+	case 0x11: case 0xA2: case 0xA3: left = 0xffe3; right = 0xffe4; break; /* VK_CONTROL, VK_LCONTROL, VK_RCONTROL */
+	case 0x12: case 0xA4: case 0xA5: left = 0xffe9; right = 0xffea; break; /* VK_MENU, VK_LMENU, VK_RMENU */
+	default: return 0;
+	}
+	if (!OpenDisplay())
+		return 0;
+	xQueryKeymap(x11Display, keys);
+	if (virtualKey != 0xA1 && virtualKey != 0xA3 && virtualKey != 0xA5)
+		held |= KeysymHeld(keys, left);
+	if (virtualKey != 0xA0 && virtualKey != 0xA2 && virtualKey != 0xA4)
+		held |= KeysymHeld(keys, right);
+	return held ? (int16_t)0x8000 : 0;
+}
 
 /* No hook is installed: callers see the failure value 0 and keep running without it. */
 HANDLE SetWindowsHookEx(int32_t hookType, void *callback, HANDLE module, UINT threadId) { (void)hookType; (void)callback; (void)module; (void)threadId; return 0; }

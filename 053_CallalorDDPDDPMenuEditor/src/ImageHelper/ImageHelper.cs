@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using Callalor.DDP.DDPMenuLoader;
 
 namespace Callalor.DDP.DDPMenuEditor.ImageHelper
 {
