@@ -289,7 +289,7 @@ namespace Callalor.DDP.DDPMenuEditor
 
 			// get Action references of loaded file
 			XmlNamespaceManager nsmgr = new XmlNamespaceManager(menuInfo.NameTable);
-			nsmgr.AddNamespace("ns", "uri://ObvoTix/DDP/configuration/desktop/desktopobjectpool");
+			nsmgr.AddNamespace("ns", "uri://IxdalinCallalor/DDP/configuration/desktop/desktopobjectpool");
 
 			// The ns prefix must be bound through nsmgr; the menu XML uses a default namespace, so
 			// unprefixed XPath would match nothing.

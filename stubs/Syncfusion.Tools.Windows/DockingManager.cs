@@ -223,15 +223,19 @@ namespace Syncfusion.Windows.Forms.Tools
 			}
 		}
 
+		/// <summary>A control that docking is not enabled for does not float.</summary>
 		public bool IsFloating(Control control)
 		{
-			return GetState(control).Floating;
+			return GetEnableDocking(control) && GetState(control).Floating;
 		}
 
-		/// <summary>A float-only control floats (where it is) and cannot be docked until this is reset.</summary>
+		/// <summary>
+		/// A float-only control floats (where it is) and cannot be docked until this is reset; a
+		/// control that docking is not enabled for is not float-only.
+		/// </summary>
 		public bool GetFloatOnly(Control control)
 		{
-			return GetState(control).FloatOnly;
+			return GetEnableDocking(control) && GetState(control).FloatOnly;
 		}
 
 		public void SetFloatOnly(Control control, bool floatOnly)

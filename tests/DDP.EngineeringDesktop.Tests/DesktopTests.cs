@@ -135,7 +135,12 @@ namespace DDP.EngineeringDesktop.Tests
                 Assert.True(explorer.Docked);
                 Assert.False(ShowsOnScreen(explorer));
 
-                // Documents open as tabs of the document area.
+                // Documents open as tabs of the document area (those the applications of the
+                // shipped loading sequence opened are closed first).
+                for (int i = DocumentWindowManager.Documents.Count - 1; i >= 0; i--)
+                {
+                    ((DocumentWindow)DocumentWindowManager.Documents.GetAt(i)).Close();
+                }
                 application.Editor.Open();
                 application.Notes.Open();
                 Desktop.Pump();

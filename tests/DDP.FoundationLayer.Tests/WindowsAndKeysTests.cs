@@ -4,7 +4,6 @@ using Callalor.DDP.DesktopFoundationLayer.KeyStrokeControl;
 using Callalor.DDP.DesktopFoundationLayer.KeyStrokeManager;
 using Callalor.DDP.OptionDialogService;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using Callalor.DDP.DesktopFoundationLayer.WindowsImplementation;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.Contexts;
@@ -292,60 +291,6 @@ namespace DDP.FoundationLayer.Tests
             finally
             {
                 Desktop.Exit(frame);
-            }
-        }
-
-        /// <summary>
-        /// Presses a key on the X display the desktop runs on (the XTEST extension of Xvfb), with
-        /// the frame window holding the input focus, as the user's keyboard would.
-        /// </summary>
-        private static class Keyboard
-        {
-            [DllImport("libX11.so.6")]
-            private static extern IntPtr XOpenDisplay(IntPtr name);
-
-            [DllImport("libX11.so.6")]
-            private static extern int XCloseDisplay(IntPtr display);
-
-            [DllImport("libX11.so.6")]
-            private static extern IntPtr XStringToKeysym(string name);
-
-            [DllImport("libX11.so.6")]
-            private static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
-
-            [DllImport("libX11.so.6")]
-            private static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
-
-            [DllImport("libX11.so.6")]
-            private static extern int XSync(IntPtr display, bool discard);
-
-            [DllImport("libXtst.so.6")]
-            private static extern int XTestFakeKeyEvent(IntPtr display, uint keycode, bool press, IntPtr delay);
-
-            internal static void Press(Form form, string keyName)
-            {
-                IntPtr display = XOpenDisplay(IntPtr.Zero);
-                try
-                {
-                    XSetInputFocus(display, form.Handle, 2, IntPtr.Zero);
-                    XSync(display, false);
-                    Settle();
-                    uint keycode = XKeysymToKeycode(display, XStringToKeysym(keyName));
-                    XTestFakeKeyEvent(display, keycode, true, IntPtr.Zero);
-                    XTestFakeKeyEvent(display, keycode, false, IntPtr.Zero);
-                    XSync(display, false);
-                    Settle();
-                }
-                finally
-                {
-                    XCloseDisplay(display);
-                }
-            }
-
-            private static void Settle()
-            {
-                System.Threading.Thread.Sleep(100);
-                Desktop.Pump();
             }
         }
     }
