@@ -189,7 +189,7 @@ namespace Callalor.DDP.DDPMenuEditor
 			StringBuilder info = new StringBuilder();
 
 			// The quote escapes produce single-quoted attributes, for example guid='abc'.
-			info.Append( "<" + wrappedObject.GetType().BaseType.BaseType.Name + " guid=" + "\'" + GUID + "\'" + ">" );
+			info.Append( "<" + wrappedObject.GetType().BaseType.Name + " guid=" + "\'" + GUID + "\'" + ">" );
 
 			if ( icon.Overridden )
 			{
@@ -222,13 +222,13 @@ namespace Callalor.DDP.DDPMenuEditor
 
 			// Output equal to the bare opening tag means nothing was appended, so no element is
 			// written.
-			if ( info.ToString() == "<" + wrappedObject.GetType().BaseType.BaseType.Name + " guid=" + "\'" + GUID + "\'" + ">" )
+			if ( info.ToString() == "<" + wrappedObject.GetType().BaseType.Name + " guid=" + "\'" + GUID + "\'" + ">" )
 			{
 				return string.Empty;
 			}
 			else
 			{
-				info.Append( "</" + wrappedObject.GetType().BaseType.BaseType.Name + ">" );
+				info.Append( "</" + wrappedObject.GetType().BaseType.Name + ">" );
 			}
 
 			return info.ToString();
@@ -242,7 +242,7 @@ namespace Callalor.DDP.DDPMenuEditor
 		{
 			StringBuilder info = new StringBuilder();
 
-			info.Append( "<" + wrappedObject.GetType().BaseType.BaseType.Name + " guid=" + "\'" + GUID + "\'" + ">" );
+			info.Append( "<" + wrappedObject.GetType().BaseType.Name + " guid=" + "\'" + GUID + "\'" + ">" );
 
 			if ( icon.Overridden && icon.HasOverrideError )
 			{
@@ -273,13 +273,13 @@ namespace Callalor.DDP.DDPMenuEditor
 				info.Append( description.GetOverrideInfo() );
 			}
 
-			if ( info.ToString() == "<" + wrappedObject.GetType().BaseType.BaseType.Name + " guid=" + "\'" + GUID + "\'" + ">" )
+			if ( info.ToString() == "<" + wrappedObject.GetType().BaseType.Name + " guid=" + "\'" + GUID + "\'" + ">" )
 			{
 				return string.Empty;
 			}
 			else
 			{
-				info.Append( "</" + wrappedObject.GetType().BaseType.BaseType.Name + ">" );
+				info.Append( "</" + wrappedObject.GetType().BaseType.Name + ">" );
 			}
 
 			return info.ToString();

@@ -266,7 +266,7 @@ namespace Callalor.DDP.DDPMenuEditor
 				xmlWriter.Flush();
 				xmlWriter.Close();
 
-				xmlWriter = new XmlTextWriter(menuFile, null);	
+				xmlWriter = new XmlTextWriter(menuFile, Encoding.Unicode);	
 				xmlWriter.Formatting = Formatting.Indented;
 
 				string extraInfo = GetExtraMenuInformation(menuAttr.Value);

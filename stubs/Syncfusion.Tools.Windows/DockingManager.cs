@@ -248,9 +248,10 @@ namespace Syncfusion.Windows.Forms.Tools
 			}
 		}
 
+		/// <summary>A control that docking is not enabled for is in no tab group.</summary>
 		public bool IsTabbed(Control control)
 		{
-			return GetState(control).TabGroup != null;
+			return GetEnableDocking(control) && GetState(control).TabGroup != null;
 		}
 
 		/// <summary>The dock style: the edge, Tabbed for a tab, None while floating.</summary>
@@ -356,9 +357,10 @@ namespace Syncfusion.Windows.Forms.Tools
 
 		#region Visibility, auto-hide, activation
 
+		/// <summary>A control that docking is not enabled for is not shown by the docking manager.</summary>
 		public bool GetDockVisibility(Control control)
 		{
-			return GetState(control).Visible;
+			return GetEnableDocking(control) && GetState(control).Visible;
 		}
 
 		/// <summary>Shows or hides the control where it is docked, floats or is shown as a document.</summary>

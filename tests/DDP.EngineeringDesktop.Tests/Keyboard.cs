@@ -34,6 +34,9 @@ namespace DDP.EngineeringDesktop.Tests
 
         internal static void Press(Form form, params string[] keyNames)
         {
+            // The form is activated first, as the user's click into it would (a closed dialog leaves
+            // no window with the focus).
+            form.Activate();
             IntPtr display = XOpenDisplay(IntPtr.Zero);
             try
             {

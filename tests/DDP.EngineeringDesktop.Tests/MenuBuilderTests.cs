@@ -1,7 +1,15 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using System.Xml;
+using Callalor.DDP.DDPMenuEditor;
+using Callalor.DDP.DesktopObjects.Actions;
+using Callalor.DDP.DesktopObjects.DesktopObjectPools;
+using Callalor.DDP.DesktopObjects.Windows;
+using Callalor.DDP.DesktopServices.DesktopApplicationManager;
 using Callalor.DDP.EngineeringDesktop.FrameWindow;
+using Callalor.DDP.FoundationObjects.GlobalObjects;
+using Callalor.DDP.FoundationObjects.Services;
 using Xunit;
 
 namespace DDP.EngineeringDesktop.Tests
@@ -11,6 +19,7 @@ namespace DDP.EngineeringDesktop.Tests
     /// </summary>
     public class MenuBuilderTests
     {
+        private const string EditorPoolGuid = "{4FAEB938-C31A-4bdc-B0A5-1A40FCBC3107}";
         private static string Personal
         {
             get { return Environment.GetFolderPath(Environment.SpecialFolder.Personal); }
@@ -38,11 +47,206 @@ namespace DDP.EngineeringDesktop.Tests
                 XmlDocument definition = new XmlDocument();
                 definition.LoadXml(pool.GetAttribute("definition"));
                 Assert.NotNull(definition.SelectSingleNode("/DesktopObjectPool//CommandAction[@Name='Start']"));
+                Assert.Empty(Dialogs.Failures);
                 Assert.Empty(Desktop.Reports);
             }
             finally
             {
                 File.Delete(file);
+                Desktop.Exit(frame);
+            }
+        }
+
+        private static string CaptureFile
+        {
+            get { return Path.Combine(Personal, "DDP.EngineeringDesktop.Tests.xml"); }
+        }
+
+        private static string ProjectFile
+        {
+            get { return Path.Combine(Personal, "MenuEditorTestProject.xml"); }
+        }
+
+        private static void DeleteFiles()
+        {
+            foreach (string file in new[] { CaptureFile, ProjectFile, Path.Combine(Personal, "DDPMenu_Overrides.xml"), Path.Combine(Personal, "DDPMenu_MenuDefinition.xml") })
+            {
+                File.Delete(file);
+            }
+        }
+
+        private static void Click(string actionName)
+        {
+            DesktopObjectPool editor = (DesktopObjectPool)GlobalObjectManager.GetInstance().Get(EditorPoolGuid);
+            ((CommandAction)editor.Actions[actionName]).DoClick();
+            Desktop.Pump();
+        }
+
+        /// <summary>
+        /// The test application's pools are captured (Ctrl+Alt+C) and the application is unloaded,
+        /// as the editor works on captures of applications that do not run beside it; a new project
+        /// gets the capture.
+        /// </summary>
+        private static void NewProjectWithTheCaptureOfTheTestApplication(ENGFrameWindow frame)
+        {
+            Keyboard.Press(frame, "Control_L", "Alt_L", "c");
+            IDesktopApplicationManager applications = (IDesktopApplicationManager)ServiceManager.GetInstance().QueryService(DesktopApplicationManagerService.GUID);
+            applications.UnloadApplication(TestApplication.Instance);
+            Desktop.Pump();
+            Click("NewProject");
+            Dialogs.AnswerNextFileDialog(CaptureFile);
+            Click("AddCaptureAction");
+        }
+
+        private static DDPActionWrapper FindActionWrapper(TreeNodeCollection nodes, string name)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                DDPActionWrapper wrapper = node.Tag as DDPActionWrapper;
+                if (wrapper != null && wrapper.Name == name)
+                {
+                    return wrapper;
+                }
+                wrapper = FindActionWrapper(node.Nodes, name);
+                if (wrapper != null)
+                {
+                    return wrapper;
+                }
+            }
+            return null;
+        }
+
+        private static DDPActionWrapper StartInTheEditor
+        {
+            get { return FindActionWrapper(DDPMenuEditorUIManager.GetInstance().MasterTreeView.Nodes, "Start"); }
+        }
+
+        [Fact]
+        public void TheMenuEditorKeepsItsProjectThroughSaveAsCloseAndLoadAndSwitchesItsViewsAndWindows()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(TheMenuEditorKeepsItsProjectThroughSaveAsCloseAndLoadAndSwitchesItsViewsAndWindowsJob);
+        }
+
+        private static void TheMenuEditorKeepsItsProjectThroughSaveAsCloseAndLoadAndSwitchesItsViewsAndWindowsJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                DeleteFiles();
+                NewProjectWithTheCaptureOfTheTestApplication(frame);
+                Assert.NotNull(StartInTheEditor);
+
+                DDPMenuEditorUIManager ui = DDPMenuEditorUIManager.GetInstance();
+                Click("SwitchViews");
+                Assert.Same(ui.ActionsTreeView, ui.ApplicationsTreeView);
+                Click("SwitchViews");
+                Assert.Same(ui.MasterTreeView, ui.ApplicationsTreeView);
+
+                // Ctrl+Alt+P hides and shows the property viewer, Ctrl+Alt+T the editor's toolbar.
+                DesktopObjectPool editor = (DesktopObjectPool)GlobalObjectManager.GetInstance().Get(EditorPoolGuid);
+                ToggleStateAction propertyViewer = (ToggleStateAction)editor.Actions["PropertyViewerToggleStateAction"];
+                ToggleStateAction toolbar = (ToggleStateAction)editor.Actions["DDPMenuEditorToolbar"];
+                Keyboard.Press(frame, "Control_L", "Alt_L", "t");
+                Assert.False(toolbar.CurrentState);
+                Assert.False(editor.Toolbars["MenuEditorToolbar"].Visible);
+                Keyboard.Press(frame, "Control_L", "Alt_L", "t");
+                Assert.True(editor.Toolbars["MenuEditorToolbar"].Visible);
+                Keyboard.Press(frame, "Control_L", "Alt_L", "p");
+                Assert.False(propertyViewer.CurrentState);
+                Keyboard.Press(frame, "Control_L", "Alt_L", "p");
+                Assert.True(propertyViewer.CurrentState);
+
+                Dialogs.AcceptNext();
+                Click("DisplayInvalidOverrides");
+
+                Dialogs.AnswerNextFileDialog(ProjectFile);
+                Click("SaveProjectAs");
+                Click("CloseProject");
+                Assert.Null(StartInTheEditor);
+                Dialogs.AnswerNextFileDialog(ProjectFile);
+                Click("LoadProject");
+                Assert.NotNull(StartInTheEditor);
+                Assert.Empty(Dialogs.Failures);
+                Assert.Empty(Desktop.Reports);
+            }
+            finally
+            {
+                DeleteFiles();
+                Desktop.Exit(frame);
+            }
+        }
+
+        [Fact]
+        public void AnEntryRenamedAndGivenAnIconInTheMenuEditorShowsSoAtTheNextStartThroughTheExportedLoaderFiles()
+        {
+            Desktop.ForgetUserData();
+            try
+            {
+                Desktop.Run(RenameTheStartEntryAndExportTheLoaderFiles);
+                Desktop.Run(TheLoaderAppliesTheExportedFilesAtTheNextStart);
+            }
+            finally
+            {
+                DeleteFiles();
+            }
+        }
+
+        private static void RenameTheStartEntryAndExportTheLoaderFiles()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                DeleteFiles();
+                NewProjectWithTheCaptureOfTheTestApplication(frame);
+                DDPActionWrapper start = StartInTheEditor;
+
+                // The resource item editor: a text typed in, an icon chosen from a file.
+                Dialogs.AnswerNext(delegate(Form form)
+                {
+                    form.Controls.Find("constantText", true)[0].Text = "Begin";
+                    ((Button)form.AcceptButton).PerformClick();
+                });
+                new DDPResourceItemEditor().EditValue(null, null, start.Text);
+                string icon = Path.Combine(Path.GetDirectoryName(typeof(ENGFrameWindow).Assembly.Location), "Config", "DDP.EngineeringDesktop.ico");
+                Dialogs.AnswerNext(delegate(Form form)
+                {
+                    Dialogs.AnswerNextFileDialog(icon);
+                    ((Button)form.Controls.Find("constantImgSelector", true)[0]).PerformClick();
+                    ((Button)form.AcceptButton).PerformClick();
+                });
+                new DDPResourceItemEditor().EditValue(null, null, start.Icon);
+                Assert.True(start.Text.Overridden);
+                Assert.True(start.Icon.Overridden);
+
+                Dialogs.AnswerNextFileDialog(ProjectFile);
+                Click("SaveProject");
+                Dialogs.AnswerNextFileDialog(Path.Combine(Personal, "DDPMenu.xml"));
+                Click("ExportLoaderFiles");
+                Assert.True(File.Exists(Path.Combine(Personal, "DDPMenu_Overrides.xml")));
+                Assert.True(File.Exists(Path.Combine(Personal, "DDPMenu_MenuDefinition.xml")));
+                Assert.Empty(Dialogs.Failures);
+                Assert.Empty(Desktop.Reports);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
+
+        private static void TheLoaderAppliesTheExportedFilesAtTheNextStart()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                Callalor.DDP.DesktopObjects.Actions.Action start = TestApplication.Instance.Pool.Actions["Start"];
+                Assert.Equal("Begin", start.Text.Text);
+                Assert.NotNull(start.Icon.Icon);
+                Assert.Empty(Dialogs.Failures);
+                Assert.Empty(Desktop.Reports);
+            }
+            finally
+            {
                 Desktop.Exit(frame);
             }
         }

@@ -16,6 +16,9 @@ namespace DDP.EngineeringDesktop.Tests
     {
         public const string PoolGuid = "{6D2A9E41-0B7C-4F35-8E16-2C9B4A7D53F0}";
 
+        /// <summary>The fixed GUID of the Start command, by which the menu loader's overrides find it.</summary>
+        public const string StartGuid = "{3B8F0E27-6C41-4D9A-A5E2-7F19C0D84B36}";
+
         /// <summary>The instance the desktop created last.</summary>
         public static TestApplication Instance;
 
@@ -44,7 +47,7 @@ namespace DDP.EngineeringDesktop.Tests
 
         protected override void DoCreateActions()
         {
-            AddCommandAction("Start");
+            AddCommandAction("Start").GUID = StartGuid;
         }
 
         protected override void DoCreate(IDesktopApplicationCreateInfo createInfo)
