@@ -364,7 +364,8 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 
         /// <summary>
         /// Creates the hosted controls of the windows made during start-up, which leaves them out
-        /// until the layout of the windows is final, and fits them into their hosts.
+        /// until the layout of the windows is final, and fits them into their hosts; the document
+        /// windows opened during start-up, kept hidden until then, are shown.
         /// </summary>
         internal void CreateHostedControls()
         {
@@ -380,6 +381,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
                 if (windowCreator.DocumentWindow != null)
                 {
                     windowCreator.DocumentWindow.DockInnerControl(true);
+                    ((ENGDocumentWindowCreator)windowCreator).MakeVisible();
                 }
             }
         }
