@@ -6,19 +6,12 @@ using System.IO;
 using System.Collections;
 using System.Reflection;
 using Callalor.DDP.FoundationObjects;
-using Callalor.DDP.FoundationObjects.Assemblies;
-using Callalor.DDP.FoundationObjects.Tracing;
 using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.FoundationObjects.Exceptions;
 using Callalor.DDP.FoundationObjects.GlobalObjects;
 using Callalor.DDP.DesktopServices.ConfigurationFileManager;
 using Callalor.DDP.DesktopObjects.Resources;
-using Callalor.DDP.DesktopObjects.Workspaces;
-using Callalor.DDP.DesktopObjects.Dialogs;
-using Callalor.DDP.DesktopObjects.Menus;
 using Callalor.DDP.DesktopObjects.Actions;
-using Callalor.DDP.DesktopObjects.Panels;	
-using Callalor.DDP.DesktopObjects.Desktops;
 
 namespace Callalor.DDP.DDPMenuEditor
 {
@@ -273,7 +266,7 @@ namespace Callalor.DDP.DDPMenuEditor
 				xmlWriter.Flush();
 				xmlWriter.Close();
 
-				xmlWriter = new XmlTextWriter(menuFile, null);	
+				xmlWriter = new XmlTextWriter(menuFile, Encoding.Unicode);	
 				xmlWriter.Formatting = Formatting.Indented;
 
 				string extraInfo = GetExtraMenuInformation(menuAttr.Value);
@@ -296,7 +289,7 @@ namespace Callalor.DDP.DDPMenuEditor
 
 			// get Action references of loaded file
 			XmlNamespaceManager nsmgr = new XmlNamespaceManager(menuInfo.NameTable);
-			nsmgr.AddNamespace("ns", "uri://ObvoTix/DDP/configuration/desktop/desktopobjectpool");
+			nsmgr.AddNamespace("ns", "uri://IxdalinCallalor/DDP/configuration/desktop/desktopobjectpool");
 
 			// The ns prefix must be bound through nsmgr; the menu XML uses a default namespace, so
 			// unprefixed XPath would match nothing.

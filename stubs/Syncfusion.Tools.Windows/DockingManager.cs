@@ -223,15 +223,19 @@ namespace Syncfusion.Windows.Forms.Tools
 			}
 		}
 
+		/// <summary>A control that docking is not enabled for does not float.</summary>
 		public bool IsFloating(Control control)
 		{
-			return GetState(control).Floating;
+			return GetEnableDocking(control) && GetState(control).Floating;
 		}
 
-		/// <summary>A float-only control floats (where it is) and cannot be docked until this is reset.</summary>
+		/// <summary>
+		/// A float-only control floats (where it is) and cannot be docked until this is reset; a
+		/// control that docking is not enabled for is not float-only.
+		/// </summary>
 		public bool GetFloatOnly(Control control)
 		{
-			return GetState(control).FloatOnly;
+			return GetEnableDocking(control) && GetState(control).FloatOnly;
 		}
 
 		public void SetFloatOnly(Control control, bool floatOnly)
@@ -244,9 +248,10 @@ namespace Syncfusion.Windows.Forms.Tools
 			}
 		}
 
+		/// <summary>A control that docking is not enabled for is in no tab group.</summary>
 		public bool IsTabbed(Control control)
 		{
-			return GetState(control).TabGroup != null;
+			return GetEnableDocking(control) && GetState(control).TabGroup != null;
 		}
 
 		/// <summary>The dock style: the edge, Tabbed for a tab, None while floating.</summary>
@@ -352,9 +357,10 @@ namespace Syncfusion.Windows.Forms.Tools
 
 		#region Visibility, auto-hide, activation
 
+		/// <summary>A control that docking is not enabled for is not shown by the docking manager.</summary>
 		public bool GetDockVisibility(Control control)
 		{
-			return GetState(control).Visible;
+			return GetEnableDocking(control) && GetState(control).Visible;
 		}
 
 		/// <summary>Shows or hides the control where it is docked, floats or is shown as a document.</summary>

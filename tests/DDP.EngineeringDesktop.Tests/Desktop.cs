@@ -4,8 +4,10 @@ using System.IO;
 using System.Windows.Forms;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
+using Callalor.DDP.DesktopObjects.Windows;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
 using Callalor.DDP.DesktopServices.DesktopObjectPoolManager;
+using Callalor.DDP.DesktopServices.DocumentWindowManager;
 using Callalor.DDP.EngineeringDesktop.FrameWindow;
 using Callalor.DDP.FoundationObjects.Exceptions;
 using Callalor.DDP.FoundationObjects.Services;
@@ -136,6 +138,19 @@ namespace DDP.EngineeringDesktop.Tests
         /// The action with the GUID, from whichever desktop object pool holds it, found as a menu
         /// item of an application finds it: through a reference.
         /// </summary>
+        /// <summary>
+        /// Closes the documents the applications of the shipped loading sequence opened at start.
+        /// </summary>
+        internal static void CloseDocuments()
+        {
+            IDocumentWindowManager documents = (IDocumentWindowManager)ServiceManager.GetInstance().QueryService(DocumentWindowManagerService.GUID);
+            for (int i = documents.Documents.Count - 1; i >= 0; i--)
+            {
+                ((DocumentWindow)documents.Documents.GetAt(i)).Close();
+            }
+            Pump();
+        }
+
         internal static Callalor.DDP.DesktopObjects.Actions.Action FindAction(string guid)
         {
             DesktopObjectPool pool = DesktopObjectPool.NewDesktopObjectPool();

@@ -135,7 +135,9 @@ namespace DDP.EngineeringDesktop.Tests
                 Assert.True(explorer.Docked);
                 Assert.False(ShowsOnScreen(explorer));
 
-                // Documents open as tabs of the document area.
+                // Documents open as tabs of the document area (those the applications of the
+                // shipped loading sequence opened are closed first).
+                Desktop.CloseDocuments();
                 application.Editor.Open();
                 application.Notes.Open();
                 Desktop.Pump();

@@ -25,6 +25,7 @@ namespace DDP.EngineeringDesktop.Tests
                 TestApplication application = TestApplication.Instance;
                 IDocumentWindowManager documents = (IDocumentWindowManager)ServiceManager.GetInstance().QueryService(DocumentWindowManagerService.GUID);
                 WindowListControl list = (WindowListControl)application.WindowList.GetHostedControl();
+                Desktop.CloseDocuments();
                 Assert.Equal(0, list.Count);
 
                 application.Editor.Open();
