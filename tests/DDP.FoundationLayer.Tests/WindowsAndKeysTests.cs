@@ -156,7 +156,11 @@ namespace DDP.FoundationLayer.Tests
                 DFLListBox actions = (DFLListBox)page.Controls.Find("_actions", true)[0];
                 TextBox newShortcut = (TextBox)page.Controls.Find("_newShortcut", true)[0];
                 Button assign = (Button)page.Controls.Find("_assignShortCut", true)[0];
-                for (int i = 0; i < categories.Items.Count && actions.SelectedIndex < 0; i++)
+                // Load already selects the first row of the first category, which may be another
+                // action (the capture's Ctrl+Alt+C action shares the "-" category), so search on
+                // until the save action itself is selected.
+                bool found = false;
+                for (int i = 0; i < categories.Items.Count && !found; i++)
                 {
                     categories.SelectedIndex = i;
                     for (int j = 0; j < actions.Items.Count; j++)
@@ -164,9 +168,11 @@ namespace DDP.FoundationLayer.Tests
                         if (((DFLListBoxItem)actions.Items[j]).Tag == save)
                         {
                             actions.SelectedIndex = j;
+                            found = true;
                         }
                     }
                 }
+                Assert.True(found);
 
                 // The user presses F7 in the new-shortcut box and assigns it.
                 typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(newShortcut, new object[] { new KeyEventArgs(Keys.F7) });
