@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using Callalor.DDP.DDPMenuEditor;
+using Callalor.DDP.DesktopServices.ActionsService;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopObjects.Windows;
@@ -10,6 +11,8 @@ using Callalor.DDP.DesktopServices.DesktopApplicationManager;
 using Callalor.DDP.EngineeringDesktop.FrameWindow;
 using Callalor.DDP.FoundationObjects.GlobalObjects;
 using Callalor.DDP.FoundationObjects.Services;
+using Callalor.DDP.OptionDialogManager;
+using DevComponents.DotNetBar;
 using Xunit;
 
 namespace DDP.EngineeringDesktop.Tests
@@ -53,6 +56,74 @@ namespace DDP.EngineeringDesktop.Tests
             finally
             {
                 File.Delete(file);
+                Desktop.Exit(frame);
+            }
+        }
+
+        /// <summary>The desktop's Config folder, where the loader finds its files first.</summary>
+        private static string ConfigFolder
+        {
+            get { return Path.Combine(Path.GetDirectoryName(typeof(ENGFrameWindow).Assembly.Location), "Config"); }
+        }
+
+        /// <summary>The entry of the menu bar's menu, as the bar implementation shows them.</summary>
+        private static BaseItem MenuEntry(ENGFrameWindow frame, string menu, string entry)
+        {
+            foreach (Bar bar in frame.DotNetBarManager.Bars)
+            {
+                if (!bar.MenuBar)
+                {
+                    continue;
+                }
+                foreach (BaseItem top in bar.Items)
+                {
+                    if (top.Text != menu)
+                    {
+                        continue;
+                    }
+                    foreach (BaseItem item in top.SubItems)
+                    {
+                        if (item.Text == entry)
+                        {
+                            return item;
+                        }
+                    }
+                }
+            }
+            return null;
+        }
+
+        [Fact]
+        public void TheShippedMenuDefinitionOpensTheAboutBoxFromHelpAndTheOptionsDialogFromTools()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(TheShippedMenuDefinitionOpensTheAboutBoxFromHelpAndTheOptionsDialogFromToolsJob);
+        }
+
+        private static void TheShippedMenuDefinitionOpensTheAboutBoxFromHelpAndTheOptionsDialogFromToolsJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                bool aboutBoxShown = false;
+                AboutBoxTests.WhenShown<DDPAboutBox>(delegate { aboutBoxShown = true; });
+                MenuEntry(frame, "Help", "About...").RaiseClick();
+                Desktop.Pump();
+                Assert.True(aboutBoxShown);
+
+                bool optionsShown = false;
+                AboutBoxTests.WhenShown<OptionDialogForm>(delegate(OptionDialogForm dialog)
+                {
+                    optionsShown = true;
+                    ((Button)dialog.Controls["CancelButton"]).PerformClick();
+                });
+                MenuEntry(frame, "Tools", "Options...").RaiseClick();
+                Desktop.Pump();
+                Assert.True(optionsShown);
+                Assert.Empty(Desktop.Reports);
+            }
+            finally
+            {
                 Desktop.Exit(frame);
             }
         }
@@ -181,6 +252,12 @@ namespace DDP.EngineeringDesktop.Tests
         public void AnEntryRenamedAndGivenAnIconInTheMenuEditorShowsSoAtTheNextStartThroughTheExportedLoaderFiles()
         {
             Desktop.ForgetUserData();
+            // The export replaces the loader files shipped in the Config folder; they are put back afterwards.
+            string[] shipped = { Path.Combine(ConfigFolder, "DDPMenu_Overrides.xml"), Path.Combine(ConfigFolder, "DDPMenu_MenuDefinition.xml") };
+            foreach (string file in shipped)
+            {
+                File.Copy(file, file + ".shipped", true);
+            }
             try
             {
                 Desktop.Run(RenameTheStartEntryAndExportTheLoaderFiles);
@@ -189,6 +266,11 @@ namespace DDP.EngineeringDesktop.Tests
             finally
             {
                 DeleteFiles();
+                foreach (string file in shipped)
+                {
+                    File.Copy(file + ".shipped", file, true);
+                    File.Delete(file + ".shipped");
+                }
             }
         }
 
@@ -221,10 +303,8 @@ namespace DDP.EngineeringDesktop.Tests
 
                 Dialogs.AnswerNextFileDialog(ProjectFile);
                 Click("SaveProject");
-                Dialogs.AnswerNextFileDialog(Path.Combine(Personal, "DDPMenu.xml"));
+                Dialogs.AnswerNextFileDialog(Path.Combine(ConfigFolder, "DDPMenu.xml"));
                 Click("ExportLoaderFiles");
-                Assert.True(File.Exists(Path.Combine(Personal, "DDPMenu_Overrides.xml")));
-                Assert.True(File.Exists(Path.Combine(Personal, "DDPMenu_MenuDefinition.xml")));
                 Assert.Empty(Dialogs.Failures);
                 Assert.Empty(Desktop.Reports);
             }

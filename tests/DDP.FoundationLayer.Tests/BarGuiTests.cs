@@ -68,8 +68,8 @@ namespace DDP.FoundationLayer.Tests
                 menubar.Name = "Main";
                 pool.Menubars.Add(menubar);
                 ActionSubListItem subList = pool.NewActionSubListItem();
-                subList.Name = "Tools";
-                subList.Text.ConstantText = "Tools";
+                subList.Name = "Commands";
+                subList.Text.ConstantText = "Commands";
                 menubar.SubItems.Add(subList);
                 ActionViewItem menuView = pool.NewActionViewItem();
                 menuView.Name = "RunMenuView";
@@ -86,7 +86,7 @@ namespace DDP.FoundationLayer.Tests
                 {
                     button = button ?? FindItem(bar.Items, "Run");
                     toggle = toggle ?? FindItem(bar.Items, "Wrap");
-                    tools = tools ?? FindItem(bar.Items, "Tools");
+                    tools = tools ?? FindItem(bar.Items, "Commands");
                 }
                 Assert.NotNull(button);
                 button.RaiseClick();
