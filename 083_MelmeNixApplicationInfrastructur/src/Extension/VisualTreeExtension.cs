@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 
@@ -33,6 +34,14 @@ namespace MelmeNix.Application.Infrastructure.Extension
                     yield return descendant;
                 }
             }
+        }
+
+        /// <summary>
+        /// The first descendant of the element whose Name is the name; null when none is.
+        /// </summary>
+        public static FrameworkElement FindChildControlByName(this DependencyObject element, string name)
+        {
+            return element.FindChildControlsByType<FrameworkElement>().FirstOrDefault(child => child.Name == name);
         }
     }
 }
