@@ -21,7 +21,7 @@ namespace MelmeNix.Runtime.BackwardCompatible
 		}
 
 		/// <summary>
-		/// Engineering data is taken over as stored: no converter of its formats is in this build.
+		/// No converter of engineering data formats is in this build: these members throw NotSupportedException.
 		/// </summary>
 		public IEngineeringDataConverter CreateEngineeringDataConverter(IRuntimeFrame runtimeFrame, EngineeringDataVersions sourceVersion)
 		{

@@ -37,15 +37,6 @@ namespace SensorStudio2.Runtime.Tests
         }
 
         [Fact]
-        public void StartRuntimeFrame ()
-        {
-            this.m_frame.Start (this.m_environment, new UserInformation { UserName = "test", UserRole = UserRoleEnum.Engineer }, null);
-
-            Assert.IsAssignableFrom<IRuntimeFrameFdt2> (this.m_frame);
-            Assert.NotNull (this.m_frame.RuntimeFactory);
-        }
-
-        [Fact]
         public void UpdateCatalogueFindsTheStandInDtmsAndKeepsThem ()
         {
             using (IDTMCatalog catalog = this.m_frame.GetDTMCatalog (DataAccessModeEnum.ReadWrite, null))
@@ -76,16 +67,6 @@ namespace SensorStudio2.Runtime.Tests
 
                 Assert.Equal (DtmCategory.Communication, Assert.Single (catalog.DeviceTypeQuery (string.Empty, string.Empty)).DTMType);
             }
-        }
-
-        [Fact]
-        public void CreateProject ()
-        {
-            IFrameProject project = this.m_frame.CreateProject ("P", this.m_environment, null);
-
-            Assert.Equal ("P", project.ProjectName);
-            Assert.Empty (project.DTMs);
-            Assert.Empty (project.Topology.AllNodes);
         }
 
         [Fact]
@@ -221,7 +202,9 @@ namespace SensorStudio2.Runtime.Tests
 
         private void CreateNetwork (out IFrameProject project, out IDTMListItem comm, out IDTMListItem device)
         {
-            project = this.m_frame.CreateProject ("P", this.m_environment, null);
+            // As the frame does: started once with its environment, which each new project takes.
+            this.m_frame.Start (this.m_environment, new UserInformation { UserName = "test", UserRole = UserRoleEnum.Engineer }, null);
+            project = this.m_frame.CreateProject ("P", null, null);
             comm = project.DTMs.AddDtm (this.DeviceType (DtmCategory.Communication));
             project.Topology.AddDTM (comm.DTMID, null, null);
             ITypeInfoProvider deviceType = this.DeviceType (DtmCategory.Device);

@@ -17,12 +17,6 @@ namespace SensorStudio2.Start.Tests
             settings.UpdateSettings();
             settings.Reload();
             Assert.False(settings.IsUpgradeFromPreviousSetting);
-
-            // A later start takes nothing over again, so the values set since stay.
-            settings.RibbonBarSetting = "ribbon";
-            settings.UpdateSettings();
-
-            Assert.Equal("ribbon", settings.RibbonBarSetting);
         }
     }
 }

@@ -1,9 +1,7 @@
 namespace MelmeNix.Application.ApplicationViews.Service
 {
 	using System;
-	using System.Collections;
 	using System.Collections.Generic;
-	using System.Collections.ObjectModel;
 	using System.ComponentModel.Composition;
 	using System.Globalization;
 	using System.Linq;
@@ -16,6 +14,8 @@ namespace MelmeNix.Application.ApplicationViews.Service
 	using MelmeNix.Application.Services;
 	using MelmeNix.Application.WindowsManagement;
 
+	[Export(typeof(ILayoutController))]
+	[PartCreationPolicy(CreationPolicy.Shared)]
 	public class LayoutController : ILayoutController
 	{
 		#region Fields
@@ -176,35 +176,6 @@ namespace MelmeNix.Application.ApplicationViews.Service
 					// partial set is never written by this method.
 					this._layoutSettings.Save();
 				});
-		}
-
-		public ReadOnlyDictionary<string, string> GetLayout()
-		{
-			return new ReadOnlyDictionary<string, string>(this._layoutAccessors.ToDictionary(x => x.Name, x => x.GetLayout()));
-		}
-
-		public void SetLayout(ReadOnlyDictionary<string, string> newLayout)
-		{
-			Throws.IfNull(newLayout, "newLayout");
-
-			foreach (KeyValuePair<string, string> layoutPair in newLayout)
-			{
-				ILayoutAccessor layoutAccessor = this._layoutAccessors.FirstOrDefault(x => x.Name == layoutPair.Key);
-				if (layoutAccessor != null)
-				{
-					layoutAccessor.SetLayout(layoutPair.Value);
-				}
-			}
-		}
-
-		public IEnumerator<ILayoutAccessor> GetEnumerator()
-		{
-			return this._layoutAccessors.GetEnumerator();
-		}
-
-		IEnumerator IEnumerable.GetEnumerator()
-		{
-			return this.GetEnumerator();
 		}
 
 		#endregion ILayoutController Members

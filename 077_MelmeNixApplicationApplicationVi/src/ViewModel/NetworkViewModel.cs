@@ -143,10 +143,6 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
         }
 
         /// <summary>
-        /// Focuses the first visible tree node whose AutomationId starts with the requested one,
-        /// using ordinal comparison; does nothing if none matches.
-        /// </summary>
-        /// <summary>
         /// Hides the column whose header menu was opened (the parameter is the column's menu info).
         /// </summary>
         private void RemoveColumnMethod(object menuInfo)
@@ -154,6 +150,10 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
             ((GridMenuInfo)menuInfo).Column.Visible = false;
         }
 
+        /// <summary>
+        /// Focuses the first visible tree node whose AutomationId starts with the requested one,
+        /// using ordinal comparison; does nothing if none matches.
+        /// </summary>
         private void OnTreeItemRequiredEvent(object sender, RowRequiredEventArgs rowRequiredEventArgs)
         {
             var allNodes = new List<TreeListNode>();
