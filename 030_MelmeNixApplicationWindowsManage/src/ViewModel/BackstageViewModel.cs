@@ -44,8 +44,19 @@ namespace MelmeNix.Application.WindowsManagement.ViewModel
                 {
                     _selectedTab = value;
                     NotifyPropertyChanged(nameof(SelectedTab));
+                    NotifyPropertyChanged(nameof(SelectedTabIndex));
                 }
             }
+        }
+
+        /// <summary>
+        /// The selected tab as the index of the backstage's tab control (BackstageTabs values are
+        /// tab indices).
+        /// </summary>
+        public int SelectedTabIndex
+        {
+            get { return (int)SelectedTab; }
+            set { SelectedTab = (BackstageTabs)value; }
         }
     }
 }

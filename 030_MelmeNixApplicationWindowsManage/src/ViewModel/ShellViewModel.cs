@@ -281,6 +281,11 @@ namespace MelmeNix.Application.WindowsManagement.ViewModel
         public ICommand CloseProjectCommand { get; set; }
 
         /// <summary>
+        /// Gets the command that opens the options dialog (the backstage's Options).
+        /// </summary>
+        public ICommand ShowOptionDialogCommand { get; private set; }
+
+        /// <summary>
         /// Gets or sets the show documents list command.
         /// </summary>
         /// <value>The show documents list command.</value>
@@ -517,6 +522,7 @@ namespace MelmeNix.Application.WindowsManagement.ViewModel
             CloseProjectCommand = new SimpleCommand<object, object>(CloseProject);
             BackstageImportFromXmlCommand = DeviceCommands.ImportFromFile;
             ShowOpenedDocumentsListCommand = new DelegateCommand(ShowOpenedDocumentsList);
+            ShowOptionDialogCommand = new DelegateCommand(ShowOptionDialog);
             RibbonSizeChangedCommand = new SimpleCommand<object, EventToCommandArgs>(OnRibbonSizeChanged);
             ApplicationMenuOpenChangedCommand = new DelegateCommand<object>(OnApplicationMenuOpenChanged);
             
@@ -572,6 +578,12 @@ namespace MelmeNix.Application.WindowsManagement.ViewModel
         private void ShowOpenedDocumentsList()
         {
             _documentsListMenuItemBuilder.ShowDocumentsListMenuItem();
+        }
+
+        private void ShowOptionDialog()
+        {
+            _windowsManagerService.CloseApplicationMenu();
+            _showOptionDialogService.Show(OptionDialogPageType.General);
         }
 
         /// <summary>

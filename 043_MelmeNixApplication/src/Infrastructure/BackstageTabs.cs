@@ -16,6 +16,6 @@ namespace MelmeNix.Application.Infrastructure
         Options = 8,
         // The names the shell and the views use.
         OpenTab = Open,
-        RecentProject = 9
+        RecentProject = Open
     }
 }

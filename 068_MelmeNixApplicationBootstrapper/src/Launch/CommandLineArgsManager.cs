@@ -39,7 +39,8 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
 
         public CommandLineArgsManager()
         {
-            this.CommandLineArgs = new CommandLineArgs { IsShowSplashScreen = true, IsUserRoleValid = true };
+            // Without -Role the user starts as administrator, whose login the login service offers.
+            this.CommandLineArgs = new CommandLineArgs { IsShowSplashScreen = true, IsUserRoleValid = true, UserRole = UserRoleEnum.Administrator };
             this.InvalidArguments = new List<string>();
         }
 

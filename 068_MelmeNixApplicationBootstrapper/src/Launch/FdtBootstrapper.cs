@@ -133,6 +133,20 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
             return regionAdapterMappings;
         }
 
+        /// <summary>
+        /// Every region is filled with the views exported to it (ViewExport).
+        /// </summary>
+        protected override IRegionBehaviorFactory ConfigureDefaultRegionBehaviors()
+        {
+            var regionBehaviorFactory = base.ConfigureDefaultRegionBehaviors();
+            if (regionBehaviorFactory != null)
+            {
+                regionBehaviorFactory.AddIfMissing(typeof(AutoPopulateExportedViewsBehavior).Name, typeof(AutoPopulateExportedViewsBehavior));
+            }
+
+            return regionBehaviorFactory;
+        }
+
         protected override DependencyObject CreateShell()
         {
             return null;

@@ -81,6 +81,9 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
         /// </summary>
         public void Initialize()
         {
+            // The shell window's view model builds the ribbon from the main view's tool windows,
+            // which the main view hands to the windows manager when it is made: it is made first.
+            ServiceLocator.Current.GetInstance<IMainView>();
             _shellWindow = new ShellWindow();
             RegionManager.SetRegionManager(_shellWindow, _regionManager);
             _shellContentController.RegisterShellContainer(_shellWindow.StartViewContainer, _shellWindow.MainViewContainer);
