@@ -74,6 +74,11 @@ namespace Fdt.Frame.ImportExport
     [DataContract]
     public class Fdt2DtmNode : DtmNode
     {
+        /// <summary>
+        /// The DTM instance's data as the exporting frame keeps it.
+        /// </summary>
+        [DataMember]
+        public string ImportExportDataset { get; set; }
     }
 
     /// <summary>

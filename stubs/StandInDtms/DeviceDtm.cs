@@ -7,6 +7,7 @@ using Fdt.Communication;
 using Fdt.Dtm;
 using Fdt.Dtm.AccessControl;
 using Fdt.Dtm.DataAccess;
+using Fdt.Dtm.Network;
 using Fdt.Frame;
 
 namespace StandInDtms
@@ -16,7 +17,7 @@ namespace StandInDtms
     /// channel. Online it uploads its parameter set from the device and downloads it to the
     /// device through the parent channel's transactions.
     /// </summary>
-    public class DeviceDtm : DtmBase, IOnlineOperation, IDeviceData
+    public class DeviceDtm : DtmBase, IOnlineOperation, IDeviceData, INetworkData
     {
         public const string AddressParameter = "Address";
 
@@ -49,6 +50,46 @@ namespace StandInDtms
         public override IDeviceData DeviceData
         {
             get { return this; }
+        }
+
+        /// <summary>
+        /// The device's address on the stand-in bus is its address parameter.
+        /// </summary>
+        public override INetworkData NetworkData
+        {
+            get { return this; }
+        }
+
+        public AddressInfo GetAddressInfo(Guid protocolId)
+        {
+            if (protocolId != StandInProtocol.ProtocolId)
+            {
+                return null;
+            }
+
+            var addressInfo = new AddressInfo { ProtocolId = protocolId };
+            addressInfo.DeviceAddresses.Add(new DeviceAddress { Address = GetParameters()[AddressParameter] });
+            return addressInfo;
+        }
+
+        /// <summary>
+        /// Takes the first address of the stand-in bus that the parent gives.
+        /// </summary>
+        public void SetAddressInfo(AddressInfo addressInfo)
+        {
+            if (addressInfo.ProtocolId == StandInProtocol.ProtocolId && addressInfo.DeviceAddresses.Count > 0)
+            {
+                SetParameter(AddressParameter, addressInfo.DeviceAddresses[0].Address);
+            }
+        }
+
+        public NetworkDataInfo GetNetworkDataInfo(Guid protocolId)
+        {
+            return new NetworkDataInfo();
+        }
+
+        public void SetNetworkData(NetworkData networkData)
+        {
         }
 
         public ModificationInDevice ModifiedInDevice

@@ -132,7 +132,7 @@ namespace StandInDtms
             get { return this; }
         }
 
-        public INetworkData NetworkData
+        public virtual INetworkData NetworkData
         {
             get { return null; }
         }

@@ -243,6 +243,8 @@ namespace MelmeNix.Application.Actions.Misc
             var rootName = xmlDocumentHelper.GetRootName(topologyXmlFilePath);
             switch (rootName)
             {
+                // An FDT 1 export as 075's converter reads it (root Fdt:Data).
+                case "Data":
                 case "FDT":
                     return TopologyXmlVersion.Fdt;
                 case "TopologyImportExport":

@@ -2,6 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
+using System.Xml;
+using Fdt;
 using Fdt.Frame.ImportExport;
 using MelmeNix.Runtime.Catalog;
 using MelmeNix.Runtime.Exceptions;
@@ -132,19 +135,76 @@ namespace MelmeNix.Runtime.Project
             }
         }
 
+        /// <summary>
+        /// The DTM's node for a copy: its tag, with its device type and data set as the project
+        /// stores them.
+        /// </summary>
         public DtmNode ExportDTM (string dtmId)
         {
-            throw new NotSupportedException ("Export of single DTMs is not supported by this runtime.");
+            DtmListItem item = this.Get (dtmId);
+            if (item == null)
+            {
+                throw new DTMException (dtmId, "The project holds no DTM " + dtmId + ".");
+            }
+
+            return Export (item, true);
         }
 
         public IDTMListItem ImportDTM (DtmNode dtmNode)
         {
-            throw new NotSupportedException ("Import of single DTMs is not supported by this runtime.");
+            return this.Import (dtmNode, true);
         }
 
+        /// <summary>
+        /// The installed device type an exported FDT 2 node names; null for other nodes.
+        /// </summary>
         public ITypeInfoProvider GetTypeInfoProvider (DtmNode dtmNode)
         {
-            throw new NotSupportedException ("Import of single DTMs is not supported by this runtime.");
+            XmlElement dtmElement = DtmElement (dtmNode);
+            return dtmElement == null ? null : this.m_project.InstalledType (dtmElement.GetAttribute ("type"));
+        }
+
+        /// <summary>
+        /// The DTM's node with a node for each of its channels (no DTMs below them yet); the DTM
+        /// is started for them.
+        /// </summary>
+        internal static Fdt2DtmNode Export (DtmListItem item, bool withData)
+        {
+            using (IDTMProxy proxy = item.OpenDTM ())
+            {
+                return new Fdt2DtmNode
+                {
+                    DtmSystemTag = new Guid (item.DTMID),
+                    DtmSystemGuiLabel = item.TAG,
+                    ImportExportDataset = Encoding.UTF8.GetString (ProjectStore.DtmData (item, withData)),
+                    ChannelNodes = new FdtList<CommunicationChannelNode> (proxy.CommChannelInfos.Select (channel => new CommunicationChannelNode { Id = channel.Id, Label = channel.Label, ChildDtmNodes = new FdtList<DtmNode> () }))
+                };
+            }
+        }
+
+        /// <summary>
+        /// Adds a new instance from an exported node: a new id, the node's tag (numbered when
+        /// taken), its device type and, with <paramref name="withData"/>, its data set; without
+        /// one the instance starts as a new one.
+        /// </summary>
+        internal IDTMListItem Import (DtmNode dtmNode, bool withData)
+        {
+            if (!(dtmNode is Fdt2DtmNode))
+            {
+                throw new FdtVersionDisabledException ("Only DTMs of FDT 2 can be imported.");
+            }
+
+            var typeInfo = (Fdt2TypeInfoProvider)this.GetTypeInfoProvider (dtmNode);
+            if (typeInfo == null)
+            {
+                throw new DTMNotInstalledException (dtmNode.DtmSystemTag.ToString ("D"), "The device type of '" + dtmNode.DtmSystemGuiLabel + "' is not installed.");
+            }
+
+            Dataset dataset = withData ? ProjectStore.ReadDataset (DtmElement (dtmNode)) : new Dataset ();
+            var item = new DtmListItem (this.m_project, Guid.NewGuid ().ToString ("D"), typeInfo, this.UniqueTag (dtmNode.DtmSystemGuiLabel), dataset, dataset.Values.Count == 0, null);
+            this.Add (item);
+            this.m_project.OnDtmChanged (item.DTMID);
+            return item;
         }
 
         public IEnumerator<IDTMListItem> GetEnumerator ()
@@ -171,6 +231,12 @@ namespace MelmeNix.Runtime.Project
             {
                 this.m_items.Add (item);
             }
+        }
+
+        private static XmlElement DtmElement (DtmNode dtmNode)
+        {
+            var fdt2Node = dtmNode as Fdt2DtmNode;
+            return fdt2Node == null || fdt2Node.ImportExportDataset == null ? null : ProjectStore.Read (Encoding.UTF8.GetBytes (fdt2Node.ImportExportDataset), "Dtm");
         }
 
         private string UniqueTag (string name)

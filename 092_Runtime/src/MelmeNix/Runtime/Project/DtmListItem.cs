@@ -143,15 +143,22 @@ namespace MelmeNix.Runtime.Project
             return this.m_typeInfo == null ? new BusProtocol [ 0 ] : this.m_typeInfo.RequiredProtocols;
         }
 
+        /// <summary>
+        /// The address the DTM's network data holds for the protocol, as the application's
+        /// protocol handler shows it; null when there is none.
+        /// </summary>
         public ICustomBusAddress GetCustomBusAddress (Guid protocolId)
         {
             IEnvironment environment = this.m_project.Environment;
-            if (environment == null || environment.CustomBusAddressProvider == null || !environment.CustomBusAddressProvider.IsProtocolSupported (protocolId))
+            if (environment == null || environment.CustomBusAddressProvider == null || !environment.CustomBusAddressProvider.IsProtocolSupported (protocolId) || !this.IsInstalled)
             {
                 return null;
             }
 
-            return environment.CustomBusAddressProvider.GetBusAddressForFdt2 (protocolId, null);
+            this.EnsureRunning ();
+            Fdt.Dtm.Network.AddressInfo addressInfo = this.m_dtm.NetworkData == null ? null : this.m_dtm.NetworkData.GetAddressInfo (protocolId);
+            Fdt.Dtm.Network.DeviceAddress deviceAddress = addressInfo == null ? null : addressInfo.DeviceAddresses.FirstOrDefault ();
+            return deviceAddress == null ? null : environment.CustomBusAddressProvider.GetBusAddressForFdt2 (protocolId, deviceAddress);
         }
 
         public IDTMProxy OpenDTM ()

@@ -214,14 +214,21 @@ namespace MelmeNix.Runtime.Project
 
         internal DtmListItem CreateStoredItem (string dtmId, string typeKey, string tag, Dataset dataset)
         {
-            Catalog.Fdt2TypeInfoProvider typeInfo = this.m_runtimeFrame.Catalog.Dtms
+            var item = new DtmListItem (this, dtmId, this.InstalledType (typeKey), tag, dataset, false, typeKey);
+            this.m_dtms.Add (item);
+            return item;
+        }
+
+        /// <summary>
+        /// The catalogue's device type stored under the key; null when none is installed.
+        /// </summary>
+        internal Catalog.Fdt2TypeInfoProvider InstalledType (string typeKey)
+        {
+            return this.m_runtimeFrame.Catalog.Dtms
                 .SelectMany (dtm => dtm.DeviceTypes)
                 .Select (deviceType => deviceType.TypeInfo)
                 .OfType<Catalog.Fdt2TypeInfoProvider> ()
                 .FirstOrDefault (candidate => DtmListItem.TypeKey (candidate) == typeKey);
-            var item = new DtmListItem (this, dtmId, typeInfo, tag, dataset, false, typeKey);
-            this.m_dtms.Add (item);
-            return item;
         }
 
         internal void OnDataChanged ()

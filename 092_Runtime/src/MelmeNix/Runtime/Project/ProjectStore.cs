@@ -83,13 +83,7 @@ namespace MelmeNix.Runtime.Project
             {
                 IDTMRecord2 dtmRecord = dtmTable [ i ];
                 XmlElement dtmElement = Read (dtmRecord.LoadEngineeringData (), "Dtm");
-                var dataset = new Dataset ();
-                foreach (XmlElement value in dtmElement.SelectNodes ("Data/Value"))
-                {
-                    dataset [ value.GetAttribute ("key") ] = value.InnerText;
-                }
-
-                DtmListItem item = project.CreateStoredItem (dtmRecord.DTMID, dtmElement.GetAttribute ("type"), dtmElement.GetAttribute ("tag"), dataset);
+                DtmListItem item = project.CreateStoredItem (dtmRecord.DTMID, dtmElement.GetAttribute ("type"), dtmElement.GetAttribute ("tag"), ReadDataset (dtmElement));
                 ReadAttributes (dtmRecord.LoadCustomAttributes (), item.CustomAttributes);
             }
 
@@ -156,14 +150,32 @@ namespace MelmeNix.Runtime.Project
             });
         }
 
-        private static byte [ ] DtmData (DtmListItem item)
+        /// <summary>
+        /// The data set of a DTM element.
+        /// </summary>
+        internal static Dataset ReadDataset (XmlElement dtmElement)
+        {
+            var dataset = new Dataset ();
+            foreach (XmlElement value in dtmElement.SelectNodes ("Data/Value"))
+            {
+                dataset [ value.GetAttribute ("key") ] = value.InnerText;
+            }
+
+            return dataset;
+        }
+
+        /// <summary>
+        /// A DTM's tag, device type and (with <paramref name="withData"/>) data set; an export
+        /// carries the same.
+        /// </summary>
+        internal static byte [ ] DtmData (DtmListItem item, bool withData = true)
         {
             return Write ("Dtm", element =>
             {
                 element.SetAttribute ("tag", item.TAG);
                 element.SetAttribute ("type", item.StoredTypeKey);
                 XmlElement data = Append (element, "Data");
-                foreach (KeyValuePair<string, string> value in item.Dataset.Values.OrderBy (pair => pair.Key, StringComparer.Ordinal))
+                foreach (KeyValuePair<string, string> value in item.Dataset.Values.Where (pair => withData).OrderBy (pair => pair.Key, StringComparer.Ordinal))
                 {
                     XmlElement valueElement = Append (data, "Value");
                     valueElement.SetAttribute ("key", value.Key);
@@ -232,7 +244,7 @@ namespace MelmeNix.Runtime.Project
             return Encoding.UTF8.GetBytes (document.OuterXml);
         }
 
-        private static XmlElement Read (byte [ ] data, string rootName)
+        internal static XmlElement Read (byte [ ] data, string rootName)
         {
             var document = new XmlDocument ();
             if (data != null && data.Length > 0)

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Fdt;
 using Fdt.Frame.ImportExport;
 using MelmeNix.Runtime.Catalog;
 using MelmeNix.Runtime.Exceptions;
@@ -313,14 +314,43 @@ namespace MelmeNix.Runtime.Project
             this.m_project.OnDataChanged ();
         }
 
+        /// <summary>
+        /// Exports the node with all below it (every root when <paramref name="nodeId"/> is null):
+        /// each DTM as its node, with its children in the channels they hang on; with
+        /// <paramref name="onlyTopology"/> the nodes carry no data sets. The progress may stop it;
+        /// a stopped export ends with no data.
+        /// </summary>
         public TopologyImportExport Export (ITopologyExportProgress progress, string nodeId, bool onlyTopology)
         {
-            throw new NotSupportedException ("Topology export is not supported by this runtime.");
+            List<DtmTopologyNode> roots = nodeId == null
+                ? this.Nodes.Where (node => node.Links.Count == 0).ToList ()
+                : new List<DtmTopologyNode> { this.Find (nodeId) ?? throw new TopologyValidateException ("The topology holds no node " + nodeId + ".") };
+            var exportData = new TopologyImportExport
+            {
+                SourceInfo = new SourceInfo { Id = this.m_project.ProjectID, Label = this.m_project.ProjectName },
+                DtmNodes = new FdtList<DtmNode> ()
+            };
+            bool completed = progress.ExportStart (roots.Sum (this.CountBelow)) && roots.All (root => this.ExportNode (progress, root, onlyTopology, exportData.DtmNodes));
+            progress.ExportEnd (completed ? exportData : null);
+            return completed ? exportData : null;
         }
 
+        /// <summary>
+        /// Adds the exported DTMs below the channel of the parent (as roots when
+        /// <paramref name="parentNodeId"/> is null), the children of each below it in their
+        /// channels; with <paramref name="topologyOnly"/> they start as new instances. A node that
+        /// can not be added is reported and left out with its children; the progress may stop it.
+        /// </summary>
         public void Import (ITopologyImportProgress2 progress, TopologyImportExport importData, string parentNodeId, string channelId, bool topologyOnly)
         {
-            throw new NotSupportedException ("Topology import is not supported by this runtime.");
+            List<DtmNode> roots = importData.DtmNodes ?? new FdtList<DtmNode> ();
+            var count = new [ ] { 0, roots.Sum (CountImported) };
+            if (progress.ImportStart (count [ 1 ]))
+            {
+                roots.All (root => this.ImportNode (progress, root, parentNodeId, channelId, topologyOnly, count));
+            }
+
+            progress.ImportEnd ();
         }
 
         internal bool Contains (string nodeId)
@@ -363,6 +393,77 @@ namespace MelmeNix.Runtime.Project
             {
                 this.m_nodes.Add (node);
             }
+        }
+
+        private int CountBelow (DtmTopologyNode node)
+        {
+            return 1 + node.ChildNodes.Cast<DtmTopologyNode> ().Sum (this.CountBelow);
+        }
+
+        private static int CountImported (DtmNode node)
+        {
+            return 1 + (node.ChannelNodes ?? new FdtList<CommunicationChannelNode> ()).Sum (channel => (channel.ChildDtmNodes ?? new FdtList<DtmNode> ()).Sum (CountImported));
+        }
+
+        /// <summary>
+        /// Adds the node's export to its siblings, each child in its channel's node; a DTM that
+        /// can not be started is reported and left out with the nodes below it.
+        /// </summary>
+        private bool ExportNode (ITopologyExportProgress progress, DtmTopologyNode node, bool onlyTopology, FdtList<DtmNode> siblings)
+        {
+            Fdt2DtmNode exported;
+            try
+            {
+                exported = DtmList.Export (node.Item, !onlyTopology);
+            }
+            catch (RuntimeFrameException exception)
+            {
+                return progress.ExportNodeError (node, node.Item, exception);
+            }
+
+            siblings.Add (exported);
+            if (!progress.ExportedNode (node, node.Item, exported))
+            {
+                return false;
+            }
+
+            return node.ChildNodes.Cast<DtmTopologyNode> ().All (child => exported.ChannelNodes
+                .Where (channel => channel.Id == child.GetCommChannelID (node.NodeID))
+                .All (channel => this.ExportNode (progress, child, onlyTopology, channel.ChildDtmNodes)));
+        }
+
+        /// <summary>
+        /// Adds the node after the parent's last child, then its children; <paramref name="count"/>
+        /// holds the nodes done and the nodes to import.
+        /// </summary>
+        private bool ImportNode (ITopologyImportProgress2 progress, DtmNode dtmNode, string parentNodeId, string channelId, bool topologyOnly, int [ ] count)
+        {
+            IDTMListItem item = null;
+            ITopologyNode node;
+            try
+            {
+                item = this.m_project.DtmListImpl.Import (dtmNode, !topologyOnly);
+                node = this.AddDTM (item.DTMID, parentNodeId, channelId, this.GetChildIds (parentNodeId).LastOrDefault (), true);
+            }
+            catch (RuntimeFrameException exception)
+            {
+                if (item != null)
+                {
+                    this.m_project.DtmListImpl.RemoveDTM (item.DTMID, true);
+                }
+
+                count [ 0 ] += CountImported (dtmNode);
+                return progress.ImportNodeError (dtmNode, dtmNode.DtmSystemGuiLabel, this.m_project.DtmListImpl.GetTypeInfoProvider (dtmNode), exception);
+            }
+
+            count [ 0 ]++;
+            if (!progress.ImportProgress (count [ 0 ] * 100 / count [ 1 ], dtmNode, item) || !progress.ImportedNode (dtmNode, node, item))
+            {
+                return false;
+            }
+
+            return (dtmNode.ChannelNodes ?? new FdtList<CommunicationChannelNode> ()).All (channel =>
+                (channel.ChildDtmNodes ?? new FdtList<DtmNode> ()).All (child => this.ImportNode (progress, child, item.DTMID, channel.Id, topologyOnly, count)));
         }
 
         private bool IsBelow (string nodeId, string ancestorId)
