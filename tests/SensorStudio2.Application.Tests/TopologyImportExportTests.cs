@@ -96,16 +96,16 @@ namespace SensorStudio2.Application.Tests
         public void AnFdt1ExportFileIsReadOnTheImportPathAndItsFdt1DtmsAreReported()
         {
             File.WriteAllText(_file, "<Fdt:Data xmlns:Fdt=\"http://www.prostep.org/fdt/schema/FdtApplicationDataInterchange\" xmlns:FdtCfg=\"http://www.prostep.org/fdt/schema/FdtCfg\" xmlns:FdtInfo=\"http://www.prostep.org/fdt/schema/FdtInfo\">"
-                + "<FdtCfg:SourceInfo TcrId=\"frame-1\" Label=\"Old frame\"><FdtCfg:DtmInfo Label=\"Gateway\" DtmSystemTag=\"" + Guid.NewGuid() + "\">"
-                + "<FdtCfg:Instance><FdtInfo:DTMInfo name=\"Gateway\"/><FdtCfg:Descriptor id=\"Gateway\"/></FdtCfg:Instance></FdtCfg:DtmInfo></FdtCfg:SourceInfo></Fdt:Data>");
+                + "<FdtCfg:SourceInfo TcrId=\"frame-1\" Label=\"Old frame\"><FdtCfg:DtmInfo Label=\"GW-1\" DtmSystemTag=\"" + Guid.NewGuid() + "\">"
+                + "<FdtCfg:Instance><FdtInfo:DTMInfo name=\"Gateway DTM\"/><FdtCfg:Descriptor id=\"GW-1\"/></FdtCfg:Instance></FdtCfg:DtmInfo></FdtCfg:SourceInfo></Fdt:Data>");
             _project = NewProject();
             var manager = _container.GetExportedValue<IImportManager>();
             var errors = new List<string>();
-            manager.Events.Error += (sender, dtmInfo, tag, exception) => errors.Add(tag + ": " + exception.GetType().Name);
+            manager.Events.Error += (sender, dtmInfo, tag, exception) => errors.Add(tag + ": " + dtmInfo.Name + " " + dtmInfo.SupportedFDTVersion + ", " + exception.GetType().Name);
 
             manager.Import(null, null, false, (TopologyImportExport)Call("LoadImportData", _file));
 
-            Assert.Equal(new[] { "Gateway: FdtVersionDisabledException" }, errors);
+            Assert.Equal(new[] { "GW-1: Gateway DTM 1.2.0, FdtVersionDisabledException" }, errors);
             Assert.Empty(_project.DTMs);
         }
 

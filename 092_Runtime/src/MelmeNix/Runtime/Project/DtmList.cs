@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using Fdt;
+using Fdt.Dtm;
 using Fdt.Frame.ImportExport;
 using MelmeNix.Runtime.Catalog;
 using MelmeNix.Runtime.Exceptions;
@@ -162,6 +163,24 @@ namespace MelmeNix.Runtime.Project
         {
             XmlElement dtmElement = DtmElement (dtmNode);
             return dtmElement == null ? null : this.m_project.InstalledType (dtmElement.GetAttribute ("type"));
+        }
+
+        /// <summary>
+        /// The device type an import error names: the installed one, else one named after the
+        /// FDT 1 node's DTM information or the node's tag, which no DTM of the catalogue handles.
+        /// </summary>
+        internal ITypeInfoProvider ReportedType (DtmNode dtmNode)
+        {
+            var fdt1Node = dtmNode as Fdt1DtmNode;
+            var dtmInfo = new XmlDocument ();
+            if (fdt1Node != null && !string.IsNullOrEmpty (fdt1Node.DtmInfoXml))
+            {
+                dtmInfo.LoadXml (fdt1Node.DtmInfoXml);
+            }
+
+            return this.GetTypeInfoProvider (dtmNode) ?? new Fdt2TypeInfoProvider (null, null, null, null,
+                new DeviceTypeInfo { Name = dtmInfo.DocumentElement == null ? dtmNode.DtmSystemGuiLabel : dtmInfo.DocumentElement.GetAttribute ("name") },
+                fdt1Node == null ? null : new Version (1, 2));
         }
 
         /// <summary>

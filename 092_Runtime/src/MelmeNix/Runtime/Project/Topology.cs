@@ -453,7 +453,7 @@ namespace MelmeNix.Runtime.Project
                 }
 
                 count [ 0 ] += CountImported (dtmNode);
-                return progress.ImportNodeError (dtmNode, dtmNode.DtmSystemGuiLabel, this.m_project.DtmListImpl.GetTypeInfoProvider (dtmNode), exception);
+                return progress.ImportNodeError (dtmNode, dtmNode.DtmSystemGuiLabel, this.m_project.DtmListImpl.ReportedType (dtmNode), exception);
             }
 
             count [ 0 ]++;
