@@ -3,6 +3,7 @@ using System.IO;
 using MelmeNix.Runtime;
 using MelmeNix.Runtime.Callbacks;
 using SydaRio.FdtContainer.DbAdapter;
+using SydaRio.FdtContainer.DbAdapter.Exceptions;
 using Xunit;
 
 namespace SensorStudio2.ProjectPersistence.Tests
@@ -64,7 +65,7 @@ namespace SensorStudio2.ProjectPersistence.Tests
         }
 
         [Fact]
-        public void AFileThatIsNoProjectIsRefused ()
+        public void AFileThatIsNoProjectOrIsMissingIsRefused ()
         {
             string text = Path.Combine (this.m_directory, "notes.txt");
             File.WriteAllText (text, "not a project");
@@ -72,7 +73,8 @@ namespace SensorStudio2.ProjectPersistence.Tests
             Assert.Equal (ProjectFileState.NotExist, DBAdapter3.CheckProjectFile (text));
             using (var adapter = new DBAdapter3 (string.Empty))
             {
-                Assert.False (adapter.Open (text, DataAccessModeEnum.Modify));
+                Assert.False (adapter.Open (text, DataAccessModeEnum.ReadAndWrite));
+                Assert.Throws<ProjectFileNotFoundException> (() => adapter.Open (Path.Combine (this.m_directory, "missing.s2p"), DataAccessModeEnum.ReadAndWrite));
             }
         }
     }

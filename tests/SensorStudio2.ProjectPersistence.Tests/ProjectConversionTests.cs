@@ -28,19 +28,21 @@ namespace SensorStudio2.ProjectPersistence.Tests
         {
             string v3File = Path.Combine (this.m_directory, "Old.fdt2");
             string v4File = Path.Combine (this.m_directory, "Converted.s2p");
-            string dtmId = Guid.NewGuid ().ToString ();
+            string [] dtmIds = { Guid.NewGuid ().ToString (), Guid.NewGuid ().ToString (), Guid.NewGuid ().ToString () };
             UserInformation locker;
             using (var adapter = new DBAdapter2 (null))
             {
                 IProjectRecord2 project = ((IDBAdapter2) adapter).CreateNewProjectRecord ("Old", this.m_user);
                 project.Lock (this.m_user, out locker);
                 project.SaveCustomAttributes ("<Attributes/>");
-                IDTMRecord2 dtm = project.DTMTable.Add (dtmId);
-                dtm.Lock (this.m_user, out locker);
-                dtm.SaveEngineeringData (new byte [] { 4, 5 });
-                dtm.InstanceData.Add ("parameters").WriteData (new byte [] { 6 });
+                foreach (string dtmId in dtmIds)
+                {
+                    IDTMRecord2 dtm = project.DTMTable.Add (dtmId);
+                    dtm.Lock (this.m_user, out locker);
+                    dtm.SaveEngineeringData (new byte [] { 4, 5 });
+                    dtm.InstanceData.Add ("parameters").WriteData (new byte [] { 6 });
+                }
                 adapter.SaveAs (v3File);
-                dtm.Unlock ();
                 project.Unlock ();
                 project.Dispose ();
                 adapter.Close ();
@@ -65,8 +67,12 @@ namespace SensorStudio2.ProjectPersistence.Tests
                 UserInformation [] others;
                 IProjectRecord2 project = ((IDBAdapter2) adapter).GetProjectRecord ("TheOnlyOneProject", this.m_user, DataAccessModeEnum.Read, out others);
                 Assert.Equal ("<Attributes/>", project.LoadCustomAttributes ());
-                Assert.Equal (new byte [] { 4, 5 }, project.DTMTable [ dtmId ].LoadEngineeringData ());
-                Assert.Equal (new byte [] { 6 }, project.DTMTable [ dtmId ].InstanceData [ "parameters" ].ReadData ());
+                Assert.Equal (3, project.DTMTable.Count ());
+                foreach (string dtmId in dtmIds)
+                {
+                    Assert.Equal (new byte [] { 4, 5 }, project.DTMTable [ dtmId ].LoadEngineeringData ());
+                    Assert.Equal (new byte [] { 6 }, project.DTMTable [ dtmId ].InstanceData [ "parameters" ].ReadData ());
+                }
                 project.Dispose ();
             }
         }

@@ -150,7 +150,7 @@ namespace SensorStudio2.Runtime.Tests
 
     internal sealed class TestEnvironment : IEnvironment
     {
-        public IDBAdapter2 Database { get; } = new MemoryDbAdapter ();
+        public IDBAdapter2 Database { get; set; } = new MemoryDbAdapter ();
 
         public IEnvironmentGui EnvironmentGui => null;
 

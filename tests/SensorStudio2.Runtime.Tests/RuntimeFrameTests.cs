@@ -7,6 +7,7 @@ using MelmeNix.Runtime;
 using MelmeNix.Runtime.BackwardCompatible;
 using MelmeNix.Runtime.Callbacks;
 using MelmeNix.Runtime.Exceptions;
+using SydaRio.FdtContainer.DbAdapter;
 using Xunit;
 
 namespace SensorStudio2.Runtime.Tests
@@ -197,26 +198,59 @@ namespace SensorStudio2.Runtime.Tests
         [Fact]
         public void HandTheProjectToTheDbAdapterAndOpenItAgain ()
         {
+            string file = Path.Combine (Path.GetTempPath (), "Project-" + Guid.NewGuid ().ToString ("N") + ".s2p");
+            var database = new DBAdapter3 (string.Empty);
+            this.m_environment.Database = database;
             IFrameProject project;
             IDTMListItem comm, device;
             this.CreateNetwork (out project, out comm, out device);
+            IDTMListItem second = project.DTMs.AddDtm (this.DeviceType (DtmCategory.Device));
+            project.Topology.AddDTM (second.DTMID, comm.DTMID, ((IDTMTopologyNode)project.Topology [ device.DTMID ]).GetCommChannelID (comm.DTMID));
             project.CustomAttributes.Add ("Plant", "North", true);
 
-            project.SaveProject (true);
-            var database = (MemoryDbAdapter)this.m_environment.Database;
-            Assert.Equal (2, database.Projects [ "P" ].DTMTable.Count ());
-            Assert.Equal (2, database.Projects [ "P" ].TopologyTable.Count ());
-            project.DisposeRequest (true);
-
-            UserInformation [ ] competitiveUsers;
-            IFrameProject opened = this.m_frame.OpenProject ("P", this.m_environment, DataAccessModeEnum.ReadWrite, out competitiveUsers, null);
-            Assert.Equal ("North", opened.CustomAttributes [ "Plant" ]);
-            Assert.Equal (device.TAG, opened.DTMs [ device.DTMID ].TAG);
-            Assert.Equal (device.DTMID, opened.Topology [ comm.DTMID ].ChildNodes.Single ().NodeID);
-            using (IDTMProxy proxy = opened.DTMs [ device.DTMID ].OpenDTM ())
+            try
             {
-                Assert.Equal (DTMStateEnum.DTMRunning, proxy.DTMState);
+                // As project management saves a new project, opens it with the Open action's mode, saves and closes it.
+                project.SaveProject (false);
+                database.SaveAs (file);
+                project.DisposeRequest (true);
+                database.Close ();
+                IFrameProject opened = this.OpenAsTheOpenActionDoes (file);
+                Assert.Equal (DataAccessModeEnum.ReadWrite, opened.DataAccessMode);
+                Assert.Equal ("North", opened.CustomAttributes [ "Plant" ]);
+                Assert.Equal (new [ ] { device.DTMID, second.DTMID }.OrderBy (id => id), opened.Topology [ comm.DTMID ].ChildNodes.Select (node => node.NodeID).OrderBy (id => id));
+                opened.Topology.RemoveDTM (device.DTMID, comm.DTMID);
+                opened.DTMs.RemoveDTM (device.DTMID);
+                opened.DTMs [ second.DTMID ].TAG = "PT-200";
+                opened.SaveProject (false);
+                database.Save ();
+                opened.DisposeRequest (true);
+                database.Close ();
+
+                IFrameProject reopened = this.OpenAsTheOpenActionDoes (file);
+                Assert.Equal (2, reopened.DTMs.Count);
+                Assert.Null (reopened.DTMs [ device.DTMID ]);
+                Assert.Equal ("PT-200", reopened.DTMs [ second.DTMID ].TAG);
+                Assert.Equal (second.DTMID, reopened.Topology [ comm.DTMID ].ChildNodes.Single ().NodeID);
+                using (IDTMProxy proxy = reopened.DTMs [ second.DTMID ].OpenDTM ())
+                {
+                    Assert.Equal (DTMStateEnum.DTMRunning, proxy.DTMState);
+                }
+                reopened.DisposeRequest (true);
+                database.Close ();
             }
+            finally
+            {
+                database.Dispose ();
+                File.Delete (file);
+            }
+        }
+
+        private IFrameProject OpenAsTheOpenActionDoes (string file)
+        {
+            UserInformation [ ] competitiveUsers;
+            Assert.True (((DBAdapter3)this.m_environment.Database).Open (file, DataAccessModeEnum.ReadAndWrite));
+            return this.m_frame.OpenProject ("P", this.m_environment, DataAccessModeEnum.ReadAndWrite, out competitiveUsers, null);
         }
 
         private void CreateNetwork (out IFrameProject project, out IDTMListItem comm, out IDTMListItem device)

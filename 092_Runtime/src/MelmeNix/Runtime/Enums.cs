@@ -74,8 +74,8 @@ namespace MelmeNix.Runtime
         Device,
         Edit,
         Modify,
+        ReadAndWrite = Modify,
         ReadWrite,
-        ReadAndWrite = ReadWrite,
         Multi,
         SaveAs,
     }

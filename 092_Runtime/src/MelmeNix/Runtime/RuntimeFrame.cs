@@ -97,7 +97,8 @@ namespace MelmeNix.Runtime
                 return null;
             }
 
-            var project = new FrameProject (this, projectName, environment, this.User, requestedAccessMode, logListener ?? this.m_logListener);
+            // A record opened to modify is an editable project, as a created one is.
+            var project = new FrameProject (this, projectName, environment, this.User, requestedAccessMode == DataAccessModeEnum.Modify ? DataAccessModeEnum.ReadWrite : requestedAccessMode, logListener ?? this.m_logListener);
             this.OnProgress (0, projectName);
             project.Load (record);
             this.OnProgress (100, projectName);
