@@ -34,6 +34,12 @@ namespace DDP.EngineeringDesktop.Tests
                     Control page = dialog.Controls["PageHost"].Controls[0];
                     CheckBox menuBarVisible = (CheckBox)page.Controls.Find("menuBarVisible", true)[0];
                     Assert.True(menuBarVisible.Checked);
+                    // No other control of its group covers the tool-tip checkbox.
+                    CheckBox showToolTips = (CheckBox)page.Controls.Find("showToolTips", true)[0];
+                    foreach (Control sibling in showToolTips.Parent.Controls)
+                    {
+                        Assert.True(sibling == showToolTips || !sibling.Visible || !sibling.Bounds.IntersectsWith(showToolTips.Bounds), sibling.Name);
+                    }
                     menuBarVisible.Checked = false;
                     ((Button)dialog.Controls["OkButton"]).PerformClick();
                 });

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 using Callalor.DDP.DesktopFoundationLayer.KeyStrokeControl;
 using Callalor.DDP.DesktopFoundationLayer.KeyStrokeManager;
@@ -173,6 +174,10 @@ namespace DDP.FoundationLayer.Tests
                     }
                 }
                 Assert.True(found);
+                // The page takes its layout from its resources: the action list and the new-shortcut box lie apart.
+                Rectangle actionArea = page.RectangleToClient(actions.RectangleToScreen(actions.ClientRectangle));
+                Assert.True(actionArea.Width > 100 && actionArea.Height > 100, actionArea.ToString());
+                Assert.False(actionArea.IntersectsWith(page.RectangleToClient(newShortcut.RectangleToScreen(newShortcut.ClientRectangle))));
 
                 // The user presses F7 in the new-shortcut box and assigns it.
                 typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(newShortcut, new object[] { new KeyEventArgs(Keys.F7) });
@@ -184,6 +189,10 @@ namespace DDP.FoundationLayer.Tests
                 option.Save();
                 Assert.Equal(Keys.F7, save.Key.Key);
                 Assert.False(option.IsDirty);
+                // The dialog loads the page again before each showing; the categories are not listed twice.
+                int categoryCount = categories.Items.Count;
+                option.Load();
+                Assert.Equal(categoryCount, categories.Items.Count);
                 host.Dispose();
             }
             finally

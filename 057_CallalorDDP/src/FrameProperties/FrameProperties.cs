@@ -419,8 +419,7 @@ namespace Callalor.DDP.FrameProperties
 			
 			SuspendLayout();
 
-			// The checkbox deliberately takes the label's "showToolTipsAlways.Text" resource;
-			// TranslateUI also applies "showToolTipsAlways" resources to it.
+			// The checkbox takes the label's "showToolTipsAlways.Text" resource.
 			showToolTips.Text = resManager.GetString("showToolTipsAlways.Text");
 
 			ResumeLayout(false);
@@ -452,7 +451,7 @@ namespace Callalor.DDP.FrameProperties
 			// 
 			// showToolTips
 			// 
-			optionDialogResMan.ApplyResources(this.showToolTips, "showToolTipsAlways");
+			optionDialogResMan.ApplyResources(this.showToolTips, "showToolTips");
 			// 
 			// showShortcuts
 			// 

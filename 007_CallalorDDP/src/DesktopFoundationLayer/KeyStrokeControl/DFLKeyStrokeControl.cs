@@ -1414,8 +1414,9 @@ namespace Callalor.DDP.DesktopFoundationLayer.KeyStrokeControl
 
         void IOptionControl.Load()
         {
-            // Load does not clear _categoryTable or the category list, so calling it a second time
-            // adds everything again.
+            // The dialog loads its pages before each showing, so the lists are built anew.
+            _categoryTable.Clear();
+            _categories.Items.Clear();
             PopulateActionsTable(); // load from desktop
             ListCategories();
             _changedActions.Clear();
