@@ -273,6 +273,12 @@ namespace DevComponents.DotNetBar
 			}
 
 			DockSite site = GetSite(bar.DockSide);
+			// A docked menu bar is the form's menu: it takes the keyboard (Alt) and the system
+			// menu and buttons of a maximised MDI child.
+			if (bar.MenuBar && _parentForm != null && site != null)
+			{
+				_parentForm.MainMenuStrip = (MenuStrip)bar.Strip;
+			}
 			if (site == null || bar.Parent == site)
 			{
 				if (site != null)

@@ -16,7 +16,7 @@ using Syncfusion.Windows.Forms.Tools.XPMenus;
 namespace Syncfusion.Windows.Forms.Tools
 {
 	/// <summary>Docks, floats, tabs and auto-hides the controls of a host form.</summary>
-	public class DockingManager : Component
+	public class DockingManager : Component, IMessageFilter
 	{
 		/// <summary>Set by a subclass that runs inside the engineering desktop.</summary>
 		protected bool _usedInDDP;
@@ -25,6 +25,8 @@ namespace Syncfusion.Windows.Forms.Tools
 		private readonly List<Control> _order = new List<Control>();
 		private readonly Dictionary<DockingStyle, AutoHideStrip> _autoHideStrips = new Dictionary<DockingStyle, AutoHideStrip>();
 		private Control _hostControl;
+		private DockState _slidOut;
+		private Timer _slideInTimer;
 		private int _operationDepth;
 		private int _lockCount;
 		private string _autoHideButtonToolTip = "Auto Hide";
@@ -56,7 +58,14 @@ namespace Syncfusion.Windows.Forms.Tools
 		public Control HostControl
 		{
 			get { return _hostControl; }
-			set { _hostControl = value; }
+			set
+			{
+				if (_hostControl == null && value != null)
+				{
+					Application.AddMessageFilter(this);
+				}
+				_hostControl = value;
+			}
 		}
 
 		/// <summary>The form of the host control.</summary>
@@ -465,19 +474,28 @@ namespace Syncfusion.Windows.Forms.Tools
 			state.Host.Bounds = Rectangle.Intersect(bounds, area);
 			state.Host.Visible = true;
 			state.Host.BringToFront();
-			state.Host.Leave -= HandleSlidOutHostLeave;
-			state.Host.Leave += HandleSlidOutHostLeave;
-			state.Client.Focus();
+			_slidOut = state;
+			if (_slideInTimer == null)
+			{
+				_slideInTimer = new Timer { Interval = 250 };
+				_slideInTimer.Tick += HandleSlideInTimerTick;
+			}
+			_slideInTimer.Start();
 		}
 
-		private void HandleSlidOutHostLeave(object sender, EventArgs e)
+		/// <summary>Slides the control back in once neither the focus nor the pointer is on it or its strip.</summary>
+		private void HandleSlideInTimerTick(object sender, EventArgs e)
 		{
-			DockHost host = (DockHost)sender;
-			host.Leave -= HandleSlidOutHostLeave;
-			DockState state;
-			if (_states.TryGetValue(host.Client, out state) && state.AutoHide)
+			DockState state = _slidOut;
+			Point pointer = _hostControl.PointToClient(Control.MousePosition);
+			if (!state.AutoHide || !state.Host.Visible)
 			{
-				host.Visible = false;
+				_slideInTimer.Stop();
+			}
+			else if (!state.Host.ContainsFocus && !state.Host.Bounds.Contains(pointer) && !GetAutoHideStrip(state.Edge).Bounds.Contains(pointer))
+			{
+				state.Host.Visible = false;
+				_slideInTimer.Stop();
 			}
 		}
 
@@ -512,6 +530,28 @@ namespace Syncfusion.Windows.Forms.Tools
 			{
 				DockControlActivated(this, new DockActivationChangedEventArgs(control));
 			}
+		}
+
+		/// <summary>A mouse press into a docked control that does not hold the focus activates it.</summary>
+		bool IMessageFilter.PreFilterMessage(ref Message m)
+		{
+			// WM_LBUTTONDOWN, WM_RBUTTONDOWN, WM_MBUTTONDOWN
+			if (m.Msg == 0x201 || m.Msg == 0x204 || m.Msg == 0x207)
+			{
+				for (Control control = Control.FromHandle(m.HWnd); control != null; control = control.Parent)
+				{
+					DockHost host = control as DockHost;
+					if (host != null && host.Manager == this)
+					{
+						if (!host.ContainsFocus)
+						{
+							ActivateControl(host.Client);
+						}
+						break;
+					}
+				}
+			}
+			return false;
 		}
 
 		/// <summary>Whether the host form is active; subclasses may know better.</summary>
@@ -1133,8 +1173,10 @@ namespace Syncfusion.Windows.Forms.Tools
 			}
 			if (strip.Parent == null && _hostControl != null)
 			{
+				// Inside the form's bars, at the edge of the docked windows' area.
 				_hostControl.Controls.Add(strip);
-				strip.SendToBack();
+				strip.BringToFront();
+				OrderDockedControls();
 			}
 			return strip;
 		}
@@ -1145,6 +1187,11 @@ namespace Syncfusion.Windows.Forms.Tools
 		{
 			if (disposing)
 			{
+				Application.RemoveMessageFilter(this);
+				if (_slideInTimer != null)
+				{
+					_slideInTimer.Dispose();
+				}
 				foreach (DockState state in _states.Values)
 				{
 					if (state.FloatForm != null)
@@ -1246,7 +1293,8 @@ namespace Syncfusion.Windows.Forms.Tools
 		internal void AddButton(DockState state)
 		{
 			Button button = new Button { AutoSize = true, FlatStyle = FlatStyle.Flat, Text = state.Label };
-			button.Click += delegate { _manager.SlideOut(state); };
+			button.Click += delegate { _manager.SlideOut(state); state.Client.Focus(); };
+			button.MouseEnter += delegate { _manager.SlideOut(state); };
 			_buttons[state] = button;
 			Controls.Add(button);
 			UpdateButton(state);
@@ -1277,10 +1325,11 @@ namespace Syncfusion.Windows.Forms.Tools
 
 		private void UpdateStripVisibility()
 		{
+			// A button's Visible reads false while the strip is hidden: the states tell what is shown.
 			bool any = false;
-			foreach (Button button in _buttons.Values)
+			foreach (DockState state in _buttons.Keys)
 			{
-				any |= button.Visible;
+				any |= state.Visible;
 			}
 			Visible = any;
 		}
