@@ -394,6 +394,11 @@ namespace Syncfusion.Windows.Forms.Tools
 			try
 			{
 				state.Visible = visible;
+				// A hidden control is no longer the active one.
+				if (!visible && ActiveControl == control)
+				{
+					ActiveControl = null;
+				}
 				ApplyVisibility(state);
 				if (DockVisibilityChanged != null)
 				{
@@ -487,12 +492,13 @@ namespace Syncfusion.Windows.Forms.Tools
 		private void HandleSlideInTimerTick(object sender, EventArgs e)
 		{
 			DockState state = _slidOut;
-			Point pointer = _hostControl.PointToClient(Control.MousePosition);
-			if (!state.AutoHide || !state.Host.Visible)
+			if (_hostControl.IsDisposed || !state.AutoHide || !state.Host.Visible)
 			{
 				_slideInTimer.Stop();
+				return;
 			}
-			else if (!state.Host.ContainsFocus && !state.Host.Bounds.Contains(pointer) && !GetAutoHideStrip(state.Edge).Bounds.Contains(pointer))
+			Point pointer = _hostControl.PointToClient(Control.MousePosition);
+			if (!state.Host.ContainsFocus && !state.Host.Bounds.Contains(pointer) && !GetAutoHideStrip(state.Edge).Bounds.Contains(pointer))
 			{
 				state.Host.Visible = false;
 				_slideInTimer.Stop();

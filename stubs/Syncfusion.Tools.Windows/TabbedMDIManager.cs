@@ -1,7 +1,8 @@
 // Stand-in for the Syncfusion Windows Forms tools (not served): tabbed MDI, written from the DDP
 // callers. Each MDI child of the attached form gets a tab in a tab group (a TabHost strip above
 // the MDI client area); choosing a tab activates its child, and children show maximized as
-// documents. New groups get their own strip; documents move between groups.
+// documents. New groups get their own strip and part of the area (rows, or columns side by side
+// with their strips in one row); documents move between groups.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -70,6 +71,7 @@ namespace Syncfusion.Windows.Forms.Tools
 			_mdiContainer = form;
 			form.IsMdiContainer = true;
 			form.MdiChildActivate += HandleMdiChildActivate;
+			form.Resize += HandleContainerResize;
 			foreach (Form child in form.MdiChildren)
 			{
 				AddPage(child);
@@ -84,6 +86,7 @@ namespace Syncfusion.Windows.Forms.Tools
 				return;
 			}
 			form.MdiChildActivate -= HandleMdiChildActivate;
+			form.Resize -= HandleContainerResize;
 			foreach (Form child in new List<Form>(_pages.Keys))
 			{
 				RemovePage(child);
@@ -142,6 +145,7 @@ namespace Syncfusion.Windows.Forms.Tools
 			target.MDITabPanel.TabPages.Add(page);
 			target.MDITabPanel.SelectedTab = page;
 			RemoveEmptyGroup(source);
+			LayoutGroups();
 		}
 
 		/// <summary>Moves the form into a new group laid out below the others.</summary>
@@ -254,7 +258,7 @@ namespace Syncfusion.Windows.Forms.Tools
 			{
 				AddPage(child);
 			}
-			if (child.WindowState != FormWindowState.Maximized)
+			if (_tabHosts.Count == 1 && child.WindowState != FormWindowState.Maximized)
 			{
 				child.WindowState = FormWindowState.Maximized;
 			}
@@ -361,6 +365,7 @@ namespace Syncfusion.Windows.Forms.Tools
 				host.Parent.Controls.Remove(host);
 			}
 			host.Dispose();
+			LayoutGroups();
 		}
 
 		private bool HasPages(TabHost host)
@@ -373,6 +378,58 @@ namespace Syncfusion.Windows.Forms.Tools
 				}
 			}
 			return false;
+		}
+
+		private void HandleContainerResize(object sender, EventArgs e)
+		{
+			LayoutGroups();
+		}
+
+		/// <summary>
+		/// One group's documents fill the area. More groups share it: rows under the stacked strips,
+		/// or columns (Horizontal false) with the strips side by side in the first strip's row.
+		/// </summary>
+		private void LayoutGroups()
+		{
+			MdiClient client = FindMdiClient();
+			if (client == null || _tabHosts.Count == 0)
+			{
+				return;
+			}
+			int count = _tabHosts.Count;
+			Size area = client.ClientSize;
+			// All documents leave or take the maximised state first: MDI children share it.
+			foreach (Form form in _pages.Keys)
+			{
+				form.WindowState = count == 1 ? FormWindowState.Maximized : FormWindowState.Normal;
+			}
+			TabHost first = _tabHosts[0];
+			first.Dock = DockStyle.Top;
+			first.Padding = new Padding(0, 0, Horizontal ? 0 : first.Width - first.Width / count, 0);
+			for (int i = 0; i < count; i++)
+			{
+				TabHost host = _tabHosts[i];
+				Rectangle part = Horizontal
+					? new Rectangle(0, area.Height * i / count, area.Width, area.Height / count)
+					: new Rectangle(area.Width * i / count, 0, area.Width / count, area.Height);
+				if (i > 0)
+				{
+					host.Dock = Horizontal ? DockStyle.Top : DockStyle.None;
+					if (!Horizontal)
+					{
+						host.Bounds = new Rectangle(first.Left + first.Width * i / count, first.Top, first.Width / count, first.Height);
+						host.BringToFront();
+					}
+				}
+				foreach (TabPageAdv page in host.MDITabPanel.TabPages)
+				{
+					if (count > 1)
+					{
+						page.Form.Bounds = part;
+					}
+				}
+			}
+			client.BringToFront();
 		}
 
 		internal void ActivatePage(TabPageAdv page)

@@ -21,6 +21,7 @@ namespace DDP.EngineeringDesktop.Tests
         private const string AutoHideGuid = "{24A719F6-9FE0-43bd-B6EC-396FF8F68F00}";
         private const string CascadeGuid = "{A9AEAF6F-0061-46dd-955B-1BE1922BAA3C}";
         private const string TileVerticallyGuid = "{AE75F660-A69E-4594-A6A9-1F32C71878D7}";
+        private const string NewVerticalTabGroupGuid = "{C7EE5ECE-CB8B-42fe-B42C-8E090C551334}";
 
         private static IToolWindowManager ToolWindowManager
         {
@@ -43,6 +44,22 @@ namespace DDP.EngineeringDesktop.Tests
                 }
             }
             return null;
+        }
+
+        /// <summary>Opening a menu of the menu bar sets the states of its entries.</summary>
+        private static void OpenAndCloseTheMenu(ENGFrameWindow frame, string menu)
+        {
+            foreach (Bar bar in frame.DotNetBarManager.Bars)
+            {
+                foreach (BaseItem top in bar.Items)
+                {
+                    if (bar.MenuBar && top.Text == menu)
+                    {
+                        top.Expanded = true;
+                        top.Expanded = false;
+                    }
+                }
+            }
         }
 
         private static bool ShowsOnScreen(Window window)
@@ -134,6 +151,18 @@ namespace DDP.EngineeringDesktop.Tests
                 Desktop.Pump();
                 Assert.True(explorer.Docked);
                 Assert.False(ShowsOnScreen(explorer));
+                // Its tab at the edge slides it out again.
+                Button tab = null;
+                foreach (Control control in frame.Controls)
+                {
+                    if (control is FlowLayoutPanel && control.Visible && control.Controls.Count == 1)
+                    {
+                        tab = (Button)control.Controls[0];
+                    }
+                }
+                tab.PerformClick();
+                Desktop.Pump();
+                Assert.True(ShowsOnScreen(explorer));
 
                 // Documents open as tabs of the document area (those the applications of the
                 // shipped loading sequence opened are closed first).
@@ -145,9 +174,17 @@ namespace DDP.EngineeringDesktop.Tests
                 TabHost tabs = FindTabHost(frame);
                 Assert.Equal(2, tabs.MDITabPanel.TabPages.Count);
 
-                // The window menu cascades and tiles them.
+                // A new vertical tab group shows the active one beside the other.
                 Form[] documents = frame.MdiChildren;
                 Assert.Equal(2, documents.Length);
+                documents[1].Activate();
+                Desktop.Pump();
+                OpenAndCloseTheMenu(frame, "Window");
+                ((CommandActionImpl)Desktop.FindAction(NewVerticalTabGroupGuid)).FireClickEvent();
+                Assert.Equal(documents[0].Top, documents[1].Top);
+                Assert.Equal(documents[0].Width, System.Math.Abs(documents[0].Left - documents[1].Left));
+
+                // The window menu cascades and tiles them.
                 ((CommandActionImpl)Desktop.FindAction(CascadeGuid)).FireClickEvent();
                 Assert.NotEqual(documents[0].Location, documents[1].Location);
                 ((CommandActionImpl)Desktop.FindAction(TileVerticallyGuid)).FireClickEvent();
