@@ -61,6 +61,17 @@ namespace Callalor.DDP.CoreServices.ExceptionReportManager
         }
 
         /// <summary>
+        /// Keeps the dialog centred on its owner but within the screen, as Windows does, also when
+        /// the owner lies off screen (the frame does while the desktop starts).
+        /// </summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            Rectangle area = Screen.FromControl(this).WorkingArea;
+            Location = new Point(Math.Max(area.Left, Math.Min(Left, area.Right - Width)), Math.Max(area.Top, Math.Min(Top, area.Bottom - Height)));
+        }
+
+        /// <summary>
         /// Shows the text that came with the report.
         /// </summary>
         public void SetExtraText(string extraText)

@@ -3,9 +3,11 @@
  * It holds only the functions that the DDP parts call through P/Invoke (no shell32 function is
  * called) and lets that code run:
  * each function returns a neutral value (no window found, nothing changed, 0) or success
- * where the caller needs it. It pretends to no more: no window, hook or message is real. Only
- * GetKeyState answers from the X display's keyboard (Shift, Ctrl, Alt).
+ * where the caller needs it. It pretends to no more: no hook or message is real. GetKeyState
+ * answers from the X display's keyboard (Shift, Ctrl, Alt); a window's placement and moves go
+ * to its WinForms control.
  */
+#define _GNU_SOURCE /* RTLD_DEFAULT */
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
@@ -46,23 +48,6 @@ BOOL IsWindowVisible(HANDLE hWnd) { (void)hWnd; return 0; }
 /* Windows count as enabled, so that the keystroke manager handles the keys of the frame. */
 BOOL IsWindowEnabled(HANDLE hWnd) { (void)hWnd; return 1; }
 BOOL ShowWindow(HANDLE hWnd, int32_t command) { (void)hWnd; (void)command; return 0; }
-BOOL MoveWindow(HANDLE hWnd, int32_t x, int32_t y, int32_t width, int32_t height, BOOL repaint)
-{ (void)hWnd; (void)x; (void)y; (void)width; (void)height; (void)repaint; return 1; }
-
-/* The placement of an unknown window: an empty, normally shown rectangle. */
-BOOL GetWindowPlacement(HANDLE hWnd, WINDOWPLACEMENT *placement)
-{
-	(void)hWnd;
-	if (placement != 0)
-	{
-		UINT length = placement->length;
-		memset(placement, 0, sizeof(WINDOWPLACEMENT));
-		placement->length = length;
-		placement->showCmd = 1; /* SW_SHOWNORMAL */
-	}
-	return 1;
-}
-BOOL SetWindowPlacement(HANDLE hWnd, const WINDOWPLACEMENT *placement) { (void)hWnd; (void)placement; return 1; }
 
 int32_t GetWindowLong(HANDLE hWnd, int32_t index) { (void)hWnd; (void)index; return 0; }
 int32_t GetWindowLongA(HANDLE hWnd, int32_t index) { (void)hWnd; (void)index; return 0; }
@@ -111,6 +96,106 @@ UINT RegisterWindowMessageW(const uint16_t *name)
 		narrow[i] = (char)name[i];
 	narrow[i] = 0;
 	return RegisterName(narrow);
+}
+
+/*
+ * The placement and moving of a window are handed to the control behind the handle, in the Mono
+ * runtime that hosts this library: System.Windows.Forms.Control.FromHandle, then its Bounds
+ * (a form's RestoreBounds while it is minimized or maximized), WindowState and SetBounds, so
+ * that WinForms keeps the window's real place and size. A handle of no control, or no Mono
+ * runtime, makes the call fail and the callers keep their own values.
+ */
+typedef void *(*MonoImageLoadedFunction)(const char *name);
+typedef void *(*MonoClassFromNameFunction)(void *image, const char *space, const char *name);
+typedef void *(*MonoMethodFromNameFunction)(void *monoClass, const char *name, int parameterCount);
+typedef void *(*MonoRuntimeInvokeFunction)(void *method, void *target, void **parameters, void **exception);
+typedef void *(*MonoObjectIsInstanceFunction)(void *target, void *monoClass);
+typedef void *(*MonoObjectUnboxFunction)(void *boxed);
+
+static void *FormsClass(const char *className)
+{
+	MonoImageLoadedFunction imageLoaded = (MonoImageLoadedFunction)dlsym(RTLD_DEFAULT, "mono_image_loaded");
+	MonoClassFromNameFunction classFromName = (MonoClassFromNameFunction)dlsym(RTLD_DEFAULT, "mono_class_from_name");
+	void *image = imageLoaded != 0 && classFromName != 0 ? imageLoaded("System.Windows.Forms") : 0;
+	return image != 0 ? classFromName(image, "System.Windows.Forms", className) : 0;
+}
+
+/* Calls a member of a System.Windows.Forms class; *failed is set when it is missing or throws. */
+static void *Invoke(const char *className, const char *methodName, int parameterCount, void *target, void **parameters, int *failed)
+{
+	MonoMethodFromNameFunction methodFromName = (MonoMethodFromNameFunction)dlsym(RTLD_DEFAULT, "mono_class_get_method_from_name");
+	MonoRuntimeInvokeFunction runtimeInvoke = (MonoRuntimeInvokeFunction)dlsym(RTLD_DEFAULT, "mono_runtime_invoke");
+	void *monoClass = FormsClass(className), *method, *exception = 0, *result;
+	method = monoClass != 0 && methodFromName != 0 && runtimeInvoke != 0 ? methodFromName(monoClass, methodName, parameterCount) : 0;
+	result = method != 0 ? runtimeInvoke(method, target, parameters, &exception) : 0;
+	*failed = method == 0 || exception != 0;
+	return *failed ? 0 : result;
+}
+
+static void *Unboxed(void *boxed)
+{
+	MonoObjectUnboxFunction unbox = (MonoObjectUnboxFunction)dlsym(RTLD_DEFAULT, "mono_object_unbox");
+	return boxed != 0 && unbox != 0 ? unbox(boxed) : 0;
+}
+
+static void *ControlFromHandle(HANDLE hWnd)
+{
+	void *parameters[1];
+	int failed;
+	parameters[0] = &hWnd;
+	return hWnd != 0 ? Invoke("Control", "FromHandle", 1, 0, parameters, &failed) : 0;
+}
+
+static int IsForm(void *control)
+{
+	MonoObjectIsInstanceFunction isInstance = (MonoObjectIsInstanceFunction)dlsym(RTLD_DEFAULT, "mono_object_isinst");
+	void *formClass = FormsClass("Form");
+	return control != 0 && formClass != 0 && isInstance != 0 && isInstance(control, formClass) != 0;
+}
+
+BOOL MoveWindow(HANDLE hWnd, int32_t x, int32_t y, int32_t width, int32_t height, BOOL repaint)
+{
+	void *control = ControlFromHandle(hWnd), *parameters[4];
+	int failed = 1;
+	(void)repaint;
+	parameters[0] = &x; parameters[1] = &y; parameters[2] = &width; parameters[3] = &height;
+	if (control != 0)
+		Invoke("Control", "SetBounds", 4, control, parameters, &failed);
+	return !failed;
+}
+
+BOOL GetWindowPlacement(HANDLE hWnd, WINDOWPLACEMENT *placement)
+{
+	void *control = ControlFromHandle(hWnd);
+	int failed = 0;
+	int32_t *boxedState = IsForm(control) ? (int32_t *)Unboxed(Invoke("Form", "get_WindowState", 0, control, 0, &failed)) : 0;
+	int32_t state = boxedState != 0 ? *boxedState : 0; /* Normal, Minimized, Maximized */
+	int32_t *bounds; /* System.Drawing.Rectangle: x, y, width, height */
+	if (control == 0 || placement == 0)
+		return 0;
+	if (state != 0) /* minimized or maximized: the bounds it returns to */
+		bounds = (int32_t *)Unboxed(Invoke("Form", "get_RestoreBounds", 0, control, 0, &failed));
+	else
+		bounds = (int32_t *)Unboxed(Invoke("Control", "get_Bounds", 0, control, 0, &failed));
+	if (bounds == 0)
+		return 0;
+	placement->flags = 0;
+	placement->showCmd = state == 0 ? 1 : state == 1 ? 2 : 3; /* SW_SHOWNORMAL, SW_SHOWMINIMIZED, SW_SHOWMAXIMIZED */
+	memset(&placement->ptMinPosition, 0, 2 * sizeof(POINT));
+	placement->rcNormalPosition.left = bounds[0];
+	placement->rcNormalPosition.top = bounds[1];
+	placement->rcNormalPosition.right = bounds[0] + bounds[2];
+	placement->rcNormalPosition.bottom = bounds[1] + bounds[3];
+	return 1;
+}
+
+/* Only a normal placement is applied, as MoveWindow does; other states are left to the caller. */
+BOOL SetWindowPlacement(HANDLE hWnd, const WINDOWPLACEMENT *placement)
+{
+	const RECT *rect = placement != 0 ? &placement->rcNormalPosition : 0;
+	if (rect == 0 || placement->showCmd != 1)
+		return 0;
+	return MoveWindow(hWnd, rect->left, rect->top, rect->right - rect->left, rect->bottom - rect->top, 1);
 }
 
 /* ---- user32: keyboard, hooks, system ---- */

@@ -11,10 +11,25 @@ namespace DDP.EngineeringDesktop.Tests
     public class OptionDialogTests
     {
         [Fact]
-        public void AChangeOnTheFramePageAppliesWhenOkIsPressed()
+        public void AChangeOnTheFramePageAppliesWhenOkIsPressedAndIsKeptAtTheNextStart()
         {
             Desktop.ForgetUserData();
             Desktop.Run(AChangeOnTheFramePageAppliesWhenOkIsPressedJob);
+            Desktop.Run(TheNextStartKeepsTheChangeJob);
+        }
+
+        private static void TheNextStartKeepsTheChangeJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                Assert.Empty(Desktop.Reports);
+                Assert.False(((IDesktopFrameManager)frame.DesktopFrameManager).ShowMenuBarsAndTitleBar);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
         }
 
         private static void AChangeOnTheFramePageAppliesWhenOkIsPressedJob()
@@ -24,6 +39,8 @@ namespace DDP.EngineeringDesktop.Tests
             {
                 IDesktopFrameManager frameManager = frame.DesktopFrameManager;
                 Assert.True(frameManager.ShowMenuBarsAndTitleBar);
+                System.Drawing.Point location = frame.Location;
+                int width = frame.Width;
                 string pages = null;
                 AboutBoxTests.WhenShown<OptionDialogForm>(delegate(OptionDialogForm dialog)
                 {
@@ -42,6 +59,9 @@ namespace DDP.EngineeringDesktop.Tests
 
                 Assert.Equal("Environment:General,Shortcuts;Perspectives:General", pages);
                 Assert.False(frameManager.ShowMenuBarsAndTitleBar);
+                // The frame stays where and as wide as it was (its border goes with the title bar).
+                Assert.Equal(location, frame.Location);
+                Assert.Equal(width, frame.Width);
                 Assert.Empty(Desktop.Reports);
             }
             finally

@@ -326,13 +326,13 @@ namespace Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation
         }
 
         /// <summary>
-        /// Skipped during shutdown so that closing the window does not overwrite the saved layout.
-        /// The bounds are stored only in Normal state. A maximized or minimized size is never saved
-        /// as the position.
+        /// Skipped during shutdown so that closing the window does not overwrite the saved layout,
+        /// and once the frame is disposed (after a failed start). The bounds are stored only in
+        /// Normal state. A maximized or minimized size is never saved as the position.
         /// </summary>
         public void OnDesktopBoundsChanged()
         {
-            if (frameWindow.IsInShutDownSequence == false)
+            if (frameWindow.IsInShutDownSequence == false && !frameWindow.IsDisposed)
             {
                 UpdateFrameSettings(Settings.WindowState);
 
@@ -1079,7 +1079,8 @@ namespace Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation
                 }
                 else
                 {
-                    return frameTitleFirstPart == null ? string.Empty : frameTitleFirstPart;
+                    // Without a title root the desktop is named by its configured title bar text.
+                    return string.IsNullOrEmpty(frameTitleFirstPart) ? frameWindow.ConfigurationFileLoader.TitlebarText : frameTitleFirstPart;
                 }
             }
         }

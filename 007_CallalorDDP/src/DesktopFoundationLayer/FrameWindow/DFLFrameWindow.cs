@@ -463,7 +463,10 @@ public class DFLFrameWindow : System.Windows.Forms.Form
 
 	protected virtual void ApplyFormBorderStyle( FormBorderStyle style )
 	{
-		base.FormBorderStyle = style;
+		// An unchanged style is not set again: under Mono that would shrink the frame by the
+		// height of the menu a maximized MDI child adds.
+		if (base.FormBorderStyle != style)
+			base.FormBorderStyle = style;
 	}
 
 	/// <summary>
