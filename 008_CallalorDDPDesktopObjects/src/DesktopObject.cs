@@ -679,7 +679,9 @@ namespace Callalor.DDP.DesktopObjects
             object existing = manager.Get(key);
             if (existing != null && existing != this)
             {
-                throw new DuplicateGUIDException(null, key, existing, this);
+                // A copy of an object that is registered (the menu editor's pools made from the
+                // capture of a running application) leaves the GUID to that object.
+                return;
             }
 
             if (existing == null)

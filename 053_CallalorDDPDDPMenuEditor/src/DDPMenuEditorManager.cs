@@ -304,7 +304,7 @@ namespace Callalor.DDP.DDPMenuEditor
 				// set the guid and references if popup menu 
 				if (child.GetType().IsSubclassOf(typeof(ActionViewItem)))
 				{
-					child.GUID = Guid.NewGuid().ToString();
+					child.GUID = Guid.NewGuid().ToString("B");
 					// A given guid takes precedence; otherwise the reference is built from the
 					// action's pool GUID and access path.
 					if (guid != string.Empty)
@@ -323,7 +323,7 @@ namespace Callalor.DDP.DDPMenuEditor
 				// set the guid and references if popup menu sublist
 				if (child.GetType().IsSubclassOf(typeof(ActionSubListItem)))
 				{
-					child.GUID = Guid.NewGuid().ToString();
+					child.GUID = Guid.NewGuid().ToString("B");
 				}
 
 				// add group item to parent

@@ -220,6 +220,7 @@ namespace Callalor.DDP.DDPMenuEditor
 
 				// choose directory and filename
 				SaveFileDialog fileDialog = new SaveFileDialog();
+				fileDialog.Filter = _projectDialogFileFilter.Text;
 				fileDialog.InitialDirectory = directory;
 				fileDialog.RestoreDirectory = true;
 				fileDialog.ShowDialog();

@@ -108,7 +108,7 @@ namespace Callalor.DDP.MenuBuilder.DDPCaptureApplication
             XmlTextWriter tw = null;
             try
             {
-                Assembly appAssembly = application.GetType().Assembly;
+                Assembly appAssembly = application as Assembly ?? application.GetType().Assembly;
 
                 string appTitle = string.Empty;
                 string appDescription = string.Empty;

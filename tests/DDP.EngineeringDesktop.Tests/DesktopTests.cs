@@ -121,7 +121,9 @@ namespace DDP.EngineeringDesktop.Tests
 
                 explorer.Undock();
                 Assert.False(explorer.Docked);
-                ToolWindowManager.Dock(explorer, ToolWindowDockTargetType.Framewindow, WindowDockStyle.Right, null, new Size(200, 300));
+                // At the left edge: the right one holds the menu editor's property viewer, and a window
+                // docked there joins it as a tab.
+                ToolWindowManager.Dock(explorer, ToolWindowDockTargetType.Framewindow, WindowDockStyle.Left, null, new Size(200, 300));
                 Assert.True(explorer.Docked);
 
                 // Auto-hidden, it leaves the frame's edge but stays docked there.

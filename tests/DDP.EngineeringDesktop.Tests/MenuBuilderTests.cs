@@ -7,10 +7,8 @@ using Callalor.DDP.DesktopServices.ActionsService;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopObjects.Windows;
-using Callalor.DDP.DesktopServices.DesktopApplicationManager;
 using Callalor.DDP.EngineeringDesktop.FrameWindow;
 using Callalor.DDP.FoundationObjects.GlobalObjects;
-using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.OptionDialogManager;
 using DevComponents.DotNetBar;
 using Xunit;
@@ -154,16 +152,12 @@ namespace DDP.EngineeringDesktop.Tests
         }
 
         /// <summary>
-        /// The test application's pools are captured (Ctrl+Alt+C) and the application is unloaded,
-        /// as the editor works on captures of applications that do not run beside it; a new project
-        /// gets the capture.
+        /// The pools of the running test application are captured (Ctrl+Alt+C); a new project gets
+        /// the capture while the application keeps running.
         /// </summary>
         private static void NewProjectWithTheCaptureOfTheTestApplication(ENGFrameWindow frame)
         {
             Keyboard.Press(frame, "Control_L", "Alt_L", "c");
-            IDesktopApplicationManager applications = (IDesktopApplicationManager)ServiceManager.GetInstance().QueryService(DesktopApplicationManagerService.GUID);
-            applications.UnloadApplication(TestApplication.Instance);
-            Desktop.Pump();
             Click("NewProject");
             Dialogs.AnswerNextFileDialog(CaptureFile);
             Click("AddCaptureAction");
@@ -223,10 +217,14 @@ namespace DDP.EngineeringDesktop.Tests
                 Assert.False(editor.Toolbars["MenuEditorToolbar"].Visible);
                 Keyboard.Press(frame, "Control_L", "Alt_L", "t");
                 Assert.True(editor.Toolbars["MenuEditorToolbar"].Visible);
+                Control propertyViewerControl = (Control)editor.ToolWindows["PropertyViewerToolWindow"].GetHostedControl();
+                Assert.True(propertyViewerControl.Visible);
                 Keyboard.Press(frame, "Control_L", "Alt_L", "p");
                 Assert.False(propertyViewer.CurrentState);
+                Assert.False(propertyViewerControl.Visible);
                 Keyboard.Press(frame, "Control_L", "Alt_L", "p");
                 Assert.True(propertyViewer.CurrentState);
+                Assert.True(propertyViewerControl.Visible);
 
                 Dialogs.AcceptNext();
                 Click("DisplayInvalidOverrides");

@@ -618,6 +618,9 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 
                 switch (defPos)
                 {
+                    // The desktop's default for a tool window (the position every new one gets)
+                    // is the right edge.
+                    case ToolWindowDefaultPosition.DesktopDefault:
                     case ToolWindowDefaultPosition.TopRight:
                         DockWindow(ctrl, DockingStyle.Right, sz.Width, toolWindow);
                         break;

@@ -111,15 +111,18 @@ namespace Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLa
         }
 
         /// <summary>
-        /// Dictionary.Add throws ArgumentException on a duplicate key, for example two pool-less
-        /// actions with the same name.
+        /// An action with a key that is already registered (the menu editor's copy of a running
+        /// application's action) is ignored, and the first registration is kept.
         /// </summary>
         public void RegisterAction(Action action)
         {
             lock (ActionImplCreateHelper.SyncLock)
             {
                 string key = ActionImplKeyGenerator.GetKeyForDesktopObject(action);
-                _actions.Add(key, action);
+                if (_actions.ContainsKey(key) == false)
+                {
+                    _actions.Add(key, action);
+                }
             }
         }
 
@@ -128,7 +131,11 @@ namespace Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLa
             lock (ActionImplCreateHelper.SyncLock)
             {
                 string key = ActionImplKeyGenerator.GetKeyForDesktopObject(action);
-                _actions.Remove(key);
+                Action registered;
+                if (_actions.TryGetValue(key, out registered) && registered == action)
+                {
+                    _actions.Remove(key);
+                }
             }
         }
 
