@@ -131,11 +131,10 @@ namespace Callalor.DDP.DDPMenuEditor
                 var guid = action.GUID;
                 var xmlCode = string.Empty;
 
-                // The element name comes from the parent's type two levels up its hierarchy, so an
-                // override element must be named after that grandparent type.
+                // The element is named after the base type of the action's implementation type
+                // (CommandAction for CommandActionImpl), as DDPActionWrapper writes it.
                 var nodeOverride = xmlInit.SelectSingleNode(
-                    "//" + resourceItemWrapper.ResourceItem.Parent.GetType().BaseType.
-                                               BaseType.Name + "[@guid = '" + guid + "']");
+                    "//" + resourceItemWrapper.ResourceItem.Parent.GetType().BaseType.Name + "[@guid = '" + guid + "']");
 
                 if (nodeOverride != null)
                 {

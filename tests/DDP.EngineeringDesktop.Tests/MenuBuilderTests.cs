@@ -301,6 +301,10 @@ namespace DDP.EngineeringDesktop.Tests
 
                 Dialogs.AnswerNextFileDialog(ProjectFile);
                 Click("SaveProject");
+                // Loaded back, the project keeps the changes the export saves again.
+                Click("CloseProject");
+                Dialogs.AnswerNextFileDialog(ProjectFile);
+                Click("LoadProject");
                 Dialogs.AnswerNextFileDialog(Path.Combine(ConfigFolder, "DDPMenu.xml"));
                 Click("ExportLoaderFiles");
                 Assert.Empty(Dialogs.Failures);

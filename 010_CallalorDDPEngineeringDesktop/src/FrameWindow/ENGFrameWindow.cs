@@ -86,6 +86,11 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 
 			Activated += new EventHandler(ENGFrameWindow_Activated);
 			Deactivate += new EventHandler(ENGFrameWindow_Deactivate);
+
+			// An exception no handler caught (on the UI thread or another one) is handed to the
+			// desktop frame manager, which reports it.
+			Application.ThreadException += delegate(object sender, System.Threading.ThreadExceptionEventArgs e) { NotifyCrashed(e.Exception); };
+			AppDomain.CurrentDomain.UnhandledException += UnhandledExceptionHandler;
 		}
 
 		private void InitializeComponent()

@@ -37,6 +37,11 @@ namespace Callalor.DDP.BarImplementation.APILayer
     private void ConnectToSlotItem()
     {
       ActionGroupSlotItemImpl slotItem = actionGroupSlotItemReference.ActionGroupSlotItem as ActionGroupSlotItemImpl;
+      // The menu editor's copy of a running application's group leaves the slot to that group.
+      if (SubItems.Count > 0 && ActionImplCreateHelper.IsCopyOfRegisteredItem(SubItems[0]))
+      {
+        return;
+      }
       // within Desktop.load, business logic may have both replaced the actiongroup AND changed the reference,
       // thus this function would be called twice for a valid reference, the second time is idempotent
       if (_referencedSlot != null && _referencedSlot == slotItem)

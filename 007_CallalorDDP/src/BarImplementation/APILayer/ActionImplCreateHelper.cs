@@ -71,6 +71,10 @@ namespace Callalor.DDP.BarImplementation.APILayer
     {
       lock (ActionImplCreateHelper.SyncLock)
       {
+        if (IsCopyOfRegisteredItem(item))
+        {
+          return;
+        }
         // View items are registered only when their action reference resolves.
         if (!(item is ActionViewItem) || ((ActionViewItem)item).ActionReference.Reference != null)
         {
@@ -195,10 +199,24 @@ namespace Callalor.DDP.BarImplementation.APILayer
       }
     }
 
+    /// <summary>
+    /// True for an item whose key another item holds: the menu editor's copy of a running
+    /// application's item, which stays out of the bars.
+    /// </summary>
+    internal static bool IsCopyOfRegisteredItem(ActionGroupItem item)
+    {
+      ActionGroupItem registered;
+      return RegisteredActions.GetInstance().ActionGroupItems.TryGetValue(ActionImplKeyGenerator.GetKeyForDesktopObject(item), out registered) && registered != item;
+    }
+
     public static void PreDestroy(ActionGroupItem item, IBarGUIManager barGuiManager)
     {
       lock (ActionImplCreateHelper.SyncLock)
       {
+        if (IsCopyOfRegisteredItem(item))
+        {
+          return;
+        }
         // Unregistration happens even when changes are not handled.
         RegisteredActions.GetInstance().UnregisterActionGroupItem(item);
         StructuredLayerRoot root = StructuredLayerRoot.GetInstance();
