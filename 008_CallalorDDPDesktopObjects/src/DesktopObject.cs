@@ -476,14 +476,15 @@ namespace Callalor.DDP.DesktopObjects
         }
 
         /// <summary>
-        /// Gives an object without name a generated unique one, so that it can be kept in a
-        /// collection.
+        /// Gives an object without name a unique one, so that it can be kept in a collection: its
+        /// GUID where it has one (so that its access path, which keys its saved layout, stays the
+        /// same from one start to the next), else a generated one.
         /// </summary>
         protected internal void CheckForName()
         {
             if (string.IsNullOrEmpty(_name))
             {
-                _name = GuidHelper.NewGUID();
+                _name = string.IsNullOrEmpty(_guid) ? GuidHelper.NewGUID() : _guid;
                 _nameProvided = false;
             }
         }
