@@ -680,8 +680,8 @@ namespace Callalor.DDP.DesktopObjects
             object existing = manager.Get(key);
             if (existing != null && existing != this)
             {
-                // A copy of an object that is registered (the menu editor's pools made from the
-                // capture of a running application) leaves the GUID to that object.
+                // Any other object with a GUID that is registered (such as the menu editor's pools
+                // made from the capture of a running application) leaves the GUID to that object.
                 return;
             }
 

@@ -181,7 +181,7 @@ namespace Callalor.DDP.DDPMenuLoader
             }
             catch (Exception ex)
             {
-                // Any failure, including a bad path or duplicate GUID, surfaces as one
+                // Any failure, such as a bad path, surfaces as one
                 // InitException that keeps the original as the inner exception.
                 throw new InitException(ex.Message, ex);
             }

@@ -82,7 +82,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
          // since the cast above yields null.
          m_windowCreatorManager = m_windowManager.WindowCreatorManager;
 
-         // Position changes are forwarded to the creator only once the window is constructed and
+         // Position changes are forwarded to the creator only once the window is created and
          // has a registered creator.
          DefaultPositionChanged += new EventHandler(DefaultPositionHasChanged);
       }
@@ -986,7 +986,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
       #region Private Methods
       private void DefaultPositionHasChanged(object sender, EventArgs e)
       {
-         // the operations will only performed if  the state  of the object is in the DSL - cycle constructed
+         // the operations will only performed if  the state  of the object is in the DSL - cycle created
          if (this.State == DsObs.DesktopObjectState.Created)
          {
             // Get tool window creator

@@ -12,7 +12,7 @@ namespace MelmeNix.Application.Presentations.WizardBase
     /// Lifecycle of a wizard run; Canceling is the transitional state between a cancel request and
     /// Canceled.
     /// </summary>
-    public enum WizardState { Idle, Welcome, Preparing, Working, Canceling, Canceled, Finished, Normal };
+    public enum WizardState { Normal, Idle, Welcome, Preparing, Working, Canceling, Canceled, Finished };
 
     /// <summary>
     /// Wizard button abstraction backed by a Windows Forms control; this is separate from the WPF

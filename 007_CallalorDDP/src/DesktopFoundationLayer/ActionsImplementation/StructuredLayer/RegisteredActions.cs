@@ -111,8 +111,8 @@ namespace Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLa
         }
 
         /// <summary>
-        /// An action with a key that is already registered (the menu editor's copy of a running
-        /// application's action) is ignored, and the first registration is kept.
+        /// An action with a key that is already registered (such as the menu editor's copy of a
+        /// running application's action) is ignored, and the first registration is kept.
         /// </summary>
         public void RegisterAction(Action action)
         {
