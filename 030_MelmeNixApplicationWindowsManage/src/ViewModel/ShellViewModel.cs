@@ -606,6 +606,11 @@ namespace MelmeNix.Application.WindowsManagement.ViewModel
         private void OnProjectStateChanged(object sender)
         {
             IsProjectAvailable = _projectService.IsProjectAvailable;
+            // With a project open, closing the backstage returns to the main view, not the start view.
+            if (IsProjectAvailable)
+            {
+                _windowsManagerService.CanGoToStartView = false;
+            }
         }
 
         private void OnWindowTitleService_TitleChanged(object sender, EventArgs e)

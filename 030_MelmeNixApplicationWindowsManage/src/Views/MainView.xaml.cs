@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel.Composition;
+using System.Linq;
 using System.Windows;
+using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using Microsoft.Practices.Prism.Events;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.Utility;
@@ -31,6 +33,7 @@ namespace MelmeNix.Application.WindowsManagement.Views
         {
             _eventAggregator = eventAggregator;
             InitializeComponent();
+            MainRibbon.SelectionChanged += (sender, e) => SelectShownTab();
 
             _eventAggregator.GetEvent<MainViewStartedEvent>().Publish(
                 new MainViewStartedEventArgs(MainRibbon, MainDockSite, MainTabbedMdiHost, MainTabbedMdiContainer));
@@ -58,6 +61,20 @@ namespace MelmeNix.Application.WindowsManagement.Views
         public void HideContextualRibbonTabGroups()
         {
             GroupAndFilterTab.Visibility = Visibility.Collapsed;
+            SelectShownTab();
+        }
+
+        /// <summary>
+        /// A tab that is not shown (the contextual tab while no grid is active) is never the selected
+        /// one: the first shown tab is selected instead.
+        /// </summary>
+        private void SelectShownTab()
+        {
+            var selectedTab = MainRibbon.SelectedTab;
+            if (selectedTab != null && selectedTab.Visibility != Visibility.Visible)
+            {
+                MainRibbon.SelectedItem = MainRibbon.Tabs.OfType<Tab>().FirstOrDefault(tab => tab.Visibility == Visibility.Visible);
+            }
         }
 
         private ShellViewModel ShellViewModel
@@ -67,6 +84,7 @@ namespace MelmeNix.Application.WindowsManagement.Views
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            SelectShownTab();
             if (ShellViewModel != null)
             {
                 ViewCommands.Run(ShellViewModel.MainViewLoadedCommand, sender, e);

@@ -2,7 +2,10 @@ namespace MelmeNix.Application.ApplicationViews.View
 {
     using System.ComponentModel.Composition;
     using MelmeNix.Application.ApplicationViews.ViewModel;
+    using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Infrastructure.RegionSupport;
+    using MelmeNix.Application.Infrastructure.Utility;
+    using Microsoft.Practices.Prism.Events;
 
     /// <summary>
     /// The error log: the errors and warnings the application and the DTMs reported.
@@ -11,9 +14,17 @@ namespace MelmeNix.Application.ApplicationViews.View
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class ErrorLogView
     {
-        public ErrorLogView()
+        [ImportingConstructor]
+        public ErrorLogView(IEventAggregator eventAggregator)
         {
             this.InitializeComponent();
+
+            // The error log's view model builds its commands on the grid this event hands on, as
+            // the monitor view does for the monitor.
+            if (eventAggregator != null)
+            {
+                eventAggregator.GetEvent<ErrorLogViewStartedEvent>().Publish(new LogViewStatedEventArgs(GridControlLogEvent));
+            }
 
             var viewModel = this.DataContext as LogViewModelBase;
             if (viewModel != null)

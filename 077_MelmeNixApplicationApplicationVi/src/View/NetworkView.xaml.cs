@@ -4,6 +4,8 @@ namespace MelmeNix.Application.ApplicationViews.View
     using System.Diagnostics.CodeAnalysis;
     using System.Windows.Controls;
 
+    using Cinch;
+
     using DevExpress.Xpf.Grid;
 
     using MelmeNix.Application.ApplicationViews.ViewModel;
@@ -29,6 +31,13 @@ namespace MelmeNix.Application.ApplicationViews.View
             }
             // Needs the tree list from InitializeComponent, so it has to run after it.
             networkViewModel.TreeListAdapter.Initialize(this.NetworkTreeList);
+
+            // A mouse press allows one grid menu; the menu's handler enables the header menu's
+            // remove item and opens the device menu on a row.
+            this.NetworkTreeList.PreviewMouseDown += (sender, e) => networkViewModel.PreviewMouseDownCommand.Execute(
+                new EventToCommandArgs(sender, networkViewModel.PreviewMouseDownCommand, null, e));
+            this.TreeListView.ShowGridMenu += (sender, e) => networkViewModel.ShowGridMenuCommand.Execute(
+                new EventToCommandArgs(sender, networkViewModel.ShowGridMenuCommand, null, e));
         }
         #endregion
     }

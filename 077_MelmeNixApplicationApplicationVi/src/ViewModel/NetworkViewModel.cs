@@ -83,6 +83,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
         private bool _hasNoProject;
         
         private bool _canRemoveColumn;
+        private ColumnBase _gridMenuColumn;
 
         /// <summary>
         /// Last node requested for focus, including ones deferred while arrow keys are held; key up
@@ -143,11 +144,14 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
         }
 
         /// <summary>
-        /// Hides the column whose header menu was opened (the parameter is the column's menu info).
+        /// Hides the column whose header menu was opened; the menu item passes no parameter.
         /// </summary>
-        private void RemoveColumnMethod(object menuInfo)
+        private void RemoveColumnMethod(object parameter)
         {
-            ((GridMenuInfo)menuInfo).Column.Visible = false;
+            if (_gridMenuColumn != null)
+            {
+                _gridMenuColumn.Visible = false;
+            }
         }
 
         /// <summary>
@@ -554,6 +558,8 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
             {
                 return;
             }
+
+            _gridMenuColumn = gridMenuArgs.MenuInfo.Column;
 
             // The remove-column item is disabled when only one column is visible, so the grid
             // always keeps at least one column.

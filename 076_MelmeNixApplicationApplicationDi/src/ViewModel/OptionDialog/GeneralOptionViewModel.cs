@@ -127,9 +127,13 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
 
         /// <summary>
         /// Set by every preference setter, including those called from Initialize and Loaded; only
-        /// Initialize clears it.
+        /// Initialize clears it. A pending change of the tab's custom options counts as well.
         /// </summary>
-        public bool IsDirty { get; protected set; }
+        public bool IsDirty
+        {
+            get { return this._isDirty || (this.CustomOptions != null && this.CustomOptions.ViewModel != null && this.CustomOptions.ViewModel.IsDirty); }
+            protected set { this._isDirty = value; }
+        }
 
         public bool IsShowChannelNameInDeviceSummary
         {
@@ -450,6 +454,8 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
         private readonly IUserSettings _userSettings;
 
         private readonly IUserSettingsExtension _userSettingsExtension;
+
+        private bool _isDirty;
 
         /// <summary>
         ///     This value indicates whether the application should prompt

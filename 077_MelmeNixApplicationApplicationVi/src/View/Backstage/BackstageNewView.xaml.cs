@@ -3,6 +3,7 @@ namespace MelmeNix.Application.ApplicationViews.View.Backstage
     using System.ComponentModel.Composition;
     using Cinch;
     using MelmeNix.Application.ApplicationViews.ViewModel.Backstage;
+    using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Infrastructure.RegionSupport;
 
     /// <summary>
@@ -19,7 +20,13 @@ namespace MelmeNix.Application.ApplicationViews.View.Backstage
             var viewModel = this.DataContext as BackstageNewViewModel;
             if (viewModel != null)
             {
-                this.Loaded += (sender, e) => viewModel.LoadedCommand.Execute(new EventToCommandArgs(this, viewModel.LoadedCommand, null, e));
+                // The backstage's tab control loads a page each time its tab is selected: the
+                // constant templates come first, then the scanned ones are listed anew.
+                this.Loaded += (sender, e) =>
+                {
+                    viewModel.LoadedCommand.Execute(new EventToCommandArgs(this, viewModel.LoadedCommand, null, e));
+                    ((IContentControlSelected)viewModel).ControlSelected();
+                };
             }
         }
     }
