@@ -90,8 +90,9 @@ namespace MelmeNix.Application.AccountManagement.Services
 
         /// <summary>
         /// Viewing the project, its devices and the help needs any role; reading devices online an
-        /// operator; changing device parameters and saving maintenance; changing the project's
-        /// devices and topology a planning engineer; user management an administrator.
+        /// operator; changing device parameters, saving and changing the project's devices and
+        /// topology maintenance, the role the login gives a default install (only the
+        /// administrator enabled); user management an administrator.
         /// </summary>
         private static UserRoleEnum GetLowestRole(UserAccountOperationEnum operation)
         {
@@ -123,7 +124,6 @@ namespace MelmeNix.Application.AccountManagement.Services
                 case UserAccountOperationEnum.ProjectScanNetwork:
                 case UserAccountOperationEnum.Scan:
                 case UserAccountOperationEnum.DTMConnect:
-                    return UserRoleEnum.PlanningEngineer;
                 case UserAccountOperationEnum.SaveProject:
                 case UserAccountOperationEnum.DownloadParameters:
                 case UserAccountOperationEnum.OfflineParameters:

@@ -25,6 +25,8 @@ namespace SensorStudio2.Foundation.Tests
                 Assert.Equal(1, cultureChanges);
                 Assert.Equal("MelmeNix.Application.Resources:Ui.ApplicationResource:OK", ((LocalizeService)localizeService).GetFullResourceKey(ResourceCategory.Text, "OK"));
                 Assert.Equal("Application_Text_AskBeforeExit", localizeService.GetLocalizedStringByKey(ResourceCategory.Ui, "Application_Text_AskBeforeExit"));
+                // The launcher's message when .NET 2.0 or 3.5 is missing is read among the errors.
+                Assert.Equal("Bootstrapper_Text_RequiredDotnetVersionMissing", localizeService.GetLocalizedStringByKey(ResourceCategory.Errors, "Bootstrapper_Text_RequiredDotnetVersionMissing"));
             }
             finally
             {

@@ -123,6 +123,21 @@ namespace SensorStudio2.ProtocolsAndAccounts.Tests
         }
 
         [Fact]
+        public void MaintenanceTheRoleOfADefaultInstallRunsTheProjectJobs()
+        {
+            // The login signs a default install in as Maintenance: the restored role data enable no role
+            // but the administrator's and ask Maintenance for no password.
+            Service.RestoreUserAccountData();
+            Assert.False(Service.RequirePassword(UserRoleEnum.Maintenance));
+            Administration.LogIn(new UserInformation { UserName = "Maintenance", UserRole = UserRoleEnum.Maintenance });
+            Assert.True(Service.IsOperationValid(UserAccountOperationEnum.CreateNewProject));
+            Assert.True(Service.IsOperationValid(UserAccountOperationEnum.SaveProjectAs));
+            Assert.True(Service.IsOperationValid(UserAccountOperationEnum.DtmImport));
+            Assert.True(Service.IsOperationValid(UserAccountOperationEnum.Scan));
+            Assert.False(Service.IsOperationValid(UserAccountOperationEnum.UserManagement));
+        }
+
+        [Fact]
         public void OperatorReadsDevicesOnlineButChangesNothing()
         {
             Administration.LogIn(new UserInformation { UserName = "Operator", UserRole = UserRoleEnum.Operator });

@@ -98,7 +98,11 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
         public void DoWorkflow(bool firstTimeRunning)
         {
             // Without a login (role data corrupt, or the role not active) the user works as viewer.
-            if (!ServiceLocator.Current.GetInstance<ILoginService>().DoLogin())
+            // The first start restores the role data and logs nobody in: the login then runs again
+            // on the restored data.
+            var loginService = ServiceLocator.Current.GetInstance<ILoginService>();
+            if (!loginService.DoLogin()
+                || (ServiceLocator.Current.GetInstance<IUserAccountService>().CurrentUser.UserRole == UserRoleEnum.None && !loginService.DoLogin()))
             {
                 ServiceLocator.Current.GetInstance<IUserAccountServiceAdministration>().LogIn(new UserInformation
                 {
