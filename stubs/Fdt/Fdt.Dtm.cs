@@ -445,8 +445,16 @@ namespace Fdt.Dtm
         DtmMessageTypes PrivateMessageTypes { get; }
     }
 
+    /// <summary>
+    /// What the frame tells a parent DTM about the DTMs below its channels.
+    /// </summary>
     public interface IChildDtmEvents
     {
+        /// <summary>
+        /// DTMs were added below the channel: every DTM below it with its address, the new ones
+        /// without. Returns the address the parent gives each new one.
+        /// </summary>
+        FdtList<Network.DeviceAddressInfo> OnChildrenAdded(string channelId, FdtList<Network.DeviceAddressInfo> channelChildren);
     }
     /// <summary>
     /// Information a DTM gives about itself.

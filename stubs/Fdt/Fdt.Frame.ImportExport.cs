@@ -75,9 +75,10 @@ namespace Fdt.Frame.ImportExport
     public class Fdt2DtmNode : DtmNode
     {
         /// <summary>
-        /// The DTM instance's data as the exporting frame keeps it.
+        /// The DTM instance's data as the exporting frame keeps it; an export without data sets
+        /// leaves it out.
         /// </summary>
-        [DataMember]
+        [DataMember(EmitDefaultValue = false)]
         public string ImportExportDataset { get; set; }
     }
 

@@ -1,15 +1,14 @@
 // Stand-in for the FDT standard's list data type (Fdt.FdtList<T>), written from the repo's callers.
 using System;
 using System.Collections.Generic;
-using System.Runtime.Serialization;
 
 namespace Fdt
 {
     /// <summary>
-    /// List used by the FDT data types; a plain generic list that can clone itself.
+    /// List used by the FDT data types; a plain generic list that can clone itself. Its items are
+    /// written in their own data contract namespace.
     /// </summary>
     [Serializable]
-    [CollectionDataContract]
     public class FdtList<T> : List<T>
     {
         public FdtList()

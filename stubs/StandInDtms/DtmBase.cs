@@ -147,7 +147,7 @@ namespace StandInDtms
             get { return null; }
         }
 
-        public IChildDtmEvents ChildDtmEvents
+        public virtual IChildDtmEvents ChildDtmEvents
         {
             get { return null; }
         }

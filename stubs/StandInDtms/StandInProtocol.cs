@@ -7,13 +7,14 @@ using Fdt.Communication;
 namespace StandInDtms
 {
     /// <summary>
-    /// The bus protocol the two stand-in DTMs speak.
+    /// The bus protocol the two stand-in DTMs speak: HART, by the id the program's HART
+    /// protocol handler serves, with its polling addresses.
     /// </summary>
     public static class StandInProtocol
     {
-        public static readonly Guid ProtocolId = new Guid("0fa2b220-ff01-46af-a472-96c3c56712d8");
+        public static readonly Guid ProtocolId = new Guid("036d1498-387b-11d4-86e1-00e0987270b9");
 
-        public const string ProtocolName = "Stand-in bus";
+        public const string ProtocolName = "HART";
 
         public static BusCategory Create(BusCategory.CategoryType communicationType)
         {

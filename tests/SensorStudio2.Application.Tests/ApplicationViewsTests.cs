@@ -53,8 +53,8 @@ namespace SensorStudio2.Application.Tests
             string dtms = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DTMs");
             foreach (IDeviceTypeInfoEntry deviceType in deviceTypes)
             {
-                // The stand-in bus has no handler and no well-known name: the entry's own name is shown.
-                Assert.Equal("Stand-in bus", protocolValueService.GetProtocolValue(deviceType));
+                // The stand-in DTMs speak HART: the HART handler's name is shown.
+                Assert.Equal("HART", protocolValueService.GetProtocolValue(deviceType));
                 Assert.Equal(Path.GetFullPath(dtms), Path.GetFullPath(FdtHelper.GetFdt2ExecutablePath(deviceType.DTM)));
             }
         }

@@ -3,8 +3,6 @@ using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Reflection;
 using CommonServiceLocator;
-using Fdt;
-using Fdt.Frame.ImportExport;
 using MelmeNix.Application.Infrastructure.Utility;
 using MelmeNix.Application.Services;
 using Microsoft.Practices.Prism.MefExtensions;
@@ -13,7 +11,7 @@ using Xunit;
 namespace SensorStudio2.Application.Tests
 {
     /// <summary>
-    /// The topology XML files the export action writes and the import actions read.
+    /// The topology XML files the import actions refuse (TopologyImportExportTests write and read the export's files).
     /// </summary>
     public class ImportExportSerializerTests : IDisposable
     {
@@ -33,25 +31,6 @@ namespace SensorStudio2.Application.Tests
         }
 
         [Fact]
-        public void AnExportedTopologyIsReadBackWithItsChildrenAndDeviceData()
-        {
-            Guid gateway = Guid.NewGuid(), device = Guid.NewGuid();
-            var channel = new CommunicationChannelNode { Id = "C1", Label = "Channel 1", ChildDtmNodes = new FdtList<DtmNode> { Node(device, "Pump A", "<Data/>") } };
-            var root = Node(gateway, "Gateway", "<Gateway/>");
-            root.ChannelNodes = new FdtList<CommunicationChannelNode> { channel };
-            var exported = new TopologyImportExport { SourceInfo = new SourceInfo { Id = "S", Label = "Frame" }, DtmNodes = new FdtList<DtmNode> { root } };
-
-            Call("SaveExportedData", exported, _file);
-            var imported = (TopologyImportExport)Call("LoadImportData", _file);
-
-            var importedRoot = Assert.IsType<Fdt1DtmNode>(Assert.Single(imported.DtmNodes));
-            Assert.Equal(gateway, importedRoot.DtmSystemTag);
-            Assert.Equal("<Gateway/>", importedRoot.Dataset);
-            var importedDevice = Assert.IsType<Fdt1DtmNode>(Assert.Single(Assert.Single(importedRoot.ChannelNodes).ChildDtmNodes));
-            Assert.Equal(new object[] { device, "Pump A", "<Data/>" }, new object[] { importedDevice.DtmSystemTag, importedDevice.DtmSystemGuiLabel, importedDevice.Dataset });
-        }
-
-        [Fact]
         public void ImportRefusesNodesWithoutDeviceDataAndFilesOfAnotherKind()
         {
             File.WriteAllText(_file, "<FDT xmlns=\"x-schema:FDTTopologyImportExportSchema.xml\"><DTMNode><Dataset/></DTMNode><DTMNode/></FDT>");
@@ -59,11 +38,6 @@ namespace SensorStudio2.Application.Tests
 
             File.WriteAllText(_file, "<Project/>");
             Assert.Equal("ImportFileWrongFormatException", Assert.ThrowsAny<Exception>(() => Call("LoadImportData", _file)).GetType().Name);
-        }
-
-        private static Fdt1DtmNode Node(Guid systemTag, string label, string dataset)
-        {
-            return new Fdt1DtmNode { DtmSystemTag = systemTag, DtmSystemGuiLabel = label, Dataset = dataset };
         }
 
         private static object Call(string method, params object[] arguments)

@@ -10,6 +10,7 @@ using Fdt;
 using Fdt.Dtm;
 using Fdt.Dtm.Network;
 using Fdt.Frame.ImportExport;
+using MelmeNix.Application.ApplicationViews.Service;
 using MelmeNix.Application.CopyPaste;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.Service;
@@ -17,6 +18,7 @@ using MelmeNix.Application.Infrastructure.Utility;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
 using MelmeNix.Runtime.BackwardCompatible;
+using MelmeNix.Runtime.Callbacks;
 using Microsoft.Practices.Prism.MefExtensions;
 using SensorStudio2.Runtime.Tests;
 using SensorStudio2.Scanning.Tests;
@@ -27,8 +29,8 @@ namespace SensorStudio2.Application.Tests
     /// <summary>
     /// Topology export and import through 078's ImportExportManager and the XML files of its actions, and copy and paste
     /// of a device, on projects of the stand-in DTMs: a communication DTM with devices below it, each with the address
-    /// its parent gave it. The frame's project service needs the WPF desktop, so the manager gets one that hands on the
-    /// project.
+    /// its parent gave it, read through the program's HART protocol handler. The frame's project service needs the WPF
+    /// desktop, so the manager gets one that hands on the project and asks a parent for a new child's address as it does.
     /// </summary>
     public class TopologyImportExportTests : IDisposable
     {
@@ -45,11 +47,12 @@ namespace SensorStudio2.Application.Tests
             _frame = new RuntimeFrameReflectionFactory().CreateRuntimeFrame("<configuration><appSettings><directorypaths>"
                 + "<add key=\"DTMs\" value=\"" + dtms + "\"/><add key=\"DTMCatalog\" value=\"" + _catalogFile + "\"/>"
                 + "</directorypaths></appSettings></configuration>");
-            _container = new CompositionContainer(new TypeCatalog(typeof(BaseAppEnvironment).Assembly.GetType("MelmeNix.Application.Services.ImportExportManager", true), typeof(XmlDocumentHelper)));
+            _container = new CompositionContainer(new TypeCatalog(typeof(BaseAppEnvironment).Assembly.GetType("MelmeNix.Application.Services.ImportExportManager", true), typeof(XmlDocumentHelper),
+                typeof(CustomBusAddressProvider), typeof(ProtocolHandlersManager), typeof(MelmeNix.Application.HARTProtocolHandler.HartProtocolHandler)));
             var batch = new CompositionBatch();
             batch.AddExportedValue<ILoggingService>(null);
             batch.AddExportedValue<ILocalizeService>(LocalizeService.Current);
-            batch.AddExportedValue<IProjectService>(new InterfaceDouble<IProjectService>((name, args) => name == "get_FrameProject" ? _project : null).Instance);
+            batch.AddExportedValue<IProjectService>(new InterfaceDouble<IProjectService>(AnswerProjectService).Instance);
             batch.AddExportedValue<IMarshal>(new InterfaceDouble<IMarshal>((name, args) => { ((Action)args[0])(); return null; }).Instance);
             _container.Compose(batch);
             ServiceLocator.SetLocatorProvider(() => new MefServiceLocatorAdapter(_container));
@@ -67,6 +70,8 @@ namespace SensorStudio2.Application.Tests
         public void AnExportedTopologyIsImportedIntoANewProjectWithItsDtmsDataAndAddresses()
         {
             IFrameProject source = _project = Network("3", "5");
+            Call("SaveExportedData", _container.GetExportedValue<IExportManager>().Export(null, true), _file);
+            Assert.Equal("ImportFileNoDatasetException", Assert.ThrowsAny<Exception>(() => Call("LoadImportData", _file)).GetType().Name);
             Call("SaveExportedData", _container.GetExportedValue<IExportManager>().Export(null, false), _file);
 
             _project = NewProject();
@@ -77,19 +82,25 @@ namespace SensorStudio2.Application.Tests
         }
 
         [Fact]
-        public void ACopiedDeviceIsPastedAsASecondDtmWithItsData()
+        public void APastedAndAnImportedDeviceGetAFreeAddressFromTheirParent()
         {
-            _project = Network("7");
+            _project = Network("7", "2");
             ITopologyNode communication = _project.Topology.RootNodes.Single();
-            var device = (IDTMTopologyNode)communication.ChildNodes.Single();
+            var device = (IDTMTopologyNode)communication.ChildNodes.First();
 
             var copy = new CopyNode(true, _project.DTMs, device);
             Assert.True(copy.ValidatePaste(_project, communication));
             ITopologyNode pasted = copy.PasteNode(_project, communication, copy.ChannelId);
+            // As the paste action does after the paste.
+            AnswerProjectService("SetNewChildAddressOnFdt2Parent", new object[] { ProjectNode(communication.NodeID), ProjectNode(pasted.NodeID) });
 
             Assert.NotEqual(device.NodeID, pasted.NodeID);
             Assert.Equal(device.ListItem.TAG + " (2)", pasted.ListItem.TAG);
-            Assert.Equal(new[] { null, "7", "7" }, Addresses(_project));
+            Assert.Equal(new[] { null, "7", "2", "1" }, Addresses(_project));
+
+            Call("SaveExportedData", _container.GetExportedValue<IExportManager>().Export(ProjectNode(device.NodeID), false), _file);
+            _container.GetExportedValue<IImportManager>().Import(ProjectNode(communication.NodeID), copy.ChannelId, false, (TopologyImportExport)Call("LoadImportData", _file));
+            Assert.Equal(new[] { null, "7", "2", "1", "3" }, Addresses(_project));
         }
 
         [Fact]
@@ -111,7 +122,33 @@ namespace SensorStudio2.Application.Tests
 
         private IFrameProject NewProject()
         {
-            return _frame.CreateProject("P" + Guid.NewGuid().ToString("N"), new TestEnvironment { CustomBusAddressProvider = new TestBusAddressProvider() }, null);
+            return _frame.CreateProject("P" + Guid.NewGuid().ToString("N"), new TestEnvironment { CustomBusAddressProvider = _container.GetExportedValue<ICustomBusAddressProvider>() }, null);
+        }
+
+        private object AnswerProjectService(string name, object[] args)
+        {
+            switch (name)
+            {
+                case "get_FrameProject":
+                    return _project;
+                case "GetProjectNode":
+                    return ProjectNode((string)args[0]);
+                case "SetNewChildAddressOnFdt2Parent":
+                    // As ProjectService.SetNewChildAddressOnFdt2Parent: the parent is asked for the child's address.
+                    using (IDTMProxy parent = ((IProjectNode)args[0]).ListItem.OpenDTM())
+                    {
+                        parent.SetChildBusAddresses(new[] { ((IProjectNode)args[1]).ListItem.DTMID });
+                    }
+
+                    return null;
+                default:
+                    return null;
+            }
+        }
+
+        private IProjectNode ProjectNode(string nodeId)
+        {
+            return new InterfaceDouble<IProjectNode>((name, args) => name == "get_TopologyNode" ? _project.Topology[nodeId] : name == "get_ListItem" ? (object)_project.DTMs[nodeId] : null).Instance;
         }
 
         /// <summary>

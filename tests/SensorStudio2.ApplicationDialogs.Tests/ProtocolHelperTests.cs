@@ -21,7 +21,7 @@ namespace SensorStudio2.ApplicationDialogs.Tests
     /// </summary>
     public class ProtocolHelperTests : IDisposable
     {
-        private static readonly BusProtocol StandInBus = new BusProtocol(new Guid("0fa2b220-ff01-46af-a472-96c3c56712d8"), "Stand-in bus");
+        private static readonly BusProtocol StandInBus = new BusProtocol(new Guid("036d1498-387b-11d4-86e1-00e0987270b9"), "HART");
         private readonly string _catalogFile = Path.Combine(Path.GetTempPath(), "DtmCatalog-" + Guid.NewGuid().ToString("N") + ".xml");
         private readonly CompositionContainer _container;
         private readonly RecordingExceptionService _exceptions = new RecordingExceptionService();
@@ -70,9 +70,9 @@ namespace SensorStudio2.ApplicationDialogs.Tests
             var otherBus = new BusProtocol(Guid.NewGuid(), "Not installed");
             using (IDTMCatalog catalog = _container.GetExportedValue<IDtmCatalogueService>().Catalogue)
             {
-                Assert.Equal("Stand-in bus", helper.FormatProtocolList(catalog, new[] { StandInBus }));
+                Assert.Equal("HART", helper.FormatProtocolList(catalog, new[] { StandInBus }));
                 // Several protocols are asked for with one OR filter; one the catalogue lacks is left out.
-                Assert.Equal("Stand-in bus", helper.FormatProtocolList(catalog, new[] { otherBus, StandInBus }));
+                Assert.Equal("HART", helper.FormatProtocolList(catalog, new[] { otherBus, StandInBus }));
                 Assert.Equal(string.Empty, helper.FormatProtocolList(catalog, new[] { otherBus }));
             }
         }

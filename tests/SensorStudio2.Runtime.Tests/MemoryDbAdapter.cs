@@ -164,23 +164,4 @@ namespace SensorStudio2.Runtime.Tests
 
         public IMultiUserEnvironment MultiUserEnvironment => null;
     }
-
-    /// <summary>
-    /// Test double of the application's protocol handlers: every protocol, the address shown as the DTM gives it.
-    /// </summary>
-    internal sealed class TestBusAddressProvider : ICustomBusAddressProvider
-    {
-        public ICustomBusAddress GetBusAddressForFdt1 (Guid protocolId, string protocolXmlDocument) => null;
-
-        public ICustomBusAddress GetBusAddressForFdt2 (Guid protocolId, Fdt.Dtm.Network.DeviceAddress deviceAddress) => new BusAddress { DisplayAddress = deviceAddress.Address, SortAddress = deviceAddress.Address };
-
-        public bool IsProtocolSupported (Guid protocolId) => true;
-
-        private sealed class BusAddress : ICustomBusAddress
-        {
-            public string DisplayAddress { get; set; }
-
-            public string SortAddress { get; set; }
-        }
-    }
 }

@@ -191,7 +191,7 @@ namespace SensorStudio2.Runtime.Tests
 
             try
             {
-                // As project management saves a new project, opens it with the Open action's mode, saves and closes it.
+                // As project management saves a new project, opens it with the Open action's mode, saves twice and closes it.
                 project.SaveProject (false);
                 database.SaveAs (file);
                 project.DisposeRequest (true);
@@ -200,9 +200,12 @@ namespace SensorStudio2.Runtime.Tests
                 Assert.Equal (DataAccessModeEnum.ReadWrite, opened.DataAccessMode);
                 Assert.Equal ("North", opened.CustomAttributes [ "Plant" ]);
                 Assert.Equal (new [ ] { device.DTMID, second.DTMID }.OrderBy (id => id), opened.Topology [ comm.DTMID ].ChildNodes.Select (node => node.NodeID).OrderBy (id => id));
+                opened.DTMs [ second.DTMID ].TAG = "PT-200";
+                opened.SaveProject (false);
+                database.Save ();
+                // Saved again without a close, as the project service saves: the first save keeps its records locked.
                 opened.Topology.RemoveDTM (device.DTMID, comm.DTMID);
                 opened.DTMs.RemoveDTM (device.DTMID);
-                opened.DTMs [ second.DTMID ].TAG = "PT-200";
                 opened.SaveProject (false);
                 database.Save ();
                 opened.DisposeRequest (true);

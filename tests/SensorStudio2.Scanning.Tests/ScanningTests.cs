@@ -34,7 +34,7 @@ namespace SensorStudio2.Scanning.Tests
     /// </summary>
     public class ScanningTests : IDisposable
     {
-        private static readonly Guid StandInProtocolId = new Guid("0fa2b220-ff01-46af-a472-96c3c56712d8");
+        private static readonly Guid StandInProtocolId = new Guid("036d1498-387b-11d4-86e1-00e0987270b9");
         private static readonly Guid StandInDeviceTypeId = new Guid("e4bc7fb6-43bf-48c1-b531-bbf5e19ae3a5");
 
         private readonly string _catalogFile = Path.Combine(Path.GetTempPath(), "DtmCatalog-" + Guid.NewGuid().ToString("N") + ".xml");

@@ -42,15 +42,17 @@ namespace MelmeNix.Application.Services
         // The names the project management uses.
         Version2 = V2,
         Version3 = V3,
-        Version4 = V4,
+        // A read-only v3 file, as project management evaluates it; the current format is Version4ReadWrite.
+        Version4 = V3ReadOnly,
         Version4ReadWrite = V4,
         Version4ReadOnly = V4ReadOnly,
         NotValid = Invalid,
         FileLocked = 7,
         WriteProtected = 8,
-        OutofDateJalbetoSqlCe35 = 9,
-        OutofDateJalbetoSqlCe40 = 10,
-        OutofDateJalbetoPostgreSql = 11
+        // The out-of-date files the Open action converts: the versions the evaluation returns for them.
+        OutofDateJalbetoSqlCe35 = Version3,
+        OutofDateJalbetoSqlCe40 = Version4,
+        OutofDateJalbetoPostgreSql = Version2
 	}
 	
 	// Enumeration of actions affected by the operation context.

@@ -185,7 +185,7 @@ namespace MelmeNix.Runtime.Project
 
         /// <summary>
         /// The DTM's node with a node for each of its channels (no DTMs below them yet); the DTM
-        /// is started for them.
+        /// is started for them. Its tag, device type and data set go with <paramref name="withData"/> only.
         /// </summary>
         internal static Fdt2DtmNode Export (DtmListItem item, bool withData)
         {
@@ -195,7 +195,7 @@ namespace MelmeNix.Runtime.Project
                 {
                     DtmSystemTag = new Guid (item.DTMID),
                     DtmSystemGuiLabel = item.TAG,
-                    ImportExportDataset = Encoding.UTF8.GetString (ProjectStore.DtmData (item, withData)),
+                    ImportExportDataset = withData ? Encoding.UTF8.GetString (ProjectStore.DtmData (item)) : null,
                     ChannelNodes = new FdtList<CommunicationChannelNode> (proxy.CommChannelInfos.Select (channel => new CommunicationChannelNode { Id = channel.Id, Label = channel.Label, ChildDtmNodes = new FdtList<DtmNode> () }))
                 };
             }

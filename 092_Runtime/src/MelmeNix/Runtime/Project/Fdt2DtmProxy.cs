@@ -248,11 +248,41 @@ namespace MelmeNix.Runtime.Project
         }
 
         /// <summary>
-        /// An FDT 2 DTM sets its children's addresses through its own network data; the frame has
-        /// nothing to hand on.
+        /// Asks the DTM, the children's parent, for their addresses: each channel that holds one
+        /// of them gets its children with their addresses for the channel's first protocol (the
+        /// given children without one), and the addresses the DTM gives go to the children's
+        /// network data. A DTM without child events leaves its children as they are.
         /// </summary>
         public void SetChildBusAddresses (string [ ] childDtmIds)
         {
+            IChildDtmEvents childDtmEvents = this.Dtm.ChildDtmEvents;
+            DtmTopologyNode parent = this.m_item.Project.TopologyImpl.Find (this.DTMID);
+            if (childDtmEvents == null || parent == null)
+            {
+                return;
+            }
+
+            foreach (CommChannelInfo channel in this.CommChannelInfos.Where (info => info.SupportedProtocols.Length > 0))
+            {
+                Guid protocolId = channel.SupportedProtocols [ 0 ].ProtocolId;
+                var children = new FdtList<Fdt.Dtm.Network.DeviceAddressInfo> ();
+                foreach (DtmTopologyNode child in parent.GetChildrenInChannel (channel.Id).Cast<DtmTopologyNode> ())
+                {
+                    Fdt.Dtm.Network.AddressInfo addressInfo = null;
+                    if (!childDtmIds.Contains (child.NodeID))
+                    {
+                        child.Item.EnsureRunning ();
+                        addressInfo = child.Item.Dtm.NetworkData == null ? null : child.Item.Dtm.NetworkData.GetAddressInfo (protocolId);
+                    }
+
+                    children.Add (new Fdt.Dtm.Network.DeviceAddressInfo (new Guid (child.NodeID)) { ProtocolId = protocolId, Address = addressInfo == null ? null : addressInfo.DeviceAddresses.FirstOrDefault () });
+                }
+
+                if (children.Any (child => childDtmIds.Contains (child.ChildSystemTag.ToString ("D"))))
+                {
+                    this.SetChildBusAddresses (childDtmEvents.OnChildrenAdded (channel.Id, children), SetDeviceAddressMethod.bySetBusAddresses);
+                }
+            }
         }
 
         /// <summary>

@@ -31,6 +31,7 @@ namespace MelmeNix.Runtime.Project
                 IDTMTable2 dtmTable = record.DTMTable;
                 foreach (string staleId in DtmIds (dtmTable).Where (id => items.All (item => item.DTMID != id)).ToList ())
                 {
+                    Unlock (dtmTable [ staleId ]);
                     dtmTable.Remove (staleId);
                 }
 
@@ -46,6 +47,7 @@ namespace MelmeNix.Runtime.Project
                 ITopologyTable2 topologyTable = record.TopologyTable;
                 foreach (string staleId in NodeIds (topologyTable).Where (id => nodes.All (node => node.NodeID != id)).ToList ())
                 {
+                    Unlock (topologyTable [ staleId ]);
                     topologyTable.Remove (staleId);
                 }
 
@@ -121,6 +123,18 @@ namespace MelmeNix.Runtime.Project
             locked.Add (record);
         }
 
+        /// <summary>
+        /// A record that a save without releasing its locks wrote stays locked; it is unlocked
+        /// before it is removed.
+        /// </summary>
+        private static void Unlock (IDBRecord2 record)
+        {
+            if (record.IsLocked)
+            {
+                record.Unlock ();
+            }
+        }
+
         private static IEnumerable<string> DtmIds (IDTMTable2 table)
         {
             for (int i = 0; i < table.Count (); i++)
@@ -165,17 +179,16 @@ namespace MelmeNix.Runtime.Project
         }
 
         /// <summary>
-        /// A DTM's tag, device type and (with <paramref name="withData"/>) data set; an export
-        /// carries the same.
+        /// A DTM's tag, device type and data set; an export with data sets carries the same.
         /// </summary>
-        internal static byte [ ] DtmData (DtmListItem item, bool withData = true)
+        internal static byte [ ] DtmData (DtmListItem item)
         {
             return Write ("Dtm", element =>
             {
                 element.SetAttribute ("tag", item.TAG);
                 element.SetAttribute ("type", item.StoredTypeKey);
                 XmlElement data = Append (element, "Data");
-                foreach (KeyValuePair<string, string> value in item.Dataset.Values.Where (pair => withData).OrderBy (pair => pair.Key, StringComparer.Ordinal))
+                foreach (KeyValuePair<string, string> value in item.Dataset.Values.OrderBy (pair => pair.Key, StringComparer.Ordinal))
                 {
                     XmlElement valueElement = Append (data, "Value");
                     valueElement.SetAttribute ("key", value.Key);
