@@ -69,6 +69,9 @@ namespace Callalor.DDP.MenuBuilder.DDPCaptureApplication
         {
             // Desktop creation basic steps
             _captureAction = desktopObjectPool.NewCommandAction();
+            // A fixed name keeps the action's id (pool GUID and access path) from one start to the
+            // next, so that its saved keys find it again.
+            _captureAction.Name = "CaptureAction";
             // Ctrl+Alt+C triggers a capture of every running application.
             _captureAction.Key.Key = Keys.C | Keys.Alt | Keys.Control;
             _captureAction.Click += new System.EventHandler(captureAction_Click);

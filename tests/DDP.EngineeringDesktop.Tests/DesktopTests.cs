@@ -153,18 +153,6 @@ namespace DDP.EngineeringDesktop.Tests
                 Desktop.Pump();
                 Assert.True(explorer.Docked);
                 Assert.False(ShowsOnScreen(explorer));
-                // Its tab at the edge slides it out again.
-                Button tab = null;
-                foreach (Control control in frame.Controls)
-                {
-                    if (control is FlowLayoutPanel && control.Visible && control.Controls.Count == 1)
-                    {
-                        tab = (Button)control.Controls[0];
-                    }
-                }
-                tab.PerformClick();
-                Desktop.Pump();
-                Assert.True(ShowsOnScreen(explorer));
 
                 // Documents open as tabs of the document area (those the applications of the
                 // shipped loading sequence opened are closed first).

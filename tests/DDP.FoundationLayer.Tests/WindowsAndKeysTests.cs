@@ -75,6 +75,9 @@ namespace DDP.FoundationLayer.Tests
                 PoolManager.DestroyDesktopObjectPool(pool);
                 CreatePoolWithShortcut(out save);
                 Assert.Equal(Keys.F6, save.Key.Key);
+
+                // The capture's command, which registers during the start, gets other keys too.
+                ((CommandAction)keys.FindKeyStrokeInfo(Keys.Control | Keys.Alt | Keys.C, null).DesktopObject).Key.Key = Keys.F8;
             }
             finally
             {
@@ -87,13 +90,22 @@ namespace DDP.FoundationLayer.Tests
             ENGFrameWindow frame = Desktop.Start();
             try
             {
-                // The keys saved at exit are read before the applications load.
+                // The keys saved at exit are read before the frame and the applications register
+                // their actions, which take over their saved entries: each key stands once.
+                DFLKeyStrokeManager keys = KeyStrokeManager;
+                DFLKeyStrokeInfo capture = keys.FindKeyStrokeInfo(Keys.F8, null);
+                Assert.NotNull(capture.DesktopObject);
+                Assert.Null(keys.FindKeyStrokeInfo(Keys.F8, capture));
+                DFLKeyStrokeInfo fullScreen = keys.FindKeyStrokeInfo(Keys.Control | Keys.Alt | Keys.F, null);
+                Assert.NotNull(fullScreen.DesktopObject);
+                Assert.Null(keys.FindKeyStrokeInfo(Keys.Control | Keys.Alt | Keys.F, fullScreen));
                 CommandAction save;
                 CreatePoolWithShortcut(out save);
                 Assert.Equal(Keys.F6, save.Key.Key);
 
-                KeyStrokeManager.ResetKeysToDefaultState();
+                keys.ResetKeysToDefaultState();
                 Assert.Equal(Keys.Control | Keys.S, save.Key.Key);
+                Assert.Equal(Keys.Control | Keys.Alt | Keys.C, ((CommandAction)capture.DesktopObject).Key.Key);
             }
             finally
             {

@@ -221,6 +221,9 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 
 				_startUpPerformance.StartDetailed("CreateManagers");
 				CreateManagers();
+				// The saved shortcuts are read before any action registers its keys (the frame's
+				// own from Initialize on), so that each registration takes over its saved entry.
+				keyStrokeManager.LoadKeyInfo();
 				// From here on, an exception reported by the desktop or an application is shown to
 				// the user by the exception report core service of DDP.AppSettings.xml.
 				CoreServiceManager.GetInstance().LoadCoreService(ExceptionReportService.GUID);
@@ -238,7 +241,6 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 				_startUpPerformance.StartDetailed("ProcessLoadingSequence");
 				_assembliesManager = new DFLAssembliesManager(false, string.Empty);
 				_assembliesManager.StartUp(desktopApplicationManager, configurationFileLoader);
-				keyStrokeManager.LoadKeyInfo();
 
 				_startUpPerformance.StartDetailed("DesktopStarting");
 				OnDesktopStarting();
