@@ -595,6 +595,13 @@ namespace Callalor.DDP.DDPMenuEditor
 					}
 				}				
 
+				// The selections held the closed project's nodes (under Mono a removed node leaves the
+				// tree without a selection event); they go with them, and the buttons follow.
+				DDPMenuEditorUIManager.GetInstance().MasterTreeView.SelectedNodes.Clear();
+				DDPMenuEditorUIManager.GetInstance().ActionsTreeView.SelectedNodes.Clear();
+				DDPMenuEditorUIManager.GetInstance().MenuTreeView.SelectedNodes.Clear();
+				DDPMenuEditorUIManager.GetInstance().EnableDisableAdditionalControls();
+
 				DDPMenuEditorUIManager.GetInstance().ActionsTreeView.Enabled = false;
 				DDPMenuEditorUIManager.GetInstance().MenuTreeView.Enabled = false;
 				DDPMenuEditorUIManager.GetInstance().ApplicationsTreeView.Enabled = false;
@@ -695,6 +702,7 @@ namespace Callalor.DDP.DDPMenuEditor
 
 					// finally load the menu definition
 					((DDPMenubarWrapper)DDPMenuEditorManager.GetInstance().Wrappers[0]).LoadMenuDefinition(menuAttr.Value);
+					DDPResourceItemWrapperManager.GetInstance().UpdateOverriddenWrappers();
 
 					_currentFileName = fileDialog.FileName;
 					DDPMenuEditorManager.GetInstance().ClearDirty();

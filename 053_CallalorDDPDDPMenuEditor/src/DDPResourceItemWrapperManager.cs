@@ -74,6 +74,21 @@ namespace Callalor.DDP.DDPMenuEditor
 		}
 
 		/// <summary>
+		/// Applies the overrides of every wrapper that has one to its item again, so that the entries
+		/// made after the wrappers (the menu of a loaded project) show them too.
+		/// </summary>
+		public void UpdateOverriddenWrappers()
+		{
+			foreach (ResourceItemWrapper wrapper in new ArrayList(resourceItemWrappers.Keys))
+			{
+				if (wrapper.Overridden)
+				{
+					wrapper.UpdateResourceItem();
+				}
+			}
+		}
+
+		/// <summary>
 		/// Items are compared by reference. Returns an empty list when no wrapper holds the item.
 		/// </summary>
 		public ArrayList GetWrappersForResourceItem(ResourceItem item)

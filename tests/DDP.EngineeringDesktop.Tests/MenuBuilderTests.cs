@@ -186,6 +186,17 @@ namespace DDP.EngineeringDesktop.Tests
             get { return FindActionWrapper(DDPMenuEditorUIManager.GetInstance().MasterTreeView.Nodes, "Start"); }
         }
 
+        /// <summary>The Start command is added to the menu bar with the editor's Add button; its entry comes back.</summary>
+        private static TreeNode AddStartToTheMenuBar()
+        {
+            DDPMenuEditorUIManager ui = DDPMenuEditorUIManager.GetInstance();
+            TreeNode menubar = ui.MenuTreeView.Nodes[0];
+            ui.MasterTreeView.SelectedNode = StartInTheEditor.Node;
+            ui.MenuTreeView.SelectedNode = menubar;
+            ((Button)ui.MenuTreeView.Parent.Controls.Find("addButton", true)[0]).PerformClick();
+            return menubar.Nodes[menubar.Nodes.Count - 1];
+        }
+
         [Fact]
         public void TheMenuEditorKeepsItsProjectThroughSaveAsCloseAndLoadAndSwitchesItsViewsAndWindows()
         {
@@ -229,13 +240,22 @@ namespace DDP.EngineeringDesktop.Tests
                 Dialogs.AcceptNext();
                 Click("DisplayInvalidOverrides");
 
+                // The Start command goes into the menu bar; its entry selected, Remove is offered.
+                Button remove = (Button)ui.MenuTreeView.Parent.Controls.Find("removeButton", true)[0];
+                ui.MenuTreeView.SelectedNode = AddStartToTheMenuBar();
+                Assert.True(remove.Enabled);
+
                 Dialogs.AnswerNextFileDialog(ProjectFile);
                 Click("SaveProjectAs");
                 Click("CloseProject");
                 Assert.Null(StartInTheEditor);
+                // The closed project's entries leave no selection behind.
+                Assert.False(remove.Enabled);
                 Dialogs.AnswerNextFileDialog(ProjectFile);
                 Click("LoadProject");
                 Assert.NotNull(StartInTheEditor);
+                ui.MasterTreeView.SelectedNode = StartInTheEditor.Node;
+                Assert.Equal(1, ui.MenuTreeView.Nodes[0].Nodes.Count);
                 Assert.Empty(Dialogs.Failures);
                 Assert.Empty(Desktop.Reports);
             }
@@ -298,6 +318,7 @@ namespace DDP.EngineeringDesktop.Tests
                 new DDPResourceItemEditor().EditValue(null, null, start.Icon);
                 Assert.True(start.Text.Overridden);
                 Assert.True(start.Icon.Overridden);
+                AddStartToTheMenuBar();
 
                 Dialogs.AnswerNextFileDialog(ProjectFile);
                 Click("SaveProject");
@@ -305,6 +326,9 @@ namespace DDP.EngineeringDesktop.Tests
                 Click("CloseProject");
                 Dialogs.AnswerNextFileDialog(ProjectFile);
                 Click("LoadProject");
+                // The editor shows the loaded text, for the command and for its menu entry.
+                Assert.Equal("Begin", StartInTheEditor.Node.Text);
+                Assert.Equal("Begin", DDPMenuEditorUIManager.GetInstance().MenuTreeView.Nodes[0].Nodes[0].Text);
                 Dialogs.AnswerNextFileDialog(Path.Combine(ConfigFolder, "DDPMenu.xml"));
                 Click("ExportLoaderFiles");
                 Assert.Empty(Dialogs.Failures);
