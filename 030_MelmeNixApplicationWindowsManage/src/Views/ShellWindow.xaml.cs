@@ -1,4 +1,5 @@
 using System.Windows;
+using MelmeNix.Application.Infrastructure.Utility;
 using MelmeNix.Application.WindowsManagement.ViewModel;
 
 namespace MelmeNix.Application.WindowsManagement.Views

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using MelmeNix.Application.Infrastructure;
+using MelmeNix.Application.Infrastructure.Utility;
 using MelmeNix.Application.WindowsManagement.ViewModel;
 
 namespace MelmeNix.Application.WindowsManagement.Views

@@ -4,12 +4,11 @@ namespace MelmeNix.Application.ApplicationViews.View
     using System.Diagnostics.CodeAnalysis;
     using System.Windows.Controls;
 
-    using Cinch;
-
     using DevExpress.Xpf.Grid;
 
     using MelmeNix.Application.ApplicationViews.ViewModel;
     using MelmeNix.Application.Infrastructure.RegionSupport;
+    using MelmeNix.Application.Infrastructure.Utility;
 
     [ViewExport(RegionName="NetworkRegion")]
     [PartCreationPolicy(CreationPolicy.NonShared)]
@@ -34,10 +33,8 @@ namespace MelmeNix.Application.ApplicationViews.View
 
             // A mouse press allows one grid menu; the menu's handler enables the header menu's
             // remove item and opens the device menu on a row.
-            this.NetworkTreeList.PreviewMouseDown += (sender, e) => networkViewModel.PreviewMouseDownCommand.Execute(
-                new EventToCommandArgs(sender, networkViewModel.PreviewMouseDownCommand, null, e));
-            this.TreeListView.ShowGridMenu += (sender, e) => networkViewModel.ShowGridMenuCommand.Execute(
-                new EventToCommandArgs(sender, networkViewModel.ShowGridMenuCommand, null, e));
+            this.NetworkTreeList.PreviewMouseDown += (sender, e) => ViewCommands.Run(networkViewModel.PreviewMouseDownCommand, sender, e);
+            this.TreeListView.ShowGridMenu += (sender, e) => ViewCommands.Run(networkViewModel.ShowGridMenuCommand, sender, e);
         }
         #endregion
     }

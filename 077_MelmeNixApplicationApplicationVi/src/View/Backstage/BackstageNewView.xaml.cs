@@ -1,10 +1,10 @@
 namespace MelmeNix.Application.ApplicationViews.View.Backstage
 {
     using System.ComponentModel.Composition;
-    using Cinch;
     using MelmeNix.Application.ApplicationViews.ViewModel.Backstage;
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Infrastructure.RegionSupport;
+    using MelmeNix.Application.Infrastructure.Utility;
 
     /// <summary>
     /// The backstage New page: the project templates a new project starts from.
@@ -24,7 +24,7 @@ namespace MelmeNix.Application.ApplicationViews.View.Backstage
                 // constant templates come first, then the scanned ones are listed anew.
                 this.Loaded += (sender, e) =>
                 {
-                    viewModel.LoadedCommand.Execute(new EventToCommandArgs(this, viewModel.LoadedCommand, null, e));
+                    ViewCommands.Run(viewModel.LoadedCommand, this, e);
                     ((IContentControlSelected)viewModel).ControlSelected();
                 };
             }

@@ -5,10 +5,10 @@ namespace MelmeNix.Application.ApplicationViews.View.Backstage
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using Cinch;
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.ApplicationViews.ViewModel.Backstage;
     using MelmeNix.Application.Infrastructure.RegionSupport;
+    using MelmeNix.Application.Infrastructure.Utility;
 
     /// <summary>
     /// The backstage Open page: recent projects, recent folders and a file browser.
@@ -43,19 +43,13 @@ namespace MelmeNix.Application.ApplicationViews.View.Backstage
 
         /// <summary>
         /// Hands the mouse or key event to the recent project's command the way the recent service
-        /// takes it: as an EventToCommandArgs whose parameter is the project's file path.
+        /// takes it, with the project's file path as the parameter.
         /// </summary>
         private static void RunRecentProjectCommand(IRecentProjectInfo recentProject, object sender, EventArgs e)
         {
-            if (recentProject == null || recentProject.Command == null)
+            if (recentProject != null)
             {
-                return;
-            }
-
-            var eventToCommandArgs = new EventToCommandArgs(sender, recentProject.Command, recentProject.ProjectFullPath, e);
-            if (recentProject.Command.CanExecute(eventToCommandArgs))
-            {
-                recentProject.Command.Execute(eventToCommandArgs);
+                ViewCommands.Run(recentProject.Command, sender, e, recentProject.ProjectFullPath);
             }
         }
     }

@@ -155,10 +155,19 @@ namespace MelmeNix.Runtime.Project
                 return null;
             }
 
+            Fdt.Dtm.Network.DeviceAddress deviceAddress = this.GetDeviceAddress (protocolId);
+            return deviceAddress == null ? null : environment.CustomBusAddressProvider.GetBusAddressForFdt2 (protocolId, deviceAddress);
+        }
+
+        /// <summary>
+        /// The address the DTM's network data holds for the protocol; null when there is none. The
+        /// DTM is started for it.
+        /// </summary>
+        internal Fdt.Dtm.Network.DeviceAddress GetDeviceAddress (Guid protocolId)
+        {
             this.EnsureRunning ();
             Fdt.Dtm.Network.AddressInfo addressInfo = this.m_dtm.NetworkData == null ? null : this.m_dtm.NetworkData.GetAddressInfo (protocolId);
-            Fdt.Dtm.Network.DeviceAddress deviceAddress = addressInfo == null ? null : addressInfo.DeviceAddresses.FirstOrDefault ();
-            return deviceAddress == null ? null : environment.CustomBusAddressProvider.GetBusAddressForFdt2 (protocolId, deviceAddress);
+            return addressInfo == null ? null : addressInfo.DeviceAddresses.FirstOrDefault ();
         }
 
         public IDTMProxy OpenDTM ()

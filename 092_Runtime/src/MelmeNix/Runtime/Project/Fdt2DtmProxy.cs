@@ -268,14 +268,7 @@ namespace MelmeNix.Runtime.Project
                 var children = new FdtList<Fdt.Dtm.Network.DeviceAddressInfo> ();
                 foreach (DtmTopologyNode child in parent.GetChildrenInChannel (channel.Id).Cast<DtmTopologyNode> ())
                 {
-                    Fdt.Dtm.Network.AddressInfo addressInfo = null;
-                    if (!childDtmIds.Contains (child.NodeID))
-                    {
-                        child.Item.EnsureRunning ();
-                        addressInfo = child.Item.Dtm.NetworkData == null ? null : child.Item.Dtm.NetworkData.GetAddressInfo (protocolId);
-                    }
-
-                    children.Add (new Fdt.Dtm.Network.DeviceAddressInfo (new Guid (child.NodeID)) { ProtocolId = protocolId, Address = addressInfo == null ? null : addressInfo.DeviceAddresses.FirstOrDefault () });
+                    children.Add (new Fdt.Dtm.Network.DeviceAddressInfo (new Guid (child.NodeID)) { ProtocolId = protocolId, Address = childDtmIds.Contains (child.NodeID) ? null : child.Item.GetDeviceAddress (protocolId) });
                 }
 
                 if (children.Any (child => childDtmIds.Contains (child.ChildSystemTag.ToString ("D"))))

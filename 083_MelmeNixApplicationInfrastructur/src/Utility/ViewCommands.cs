@@ -2,13 +2,13 @@ using System;
 using System.Windows.Input;
 using Cinch;
 
-namespace MelmeNix.Application.WindowsManagement.Views
+namespace MelmeNix.Application.Infrastructure.Utility
 {
     /// <summary>
     /// Hands a view's event to a view model command, the way the view models take them: as an
     /// <see cref="EventToCommandArgs"/> with the sender and the event's arguments.
     /// </summary>
-    internal static class ViewCommands
+    public static class ViewCommands
     {
         public static void Run(ICommand command, object sender, EventArgs eventArgs, object commandParameter = null)
         {
