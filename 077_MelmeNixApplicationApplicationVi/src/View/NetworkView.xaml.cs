@@ -35,6 +35,12 @@ namespace MelmeNix.Application.ApplicationViews.View
             // remove item and opens the device menu on a row.
             this.NetworkTreeList.PreviewMouseDown += (sender, e) => ViewCommands.Run(networkViewModel.PreviewMouseDownCommand, sender, e);
             this.TreeListView.ShowGridMenu += (sender, e) => ViewCommands.Run(networkViewModel.ShowGridMenuCommand, sender, e);
+
+            // A double-click on a row opens the device; a right-click makes the row the active
+            // node before its menu is built. The right-click marks the press handled, so it is
+            // taken on the view inside the tree list, after the tree list's PreviewMouseDown.
+            this.NetworkTreeList.MouseDoubleClick += (sender, e) => ViewCommands.Run(networkViewModel.MouseDoubleClickCommand, sender, e);
+            this.TreeListView.PreviewMouseRightButtonDown += (sender, e) => ViewCommands.Run(networkViewModel.MouseRightButtonClickCommand, sender, e);
         }
         #endregion
     }

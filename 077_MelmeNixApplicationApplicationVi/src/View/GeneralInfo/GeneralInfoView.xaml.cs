@@ -1,6 +1,7 @@
 namespace MelmeNix.Application.ApplicationViews.View.GeneralInfo
 {
     using System.ComponentModel.Composition;
+    using System.Windows.Input;
     using MelmeNix.Application.ApplicationViews.ViewModel.GeneralInfo;
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Infrastructure.RegionSupport;
@@ -23,6 +24,17 @@ namespace MelmeNix.Application.ApplicationViews.View.GeneralInfo
             {
                 this.Loaded += (sender, e) => viewModel.LoadedCommand.Execute(e);
                 this.Unloaded += (sender, e) => viewModel.UnloadedCommand.Execute(e);
+
+                // Enter and leaving the box commit the tag name; the commands take the box itself.
+                var deviceInfoViewModel = (DeviceInfoViewModel)viewModel.DeviceInfoViewModel;
+                this.TagNameTextBox.KeyDown += (sender, e) =>
+                {
+                    if (e.Key == Key.Enter)
+                    {
+                        deviceInfoViewModel.EnterKeyCommand.Execute(sender);
+                    }
+                };
+                this.TagNameTextBox.LostFocus += (sender, e) => deviceInfoViewModel.TagNameLostFocusCommand.Execute(sender);
             }
         }
     }
