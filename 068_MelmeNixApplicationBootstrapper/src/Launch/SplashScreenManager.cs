@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Threading;
 using MelmeNix.Application.Bootstrapper.View;
 using MelmeNix.Application.Infrastructure.OEM;
@@ -16,8 +17,9 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
     /// a thread of its own, so it keeps drawing while the start blocks the UI thread, and it is no
     /// window of the application (closing it never ends the application). It closes when the first
     /// other window (login, start page, shell, dialog) is loaded, or when CloseSplashScreen is
-    /// called. The content is the OEM resources assembly's custom splash screen when it has a
-    /// provider, else the OEM's splash screen XAML.
+    /// called. The content is the OEM resources assembly's custom splash screen, holding the OEM's
+    /// splash screen XAML, when it has a provider, else that XAML alone; the version below it is
+    /// the SplashScreenViewModel's.
     /// </summary>
     public static class SplashScreenManager
     {
@@ -78,16 +80,17 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
         {
             var splashScreen = new MelmeNix.Application.Bootstrapper.View.SplashScreen();
             var provider = CreateCustomSplashScreenProvider(oemResourcesAssembly);
+            splashScreen.DataContext = defaultViewModel;
             if (provider != null && provider.View is UIElement)
             {
                 provider.View.SetDataContext(provider.ViewModel);
                 splashScreen.SplashScreenContent.Content = provider.View;
-                splashScreen.DataContext = provider.ViewModel;
+                var splashScreenXamlPresenter = (ContentPresenter)((FrameworkElement)provider.View).FindName("SplashScreenXamlContentPresenter");
+                splashScreenXamlPresenter.Content = OEMResourcesManager.Current.GetXamlElement(SplashScreens.SplashScreenXaml);
             }
             else
             {
                 splashScreen.SplashScreenContent.Content = OEMResourcesManager.Current.GetXamlElement(SplashScreens.SplashScreenXaml);
-                splashScreen.DataContext = defaultViewModel;
             }
 
             return splashScreen;

@@ -1,3 +1,7 @@
+using System.Windows.Controls;
+using MelmeNix.Application.ApplicationDialogs.ViewModel;
+using MelmeNix.Runtime;
+
 namespace MelmeNix.Application.ApplicationDialogs.View
 {
 	/// <summary>
@@ -8,6 +12,17 @@ namespace MelmeNix.Application.ApplicationDialogs.View
 		public ChannelSelectionWindow()
 		{
 			InitializeComponent();
+		}
+
+		// A ListView's SelectedItems can't be bound, so the picked channels are copied into the view model's.
+		private void ChannelList_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			var model = (ChannelSelectionViewModel)DataContext;
+			model.SelectedItems.Clear();
+			foreach(CommChannelInfo channel in ChannelList.SelectedItems)
+			{
+				model.SelectedItems.Add(channel);
+			}
 		}
 	}
 }
