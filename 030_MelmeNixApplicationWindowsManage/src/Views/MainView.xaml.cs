@@ -102,6 +102,15 @@ namespace MelmeNix.Application.WindowsManagement.Views
             }
         }
 
+        private void OnFilterModePopupOpened(object sender, EventArgs e)
+        {
+            var contextualTabGroupViewModel = GroupAndFilterTab.DataContext as GroupAndFilterContextualTabGroupViewModel;
+            if (contextualTabGroupViewModel != null)
+            {
+                ViewCommands.Run(contextualTabGroupViewModel.FilterModePopupOpenedCommand, sender, e);
+            }
+        }
+
         private void OnRibbonSizeChanged(object sender, SizeChangedEventArgs e)
         {
             if (ShellViewModel != null)

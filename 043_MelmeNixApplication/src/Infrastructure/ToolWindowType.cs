@@ -19,10 +19,10 @@ namespace MelmeNix.Application.Infrastructure
         ErrorLogView = ErrorLog,
         Default = None,
         NoDefaultTool = 6,
-        ErrorMessage = 7,
+        ErrorMessage = ErrorLog,
         Device = 8,
-        LogViewTab = 9,
-        MonitorLogger = 10,
-        ApplicationErrorLogger = 11
+        LogViewTab = ErrorLog,
+        MonitorLogger = Monitor,
+        ApplicationErrorLogger = ErrorLog
     }
 }

@@ -29,7 +29,8 @@ namespace MelmeNix.Application.ApplicationViews.View
             var viewModel = this.DataContext as LogViewModelBase;
             if (viewModel != null)
             {
-                this.Loaded += (sender, e) => viewModel.LoadedCommand.Execute(null);
+                this.ErrorLogTableView.ShowGridMenu += (sender, e) => ViewCommands.Run(viewModel.ShowGridMenuCommand, sender, e);
+                this.Loaded += (sender, e) => ViewCommands.Run(viewModel.LoadedCommand, sender, e);
             }
         }
     }

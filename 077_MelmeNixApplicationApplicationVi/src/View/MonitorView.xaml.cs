@@ -48,6 +48,10 @@ namespace MelmeNix.Application.ApplicationViews.View
                 // matching EndDataUpdate.
                 this._logViewModel.AsyncProcessingStarted += this.HandleAsyncProcessingStarted;
                 this._logViewModel.AsyncProcessingCompleted += this.HandleAsyncProcessingCompleted;
+
+                // The grid menu is the log menu; Loaded brings back the entry the last batch focused.
+                this.MonitorTableView.ShowGridMenu += (sender, e) => ViewCommands.Run(this._logViewModel.ShowGridMenuCommand, sender, e);
+                this.Loaded += (sender, e) => ViewCommands.Run(this._logViewModel.LoadedCommand, sender, e);
             }
         }
         #endregion

@@ -85,10 +85,6 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
         protected void OnLogViewStarted(LogViewStatedEventArgs eventArgs)
         {
             Commands = new LogViewCommands(LogEventItems, _windowsManagerService, ToolWindowType.ErrorLogView, eventArgs.GridControl, _userSettings);
-            // The view's buttons were bound before its grid existed: they read the commands again.
-            NotifyPropertyChanged(nameof(CopySelectedMessageCommand));
-            NotifyPropertyChanged(nameof(CopyAllMessageCommand));
-            NotifyPropertyChanged(nameof(ClearMessageCommand));
         }
 
         private void ErrorLogAdded(object sender, LogEventArgs e)

@@ -42,8 +42,9 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
     }
 
     /// <summary>
-    /// A ribbon tab: a tab item whose content is a row of groups.
+    /// A ribbon tab: a tab item whose content is a row of groups; in XAML the groups are its items.
     /// </summary>
+    [System.Windows.Markup.ContentProperty("Items")]
     public class Tab : TabItem
     {
         public static readonly DependencyProperty LabelProperty = DependencyProperty.Register(

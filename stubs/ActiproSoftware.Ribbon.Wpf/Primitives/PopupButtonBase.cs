@@ -103,6 +103,8 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives
                 Child = _popupPresenter
             };
             _popup.Closed += OnPopupClosedInternal;
+            // The popup is the button's logical child: its content takes the button's DataContext.
+            AddLogicalChild(_popup);
             _popupPresenter.AddHandler(System.Windows.Controls.Primitives.ButtonBase.ClickEvent, new RoutedEventHandler(OnPopupContentClick));
         }
 
