@@ -79,7 +79,7 @@ namespace Callalor.DDP.DDPMenuEditor
 		/// </summary>
 		public void UpdateOverriddenWrappers()
 		{
-			foreach (ResourceItemWrapper wrapper in new ArrayList(resourceItemWrappers.Keys))
+			foreach (ResourceItemWrapper wrapper in resourceItemWrappers.Keys)
 			{
 				if (wrapper.Overridden)
 				{

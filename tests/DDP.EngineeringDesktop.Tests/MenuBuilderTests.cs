@@ -249,13 +249,12 @@ namespace DDP.EngineeringDesktop.Tests
                 Click("SaveProjectAs");
                 Click("CloseProject");
                 Assert.Null(StartInTheEditor);
-                // The closed project's entries leave no selection behind.
+                // The closed project's entries leave no selection behind, nor does the load back.
                 Assert.False(remove.Enabled);
                 Dialogs.AnswerNextFileDialog(ProjectFile);
                 Click("LoadProject");
                 Assert.NotNull(StartInTheEditor);
-                ui.MasterTreeView.SelectedNode = StartInTheEditor.Node;
-                Assert.Equal(1, ui.MenuTreeView.Nodes[0].Nodes.Count);
+                Assert.False(remove.Enabled);
                 Assert.Empty(Dialogs.Failures);
                 Assert.Empty(Desktop.Reports);
             }

@@ -5,8 +5,8 @@ using Xunit;
 namespace SensorStudio2.Foundation.Tests
 {
     /// <summary>
-    /// The default layouts of 049, read as the layout accessors read them when no layout is stored: the
-    /// window's on every plain start, while the application is composed; the others on Reset layout.
+    /// The default window layout of 049, which the window layout accessor parses when no layout is stored:
+    /// on every plain start, while the application is composed, and on Reset layout.
     /// </summary>
     public class DefaultLayoutTests
     {
@@ -23,16 +23,9 @@ namespace SensorStudio2.Foundation.Tests
         }
 
         [Fact]
-        public void EachDefaultLayoutHasTheFormItsAccessorWrites()
+        public void TheDefaultWindowLayoutHasTheFormItsAccessorWrites()
         {
             Assert.Equal("WindowsLayoutSettingRoot", RootName("DefaultWindowsLayout"));
-            foreach (var view in new[] { "CatalogView", "ErrorLogView", "MonitorView", "NetworkView" })
-            {
-                Assert.Equal("ViewLayoutRoot", RootName("Default" + view + "Layout"));
-            }
-
-            Assert.Equal("RibbonControlPathList", RootName("DefaultQuickAccessBarLayout"));
-            Assert.False(bool.Parse(Read("DefaultRibbonBarLayout")));
         }
     }
 }

@@ -35,7 +35,7 @@ namespace SensorStudio2.ProjectPersistence.Tests
         }
 
         [Fact]
-        public void TheOpenActionConvertsAVersion3ProjectToTheCurrentFormat ()
+        public void TheOpenActionHandsOlderFilesToTheConversionWhichCarriesAVersion3ProjectIntoTheCurrentFormat ()
         {
             string v3File = Path.Combine (this.m_directory, "Old.fdt2");
             string v4File = Path.Combine (this.m_directory, "Converted.s2p");

@@ -2,7 +2,6 @@ namespace MelmeNix.Application.ApplicationViews.View.Backstage
 {
     using System.ComponentModel.Composition;
     using MelmeNix.Application.ApplicationViews.ViewModel.Backstage;
-    using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Infrastructure.RegionSupport;
     using MelmeNix.Application.Infrastructure.Utility;
 
@@ -25,7 +24,7 @@ namespace MelmeNix.Application.ApplicationViews.View.Backstage
                 this.Loaded += (sender, e) =>
                 {
                     ViewCommands.Run(viewModel.LoadedCommand, this, e);
-                    ((IContentControlSelected)viewModel).ControlSelected();
+                    viewModel.ControlSelected();
                 };
             }
         }
