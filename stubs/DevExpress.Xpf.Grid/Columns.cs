@@ -71,6 +71,9 @@ namespace DevExpress.Xpf.Grid
         public static readonly DependencyProperty SortOrderProperty =
             DependencyProperty.Register("SortOrder", typeof(ColumnSortOrder), typeof(ColumnBase), new PropertyMetadata(ColumnSortOrder.None, OnSortOrderChanged));
 
+        public static readonly DependencyProperty CellTemplateProperty =
+            DependencyProperty.Register("CellTemplate", typeof(DataTemplate), typeof(ColumnBase), new PropertyMetadata(null, OnLayoutPropertyChanged));
+
         private static int _sortSequence;
 
         public string FieldName
@@ -83,6 +86,15 @@ namespace DevExpress.Xpf.Grid
         {
             get { return (ColumnSortOrder)GetValue(SortOrderProperty); }
             set { SetValue(SortOrderProperty, value); }
+        }
+
+        /// <summary>
+        /// Shows each cell of the column instead of its text; the template is given the cell data.
+        /// </summary>
+        public DataTemplate CellTemplate
+        {
+            get { return (DataTemplate)GetValue(CellTemplateProperty); }
+            set { SetValue(CellTemplateProperty, value); }
         }
 
         /// <summary>

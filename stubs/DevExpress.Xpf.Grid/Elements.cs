@@ -117,7 +117,8 @@ namespace DevExpress.Xpf.Grid
     }
 
     /// <summary>
-    /// One data cell; its data context is the cell data.
+    /// One data cell; its data context is the cell data, shown through the column's cell template
+    /// where it has one.
     /// </summary>
     public class GridCellContentPresenter : ContentControl
     {
@@ -129,7 +130,12 @@ namespace DevExpress.Xpf.Grid
             BorderBrush = SystemColors.ControlLightBrush;
             BorderThickness = new Thickness(0, 0, 1, 1);
             var image = cellData.Value as ImageSource;
-            if (image != null)
+            if (cellData.Column.CellTemplate != null)
+            {
+                ContentTemplate = cellData.Column.CellTemplate;
+                Content = cellData;
+            }
+            else if (image != null)
             {
                 Content = new Image { Source = image, Stretch = Stretch.None, HorizontalAlignment = HorizontalAlignment.Left };
             }

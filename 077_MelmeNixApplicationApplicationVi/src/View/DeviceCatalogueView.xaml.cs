@@ -21,8 +21,10 @@ namespace MelmeNix.Application.ApplicationViews.View
                 return;
             }
 
-            // The view model works on the grid of this view: its columns, grouping and filter.
+            // The view model works on the grid of this view: its columns, grouping and filter, and
+            // on its table view, whose layout rounding Loaded sets first.
             viewModel.DeviceCatalogueControl = this.DeviceCatalogueGrid;
+            viewModel.TableView = this.DeviceCatalogueTableView;
             this.Loaded += (sender, e) => viewModel.LoadedCommand.Execute(e);
             this.Unloaded += (sender, e) => viewModel.UnloadedCommand.Execute(e);
         }
