@@ -71,11 +71,11 @@ namespace MelmeNix.Runtime
         Normal,
         Online,
         OnLine = Online,
-        Device,
-        Edit,
         Modify,
         ReadAndWrite = Modify,
         ReadWrite,
+        Device = ReadWrite,
+        Edit = ReadWrite,
         Multi,
         SaveAs,
     }
