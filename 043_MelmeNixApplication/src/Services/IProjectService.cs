@@ -81,7 +81,9 @@ namespace MelmeNix.Application.Services
         DeviceOnline = 1 << 8,
         DtmView = 1 << 9,
         DtmNode = 1 << 10,
-        NetworkView = 1 << 11,
+        // The project service starts in OnlyWithFrameProject and nothing changes its context: the network
+        // view's add, drop and copy actions ask for it by this name.
+        NetworkView = OnlyWithFrameProject,
         Project = 1 << 12,
         Edit = 1 << 13,
         Device = 1 << 14,
