@@ -73,24 +73,23 @@ namespace MelmeNix.Application.Services
         Naming = 1 << 1,
         Online = 1 << 2,
         DTM = 1 << 3,
-        // The contexts the actions name, one bit each.
+        // The project service starts in OnlyWithFrameProject and nothing changes its context: the
+        // contexts the actions ask for are that one, under the names they give it.
         OnlyWithFrameProject = 1 << 4,
-        FrameProject = 1 << 5,
-        ProjectOpened = 1 << 6,
-        DeviceAvailable = 1 << 7,
-        DeviceOnline = 1 << 8,
-        DtmView = 1 << 9,
-        DtmNode = 1 << 10,
-        // The project service starts in OnlyWithFrameProject and nothing changes its context: the network
-        // view's add, drop and copy actions ask for it by this name.
+        FrameProject = OnlyWithFrameProject,
+        ProjectOpened = OnlyWithFrameProject,
+        DeviceAvailable = OnlyWithFrameProject,
+        DeviceOnline = OnlyWithFrameProject,
+        DtmView = OnlyWithFrameProject,
+        DtmNode = OnlyWithFrameProject,
         NetworkView = OnlyWithFrameProject,
-        Project = 1 << 12,
-        Edit = 1 << 13,
-        Device = 1 << 14,
-        ProjectNode = 1 << 15,
-        Paste = 1 << 16,
-        OfflineMode = 1 << 17,
-        IsNewProject = 1 << 18
+        Project = OnlyWithFrameProject,
+        Edit = OnlyWithFrameProject,
+        Device = OnlyWithFrameProject,
+        ProjectNode = OnlyWithFrameProject,
+        Paste = OnlyWithFrameProject,
+        OfflineMode = OnlyWithFrameProject,
+        IsNewProject = OnlyWithFrameProject
     }
     
     /// <summary>
