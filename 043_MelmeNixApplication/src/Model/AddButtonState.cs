@@ -10,8 +10,8 @@ namespace MelmeNix.Application.Model
         // The names the views use.
         Allowed = AllowedAdd,
         NotAllowed = NotAllowAdd,
-        Normal = 2,
-        Visible = 3,
-        InVisible = 4
+        Normal = AllowedAdd,
+        Visible = AllowedAdd,
+        InVisible = NotAllowAdd
     }
 }

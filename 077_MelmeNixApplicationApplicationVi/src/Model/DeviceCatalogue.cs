@@ -71,8 +71,8 @@ namespace MelmeNix.Application.ApplicationViews.Model
         /// The add button is shown only when the shared add command exists and accepts this entry.
         /// A null command hides the button instead of throwing.
         /// </summary>
-        public AddButtonState AddButtonState => _deviceCommands.AddDevice == null ? AddButtonState.NotAllowed :
-                                                _deviceCommands.AddDevice.CanExecute(this) ? AddButtonState.Allowed : AddButtonState.NotAllowed;
+        public AddButtonState AddButtonState => _deviceCommands.AddDevice == null ? AddButtonState.InVisible :
+                                                _deviceCommands.AddDevice.CanExecute(this) ? AddButtonState.Visible : AddButtonState.InVisible;
 
         public ICommand AddDeviceCommand { get; set; }
 
