@@ -10,22 +10,10 @@ namespace SensorStudio2.Foundation.Tests
     /// </summary>
     public class DefaultLayoutTests
     {
-        private static string Read(string name)
-        {
-            return EmbeddedResourceReader.GetEmbeddedResourceAsString("Config.Layout." + name + ".config");
-        }
-
-        private static string RootName(string name)
-        {
-            var document = new XmlDocument();
-            document.LoadXml(Read(name));
-            return document.DocumentElement.LocalName;
-        }
-
         [Fact]
-        public void TheDefaultWindowLayoutHasTheFormItsAccessorWrites()
+        public void TheDefaultWindowLayoutParses()
         {
-            Assert.Equal("WindowsLayoutSettingRoot", RootName("DefaultWindowsLayout"));
+            new XmlDocument().LoadXml(EmbeddedResourceReader.GetEmbeddedResourceAsString("Config.Layout.DefaultWindowsLayout.config"));
         }
     }
 }

@@ -57,6 +57,7 @@ namespace MelmeNix.Application.Services
 	
 	// Enumeration of actions affected by the operation context.
     // Each enumeration is represented using a bit flag as we may specify a combination of operation contexts that are valid for a certain operation
+    // (the names after OnlyWithFrameProject share its bit)
     [Flags]
     public enum OperationContextEnum
     {
@@ -66,8 +67,8 @@ namespace MelmeNix.Application.Services
         /// </summary>
         None = 0,
         /// <summary>
-        /// Each member is one distinct bit so values combine without overlap, e.g. Topology |
-        /// Online is 5.
+        /// Topology, Naming, Online, DTM and OnlyWithFrameProject are distinct bits that combine
+        /// without overlap, e.g. Topology | Online is 5.
         /// </summary>
         Topology = 1 << 0,
         Naming = 1 << 1,

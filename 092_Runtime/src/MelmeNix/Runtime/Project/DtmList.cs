@@ -185,7 +185,8 @@ namespace MelmeNix.Runtime.Project
 
         /// <summary>
         /// The DTM's node with a node for each of its channels (no DTMs below them yet); the DTM
-        /// is started for them. Its tag goes on every export, as the label; its device type and data set with <paramref name="withData"/> only.
+        /// is started for them. Its tag goes on every export, as the label; its device type and data
+        /// set with <paramref name="withData"/> only.
         /// </summary>
         internal static Fdt2DtmNode Export (DtmListItem item, bool withData)
         {
