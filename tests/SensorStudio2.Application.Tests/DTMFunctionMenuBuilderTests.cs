@@ -3,6 +3,8 @@ using Fdt;
 using Fdt.Dtm.Functions;
 using MelmeNix.Application.Actions.Misc;
 using MelmeNix.Application.Model;
+using MelmeNix.Application.Infrastructure;
+using SensorStudio2.Scanning.Tests;
 using Xunit;
 
 namespace SensorStudio2.Application.Tests
@@ -45,6 +47,32 @@ namespace SensorStudio2.Application.Tests
             Assert.Equal("7", additional.Children[0].FunctionId);
             Assert.False(additional.Children[1].Visible);
             Assert.Equal(3, functions.FunctionItems.Count);
+        }
+
+        /// <summary>
+        /// The shipped template (049 Config/DTMMenuTemplate.xml) filled by the template builder: the device menu takes its
+        /// Compare and Additional functions entries by these ids (NetworkViewMenuDataProvider), and the Device tab enables
+        /// its buttons as they are enabled (DeviceRibbonMenuBuilder).
+        /// </summary>
+        [Fact]
+        public void TheShippedTemplateGivesCompareAndAdditionalFunctionsEnabledByTheDtmsFunctions()
+        {
+            var templateBuilder = new DTMMenuTemplateBuilder { LocalizeService = new InterfaceDouble<ILocalizeService>((name, args) => args[0]).Instance };
+            var builder = new DTMFunctionMenuBuilder();
+            builder.LoadMenuTemplate(templateBuilder.DTMMenuTemplate);
+            var functions = new FunctionInfo { FunctionItems = new FdtList<FunctionItem> { new CommandFunction { FunctionId = 1, Label = "Reset" } } };
+
+            FunctionMenuBuilderItem menu = builder.BuildMenu(functions);
+            FunctionMenuBuilderItem compare = menu.Children.Single(item => item.ApplicationId == "fdtCompare");
+            FunctionMenuBuilderItem additional = menu.Children.Single(item => item.ApplicationId == "fdtAdditionalFunctions");
+            Assert.False(compare.Enabled);
+            Assert.True(additional.Enabled);
+            Assert.Equal("Reset", additional.Children.Single().Caption);
+
+            functions.FunctionItems.Add(new UiFunction { FunctionId = 2, ApplicationId = ApplicationId.OnlineCompare, Label = "Compare" });
+            compare = builder.BuildMenu(functions).Children.Single(item => item.ApplicationId == "fdtCompare");
+            Assert.True(compare.Enabled);
+            Assert.Equal("2", compare.Children.Single(item => item.ApplicationId == "OnlineCompare").FunctionId);
         }
     }
 }

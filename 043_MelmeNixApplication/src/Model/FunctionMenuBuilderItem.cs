@@ -20,7 +20,8 @@ namespace MelmeNix.Application.Model
             : base(captionIconKey)
         {
             ApplicationId = applicationId;
-            Enabled = true;
+            // Enabled by the status of the DTM function placed on it, or by its enabled children.
+            Enabled = false;
         }
 
         public FunctionMenuBuilderItem Parent { get; private set; }

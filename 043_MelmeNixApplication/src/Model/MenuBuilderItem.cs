@@ -17,7 +17,7 @@ namespace MelmeNix.Application.Model
         private readonly List<MenuBuilderItem> _children = new List<MenuBuilderItem>();
         private ICommand _command;
         private string _caption;
-        private bool _enabled;
+        private bool _enabled = true;
         private bool _visible = true;
         private bool _isChecked;
 
