@@ -137,11 +137,12 @@ namespace SensorStudio2.Application.Tests
         }
 
         /// <summary>
-        /// The program's project service, creating its project as CreateProject does.
+        /// The program's project service, creating its project as CreateProject does and handing on the DTMs' state
+        /// changes as OnDTMStateChanged does on the desktop's thread.
         /// </summary>
         [Export(typeof(IProjectService))]
         [PartCreationPolicy(CreationPolicy.Shared)]
-        private sealed class ProjectServiceWithoutDesktop : ProjectService
+        internal sealed class ProjectServiceWithoutDesktop : ProjectService
         {
             private static readonly MethodInfo CreateProjectNode = typeof(ProjectService).Assembly.GetType("MelmeNix.Application.Services.ProjectNodeFactory", true).GetMethod("Create");
 
@@ -156,6 +157,7 @@ namespace SensorStudio2.Application.Tests
                 m_project = RuntimeFrame.CreateProject(FixedProjectName, m_environment.Value, m_logListener);
                 m_project.Topology.Events.NodeAdded += (sender, nodeId, parentNodeId) =>
                     CreateProjectNode.Invoke(null, new object[] { m_project.Topology.AllNodes[nodeId], m_project.DTMs[nodeId] });
+                m_project.DTMs.Events.DTMStateChanged += (sender, dtmId, dtmState, error) => Events.OnStateChanged(this, dtmId, dtmState, error);
                 IsProjectAvailable = true;
             }
         }

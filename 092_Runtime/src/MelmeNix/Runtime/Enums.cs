@@ -2,24 +2,26 @@ namespace MelmeNix.Runtime
 {
     /// <summary>
     /// State of a DTM instance, as the runtime reports it. The order counts: callers compare
-    /// states by value, every state from <see cref="Offline"/> on means a started DTM, and the
-    /// online states follow it. Names of older runtime versions stand for the same state.
+    /// states by value. A DTM that failed or is gone is below <see cref="NotRunning"/>; every
+    /// state from <see cref="Offline"/> on means a started DTM; up to 2 (going online) the DTM
+    /// is not connected, from <see cref="AUTODETECT_RUNNING"/> on it is connected or busy with
+    /// its device. Names of older runtime versions stand for the same state.
     /// </summary>
     public enum DTMStateEnum
     {
         /// <summary>
-        /// No state known; below every other, so no comparison counts it as started.
+        /// No state known; below Offline, so no comparison counts it as started.
         /// </summary>
         NOT_DEFINED = -1,
+        DtmNotInstalled = -2,
+        OpenFailed = -3,
+        Terminated = -4,
+        DTMDestroyed = -5,
+        NeverAddressed = -6,
+        NOTACCESSABLE = -7,
 
         NotRunning = 0,
         NOT_RUNNING = NotRunning,
-        DtmNotInstalled,
-        OpenFailed,
-        Terminated,
-        DTMDestroyed,
-        NeverAddressed,
-        NOTACCESSABLE,
 
         /// <summary>
         /// Started, not connected.
@@ -27,14 +29,15 @@ namespace MelmeNix.Runtime
         Offline,
         DTMRunning = Offline,
         OFFLINE_RUNNING = Offline,
-        OFFLINEWITHDATAONLINE,
         DTMGoingOnline,
 
         /// <summary>
-        /// Connected to its device.
+        /// Connected to its device, or busy with it.
         /// </summary>
+        AUTODETECT_RUNNING,
         OnlineAssigned,
         DTMOnline = OnlineAssigned,
+        IDLEONLINE = OnlineAssigned,
         OnlineChanged,
         OnlineConfigConsistent,
         OnlineConfigFaulty,
@@ -48,10 +51,9 @@ namespace MelmeNix.Runtime
         Download,
         Communication,
         BrowseCommunication,
-        AUTODETECT_RUNNING,
         ServiceExecuting,
+        OFFLINEWITHDATAONLINE,
         BUSSYONLINE,
-        IDLEONLINE,
         INPROCESSONLINE,
         INMASTERDMODE,
     }
