@@ -6,32 +6,33 @@ using Fdt.Deployment;
 namespace Fdt.Dtm
 {
     /// <summary>
-    /// Category of a DTM's device type.
+    /// Category of a DTM's device type. The frame's parts name some categories differently: those
+    /// names stand for the same category.
     /// </summary>
     public enum DtmCategory
     {
         NotDefined,
         Device,
+        TypeDevice = Device,
+        FieldDevice = Device,
         Communication,
         Master = Communication,
         CommServer = Communication,
+        Host = Communication,
+        DeviceProtocolDriver = Communication,
+        CommunicationDevice = Communication,
         Gateway,
-        Host,
+        GatewayDriver = Gateway,
+        GatewayDevice = Gateway,
         Channel,
-        DeviceProtocolDriver,
-        GatewayDriver,
         Fdt1,
         Fdt2Gateway,
-        TypeDevice,
         CompositeDeviceDTM,
         Module,
+        SystemModule = Module,
         GenericBlock,
-        BlockDevice,
-        CommunicationDevice,
-        FieldDevice,
-        GatewayDevice,
+        BlockDevice = GenericBlock,
         GatewaySegment,
-        SystemModule,
         DeviceOrGateway,
         HostSubnetwork,
         FieldBus,

@@ -6,12 +6,15 @@ using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Windows.Input;
 using CommonServiceLocator;
 using Fdt.Dtm;
 using MelmeNix.Application.Actions;
 using MelmeNix.Application.ApplicationViews.Command;
+using MelmeNix.Application.ApplicationViews.Model;
 using MelmeNix.Application.ApplicationViews.Service;
+using MelmeNix.Application.ApplicationViews.ServiceInterface;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Infrastructure.Utility;
 using MelmeNix.Application.OEMInterfaces;
@@ -25,18 +28,22 @@ using Xunit;
 namespace SensorStudio2.Application.Tests
 {
     /// <summary>
-    /// Add device from the catalogue (the ribbon's and the network row menu's Add device, then OK in the add-device
-    /// dialog): 077's dialog command, 078's add action, its channel selection and the project service, composed by MEF
-    /// on a runtime project and the stand-in DTMs of the runtime's catalogue. The channel dialog and the project
-    /// service's handlers of the runtime's events need the WPF desktop, which does not load under Mono: the channel
-    /// dialog settles the bus master's one channel as its view model does, and the project service creates its
-    /// project as CreateProject does, making the project node of each node the topology adds as OnNodeAdded does.
+    /// Adding devices from the catalogue's rows: the rows the add-device dialog lists (the protocol fit 077's add
+    /// command asks for), OK in the dialog (077's dialog command) and a row's Add (077's add command), with 078's add
+    /// action, its channel selection and the project service, composed by MEF on a runtime project; the rows are made
+    /// from the infos 077's DTM info service builds on the update of the runtime's catalogue of the stand-in DTMs. Not
+    /// run: the ribbon's and row menu's Add device opening the dialog, and the add command's first check, the view's
+    /// active network node, whose type names WPF's ImageSource. The channel dialog and the project service's handlers
+    /// of the runtime's events need the WPF desktop, which does not load under Mono: the channel dialog settles the
+    /// bus master's one channel as its view model does, and the project service creates its project as CreateProject
+    /// does, making the project node of each node the topology adds as OnNodeAdded does.
     /// </summary>
     public class AddCatalogueDeviceTests : IDisposable
     {
         private readonly string _catalogFile = Path.Combine(Path.GetTempPath(), "DtmCatalog-" + Guid.NewGuid().ToString("N") + ".xml");
         private readonly List<Exception> _handledExceptions = new List<Exception>();
         private readonly CompositionContainer _container;
+        private readonly DtmInfoService _dtmInfoService = (DtmInfoService)FormatterServices.GetUninitializedObject(typeof(DtmInfoService));
 
         public AddCatalogueDeviceTests()
         {
@@ -69,6 +76,12 @@ namespace SensorStudio2.Application.Tests
                 + "<add key=\"DTMs\" value=\"" + dtms + "\"/><add key=\"DTMCatalog\" value=\"" + _catalogFile + "\"/>"
                 + "</directorypaths></appSettings></configuration>", false);
             var catalogue = _container.GetExportedValue<IDtmCatalogueService>();
+            // The DTM info service's constructor runs up to its last line, the subscription to the desktop frame
+            // manager, whose interface names WPF's Window: no object can implement it under Mono.
+            var constructed = Assert.Throws<TargetInvocationException>(() => typeof(DtmInfoService).GetConstructors().Single().Invoke(_dtmInfoService, new object[]
+                { catalogue, null, Unanswered<IClassificationValueProvider>(), Unanswered<ICategoryNameService>(), Unanswered<IMarshal>(), Unanswered<IProtocolValueService>(), null, _container.GetExportedValue<IDeviceTypeIdentificationHelper>(), null }));
+            Assert.IsType<NullReferenceException>(constructed.InnerException);
+            _container.SatisfyImportsOnce(_dtmInfoService);
             catalogue.AccessMode = DataAccessModeEnum.ReadWrite;
             catalogue.Update();
             catalogue.WaitForCatalogUpdating();
@@ -84,42 +97,60 @@ namespace SensorStudio2.Application.Tests
         }
 
         [Fact]
-        public void TheDialogAddsTheCatalogueDeviceBelowTheChannelOfTheActiveBusMaster()
+        public void TheDialogAddsTheBusMasterAtTheRootAndTheTransmitterRowAddsTwoBelowItsChannel()
         {
             var projectService = (ProjectServiceWithoutDesktop)_container.GetExportedValue<IProjectService>();
             projectService.Create();
-            IAction addAction = _container.GetExportedValue<IBaseApplicationActions>().AddCatalogueDevice;
+            var actions = _container.GetExportedValue<IBaseApplicationActions>();
             var selection = _container.GetExportedValue<IDeviceCatalogueSelection>();
             var addInDialog = _container.GetExportedValue<ICommand>("AddDeviceCommandInDialog");
+            var addDevice = new AddDeviceCommand(actions, selection, projectService, null);
+            List<DeviceCatalogue> rows = CatalogueRows(addDevice);
+            DeviceCatalogue busMasterRow = rows.Single(row => row.DtmCategory == DtmCategory.Communication);
+            DeviceCatalogue transmitterRow = rows.Single(row => row.DtmCategory == DtmCategory.Device);
 
-            // The bus master first, with no active node: at the root.
-            Assert.True(addAction.CanExecute(null));
-            selection.SelectedDeviceInDialog = CatalogueType(DtmCategory.Communication);
+            // The dialog, with no active node, lists the bus master alone: OK adds it at the root.
+            Assert.True(actions.AddCatalogueDevice.CanExecute(null));
+            Assert.Same(busMasterRow, rows.Single(row => projectService.ValidateDtmProtocolFit(row, projectService.ActiveNode)));
+            selection.SelectedDeviceInDialog = busMasterRow.TypeInfo;
             addInDialog.Execute(null);
             IProjectNode busMaster = projectService.RootNodes.Single();
             projectService.ActiveNode = busMaster;
 
-            Assert.True(addAction.CanExecute(null));
-            ITypeInfoProvider transmitterType = CatalogueType(DtmCategory.Device);
-            selection.SelectedDeviceInDialog = transmitterType;
-            Assert.True(addInDialog.CanExecute(null));
-            addInDialog.Execute(null);
+            // Below the active bus master only the transmitter's row fits; its Add adds one each time.
+            Assert.True(actions.AddCatalogueDevice.CanExecute(null));
+            Assert.Same(transmitterRow, rows.Single(row => projectService.ValidateDtmProtocolFit(row, busMaster)));
+            transmitterRow.AddDeviceCommand.Execute(null);
+            transmitterRow.AddDeviceCommand.Execute(null);
 
             Assert.Empty(_handledExceptions);
-            ITopologyNode transmitter = busMaster.TopologyNode.ChildNodes.Single();
-            Assert.Equal(transmitterType.Name, transmitter.ListItem.DTMTypeInfo.Name);
-            Assert.Equal("Channel1", transmitter.GetCommChannelID(busMaster.TopologyNode.NodeID));
-            Assert.Equal("1", transmitter.ListItem.GetCustomBusAddress(transmitterType.RequiredProtocols.Single().ProtocolId).DisplayAddress);
+            ITopologyNode[] transmitters = busMaster.TopologyNode.ChildNodes.ToArray();
+            Assert.All(transmitters, transmitter => Assert.Equal(transmitterRow.TypeInfo.Name, transmitter.ListItem.DTMTypeInfo.Name));
+            Assert.All(transmitters, transmitter => Assert.Equal("Channel1", transmitter.GetCommChannelID(busMaster.TopologyNode.NodeID)));
+            Guid protocol = transmitterRow.RequiredProtocols.Single().ProtocolId;
+            Assert.Equal(new[] { "1", "2" }, transmitters.Select(transmitter => transmitter.ListItem.GetCustomBusAddress(protocol).DisplayAddress).OrderBy(address => address).ToArray());
             Assert.Same(busMaster, projectService.ActiveNode);
         }
 
         /// <summary>
-        /// A catalogue row's type, as the device catalogue's DTM info service makes it.
+        /// The catalogue's rows, made from the DTM info service's infos as DeviceCatalogueViewModel makes them (the
+        /// members the add checks read), their Add being the given command.
         /// </summary>
-        private ITypeInfoProvider CatalogueType(DtmCategory category)
+        private List<DeviceCatalogue> CatalogueRows(ICommand addDevice)
         {
-            IDeviceTypeInfoEntry entry = _container.GetExportedValue<IDtmCatalogueService>().QueryForDeviceType(string.Empty, string.Empty).Single(type => type.DTMType == category);
-            return _container.GetExportedValue<IFDTCONTAINERService>().RuntimeFrame.RuntimeFactory.CreateTypeInfoProvider(entry);
+            var deviceCommands = new InterfaceDouble<IDeviceCommands>((name, args) => name == "get_AddDevice" ? addDevice : null).Instance;
+            return _dtmInfoService.DtmInfoList.Select(info => new DeviceCatalogue(deviceCommands, info)
+            {
+                TypeInfo = info.TypeInfo,
+                RequiredProtocols = info.RequiredProtocols,
+                SupportedProtocols = info.SupportedProtocols,
+                DtmCategory = info.DtmCategory
+            }).ToList();
+        }
+
+        private static T Unanswered<T>()
+        {
+            return new InterfaceDouble<T>((name, args) => null).Instance;
         }
 
         /// <summary>

@@ -46,7 +46,7 @@ namespace SensorStudio2.Runtime.Tests
                 catalog.Update ();
                 catalog.Save ();
 
-                Assert.Equal ("Communication Device", string.Join (" ", catalog.DeviceTypeQuery (string.Empty, "DTMType").Select (d => d.DTMType)));
+                Assert.Equal (new [ ] { DtmCategory.Communication, DtmCategory.Device }, catalog.DeviceTypeQuery (string.Empty, "DTMType").Select (d => d.DTMType).ToArray ());
                 Assert.Single (catalog.DeviceTypeQuery ("DTMType = 'Device'", string.Empty));
             }
 

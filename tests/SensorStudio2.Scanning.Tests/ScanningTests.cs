@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using CommonServiceLocator;
 using Fdt.Dtm;
 using FdtDtmIpc;
+using MelmeNix.Application.FoundationObjects.Actions;
 using MelmeNix.Application.FoundationObjects.Service;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.OEMInterfaces;
@@ -161,6 +162,7 @@ namespace SensorStudio2.Scanning.Tests
         [Fact]
         public void ScanResultMatchedAgainstTheCatalogueAddsTheDeviceTheUserKeepsBelowTheChannel()
         {
+            AssertEnabled(ActionFactory.CreateNetwork);
             var dialogRows = new List<TreeNodeInfoBase>();
             var devices = new ArrayList();
             using (var dtmProxy = _communicationNode.ListItem.OpenDTM())
@@ -184,6 +186,7 @@ namespace SensorStudio2.Scanning.Tests
         [Fact]
         public void LiveListScansTheOnlyChannelAndAddsNothingWhenTheUserCancelsTheResults()
         {
+            AssertEnabled(ActionFactory.Scan);
             var selection = new CommChannelSelectionArgs();
             ActionFactory.GetInstance().CreateAction(ActionFactory.SelectChannel).CommandHandler(this, selection);
             var dialogRows = new List<TreeNodeInfoBase>();
@@ -204,6 +207,18 @@ namespace SensorStudio2.Scanning.Tests
             Assert.Equal(StandInDeviceTypeId, new Guid(row.AssignedDeviceTypeInfo.DeviceTypeInfo.Id));
             Assert.Empty(devices);
             Assert.Empty(_communicationNode.Children);
+        }
+
+        /// <summary>
+        /// The Topology tab's Scan and create or Scan and select, on the communication node of the runtime's project,
+        /// state updated as on the active node's DtmOpened. The action's Execute then runs the steps the tests take until
+        /// the results window, whose owner it takes from the desktop frame manager, which does not load under Mono.
+        /// </summary>
+        private static void AssertEnabled(string action)
+        {
+            BaseAction scan = ActionFactory.GetInstance().CreateAction(action);
+            scan.UpdateState();
+            Assert.True(scan.CanExecute(EventArgs.Empty));
         }
 
         /// <summary>
