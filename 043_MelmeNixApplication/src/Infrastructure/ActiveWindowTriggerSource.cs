@@ -9,14 +9,16 @@ namespace MelmeNix.Application.Infrastructure
         DocumentActived = 1,
         WindowActivated = 2,
         ToolWindowActivated = 3,
-        // The triggers the dock site helper, the contextual grids and the shell name.
-        LastActiveDocumentChanged = 4,
-        DockSiteWindowActivated = 5,
-        LastActiveToolWindowChanged = 6,
+        // The names the dock site helper, the windows manager and the shell's layout give these
+        // sources: a window the user activates (any tool or document window) is WindowActivated,
+        // which the windows manager takes as its active window and the layout as the user's.
+        LastActiveDocumentChanged = DocumentActived,
+        DockSiteWindowActivated = WindowActivated,
+        LastActiveToolWindowChanged = ToolWindowActivated,
         Event = 7,
-        User = 8,
-        ActiveWindowIsNull = 9,
-        ActiveWindowIsNotNull = 10,
-        DocumentWindowIsActive = 11
+        User = WindowActivated,
+        ActiveWindowIsNull = WindowActivated,
+        ActiveWindowIsNotNull = WindowActivated,
+        DocumentWindowIsActive = DocumentActived
     }
 }

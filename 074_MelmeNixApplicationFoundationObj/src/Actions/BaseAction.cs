@@ -8,7 +8,9 @@ namespace MelmeNix.Application.FoundationObjects.Actions
 {
     /// <summary>
     /// Base of the application's actions. An action runs when its command handler is called and
-    /// the current user may perform its Operation; its enabled state is recomputed by UpdateState.
+    /// the current user may perform its Operation; its enabled state is recomputed by UpdateState,
+    /// and the user's right is read when the state is asked for: the shell makes its actions before
+    /// the user logs in.
     /// </summary>
     public abstract class BaseAction : IAction, IDisposable
     {
@@ -75,7 +77,7 @@ namespace MelmeNix.Application.FoundationObjects.Actions
 
         public virtual bool Enabled
         {
-            get { return _enabled; }
+            get { return _enabled && IsUserAllowed(); }
             set
             {
                 if (value != _enabled)
@@ -134,12 +136,11 @@ namespace MelmeNix.Application.FoundationObjects.Actions
         }
 
         /// <summary>
-        /// Recomputes Enabled from IsExecutable and the user's right, and tells the command
-        /// when it changed.
+        /// Recomputes Enabled from IsExecutable, and tells the command when it changed.
         /// </summary>
         protected virtual void OnUpdateState(object sender, EventArgs e)
         {
-            bool enabled = IsExecutable && IsUserAllowed();
+            bool enabled = IsExecutable;
             if (enabled != _enabled)
             {
                 _enabled = enabled;
