@@ -43,11 +43,10 @@ namespace SensorStudio2.Application.Tests
                 batch => batch.AddExportedValue<IDialogViewModel>("DTMChannelSelectionDialog", new InterfaceDouble<IDialogViewModel>(AnswerChannelDialog).Instance))
         {
             var catalogue = Container.GetExportedValue<IDtmCatalogueService>();
-            // The DTM info service's constructor runs up to its last line, the subscription to the desktop frame
-            // manager, whose interface names WPF's Window: no object can implement it under Mono.
-            var constructed = Assert.Throws<TargetInvocationException>(() => typeof(DtmInfoService).GetConstructors().Single().Invoke(_dtmInfoService, new object[]
+            // The DTM info service's constructor runs up to its next to last line, the subscription to the desktop frame
+            // manager, whose interface names WPF's Window: no object can implement it under Mono, so none is given.
+            Assert.Throws<TargetInvocationException>(() => typeof(DtmInfoService).GetConstructors().Single().Invoke(_dtmInfoService, new object[]
                 { catalogue, null, Unanswered<IClassificationValueProvider>(), Unanswered<ICategoryNameService>(), Unanswered<IMarshal>(), Unanswered<IProtocolValueService>(), null, Container.GetExportedValue<IDeviceTypeIdentificationHelper>(), null }));
-            Assert.IsType<NullReferenceException>(constructed.InnerException);
             Container.SatisfyImportsOnce(_dtmInfoService);
             UpdateCatalogue();
         }

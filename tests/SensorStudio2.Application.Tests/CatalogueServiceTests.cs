@@ -47,7 +47,7 @@ namespace SensorStudio2.Application.Tests
             Assert.Equal(1, updated);
             Assert.Empty(_handledExceptions);
             Assert.Equal(new[] { Fdt.Dtm.DtmCategory.Communication, Fdt.Dtm.DtmCategory.Device }, catalogue.QueryForDeviceType(string.Empty, "DTMType").Select(type => type.DTMType).ToArray());
-            Assert.Single(catalogue.QueryForDeviceType("DTMType = 'Device'", string.Empty));
+            Assert.Single(catalogue.QueryForDeviceType("DTMType = '" + Fdt.Dtm.DtmCategory.Device + "'", string.Empty));
             Assert.False(catalogue.Changed);
             Assert.Equal(new[] { "StandInDtms", "StandInDtms" }, catalogue.QueryForDtmInfo(string.Empty, string.Empty).Select(dtm => ((IDtmInfoEntryFdt2)dtm).DtmRefFdt2.AssemblyInfo.Name));
         }

@@ -2,8 +2,8 @@ using System.Linq;
 using Fdt;
 using Fdt.Dtm.Functions;
 using MelmeNix.Application.Actions.Misc;
-using MelmeNix.Application.Model;
 using MelmeNix.Application.Infrastructure;
+using MelmeNix.Application.Model;
 using SensorStudio2.Scanning.Tests;
 using Xunit;
 

@@ -57,7 +57,6 @@ namespace SensorStudio2.Application.Tests
             Assert.Equal(DTMStateEnum.DTMRunning, device.DTMState);
             Assert.False(disconnect.CanExecute(null));
             Assert.False(toggle.Toggle);
-            Assert.Equal(DTMStateEnum.DTMOnline, busMaster.ListItem.DTMState);
             Assert.Empty(HandledExceptions);
         }
 

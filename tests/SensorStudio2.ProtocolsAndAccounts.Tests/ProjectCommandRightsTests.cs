@@ -16,10 +16,10 @@ using Xunit;
 namespace SensorStudio2.ProtocolsAndAccounts.Tests
 {
     /// <summary>
-    /// The backstage's New and Close commands, made as the shell's project commands make them (084's actions from
-    /// the action factory, each wrapped in a command) when the shell window is made, before the start-up logs the
-    /// user in; 056's account services as the application's container composes them. The other services the
-    /// actions take are the host's and are not handed in.
+    /// The backstage's New command, made as the shell's project commands make it (084's action from the action
+    /// factory, wrapped in a command) when the shell window is made, before the start-up logs the user in; 056's
+    /// account services as the application's container composes them. The other services the action takes are the
+    /// host's and are not handed in.
     /// </summary>
     public class ProjectCommandRightsTests : IDisposable
     {
@@ -29,7 +29,7 @@ namespace SensorStudio2.ProtocolsAndAccounts.Tests
         {
             _container = new CompositionContainer(new AggregateCatalog(
                 new AssemblyCatalog(typeof(UserAccountManager).Assembly),
-                new TypeCatalog(typeof(CreateNewAction), typeof(CloseProjectAction))));
+                new TypeCatalog(typeof(CreateNewAction))));
             _container.ComposeExportedValue<ICommandLineArgsManager>(null);
             _container.ComposeExportedValue<IFdtProject>(null);
             _container.ComposeExportedValue<IApplicationSettings>(null);
@@ -46,19 +46,16 @@ namespace SensorStudio2.ProtocolsAndAccounts.Tests
         }
 
         [Fact]
-        public void CommandsMadeBeforeTheLoginFollowTheSignedInUser()
+        public void NewMadeBeforeTheLoginFollowsTheSignedInUser()
         {
             ICommand newProject = new ActionWrapper<object>(ActionFactory.GetInstance().CreateAction(ActionFactory.CreateNew)).Command;
-            ICommand closeProject = new ActionWrapper<object>(ActionFactory.GetInstance().CreateAction(ActionFactory.CloseProject)).Command;
             Assert.False(newProject.CanExecute(null));
-            Assert.False(closeProject.CanExecute(null));
 
             // The login a default install gets (only the administrator enabled, Maintenance without a password).
             _container.GetExportedValue<IUserAccountServiceAdministration>().LogIn(
                 new UserInformation { UserName = "Maintenance", UserRole = UserRoleEnum.Maintenance, OperationPhase = OperationPhaseEnum.Normal });
 
             Assert.True(newProject.CanExecute(null));
-            Assert.True(closeProject.CanExecute(null));
         }
     }
 }

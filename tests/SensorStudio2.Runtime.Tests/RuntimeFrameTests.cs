@@ -47,7 +47,7 @@ namespace SensorStudio2.Runtime.Tests
                 catalog.Save ();
 
                 Assert.Equal (new [ ] { DtmCategory.Communication, DtmCategory.Device }, catalog.DeviceTypeQuery (string.Empty, "DTMType").Select (d => d.DTMType).ToArray ());
-                Assert.Single (catalog.DeviceTypeQuery ("DTMType = 'Device'", string.Empty));
+                Assert.Single (catalog.DeviceTypeQuery ("DTMType = '" + DtmCategory.Device + "'", string.Empty));
             }
 
             using (IDTMCatalog reopened = this.m_frame.GetDTMCatalog (DataAccessModeEnum.ReadOnly, null))

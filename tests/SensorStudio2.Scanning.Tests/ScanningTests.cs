@@ -85,7 +85,7 @@ namespace SensorStudio2.Scanning.Tests
             catalogue.WaitForCatalogUpdating();
 
             _project = containerService.RuntimeFrame.CreateProject("P", new TestEnvironment(), null);
-            var communicationType = catalogue.QueryForDeviceType("DTMType = 'Communication'", string.Empty).Single();
+            var communicationType = catalogue.QueryForDeviceType("DTMType = '" + DtmCategory.Communication + "'", string.Empty).Single();
             var communication = _project.DTMs.AddDtm(containerService.RuntimeFrame.RuntimeFactory.CreateTypeInfoProvider(communicationType));
             _project.Topology.AddDTM(communication.DTMID, null, null);
             _communicationNode = new Node(_project, communication.DTMID);
@@ -263,7 +263,7 @@ namespace SensorStudio2.Scanning.Tests
         private IProjectNode AddStandInDevice()
         {
             var frame = _container.GetExportedValue<IFDTCONTAINERService>().RuntimeFrame;
-            var deviceType = _container.GetExportedValue<IDtmCatalogueService>().QueryForDeviceType("DTMType = 'Device'", string.Empty).Single();
+            var deviceType = _container.GetExportedValue<IDtmCatalogueService>().QueryForDeviceType("DTMType = '" + DtmCategory.Device + "'", string.Empty).Single();
             return AddDtm(frame.RuntimeFactory.CreateTypeInfoProvider(deviceType), _communicationNode, "Channel1", true);
         }
 

@@ -1701,10 +1701,10 @@ namespace MelmeNix.Application.Services
             {
                 return MaxTagLength;
             }
-            // A type that lists no required protocols, such as a bus master added at the root,
-            // gets MaxTagLength. GetMaxTagLengthForProtocol returns MaxTagLength for every
-            // protocol, so the result is currently 256 in all cases.
-            return typeInfo.RequiredProtocols.Select(p => GetMaxTagLengthForProtocol(p)).DefaultIfEmpty(MaxTagLength).Min();
+            // Min throws InvalidOperationException when a non-host type lists no required
+            // protocols. GetMaxTagLengthForProtocol returns MaxTagLength for every protocol, so
+            // the result is currently 256 in all cases.
+            return typeInfo.RequiredProtocols.Min(p => GetMaxTagLengthForProtocol(p));
         }
 
         private int GetMaxTagLengthForProtocol(BusProtocol bugCategory)

@@ -17,7 +17,8 @@ namespace SensorStudio2.Services.ViewMode
     public class ViewModeController : IViewModeController, MelmeNix.Application.Infrastructure.Service.IViewModeController
     {
         /// <summary>
-        /// Raised after each switch, so the layout settings follow the view mode.
+        /// Raised after each switch. Nothing the program creates receives it: its one listener, 083's
+        /// LayoutSettingsManager, is created by nothing.
         /// </summary>
         public event System.EventHandler ViewModeChanged;
 

@@ -332,20 +332,11 @@ namespace MelmeNix.Runtime.Catalog
                 for (int i = 0; i < list.Count; i++)
                 {
                     T entry = list [ i ];
-                    table.Rows.Add (i, entry.Id, entry.IdVersion, entry.Name, entry.Description, entry.Vendor == null ? null : entry.Vendor.Name, entry.Version, entry.Date, entry.FdtVersion, CategoryName (entry.DTMType), entry is IProtocolEntry ? ((IProtocolEntry)entry).ProtocolId.ToString () : null);
+                    table.Rows.Add (i, entry.Id, entry.IdVersion, entry.Name, entry.Description, entry.Vendor == null ? null : entry.Vendor.Name, entry.Version, entry.Date, entry.FdtVersion, entry.DTMType.ToString (), entry is IProtocolEntry ? ((IProtocolEntry)entry).ProtocolId.ToString () : null);
                 }
 
                 return table.Select (filterExpression, sort).Select (row => list [ (int)row [ "Index" ] ]).ToArray ();
             }
-        }
-
-        /// <summary>
-        /// The first name the category is declared under. A category with several names has no
-        /// fixed one in ToString, which takes whichever its search of the values meets first.
-        /// </summary>
-        private static string CategoryName (DtmCategory category)
-        {
-            return typeof (DtmCategory).GetFields (BindingFlags.Public | BindingFlags.Static).First (field => category.Equals (field.GetValue (null))).Name;
         }
 
         private static string Key (string assemblyPath, string className)
@@ -404,7 +395,7 @@ namespace MelmeNix.Runtime.Catalog
                     XmlElement deviceTypeElement = document.CreateElement ("DeviceType");
                     deviceTypeElement.SetAttribute ("id", deviceType.Id);
                     deviceTypeElement.SetAttribute ("name", deviceType.Name);
-                    deviceTypeElement.SetAttribute ("type", CategoryName (deviceType.DTMType));
+                    deviceTypeElement.SetAttribute ("type", deviceType.DTMType.ToString ());
                     dtmElement.AppendChild (deviceTypeElement);
                 }
 
