@@ -8,6 +8,8 @@ namespace MelmeNix.Application.ApplicationViews.Service
     using Fdt;
     using ApplicationId = Fdt.ApplicationId;
     using Fdt.Dtm;
+    using Fdt.Dtm.Functions;
+    using CommonServiceLocator;
     using Infrastructure;
     using ServiceInterface;
     using MelmeNix.Application.Model;
@@ -365,6 +367,11 @@ namespace MelmeNix.Application.ApplicationViews.Service
                 }
 
                 item.Unregister();
+                var functionCommand = item.Command as IFunctionDeviceCommand;
+                if (functionCommand != null)
+                {
+                    functionCommand.Unregister();
+                }
             }
         }
 
@@ -949,6 +956,23 @@ namespace MelmeNix.Application.ApplicationViews.Service
                 if (functionMenuBuilderItem.Children.Any())
                 {
                     this.UpdateDynamicFunctionsMenuInfo(functionMenuBuilderItem.Children);
+                }
+
+                // An entry that carries a function of the DTM starts it through its own function
+                // command, enabled as the entry is.
+                var executableFunction = functionMenuBuilderItem.FunctionItem as ExecutableFunction;
+                var documentFunction = functionMenuBuilderItem.FunctionItem as DocumentFunction;
+                if (executableFunction != null || documentFunction != null)
+                {
+                    var command = ServiceLocator.Current.GetInstance<IFunctionDeviceCommand>();
+                    if (executableFunction != null)
+                    {
+                        command.ExecutableFunction = executableFunction;
+                    }
+
+                    command.DocumentFunction = documentFunction;
+                    command.IsFunctionEnabled = functionMenuBuilderItem.Enabled;
+                    functionMenuBuilderItem.Command = command;
                 }
 
                 // An item the builder marked disabled is turned back on if a window for its
