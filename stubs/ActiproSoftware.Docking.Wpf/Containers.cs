@@ -8,6 +8,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Input;
 using System.Windows.Markup;
 using ActiproSoftware.Docking;
 using ActiproSoftware.Windows.Controls.Docking.Primitives;
@@ -98,6 +99,20 @@ namespace ActiproSoftware.Windows.Controls.Docking
             if (SelectedItem == null && Items.Count > 0)
             {
                 SelectedIndex = 0;
+            }
+        }
+
+        /// <summary>
+        /// Keyboard focus coming to a tab the user selects, or into the selected window, activates that window.
+        /// </summary>
+        protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)
+        {
+            base.OnGotKeyboardFocus(e);
+            var window = SelectedItem as DockingWindow;
+            var dockSite = DockSite;
+            if (window != null && dockSite != null)
+            {
+                dockSite.ActivateFocusedWindow(window);
             }
         }
     }

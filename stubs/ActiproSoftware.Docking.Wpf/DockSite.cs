@@ -28,6 +28,8 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         private DockingWindow _lastActiveToolWindow;
 
+        private DockingWindow _activeWindow;
+
         static DockSite()
         {
             var template = new ControlTemplate(typeof(DockSite)) { VisualTree = new FrameworkElementFactory(typeof(DockHost)) };
@@ -225,10 +227,23 @@ namespace ActiproSoftware.Windows.Controls.Docking
                 SetLastActiveToolWindow(window);
             }
 
+            _activeWindow = window;
             Raise(WindowActivated, new DockingWindowEventArgs(window));
             if (focus)
             {
                 window.FocusContent();
+            }
+        }
+
+        /// <summary>
+        /// The user selected the window's tab or moved the keyboard focus into it: it becomes the active window,
+        /// unless it is already.
+        /// </summary>
+        internal void ActivateFocusedWindow(DockingWindow window)
+        {
+            if (!ReferenceEquals(_activeWindow, window))
+            {
+                ActivateWindow(window, false);
             }
         }
 
@@ -258,6 +273,11 @@ namespace ActiproSoftware.Windows.Controls.Docking
             if (ReferenceEquals(_lastActiveToolWindow, window))
             {
                 SetLastActiveToolWindow(null);
+            }
+
+            if (ReferenceEquals(_activeWindow, window))
+            {
+                _activeWindow = null;
             }
         }
 
