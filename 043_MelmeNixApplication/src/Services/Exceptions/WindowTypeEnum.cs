@@ -8,6 +8,6 @@ namespace MelmeNix.Application.Services.Exceptions
         DockingWindow,
         // The names the shell uses.
         Document = 2,
-        Dockings = DockingWindow
+        Dockings = ToolWindow
     }
 }
