@@ -9,6 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Markup;
+using System.Windows.Media;
 using ActiproSoftware.Docking;
 using ActiproSoftware.Windows.Controls.Docking.Primitives;
 
@@ -61,7 +62,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
         }
 
         /// <summary>
-        /// Each generated tab shows the window's title.
+        /// Each generated tab shows the window's title, on the window's tab tint colour.
         /// </summary>
         protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
         {
@@ -71,6 +72,9 @@ namespace ActiproSoftware.Windows.Controls.Docking
             if (tabItem != null && window != null)
             {
                 tabItem.SetBinding(HeaderedContentControl.HeaderProperty, new Binding("Title") { Source = window });
+                var tint = new SolidColorBrush();
+                BindingOperations.SetBinding(tint, SolidColorBrush.ColorProperty, new Binding("TabTintColor") { Source = window });
+                tabItem.Background = tint;
             }
         }
 

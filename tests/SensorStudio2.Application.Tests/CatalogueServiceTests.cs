@@ -38,13 +38,14 @@ namespace SensorStudio2.Application.Tests
         {
             IDtmCatalogueService catalogue = Compose(null);
             catalogue.AccessMode = DataAccessModeEnum.ReadWrite;
-            int updated = 0;
-            catalogue.Events.Updated += (sender, message) => updated++;
+            var results = new List<string>();
+            catalogue.Events.Updated += (sender, message) => results.Add(message);
 
             catalogue.Update();
             catalogue.WaitForCatalogUpdating();
 
-            Assert.Equal(1, updated);
+            // One update, with no error text for the update catalogue action to show.
+            Assert.Equal(new[] { string.Empty }, results);
             Assert.Empty(_handledExceptions);
             Assert.Equal(new[] { Fdt.Dtm.DtmCategory.Communication, Fdt.Dtm.DtmCategory.Device }, catalogue.QueryForDeviceType(string.Empty, "DTMType").Select(type => type.DTMType).ToArray());
             Assert.Single(catalogue.QueryForDeviceType("DTMType = 'Device'", string.Empty));

@@ -126,7 +126,7 @@ namespace MelmeNix.Application.Scanning.Presentations
                 return null;
             }
 
-            var identifications = identification == null ? new IDeviceIdentificationEntry[0] : new[] { identification };
+            var identifications = identification == null ? null : new[] { identification };
             var info = new TreeNodeInfoFdt3(proxy, identifications, scanInfo, _loggingService);
             info.AssignedDeviceTypeInfo = new AssignedDeviceInfo
             {

@@ -93,7 +93,7 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
         }
 
         /// <summary>
-        /// Logs the user in and starts the FDT runtime, then opens what the command line asks for, or the start view.
+        /// Logs the user in, starts the FDT runtime and checks the device catalogue, then opens what the command line asks for, or the start view.
         /// </summary>
         public void DoWorkflow(bool firstTimeRunning)
         {
@@ -113,6 +113,7 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
             }
 
             _baseAppServiceRegister.RegisterServices(firstTimeRunning);
+            ServiceLocator.Current.GetInstance<ICatalogueUpdateService>().Update();
 
             var commandLineArgs = _commandLineArgsManager.CommandLineArgs;
             var projectOperationService = ServiceLocator.Current.GetInstance<IProjectOperationService>();

@@ -157,7 +157,8 @@ namespace MelmeNix.Runtime.Catalog
             CatalogUpdatedEventHandler updatedHandler = this.Updated;
             if (updatedHandler != null)
             {
-                updatedHandler (this, string.Format (CultureInfo.InvariantCulture, "{0} DTM(s) with {1} device type(s) found.", dtms.Count, dtms.Sum (dtm => dtm.DeviceTypes.Length)));
+                // An empty result message is a successful update; a text is an error the frame shows.
+                updatedHandler (this, string.Empty);
             }
         }
 
