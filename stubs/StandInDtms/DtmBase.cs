@@ -28,7 +28,8 @@ namespace StandInDtms
     public abstract class DtmBase : IDtm2, IDtmInformation, IFunction, ICommandFunction, IInstanceData, IDtmUiMessaging, IReporting
     {
         public const int ResetParametersFunctionId = 1;
-        public const int ParametersUiFunctionId = 2;
+        // The template wizard's communication page opens the communication DTM's user interface function 9.
+        public const int ParametersUiFunctionId = 9;
 
         private const string ParameterKeyPrefix = "Parameter.";
 

@@ -100,7 +100,7 @@ namespace SensorStudio2.Application.Tests
             IPrintManager printManager = _container.GetExportedValue<IPrintManager>();
             string saveFile = Path.Combine(_outputFolder, "Device.html");
 
-            Assert.True(printManager.PrintDtmParameters(new Descriptor(_device, "2", saveFile), false));
+            Assert.True(printManager.PrintDtmParameters(new Descriptor(_device, "9", saveFile), false));
 
             string page = File.ReadAllText(saveFile);
             Assert.Contains("<td>Address</td>", page);

@@ -152,7 +152,7 @@ namespace SensorStudio2.Runtime.Tests
     {
         public IDBAdapter2 Database { get; set; } = new MemoryDbAdapter ();
 
-        public IEnvironmentGui EnvironmentGui => null;
+        public IEnvironmentGui EnvironmentGui { get; set; }
 
         public IEnvironmentCommChannels EnvironmentCommChannels => null;
 

@@ -172,7 +172,30 @@ namespace SensorStudio2.Runtime.Tests
                 CommandFunction command = items.OfType<CommandFunction> ().First ();
 
                 Assert.NotNull (proxy.ExecuteFunction (command));
-                Assert.Throws<DTMFunctionNotSupportedException> (() => proxy.ExecuteFunction (items.OfType<UiFunction> ().First ()));
+            }
+        }
+
+        [Fact]
+        public void TheUserInterfaceFunctionShowsInAWindowOfTheFrameUntilItsCloseRequest ()
+        {
+            var window = new Window ();
+            IEnvironmentWindowCallback callback = null;
+            this.m_environment.EnvironmentGui = new SensorStudio2.Scanning.Tests.InterfaceDouble<IEnvironmentGui> ((name, args) => { callback = (IEnvironmentWindowCallback)args [ 7 ]; return window; }).Instance;
+            IFrameProject project;
+            IDTMListItem comm, device;
+            this.CreateNetwork (out project, out comm, out device);
+
+            using (IDTMProxy proxy = device.OpenDTM ())
+            {
+                UiFunction parameters = proxy.DTMFunctions.FunctionItems.OfType<UiFunction> ().First ();
+                proxy.ExecuteFunction (parameters);
+                proxy.ExecuteFunction (parameters);
+
+                Assert.Contains ("Unit = bar", ((System.Windows.Forms.ListBox)window.Control).Items.Cast<string> ());
+                Assert.Equal (1, window.Focused);
+                Assert.True (proxy.IsGUIOpened);
+                Assert.True (callback.CloseRequest (false));
+                Assert.False (proxy.IsGUIOpened);
             }
         }
 
@@ -235,6 +258,16 @@ namespace SensorStudio2.Runtime.Tests
             UserInformation [ ] competitiveUsers;
             Assert.True (((DBAdapter3)this.m_environment.Database).Open (file, DataAccessModeEnum.ReadAndWrite));
             return this.m_frame.OpenProject ("P", this.m_environment, DataAccessModeEnum.ReadAndWrite, out competitiveUsers, null);
+        }
+
+        private sealed class Window : IEnvironmentWindow, IEnvironmentDtmUiHostWinForms
+        {
+            public System.Windows.Forms.Control Control;
+            public int Focused;
+
+            public void RequestFocus () => this.Focused++;
+
+            public void AddWinFormsControl (System.Windows.Forms.Control control) => this.Control = control;
         }
 
         private void CreateNetwork (out IFrameProject project, out IDTMListItem comm, out IDTMListItem device)

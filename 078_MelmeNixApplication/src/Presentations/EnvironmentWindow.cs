@@ -16,7 +16,7 @@ namespace MelmeNix.Application.Presentations
     /// A window or dialog the frame opens for a DTM user interface: a document window of the docking
     /// site, or a dialog over the main window. The DTM puts its control into it and closes it.
     /// </summary>
-    public class EnvironmentWindow : IEnvironmentWindow, IEnvironmentDialog, IEnvironmentDtmUiHostWpf, IEnvironmentWindowBaseInfo
+    public class EnvironmentWindow : IEnvironmentWindow, IEnvironmentDialog, IEnvironmentDtmUiHostWpf, IEnvironmentDtmUiHostWinForms, IEnvironmentWindowBaseInfo
     {
         private readonly IFDTCONTAINERService _fdtContainerService;
         private readonly IWindowsManagerService _windowsManagerService;
@@ -173,6 +173,12 @@ namespace MelmeNix.Application.Presentations
         public void AddWPFControl(UIElement control)
         {
             _environmentControl.SetWpfChild(control);
+        }
+
+        /// <inheritdoc/>
+        public void AddWinFormsControl(System.Windows.Forms.Control control)
+        {
+            _environmentControl.SetWinformChild(control);
         }
 
         /// <inheritdoc/>

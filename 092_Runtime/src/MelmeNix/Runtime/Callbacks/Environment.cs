@@ -79,6 +79,14 @@ namespace MelmeNix.Runtime.Callbacks
     }
 
     /// <summary>
+    /// A window that hosts a Windows Forms DTM user interface.
+    /// </summary>
+    public interface IEnvironmentDtmUiHostWinForms
+    {
+        void AddWinFormsControl (System.Windows.Forms.Control control);
+    }
+
+    /// <summary>
     /// A window whose DTM user interface runs in another process.
     /// </summary>
     public interface IEnvironmentDtmUiHostRemote

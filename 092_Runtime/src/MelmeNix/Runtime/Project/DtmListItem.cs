@@ -30,6 +30,7 @@ namespace MelmeNix.Runtime.Project
         private bool m_isNew;
         private IDtm2 m_dtm;
         private DTMStateEnum m_state = DTMStateEnum.NotRunning;
+        private readonly List<DtmUi> m_openUis = new List<DtmUi> ();
 
         public DtmListItem (FrameProject project, string dtmId, Fdt2TypeInfoProvider typeInfo, string tag, Dataset dataset, bool isNew, string storedTypeKey)
         {
@@ -131,6 +132,14 @@ namespace MelmeNix.Runtime.Project
         internal IDtm2 Dtm
         {
             get { return this.m_dtm; }
+        }
+
+        /// <summary>
+        /// The DTM's user interface functions open in windows of the frame.
+        /// </summary>
+        internal List<DtmUi> OpenUis
+        {
+            get { return this.m_openUis; }
         }
 
         internal static string TypeKey (Fdt2TypeInfoProvider typeInfo)

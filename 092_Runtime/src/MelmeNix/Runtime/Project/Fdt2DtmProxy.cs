@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using Fdt;
 using Fdt.Communication;
@@ -8,6 +10,8 @@ using Fdt.Dtm.AccessControl;
 using Fdt.Dtm.Channels;
 using Fdt.Dtm.Functions;
 using Fdt.Frame;
+using MelmeNix.Runtime.Callbacks;
+using MelmeNix.Runtime.Catalog;
 using MelmeNix.Runtime.Exceptions;
 
 namespace MelmeNix.Runtime.Project
@@ -164,10 +168,27 @@ namespace MelmeNix.Runtime.Project
         }
 
         /// <summary>
-        /// Runs a command function of the DTM and waits for its result.
+        /// Runs a command function of the DTM and waits for its result, or opens a user interface
+        /// function in a window of the frame (an open one is brought to the front).
         /// </summary>
         public FunctionResult ExecuteFunction (FunctionItem functionItem)
         {
+            var uiFunction = functionItem as UiFunction;
+            if (uiFunction != null && uiFunction.UiClass != null)
+            {
+                DtmUi openUi = this.m_item.OpenUis.FirstOrDefault (ui => ui.FunctionId == uiFunction.FunctionId);
+                if (openUi != null)
+                {
+                    openUi.Window.RequestFocus ();
+                }
+                else
+                {
+                    this.OpenUi (uiFunction);
+                }
+
+                return new FunctionResult ();
+            }
+
             var command = functionItem as CommandFunction;
             ICommandFunction commandFunction = this.Dtm.CommandFunction;
             if (command == null || commandFunction == null)
@@ -212,11 +233,11 @@ namespace MelmeNix.Runtime.Project
         }
 
         /// <summary>
-        /// The runtime opens no user interface of the DTM itself, so none is open through it.
+        /// Whether a user interface function of the DTM is open in a window of the frame.
         /// </summary>
         public bool IsGUIOpened
         {
-            get { return false; }
+            get { return this.m_item.OpenUis.Count > 0; }
         }
 
         public bool CancelOperation ()
@@ -391,6 +412,45 @@ namespace MelmeNix.Runtime.Project
             }
         }
 
+        /// <summary>
+        /// Starts the user interface class the function names (in the DTM's folder), initialised
+        /// with the DTM's user interface messaging, and hands its control to the window the frame
+        /// opens for it; a Windows Forms control goes to a window for Windows Forms controls.
+        /// </summary>
+        private void OpenUi (UiFunction uiFunction)
+        {
+            var typeInfo = (Fdt2TypeInfoProvider)this.m_item.DTMTypeInfo;
+            Type uiClass = DtmCatalog.LoadDtmClass (Path.Combine (Path.GetDirectoryName (typeInfo.DtmAssemblyPath), uiFunction.UiClass.AssemblyInfo.Name + ".dll"), uiFunction.UiClass.ClassName);
+            var ui = (IDtmUiControlFunction)Activator.CreateInstance (uiClass);
+            ui.DtmSystemGuiLabel = this.TAG;
+            ui.EndInit (ui.BeginInit (typeInfo.DtmRootPath, uiFunction.FunctionId, typeInfo.DtmInitData, this.Dtm.ActiveType, this.Dtm.DtmUiMessaging, new UserInfo (), this.m_item.Project.FrameHost, null, Guid.NewGuid (), true, null, null, null));
+            object control = ui.CreateControl ();
+            var openUi = new DtmUi (this.m_item.OpenUis, uiFunction.FunctionId, ui);
+            openUi.Window = this.m_item.Project.Environment.EnvironmentGui.OpenWindow (this.DTMID, uiFunction.Label, uiFunction.FunctionId.ToString (CultureInfo.InvariantCulture),
+                uiFunction.ApplicationId == Fdt.ApplicationId.OfflineParameter, uiFunction.ApplicationId == Fdt.ApplicationId.OnlineParameter, false, true, openUi);
+            var winFormsHost = openUi.Window as IEnvironmentDtmUiHostWinForms;
+            if (winFormsHost != null && control is System.Windows.Forms.Control)
+            {
+                winFormsHost.AddWinFormsControl ((System.Windows.Forms.Control)control);
+            }
+            else
+            {
+                AddWpfControl ((IEnvironmentDtmUiHostWpf)openUi.Window, control);
+            }
+
+            this.m_item.OpenUis.Add (openUi);
+            ui.ControlLoaded ();
+        }
+
+        /// <summary>
+        /// Hands the control to a window for WPF controls, a Windows Forms control in a WPF host.
+        /// </summary>
+        private static void AddWpfControl (IEnvironmentDtmUiHostWpf window, object control)
+        {
+            var winFormsControl = control as System.Windows.Forms.Control;
+            window.AddWPFControl (winFormsControl == null ? (System.Windows.UIElement)control : new System.Windows.Forms.Integration.WindowsFormsHost { Child = winFormsControl });
+        }
+
         private IOnlineOperation OnlineOperations
         {
             get
@@ -456,6 +516,34 @@ namespace MelmeNix.Runtime.Project
             {
                 handler (this, dtmId, dtmState, error);
             }
+        }
+    }
+
+    /// <summary>
+    /// A user interface function of a DTM open in a window of the frame: the window's close
+    /// request closes it.
+    /// </summary>
+    internal sealed class DtmUi : IEnvironmentWindowCallback
+    {
+        private readonly List<DtmUi> m_openUis;
+        private readonly IDtmUiControlFunction m_ui;
+
+        public DtmUi (List<DtmUi> openUis, int functionId, IDtmUiControlFunction ui)
+        {
+            this.m_openUis = openUis;
+            this.FunctionId = functionId;
+            this.m_ui = ui;
+        }
+
+        public int FunctionId { get; private set; }
+
+        public IEnvironmentWindow Window { get; set; }
+
+        public bool CloseRequest (bool forced)
+        {
+            this.m_ui.EndClose (this.m_ui.BeginClose (null, null, null));
+            this.m_openUis.Remove (this);
+            return true;
         }
     }
 
