@@ -38,13 +38,14 @@ namespace SensorStudio2.Application.Tests
         {
             IDtmCatalogueService catalogue = Compose(null);
             catalogue.AccessMode = DataAccessModeEnum.ReadWrite;
-            int updated = 0;
-            catalogue.Events.Updated += (sender, message) => updated++;
+            var updated = new List<string>();
+            catalogue.Events.Updated += (sender, message) => updated.Add(message);
 
             catalogue.Update();
             catalogue.WaitForCatalogUpdating();
 
-            Assert.Equal(1, updated);
+            // Once, with no error text: the update action shows any text as an error.
+            Assert.Equal(new[] { string.Empty }, updated);
             Assert.Empty(_handledExceptions);
             Assert.Equal(new[] { Fdt.Dtm.DtmCategory.Communication, Fdt.Dtm.DtmCategory.Device }, catalogue.QueryForDeviceType(string.Empty, "DTMType").Select(type => type.DTMType).ToArray());
             Assert.Single(catalogue.QueryForDeviceType("DTMType = 'Device'", string.Empty));

@@ -90,6 +90,9 @@ namespace SensorStudio2.Application.Tests
 
             var copy = new CopyNode(true, _project.DTMs, device);
             Assert.True(copy.ValidatePaste(_project, communication));
+            // Only a host fits at the root.
+            Assert.False(copy.ValidatePaste(_project, null));
+            Assert.True(new CopyNode(true, _project.DTMs, (IDTMTopologyNode)communication).ValidatePaste(_project, null));
             ITopologyNode pasted = copy.PasteNode(_project, communication, copy.ChannelId);
             // As the paste action does after the paste.
             AnswerProjectService("SetNewChildAddressOnFdt2Parent", new object[] { ProjectNode(communication.NodeID), ProjectNode(pasted.NodeID) });

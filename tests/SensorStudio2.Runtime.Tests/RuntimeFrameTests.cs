@@ -197,7 +197,7 @@ namespace SensorStudio2.Runtime.Tests
                 project.DisposeRequest (true);
                 database.Close ();
                 IFrameProject opened = this.OpenAsTheOpenActionDoes (file);
-                Assert.Equal (DataAccessModeEnum.ReadWrite, opened.DataAccessMode);
+                Assert.Equal (DataAccessModeEnum.Multi, opened.DataAccessMode);
                 Assert.Equal ("North", opened.CustomAttributes [ "Plant" ]);
                 Assert.Equal (new [ ] { device.DTMID, second.DTMID }.OrderBy (id => id), opened.Topology [ comm.DTMID ].ChildNodes.Select (node => node.NodeID).OrderBy (id => id));
                 opened.DTMs [ second.DTMID ].TAG = "PT-200";
@@ -221,6 +221,45 @@ namespace SensorStudio2.Runtime.Tests
                     Assert.Equal (DTMStateEnum.DTMRunning, proxy.DTMState);
                 }
                 reopened.DisposeRequest (true);
+                database.Close ();
+            }
+            finally
+            {
+                database.Dispose ();
+                File.Delete (file);
+            }
+        }
+
+        [Fact]
+        public void AProjectDtmWhoseTypeIsNotInstalledHasTheTypeTheProjectStoredAndIsNeverAddressed ()
+        {
+            string file = Path.Combine (Path.GetTempPath (), "Project-" + Guid.NewGuid ().ToString ("N") + ".s2p");
+            var database = new DBAdapter3 (string.Empty);
+            this.m_environment.Database = database;
+            IFrameProject project;
+            IDTMListItem comm, device;
+            this.CreateNetwork (out project, out comm, out device);
+            try
+            {
+                project.SaveProject (false);
+                database.SaveAs (file);
+                project.DisposeRequest (true);
+                database.Close ();
+                using (IDTMCatalog catalog = this.m_frame.GetDTMCatalog (DataAccessModeEnum.ReadWrite, null))
+                {
+                    catalog.Events.BeforeUpdated += (sender, args) => args.FoundDtmDeviceTypeInfos.Where (info => info.DeviceTypeInfo.DTMType == DtmCategory.Device).ToList ().ForEach (info => info.UseForDtmCatalogue = false);
+                    catalog.Update ();
+                    catalog.Save ();
+                }
+
+                // The frame reads every DTM's type info on opening; its remove action opens no DTM that was never addressed.
+                IFrameProject opened = this.OpenAsTheOpenActionDoes (file);
+                IDTMListItem notInstalled = opened.DTMs [ device.DTMID ];
+                Assert.Equal (device.TAG, notInstalled.DTMTypeInfo.Name);
+                Assert.False (notInstalled.IsInstalled);
+                Assert.Equal (DTMStateEnum.NeverAddressed, notInstalled.DTMState);
+                Assert.Throws<DTMNotInstalledException> (() => notInstalled.OpenDTM ());
+                opened.DisposeRequest (true);
                 database.Close ();
             }
             finally

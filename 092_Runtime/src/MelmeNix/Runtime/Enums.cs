@@ -17,7 +17,7 @@ namespace MelmeNix.Runtime
         OpenFailed = -3,
         Terminated = -4,
         DTMDestroyed = -5,
-        NeverAddressed = -6,
+        NeverAddressed = DtmNotInstalled,
         NOTACCESSABLE = -7,
 
         NotRunning = 0,
@@ -78,7 +78,7 @@ namespace MelmeNix.Runtime
         Edit = ReadWrite,
         Online = ReadWrite,
         OnLine = Online,
-        Multi,
+        Multi = Online,
         SaveAs,
     }
 

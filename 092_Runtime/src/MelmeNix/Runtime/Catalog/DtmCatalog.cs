@@ -157,7 +157,7 @@ namespace MelmeNix.Runtime.Catalog
             CatalogUpdatedEventHandler updatedHandler = this.Updated;
             if (updatedHandler != null)
             {
-                updatedHandler (this, string.Format (CultureInfo.InvariantCulture, "{0} DTM(s) with {1} device type(s) found.", dtms.Count, dtms.Sum (dtm => dtm.DeviceTypes.Length)));
+                updatedHandler (this, string.Empty);
             }
         }
 

@@ -36,7 +36,7 @@ namespace MelmeNix.Runtime.Project
             this.m_project = project;
             this.DTMID = dtmId;
             this.m_typeInfo = typeInfo;
-            this.m_originalTypeInfo = typeInfo;
+            this.m_originalTypeInfo = typeInfo ?? new Fdt2TypeInfoProvider (null, null, null, null, new DeviceTypeInfo { Name = tag }, null);
             this.m_tag = tag;
             this.m_dataset = dataset;
             this.m_isNew = isNew;
@@ -77,7 +77,7 @@ namespace MelmeNix.Runtime.Project
 
         public ITypeInfoProvider DTMTypeInfo
         {
-            get { return this.m_typeInfo; }
+            get { return this.m_typeInfo ?? this.m_originalTypeInfo; }
         }
 
         public ITypeInfoProvider OriginalTypeInfo

@@ -259,14 +259,14 @@ namespace MelmeNix.Runtime.Project
         }
 
         /// <summary>
-        /// A device type fits below a parent whose device type offers a protocol it requires; any
-        /// fits at the root.
+        /// A device type fits below a parent whose device type offers a protocol it requires; a
+        /// host only at the root.
         /// </summary>
         public bool ValidateFitDTM (ITypeInfoProvider typeInfo, string parentNodeId)
         {
             if (parentNodeId == null)
             {
-                return true;
+                return typeInfo.DTMType == Fdt.Dtm.DtmCategory.Host;
             }
 
             DtmTopologyNode parent = this.Find (parentNodeId);
