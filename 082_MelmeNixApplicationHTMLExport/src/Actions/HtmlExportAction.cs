@@ -43,6 +43,7 @@ namespace MelmeNix.Application.HTMLExport.Actions
         protected ILocalizeService LocalizeService { get; private set; }
 
         /// <summary />
+        [Import]
         protected IOpenDialogService OpenDialogService { get; set; }
 
         /// <summary />

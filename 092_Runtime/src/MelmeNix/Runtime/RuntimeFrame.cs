@@ -109,7 +109,10 @@ namespace MelmeNix.Runtime
         public IDTMCatalog GetDTMCatalog (DataAccessModeEnum accessMode, ILogEventListener logListener)
         {
             this.CheckNotDisposed ();
-            return new DtmCatalog (this.m_dtmDirectories, this.m_catalogFile, accessMode, logListener ?? this.m_logListener);
+            var catalog = new DtmCatalog (this.m_dtmDirectories, this.m_catalogFile, accessMode, logListener ?? this.m_logListener);
+            // After an update the projects find their device types in the catalogue as it was saved.
+            catalog.Updated += (sender, resultMessage) => this.m_catalog = null;
+            return catalog;
         }
 
         /// <summary>
