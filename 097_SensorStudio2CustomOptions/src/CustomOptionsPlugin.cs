@@ -7,9 +7,11 @@ namespace SensorStudio2.CustomOptions
 	using SensorStudio2.Interfaces.OemOptions;
 
 	/// <summary>
-	/// Adds the wizard options to the general page of the options dialog.
+	/// Adds the wizard options to the general page of the options dialog. Each opening of the
+	/// dialog gets its own, as its view can be placed in one dialog only.
 	/// </summary>
 	[Export(typeof(ICustomOptionsPlugin))]
+	[PartCreationPolicy(CreationPolicy.NonShared)]
 	public class CustomOptionsPlugin : ICustomOptionsPlugin
 	{
 		#region 'Constructors/Destructors'

@@ -1,14 +1,17 @@
 using System;
 using System.Configuration;
 using System.IO;
+using MelmeNix.Application.FoundationObjects.Service;
 using MelmeNix.Application.PersistencyControl;
 
 namespace MelmeNix.Application.Bootstrapper.Settings
 {
     /// <summary>
     /// Logging switches and the folders the log and audit trail files are written to, kept in the
-    /// user.config. An empty location means the program's folder under the local application data.
-    /// The bootstrapper hands Default to the composition as ILoggingSettings.
+    /// user.config. A location is the folder itself; an empty one means the folder Log (AuditTrail)
+    /// in the program's folder under the local application data. The switches go to the log
+    /// service when the values load and when they change. The bootstrapper hands Default to the
+    /// composition as ILoggingSettings.
     /// </summary>
     public sealed class LoggingSettings : UserSettingBase, ILoggingSettings
     {
@@ -74,12 +77,12 @@ namespace MelmeNix.Application.Bootstrapper.Settings
 
         public string LogFolderPath
         {
-            get { return Path.Combine(GetFolder(this.Location), LogFolderName); }
+            get { return GetFolder(this.Location, LogFolderName); }
         }
 
         public string AuditTrailFolderPath
         {
-            get { return Path.Combine(GetFolder(this.AuditTrailLocation), AuditTrailFolderName); }
+            get { return GetFolder(this.AuditTrailLocation, AuditTrailFolderName); }
         }
 
         /// <summary>
@@ -98,15 +101,36 @@ namespace MelmeNix.Application.Bootstrapper.Settings
             }
         }
 
+        protected override void OnSettingsLoaded(object sender, SettingsLoadedEventArgs e)
+        {
+            base.OnSettingsLoaded(sender, e);
+            this.HandSwitchesToLogService();
+        }
+
+        /// <summary>
+        /// A changed switch is handed to the log service, which writes it into the log4net
+        /// configuration that log4net watches.
+        /// </summary>
         protected override void OnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             if (!this._isNotifyPropertyChangedSuppressed)
             {
                 base.OnPropertyChanged(sender, e);
+                if (e.PropertyName == "EnableLogging" || e.PropertyName == "EnableAuditTrailLogging")
+                {
+                    this.HandSwitchesToLogService();
+                    Log4NetService.Instance.UpdateLoggingConfigure(this.LogFolderPath, this.AuditTrailFolderPath);
+                }
             }
         }
 
-        private static string GetFolder(string location)
+        private void HandSwitchesToLogService()
+        {
+            Log4NetService.Instance.EnableGeneralLogger(this.EnableLogging);
+            Log4NetService.Instance.EnableAuditTrialLogger(this.EnableAuditTrailLogging);
+        }
+
+        private static string GetFolder(string location, string folderName)
         {
             if (!string.IsNullOrEmpty(location))
             {
@@ -115,7 +139,7 @@ namespace MelmeNix.Application.Bootstrapper.Settings
 
             var entryAssembly = System.Reflection.Assembly.GetEntryAssembly();
             var programName = entryAssembly != null ? entryAssembly.GetName().Name : AppDomain.CurrentDomain.FriendlyName;
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), programName);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), programName, folderName);
         }
     }
 }

@@ -128,9 +128,13 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
             {
                 projectOperationService.CreateNewProjectFromCommandLine();
             }
-            else
+            else if (ServiceLocator.Current.GetInstance<MelmeNix.Application.PersistencyControl.IUserSettings>().IsShowStartScreen)
             {
                 ShowStartPage();
+            }
+            else
+            {
+                ShowMainView();
             }
         }
 

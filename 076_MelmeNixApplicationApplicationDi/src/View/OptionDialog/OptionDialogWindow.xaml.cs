@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Input;
 using MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog;
+using MelmeNix.Application.PersistencyControl;
 
 namespace MelmeNix.Application.ApplicationDialogs.View.OptionDialog
 {
@@ -25,6 +26,9 @@ namespace MelmeNix.Application.ApplicationDialogs.View.OptionDialog
 
 			if(tab is GeneralOptionViewModel)
 			{
+				// The General tab reloads the user settings: what the program changed since the
+				// start (last role, filter, default folders) is saved first, so it is kept.
+				CommonServiceLocator.ServiceLocator.Current.GetInstance<IUserSettings>().Save();
 				loadedCommand = ((GeneralOptionViewModel)tab).LoadedCommand;
 			}
 			else if(tab is PdfReportSettingsViewModel)

@@ -150,8 +150,17 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
         private static readonly PropertyChangedEventArgs _pageContentArgs = ObservableHelper.CreateArgs<OptionDialogWindowViewModel>(
                                                                                                   args => args.SelectedDialogTab);
 
+        /// <summary>
+        /// Every tab undoes its pending changes, so a change staged in a shared service (the
+        /// account manager's roles and passwords) is not written by a later OK.
+        /// </summary>
         private void Cancel()
         {
+            foreach (var viewModel in OptionControls)
+            {
+                viewModel.UndoPendingChanges();
+            }
+
             CloseDialog();
         }
 

@@ -14,7 +14,8 @@ namespace MelmeNix.Runtime
     /// The FDT frame runtime. Its XML configuration names, under
     /// /configuration/appSettings/directorypaths, the directories of the installed DTMs (key
     /// "DTMs", several separated by ';') and the catalogue file (key "DTMCatalog"); relative
-    /// paths are taken below the application's directory.
+    /// paths are taken below the application's directory. The DTMs it starts get the trace level of
+    /// the setting "Fdt2TraceLevel" under /configuration/appSettings/settings.
     /// </summary>
     public sealed class RuntimeFrame : IRuntimeFrameFdt2, IRuntimeFrameEvents
     {
@@ -43,6 +44,7 @@ namespace MelmeNix.Runtime
             string dtmDirectories = ReadPath (configuration, "DTMs") ?? "DTMs";
             this.m_dtmDirectories = dtmDirectories.Split (new [ ] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select (ToAbsolute).ToList ();
             this.m_catalogFile = ToAbsolute (ReadPath (configuration, "DTMCatalog") ?? "DtmCatalog.xml");
+            this.Fdt2TraceLevel = new Utilities.RuntimeSettings (xmlConfiguration).GetSetting ("Fdt2TraceLevel", default (Fdt.Frame.TraceEventType));
             this.m_runtimeFactory = new RuntimeFactory ();
         }
 
@@ -147,6 +149,8 @@ namespace MelmeNix.Runtime
                 return this.m_catalog ?? (this.m_catalog = new DtmCatalog (this.m_dtmDirectories, this.m_catalogFile, DataAccessModeEnum.ReadOnly, this.m_logListener));
             }
         }
+
+        internal Fdt.Frame.TraceEventType Fdt2TraceLevel { get; private set; }
 
         internal void Unregister (FrameProject project)
         {

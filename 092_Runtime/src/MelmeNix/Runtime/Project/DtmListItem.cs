@@ -209,6 +209,7 @@ namespace MelmeNix.Runtime.Project
                 var dtm = (IDtm2)Activator.CreateInstance (dtmClass);
                 dtm.Init (this.m_typeInfo.DtmRootPath, this.m_typeInfo.DtmInitData, new Guid (this.DTMID), new UserInfo (), this.m_project.FrameHost);
                 dtm.DtmSystemGuiLabel = this.m_tag;
+                dtm.TraceLevel = this.m_project.RuntimeFrame.Fdt2TraceLevel;
                 if (this.m_isNew)
                 {
                     dtm.InitData (this.m_typeInfo.DeviceTypeInfo.Id, this.m_dataset);
