@@ -16,7 +16,7 @@ namespace SydaRio.FdtContainer.DbAdapter
     public sealed class DBAdapter3 : IDBAdapter2, IDisposable
     {
         /// <summary>
-        /// Kept from construction; the DTM catalog is not kept in the project file.
+        /// The file the DTM catalog is kept in (not in the project file); none when empty.
         /// </summary>
         private readonly string _dtmCatalogLocation;
         private readonly ProjectManager _projects;
@@ -192,7 +192,7 @@ namespace SydaRio.FdtContainer.DbAdapter
 
         IDTMCatalogRecord2 IDBAdapter2.GetDtmCatalogRecord()
         {
-            return null;
+            return string.IsNullOrEmpty(_dtmCatalogLocation) ? null : new DTMCatalogRecord2(_dtmCatalogLocation);
         }
 
         IProjectRecord2 IDBAdapter2.CreateNewProjectRecord(string projectName, UserInformation userInformation)

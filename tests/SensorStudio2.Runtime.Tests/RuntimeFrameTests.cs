@@ -58,6 +58,35 @@ namespace SensorStudio2.Runtime.Tests
         }
 
         [Fact]
+        public void TheCatalogueIsKeptInTheEnvironmentsDatabaseAndARemovedDtmChangesTheInstallation ()
+        {
+            string kept = Path.Combine (Path.GetTempPath (), "Catalog-" + Guid.NewGuid ().ToString ("N"), "DTMCatalog.xml");
+            this.m_environment.Database = new DBAdapter3 (kept);
+            this.m_frame.Start (this.m_environment, new UserInformation { UserName = "test", UserRole = UserRoleEnum.Engineer }, null);
+            try
+            {
+                using (IDTMCatalog catalog = this.m_frame.GetDTMCatalog (DataAccessModeEnum.ReadWrite, null))
+                {
+                    catalog.Update ();
+                    catalog.Save ();
+                }
+
+                Assert.False (File.Exists (this.m_catalogFile));
+                string removed = Path.Combine (AppDomain.CurrentDomain.BaseDirectory, "DTMs", "Removed.dll");
+                File.WriteAllText (kept, File.ReadAllText (kept).Replace ("</DtmCatalog>", "<Dtm assembly=\"" + removed + "\" class=\"Removed.Dtm\" /></DtmCatalog>"));
+                using (IDTMCatalog reopened = this.m_frame.GetDTMCatalog (DataAccessModeEnum.ReadOnly, null))
+                {
+                    Assert.Equal (2, reopened.DeviceTypeQuery (string.Empty, string.Empty).Length);
+                    Assert.True (reopened.DTMInstallationChanged);
+                }
+            }
+            finally
+            {
+                Directory.Delete (Path.GetDirectoryName (kept), true);
+            }
+        }
+
+        [Fact]
         public void CatalogueKeepsOutDeviceTypesAHandlerRejects ()
         {
             using (IDTMCatalog catalog = this.m_frame.GetDTMCatalog (DataAccessModeEnum.ReadWrite, null))

@@ -13,7 +13,8 @@ namespace MelmeNix.Runtime
     /// <summary>
     /// The FDT frame runtime. Its XML configuration names, under
     /// /configuration/appSettings/directorypaths, the directories of the installed DTMs (key
-    /// "DTMs", several separated by ';') and the catalogue file (key "DTMCatalog"); relative
+    /// "DTMs", several separated by ';') and the catalogue file (key "DTMCatalog"), which keeps the
+    /// catalogue when the environment's database gives no catalogue record; relative
     /// paths are taken below the application's directory. The DTMs it starts get the trace level of
     /// the setting "Fdt2TraceLevel" under /configuration/appSettings/settings.
     /// </summary>
@@ -111,7 +112,7 @@ namespace MelmeNix.Runtime
         public IDTMCatalog GetDTMCatalog (DataAccessModeEnum accessMode, ILogEventListener logListener)
         {
             this.CheckNotDisposed ();
-            var catalog = new DtmCatalog (this.m_dtmDirectories, this.m_catalogFile, accessMode, logListener ?? this.m_logListener);
+            var catalog = new DtmCatalog (this.m_dtmDirectories, this.m_catalogFile, this.CatalogRecord, accessMode, logListener ?? this.m_logListener);
             // After an update the projects find their device types in the catalogue as it was saved.
             catalog.Updated += (sender, resultMessage) => this.m_catalog = null;
             return catalog;
@@ -149,7 +150,7 @@ namespace MelmeNix.Runtime
         {
             get
             {
-                return this.m_catalog ?? (this.m_catalog = new DtmCatalog (this.m_dtmDirectories, this.m_catalogFile, DataAccessModeEnum.ReadOnly, this.m_logListener));
+                return this.m_catalog ?? (this.m_catalog = new DtmCatalog (this.m_dtmDirectories, this.m_catalogFile, this.CatalogRecord, DataAccessModeEnum.ReadOnly, this.m_logListener));
             }
         }
 
@@ -161,6 +162,14 @@ namespace MelmeNix.Runtime
             {
                 this.m_projects.Remove (project);
             }
+        }
+
+        /// <summary>
+        /// The record the environment's database keeps the catalogue in; null without one.
+        /// </summary>
+        private IDTMCatalogRecord2 CatalogRecord
+        {
+            get { return this.m_environment == null || this.m_environment.Database == null ? null : this.m_environment.Database.GetDtmCatalogRecord (); }
         }
 
         private UserInformation User

@@ -17,16 +17,19 @@ namespace MelmeNix.Runtime.Catalog
     /// The catalogue of the FDT 2 DTMs installed in the runtime's DTM directories. An update
     /// loads every assembly there, takes each public DTM class (one implementing IDtm2 with a
     /// public parameterless constructor) and reads its DTM and device type information. The
-    /// catalogue file keeps the DTM classes taken, so that an opened catalogue needs no new search.
+    /// catalogue record of the frame's database, or without one the catalogue file, keeps the DTM
+    /// classes taken, so that an opened catalogue needs no new search.
     /// </summary>
     internal sealed class DtmCatalog : IDTMCatalog, IDtmCatalogFdt2, IDtmCatalogEvents
     {
         private readonly object m_lock = new object ();
         private readonly IList<string> m_dtmDirectories;
         private readonly string m_catalogFile;
+        private readonly IDTMCatalogRecord2 m_catalogRecord;
         private readonly DataAccessModeEnum m_accessMode;
         private readonly ILogEventListener m_logListener;
         private List<DtmInfoEntry> m_dtms = new List<DtmInfoEntry> ();
+        private bool m_cataloguedDtmMissing;
         private volatile bool m_stopRequested;
         private bool m_disposed;
 
@@ -46,10 +49,11 @@ namespace MelmeNix.Runtime.Catalog
 
         public event CatalogUpdatedEventHandler Updated;
 
-        public DtmCatalog (IList<string> dtmDirectories, string catalogFile, DataAccessModeEnum accessMode, ILogEventListener logListener)
+        public DtmCatalog (IList<string> dtmDirectories, string catalogFile, IDTMCatalogRecord2 catalogRecord, DataAccessModeEnum accessMode, ILogEventListener logListener)
         {
             this.m_dtmDirectories = dtmDirectories;
             this.m_catalogFile = catalogFile;
+            this.m_catalogRecord = catalogRecord;
             this.m_accessMode = accessMode;
             this.m_logListener = logListener;
             this.Load ();
@@ -66,7 +70,8 @@ namespace MelmeNix.Runtime.Catalog
         }
 
         /// <summary>
-        /// True when the DTM classes installed now are not those of the catalogue.
+        /// True when the DTM classes installed now are not those of the catalogue, or a DTM the
+        /// catalogue keeps no longer loads (was removed).
         /// </summary>
         public bool DTMInstallationChanged
         {
@@ -74,7 +79,7 @@ namespace MelmeNix.Runtime.Catalog
             {
                 var installed = new HashSet<string> (this.FindDtmClasses ().Select (found => Key (found.Item1, found.Item2.FullName)), StringComparer.OrdinalIgnoreCase);
                 var catalogued = new HashSet<string> (this.Dtms.Select (dtm => Key (dtm.AssemblyPath, dtm.DtmInitData)), StringComparer.OrdinalIgnoreCase);
-                return !installed.SetEquals (catalogued);
+                return this.m_cataloguedDtmMissing || !installed.SetEquals (catalogued);
             }
         }
 
@@ -145,6 +150,7 @@ namespace MelmeNix.Runtime.Catalog
             lock (this.m_lock)
             {
                 this.m_dtms = dtms;
+                this.m_cataloguedDtmMissing = false;
             }
 
             this.OnProgress (100, string.Empty);
@@ -168,12 +174,18 @@ namespace MelmeNix.Runtime.Catalog
         }
 
         /// <summary>
-        /// Writes the catalogue file.
+        /// Writes the catalogue record, or without one the catalogue file.
         /// </summary>
         public void Save ()
         {
             if (this.m_accessMode == DataAccessModeEnum.ReadOnly || string.IsNullOrEmpty (this.m_catalogFile))
             {
+                return;
+            }
+
+            if (this.m_catalogRecord != null)
+            {
+                this.m_catalogRecord.Save (this.DTMCatalogData);
                 return;
             }
 
@@ -301,6 +313,11 @@ namespace MelmeNix.Runtime.Catalog
             }
 
             this.m_disposed = true;
+            if (this.m_catalogRecord != null)
+            {
+                this.m_catalogRecord.Dispose ();
+            }
+
             CatalogDisposedEventHandler handler = this.Disposed;
             if (handler != null)
             {
@@ -352,13 +369,15 @@ namespace MelmeNix.Runtime.Catalog
 
         private void Load ()
         {
-            if (string.IsNullOrEmpty (this.m_catalogFile) || !File.Exists (this.m_catalogFile))
+            string content = this.m_catalogRecord != null ? this.m_catalogRecord.Load ()
+                : string.IsNullOrEmpty (this.m_catalogFile) || !File.Exists (this.m_catalogFile) ? null : File.ReadAllText (this.m_catalogFile);
+            if (string.IsNullOrEmpty (content))
             {
                 return;
             }
 
             var document = new XmlDocument ();
-            document.Load (this.m_catalogFile);
+            document.LoadXml (content);
             var dtms = new List<DtmInfoEntry> ();
             foreach (XmlElement dtmElement in document.SelectNodes ("/DtmCatalog/Dtm"))
             {
@@ -367,6 +386,7 @@ namespace MelmeNix.Runtime.Catalog
                 DtmInfoEntry entry = dtmClass == null ? null : this.ReadDtm (assemblyPath, dtmClass);
                 if (entry == null)
                 {
+                    this.m_cataloguedDtmMissing = true;
                     continue;
                 }
 
