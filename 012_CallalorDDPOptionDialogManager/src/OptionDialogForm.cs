@@ -211,6 +211,11 @@ namespace Callalor.DDP.OptionDialogManager
 			{
 				_pages.Add(page);
 				page.Control.DirtyChanged += PageDirtyChanged;
+				IOptionControl2 defaultButtonPage = page.Control as IOptionControl2;
+				if (defaultButtonPage != null)
+				{
+					defaultButtonPage.DefaultButtonChanged += PageDefaultButtonChanged;
+				}
 			}
 			return treeNode;
 		}
@@ -293,7 +298,12 @@ namespace Callalor.DDP.OptionDialogManager
 			}
 			_defaultsButton.Enabled = page != null;
 			_helpButton.Enabled = page != null;
+			PageDefaultButtonChanged(this, EventArgs.Empty);
+		}
 
+		private void PageDefaultButtonChanged(object sender, EventArgs args)
+		{
+			OptionPage page = SelectedPage;
 			IOptionControl2 defaultButtonPage = page == null ? null : page.Control as IOptionControl2;
 			AcceptButton = defaultButtonPage != null && defaultButtonPage.DefaultButton != null ? defaultButtonPage.DefaultButton : _okButton;
 		}

@@ -9,6 +9,7 @@ using Callalor.DDP.BarInterface;
 using Callalor.DDP.BaseUtils.NativeImplementation;
 using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
 using Callalor.DDP.DesktopObjects.Actions;
+using Callalor.DDP.DesktopServices.CustomiseManager;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
 using Callalor.DDP.FoundationObjects;
 using Callalor.DDP.BarImplementation.APILayer;
@@ -19,7 +20,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 	/// Main-window bar manager: turns registered actions into bar items, keeps end-user
 	/// customization in step with the structured action layer, and tracks items by name.
 	/// </summary>
-	public class BarGUIManager : DotNetBarManager, IBarGUIManager, IActionCreator
+	public class BarGUIManager : DotNetBarManager, IBarGUIManager, IActionCreator, ICustomiseManager
 	{
 		public static readonly string TEMP_ITEM_ID = "$TEMP$";
 
@@ -35,6 +36,8 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 		private readonly Dictionary<string, BaseItem> _registeredItems = new Dictionary<string, BaseItem>(300);
 
 		public event SynchronizeBarVisibilityHandler SynchronizeBarVisibility;
+		public event EnterCustomiseModeEventHandler EnterCustomiseMode;
+		public event ExitCustomiseModeEventHandler ExitCustomiseMode;
 
 		public BarResourceManager ResourceManager
 		{
@@ -174,6 +177,9 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 				if (gui != null)
 					gui.OnExitCustomize();
 			}
+
+			if (ExitCustomiseMode != null)
+				ExitCustomiseMode(this, new CustomiseManagerEventArgs());
 		}
 
 		/// <summary>
@@ -263,6 +269,9 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 			// Set only after every item has been notified, so IsCustomizing is still false while
 			// items run OnEnterCustomize.
 			_isCustomizing = true;
+
+			if (EnterCustomiseMode != null)
+				EnterCustomiseMode(this, new CustomiseManagerEventArgs());
 		}
 
 		private static void HandleResetDefinition(object sender, EventArgs e)
@@ -275,6 +284,16 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 		public bool IsCustomizing
 		{
 			get { return _isCustomizing; }
+		}
+
+		bool ICustomiseManager.IsInCustomiseMode
+		{
+			get { return _isCustomizing; }
+		}
+
+		void ICustomiseManager.OpenCustomiseDialog()
+		{
+			Customize();
 		}
 
 		#endregion

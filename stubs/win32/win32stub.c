@@ -3,9 +3,9 @@
  * It holds only the functions that the DDP parts call through P/Invoke (no shell32 function is
  * called) and lets that code run:
  * each function returns a neutral value (no window found, nothing changed, 0) or success
- * where the caller needs it. It pretends to no more: no hook or message is real. GetKeyState
- * answers from the X display's keyboard (Shift, Ctrl, Alt); a window's placement and moves go
- * to its WinForms control.
+ * where the caller needs it. It pretends to no more: no hook is real and no message is sent.
+ * GetKeyState answers from the X display's keyboard (Shift, Ctrl, Alt); a window's placement,
+ * moves, parent and visibility, and the messages posted to it, go to its WinForms control.
  */
 #define _GNU_SOURCE /* RTLD_DEFAULT */
 #include <stdint.h>
@@ -37,14 +37,12 @@ typedef struct {
 /* No windows exist, so the enumeration ends at once without calling back. */
 BOOL EnumWindows(void *callback, LPARAM lParam) { (void)callback; (void)lParam; return 1; }
 
-HANDLE GetParent(HANDLE hWnd) { (void)hWnd; return 0; }
 HANDLE GetWindow(HANDLE hWnd, UINT command) { (void)hWnd; (void)command; return 0; }
 HANDLE GetDesktopWindow(void) { return 0; }
 HANDLE GetForegroundWindow(void) { return 0; }
 HANDLE GetFocus(void) { return 0; }
 HANDLE SetFocus(HANDLE hWnd) { (void)hWnd; return 0; }
 BOOL SetForegroundWindow(HANDLE hWnd) { (void)hWnd; return 0; }
-BOOL IsWindowVisible(HANDLE hWnd) { (void)hWnd; return 0; }
 /* Windows count as enabled, so that the keystroke manager handles the keys of the frame. */
 BOOL IsWindowEnabled(HANDLE hWnd) { (void)hWnd; return 1; }
 BOOL ShowWindow(HANDLE hWnd, int32_t command) { (void)hWnd; (void)command; return 0; }
@@ -64,9 +62,6 @@ BOOL ValidateRect(HANDLE hWnd, const RECT *rect) { (void)hWnd; (void)rect; retur
 LRESULT SendMessage(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { (void)hWnd; (void)msg; (void)wParam; (void)lParam; return 0; }
 LRESULT SendMessageA(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { return SendMessage(hWnd, msg, wParam, lParam); }
 LRESULT SendMessageW(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { return SendMessage(hWnd, msg, wParam, lParam); }
-BOOL PostMessage(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { (void)hWnd; (void)msg; (void)wParam; (void)lParam; return 0; }
-BOOL PostMessageA(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { return PostMessage(hWnd, msg, wParam, lParam); }
-BOOL PostMessageW(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { return PostMessage(hWnd, msg, wParam, lParam); }
 
 /* Each distinct name gets its own number in the range Windows uses for registered messages. */
 static char registeredNames[64][128];
@@ -120,16 +115,22 @@ static void *FormsClass(const char *className)
 	return image != 0 ? classFromName(image, "System.Windows.Forms", className) : 0;
 }
 
-/* Calls a member of a System.Windows.Forms class; *failed is set when it is missing or throws. */
-static void *Invoke(const char *className, const char *methodName, int parameterCount, void *target, void **parameters, int *failed)
+/* Calls a member of a class; *failed is set when it is missing or throws. */
+static void *InvokeIn(void *monoClass, const char *methodName, int parameterCount, void *target, void **parameters, int *failed)
 {
 	MonoMethodFromNameFunction methodFromName = (MonoMethodFromNameFunction)dlsym(RTLD_DEFAULT, "mono_class_get_method_from_name");
 	MonoRuntimeInvokeFunction runtimeInvoke = (MonoRuntimeInvokeFunction)dlsym(RTLD_DEFAULT, "mono_runtime_invoke");
-	void *monoClass = FormsClass(className), *method, *exception = 0, *result;
+	void *method, *exception = 0, *result;
 	method = monoClass != 0 && methodFromName != 0 && runtimeInvoke != 0 ? methodFromName(monoClass, methodName, parameterCount) : 0;
 	result = method != 0 ? runtimeInvoke(method, target, parameters, &exception) : 0;
 	*failed = method == 0 || exception != 0;
 	return *failed ? 0 : result;
+}
+
+/* Calls a member of a System.Windows.Forms class. */
+static void *Invoke(const char *className, const char *methodName, int parameterCount, void *target, void **parameters, int *failed)
+{
+	return InvokeIn(FormsClass(className), methodName, parameterCount, target, parameters, failed);
 }
 
 static void *Unboxed(void *boxed)
@@ -188,6 +189,93 @@ BOOL GetWindowPlacement(HANDLE hWnd, WINDOWPLACEMENT *placement)
 	placement->rcNormalPosition.bottom = bounds[1] + bounds[3];
 	return 1;
 }
+
+/* The parent (0 for a top-level window) and the visibility (its own and its parents') of the control. */
+HANDLE GetParent(HANDLE hWnd)
+{
+	void *control = ControlFromHandle(hWnd), *parent;
+	HANDLE *handle;
+	int failed;
+	parent = control != 0 ? Invoke("Control", "get_Parent", 0, control, 0, &failed) : 0;
+	handle = parent != 0 ? (HANDLE *)Unboxed(Invoke("Control", "get_Handle", 0, parent, 0, &failed)) : 0;
+	return handle != 0 ? *handle : 0;
+}
+
+BOOL IsWindowVisible(HANDLE hWnd)
+{
+	void *control = ControlFromHandle(hWnd);
+	int failed;
+	uint8_t *visible = control != 0 ? (uint8_t *)Unboxed(Invoke("Control", "get_Visible", 0, control, 0, &failed)) : 0;
+	return visible != 0 && *visible;
+}
+
+/*
+ * A posted message waits until the messages before it are handled. WM_SETFOCUS gives the control
+ * the focus (Control.Focus): its handle waits here, and Control.BeginInvoke runs DeliverFocus (a
+ * MethodInvoker made of it by Marshal.GetDelegateForFunctionPointer), which takes the first one.
+ * Any other message goes to the message queue of WinForms (its internal XplatUI.PostMessage),
+ * whose loop handles it as one the window got from the system.
+ */
+#define WM_SETFOCUS 0x0007
+typedef void *(*MonoGetCorlibFunction)(void);
+typedef void *(*MonoDomainGetFunction)(void);
+typedef void *(*MonoClassGetTypeFunction)(void *monoClass);
+typedef void *(*MonoTypeGetObjectFunction)(void *domain, void *type);
+
+static HANDLE focusQueue[64];
+static UINT focusFirst, focusCount;
+
+static void DeliverFocus(void)
+{
+	void *control = ControlFromHandle(focusQueue[focusFirst]);
+	int failed;
+	focusFirst = (focusFirst + 1) % 64;
+	focusCount--;
+	if (control != 0)
+		Invoke("Control", "Focus", 0, control, 0, &failed);
+}
+
+static void *DeliverFocusDelegate(void)
+{
+	MonoGetCorlibFunction getCorlib = (MonoGetCorlibFunction)dlsym(RTLD_DEFAULT, "mono_get_corlib");
+	MonoClassFromNameFunction classFromName = (MonoClassFromNameFunction)dlsym(RTLD_DEFAULT, "mono_class_from_name");
+	MonoDomainGetFunction domainGet = (MonoDomainGetFunction)dlsym(RTLD_DEFAULT, "mono_domain_get");
+	MonoClassGetTypeFunction classGetType = (MonoClassGetTypeFunction)dlsym(RTLD_DEFAULT, "mono_class_get_type");
+	MonoTypeGetObjectFunction typeGetObject = (MonoTypeGetObjectFunction)dlsym(RTLD_DEFAULT, "mono_type_get_object");
+	void *invokerClass = FormsClass("MethodInvoker"), *function = (void *)DeliverFocus, *parameters[2];
+	int failed;
+	if (getCorlib == 0 || classFromName == 0 || domainGet == 0 || classGetType == 0 || typeGetObject == 0 || invokerClass == 0)
+		return 0;
+	parameters[0] = &function;
+	parameters[1] = typeGetObject(domainGet(), classGetType(invokerClass));
+	return InvokeIn(classFromName(getCorlib(), "System.Runtime.InteropServices", "Marshal"), "GetDelegateForFunctionPointer", 2, 0, parameters, &failed);
+}
+
+BOOL PostMessage(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam)
+{
+	void *control = ControlFromHandle(hWnd), *parameters[4];
+	uint8_t *posted;
+	int failed = 1;
+	if (control == 0)
+		return 0;
+	if (msg != WM_SETFOCUS)
+	{
+		parameters[0] = &hWnd; parameters[1] = &msg; parameters[2] = &wParam; parameters[3] = &lParam;
+		posted = (uint8_t *)Unboxed(Invoke("XplatUI", "PostMessage", 4, 0, parameters, &failed));
+		return posted != 0 && *posted;
+	}
+	if (focusCount == 64)
+		return 0;
+	focusQueue[(focusFirst + focusCount++) % 64] = hWnd;
+	parameters[0] = DeliverFocusDelegate();
+	if (parameters[0] != 0)
+		Invoke("Control", "BeginInvoke", 1, control, parameters, &failed);
+	if (failed)
+		focusCount--;
+	return !failed;
+}
+BOOL PostMessageA(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { return PostMessage(hWnd, msg, wParam, lParam); }
+BOOL PostMessageW(HANDLE hWnd, UINT msg, WPARAM wParam, LPARAM lParam) { return PostMessage(hWnd, msg, wParam, lParam); }
 
 /* Only a normal placement is applied, as MoveWindow does; other states are left to the caller. */
 BOOL SetWindowPlacement(HANDLE hWnd, const WINDOWPLACEMENT *placement)

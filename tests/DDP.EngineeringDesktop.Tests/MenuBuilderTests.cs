@@ -27,6 +27,41 @@ namespace DDP.EngineeringDesktop.Tests
         }
 
         [Fact]
+        public void NoShortcutRunsWhileTheCustomizeDialogIsOpen()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(NoShortcutRunsWhileTheCustomizeDialogIsOpenJob);
+        }
+
+        private static void NoShortcutRunsWhileTheCustomizeDialogIsOpenJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                DesktopObjectPool editor = (DesktopObjectPool)GlobalObjectManager.GetInstance().Get(EditorPoolGuid);
+                ToggleStateAction propertyViewer = (ToggleStateAction)editor.Actions["PropertyViewerToggleStateAction"];
+                ((DotNetBarManager)frame.GuiBarManager).Customize();
+                Desktop.Pump();
+                Keyboard.Press(frame, "Control_L", "Alt_L", "p");
+                Assert.True(propertyViewer.CurrentState);
+                foreach (Form form in Application.OpenForms)
+                {
+                    if (form is frmCustomize)
+                    {
+                        form.Close();
+                        break;
+                    }
+                }
+                Keyboard.Press(frame, "Control_L", "Alt_L", "p");
+                Assert.False(propertyViewer.CurrentState);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
+
+        [Fact]
         public void CtrlAltCWritesTheObjectPoolsOfEachRunningApplicationToItsAssemblysFile()
         {
             Desktop.ForgetUserData();

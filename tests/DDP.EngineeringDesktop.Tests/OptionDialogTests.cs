@@ -76,6 +76,43 @@ namespace DDP.EngineeringDesktop.Tests
             }
         }
         [Fact]
+        public void EnterAfterTypingANewShortcutAssignsIt()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(EnterAfterTypingANewShortcutAssignsItJob);
+        }
+
+        private static void EnterAfterTypingANewShortcutAssignsItJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                string current = null;
+                AboutBoxTests.WhenShown<OptionDialogForm>(delegate(OptionDialogForm dialog)
+                {
+                    TreeView tree = (TreeView)dialog.Controls["OptionTree"];
+                    tree.SelectedNode = tree.Nodes[0].Nodes[1];
+                    Control page = dialog.Controls["PageHost"].Controls[0];
+                    dialog.ActiveControl = page.Controls.Find("_newShortcut", true)[0];
+                    Keyboard.Press(dialog, "Control_L", "Alt_L", "b");
+                    // Enter presses the dialog's accept button.
+                    if (dialog.AcceptButton == page.Controls.Find("_assignShortCut", true)[0])
+                    {
+                        dialog.AcceptButton.PerformClick();
+                        current = page.Controls.Find("_currentShortCut", true)[0].Text;
+                    }
+                });
+                ((CommandActionImpl)Desktop.FindAction(OptionDialogManagerService.ActionGUID)).FireClickEvent();
+                Desktop.Pump();
+                Assert.Equal("Ctrl+Alt+B", current);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
+
+        [Fact]
         public void CancelLeavesTheSettingsAsTheyWere()
         {
             Desktop.ForgetUserData();

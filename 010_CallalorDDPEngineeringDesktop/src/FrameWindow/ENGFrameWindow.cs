@@ -19,6 +19,7 @@ using Callalor.DDP.DesktopFoundationLayer.PersistenceManagerImplementation;
 using Callalor.DDP.DesktopFoundationLayer.StatusbarManagerImplementation;
 using Callalor.DDP.DesktopFoundationLayer.ThreadSafeEventManagerImplementation;
 using Callalor.DDP.DesktopObjects.Factory;
+using Callalor.DDP.DesktopServices.CustomiseManager;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
 using Callalor.DDP.DesktopServices.DesktopLayoutManager;
 using Callalor.DDP.DesktopServices.DocumentWindowManager;
@@ -27,6 +28,7 @@ using Callalor.DDP.DotNetBarImplementation.GUI;
 using Callalor.DDP.EngineeringDesktop.DesktopLayoutManagerImplementation;
 using Callalor.DDP.EngineeringDesktop.FactoryImplementation;
 using Callalor.DDP.EngineeringDesktop.WindowsImplementation;
+using Callalor.DDP.FoundationObjects.Services;
 using Callalor.DDP.BarInterface;
 
 namespace Callalor.DDP.EngineeringDesktop.FrameWindow
@@ -296,7 +298,7 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 
 		/// <summary>
 		/// Creates the managers of the desktop foundation layer in the order in which they need
-		/// each other's services, and the bar manager of the frame.
+		/// each other's services, and the bar manager of the frame, which is its customise manager too.
 		/// </summary>
 		protected override void CreateManagers()
 		{
@@ -315,6 +317,7 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 			BarGUIManager barManager = new BarGUIManager(components, ResourceBaseName, Assembly.GetExecutingAssembly().GetName(), true);
 			barManager.ParentForm = this;
 			_barManager = barManager;
+			ServiceManager.GetInstance().RegisterService(CustomiseManagerService.GUID, barManager);
 
 			configurationFileLoader = new DFLDesktopConfigurationFileLoader(persistenceManager, LoadingSequenceFileName, GetDerivedLoadingSequenceWildcard(), ConfigXMLFileName, true, this);
 			_helpFileManager = new DFLHelpFileManager(configurationFileLoader);
