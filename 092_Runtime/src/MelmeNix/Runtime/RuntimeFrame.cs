@@ -16,14 +16,16 @@ namespace MelmeNix.Runtime
     /// "DTMs", several separated by ';') and the catalogue file (key "DTMCatalog"), which keeps the
     /// catalogue when the environment's database gives no catalogue record; relative
     /// paths are taken below the application's directory. The DTMs it starts get the trace level of
-    /// the setting "Fdt2TraceLevel" under /configuration/appSettings/settings.
+    /// the setting "Fdt2TraceLevel" under /configuration/appSettings/settings. The FDT schemata
+    /// are kept in the folder of the key "FDTXMLSchemas". FDT 1.2 DTMs are not hosted.
     /// </summary>
-    public sealed class RuntimeFrame : IRuntimeFrameFdt2, IRuntimeFrameEvents
+    public sealed class RuntimeFrame : IRuntimeFrameFdt2, IRuntimeFrameFdt1, IRuntimeFrameEvents
     {
         private const string DirectoryPathsXPath = "/configuration/appSettings/directorypaths/add[@key=\"{0}\"]";
 
         private readonly List<string> m_dtmDirectories;
         private readonly string m_catalogFile;
+        private readonly string m_fdtSchemaDirectory;
         private readonly RuntimeFactory m_runtimeFactory;
         private readonly List<FrameProject> m_projects = new List<FrameProject> ();
         private IEnvironment m_environment;
@@ -45,6 +47,7 @@ namespace MelmeNix.Runtime
             string dtmDirectories = ReadPath (configuration, "DTMs") ?? "DTMs";
             this.m_dtmDirectories = dtmDirectories.Split (new [ ] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select (ToAbsolute).ToList ();
             this.m_catalogFile = ToAbsolute (ReadPath (configuration, "DTMCatalog") ?? "DtmCatalog.xml");
+            this.m_fdtSchemaDirectory = ToAbsolute (ReadPath (configuration, "FDTXMLSchemas") ?? "FDTXMLSchemas");
             this.Fdt2TraceLevel = new Utilities.RuntimeSettings (xmlConfiguration).GetSetting ("Fdt2TraceLevel", default (Fdt.Frame.TraceEventType));
             this.m_runtimeFactory = new RuntimeFactory ();
         }
@@ -62,6 +65,31 @@ namespace MelmeNix.Runtime
         public IRuntimeFactoryFdt2 RuntimeFactoryFdt2
         {
             get { return this.m_runtimeFactory; }
+        }
+
+        /// <summary>
+        /// No FDT 1 factory is offered.
+        /// </summary>
+        public IRuntimeFactoryFdt1 RuntimeFactoryFdt1
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// Brings the files of the folder named as the schema folder in the given folder (the program's)
+        /// into the configured schema folder; without that folder there is nothing to bring.
+        /// </summary>
+        public void UpdateFdtSchemaPath (Uri fdtSchemaPath)
+        {
+            string source = Path.Combine (fdtSchemaPath.LocalPath, Path.GetFileName (this.m_fdtSchemaDirectory));
+            if (Directory.Exists (source))
+            {
+                Directory.CreateDirectory (this.m_fdtSchemaDirectory);
+                foreach (string file in Directory.GetFiles (source))
+                {
+                    File.Copy (file, Path.Combine (this.m_fdtSchemaDirectory, Path.GetFileName (file)), true);
+                }
+            }
         }
 
         /// <summary>
