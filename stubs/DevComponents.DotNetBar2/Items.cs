@@ -281,6 +281,12 @@ namespace DevComponents.DotNetBar
 		{
 			MenuPanel popup = (MenuPanel)sender;
 			popup.Closed -= HandleContextPopupClosed;
+			// The menu closes before the chosen entry raises its Click, so its views are released after that.
+			popup.BeginInvoke((MethodInvoker)delegate { ReleaseContextPopup(popup); });
+		}
+
+		private void ReleaseContextPopup(MenuPanel popup)
+		{
 			if (popup == _contextPopup)
 			{
 				foreach (BaseItem child in SubItems)
