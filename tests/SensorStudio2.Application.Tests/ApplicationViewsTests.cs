@@ -106,10 +106,7 @@ namespace SensorStudio2.Application.Tests
             _container.Compose(batch);
             ServiceLocator.SetLocatorProvider(() => new MefServiceLocatorAdapter(_container));
 
-            string dtms = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DTMs");
-            _container.GetExportedValue<IFDTCONTAINERService>().Initialize("<configuration><appSettings><directorypaths>"
-                + "<add key=\"DTMs\" value=\"" + dtms + "\"/><add key=\"DTMCatalog\" value=\"" + _catalogFile + "\"/>"
-                + "</directorypaths></appSettings></configuration>", false);
+            _container.GetExportedValue<IFDTCONTAINERService>().Initialize(RuntimeProjectTestsBase.StandInDtmsConfiguration(_catalogFile), false);
             return _container.GetExportedValue<IDtmCatalogueService>();
         }
 

@@ -129,11 +129,8 @@ namespace SensorStudio2.Application.Tests
             _container.Compose(batch);
             ServiceLocator.SetLocatorProvider(() => new MefServiceLocatorAdapter(_container));
 
-            string dtms = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DTMs");
             var fdtContainer = _container.GetExportedValue<IFDTCONTAINERService>();
-            fdtContainer.Initialize("<configuration><appSettings><directorypaths>"
-                + "<add key=\"DTMs\" value=\"" + dtms + "\"/><add key=\"DTMCatalog\" value=\"" + _catalogFile + "\"/>"
-                + "</directorypaths></appSettings></configuration>", false);
+            fdtContainer.Initialize(RuntimeProjectTestsBase.StandInDtmsConfiguration(_catalogFile), false);
 
             IRuntimeFrame frame = fdtContainer.RuntimeFrame;
             IFrameProject project = frame.CreateProject("Plant", new TestEnvironment(), null);

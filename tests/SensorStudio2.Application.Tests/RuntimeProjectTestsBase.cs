@@ -57,10 +57,7 @@ namespace SensorStudio2.Application.Tests
             Container.Compose(batch);
             ServiceLocator.SetLocatorProvider(() => new MefServiceLocatorAdapter(Container));
 
-            string dtms = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DTMs");
-            Container.GetExportedValue<IFDTCONTAINERService>().Initialize("<configuration><appSettings><directorypaths>"
-                + "<add key=\"DTMs\" value=\"" + dtms + "\"/><add key=\"DTMCatalog\" value=\"" + _catalogFile + "\"/>"
-                + "</directorypaths></appSettings></configuration>", false);
+            Container.GetExportedValue<IFDTCONTAINERService>().Initialize(StandInDtmsConfiguration(_catalogFile), false);
         }
 
         public void Dispose()
@@ -70,6 +67,16 @@ namespace SensorStudio2.Application.Tests
             // The container is not disposed: the add action it would dispose asks the locator, this container, for
             // the project service.
             File.Delete(_catalogFile);
+        }
+
+        /// <summary>
+        /// The runtime's configuration of the stand-in DTMs beside the tests and the given catalogue file.
+        /// </summary>
+        internal static string StandInDtmsConfiguration(string catalogFile)
+        {
+            return "<configuration><appSettings><directorypaths>"
+                + "<add key=\"DTMs\" value=\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DTMs") + "\"/><add key=\"DTMCatalog\" value=\"" + catalogFile + "\"/>"
+                + "</directorypaths></appSettings></configuration>";
         }
 
         /// <summary>

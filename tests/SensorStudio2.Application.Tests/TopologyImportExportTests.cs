@@ -43,10 +43,7 @@ namespace SensorStudio2.Application.Tests
 
         public TopologyImportExportTests()
         {
-            string dtms = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DTMs");
-            _frame = new RuntimeFrameReflectionFactory().CreateRuntimeFrame("<configuration><appSettings><directorypaths>"
-                + "<add key=\"DTMs\" value=\"" + dtms + "\"/><add key=\"DTMCatalog\" value=\"" + _catalogFile + "\"/>"
-                + "</directorypaths></appSettings></configuration>");
+            _frame = new RuntimeFrameReflectionFactory().CreateRuntimeFrame(RuntimeProjectTestsBase.StandInDtmsConfiguration(_catalogFile));
             _container = new CompositionContainer(new TypeCatalog(typeof(BaseAppEnvironment).Assembly.GetType("MelmeNix.Application.Services.ImportExportManager", true), typeof(XmlDocumentHelper),
                 typeof(CustomBusAddressProvider), typeof(ProtocolHandlersManager), typeof(MelmeNix.Application.HARTProtocolHandler.HartProtocolHandler)));
             var batch = new CompositionBatch();
