@@ -6,6 +6,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
 
     using CommonServiceLocator;
 
+    using MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog;
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Model;
 
@@ -49,7 +50,11 @@ namespace MelmeNix.Application.ApplicationViews.Service
             optionDialog.Title = String.Format(CultureInfo.InvariantCulture, optionDialogTitle, _oemSettings.ApplicationName);
             // The page type goes in as the only argument, so the dialog opens on that page.
             optionDialog.Initialize(new object[] { pageType });
-            _dialogService.ShowDialog(optionDialog);
+            // A close that is not OK (the close box, Alt+F4) is a Cancel: the tabs' pending changes are undone.
+            if (_dialogService.ShowDialog(optionDialog) != true)
+            {
+                ((OptionDialogWindowViewModel)optionDialog).CancelCommand.Execute(null);
+            }
         }
     }
 }

@@ -170,6 +170,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
         /// </summary>
         private void Submit()
         {
+            DialogResult = true;
             CloseDialog();
 
             // Apply all dirty tabs
