@@ -310,16 +310,16 @@ namespace MelmeNix.Application.Bootstrapper
         {
             try
             {
-                // The ServiceLocator and the service may not be set up if the app exits early, for
-                // example via the help option or an invalid argument. That is why only
-                // NullReferenceException is swallowed, which also skips saving the settings.
+                // The ServiceLocator is not set up if the app exits before composition, via the help
+                // option: ServiceLocator.Current then throws InvalidOperationException, which alone is
+                // swallowed and also skips saving the settings.
                 var windowPositionService = ServiceLocator.Current.GetInstance<IWindowPositionService>();
                 windowPositionService.SavePostionToUserSetting();
                 UserSettings.Default.Save();
                 ApplicationSettings.Default.Save();
                 Log4NetService.Instance.LogInfo(this, "Application exits!");
             }
-            catch (NullReferenceException)
+            catch (InvalidOperationException)
             {
             }
         }
