@@ -189,6 +189,40 @@ namespace SensorStudio2.Runtime.Tests
         }
 
         [Fact]
+        public void TheUserInterfaceFunctionsWindowGetsTheStatusOfItsDtm ()
+        {
+            IEnvironmentWindowCallback callback = null;
+            this.m_environment.EnvironmentGui = new SensorStudio2.Scanning.Tests.InterfaceDouble<IEnvironmentGui> ((name, args) => { callback = (IEnvironmentWindowCallback)args [ 7 ]; return new Window (); }).Instance;
+            IFrameProject project;
+            IDTMListItem comm, device;
+            this.CreateNetwork (out project, out comm, out device);
+
+            using (IDTMProxy proxy = device.OpenDTM ())
+            {
+                proxy.ExecuteFunction (proxy.DTMFunctions.FunctionItems.OfType<UiFunction> ().First ());
+                IUiStatusFacade status = ((IEnvironmentWindowCallbackFdt2)callback).UiStatus;
+                var changes = new System.Collections.Generic.List<string> ();
+                status.OnlineStateChanged += (tag, state, error) => changes.Add (state.ToString ());
+                status.ModifiedInDtmChanged += (tag, modified) => changes.Add ("Modified " + modified);
+                Assert.Equal (Fdt.Dtm.Ui.DataSource.ActualDataSet, status.DataSource);
+                Assert.Equal (OnlineState.Disconnected, status.OnlineState);
+
+                proxy.GoOnline (ConnectMode.Online);
+                proxy.UploadParameters ();
+                // As the parameter user interface changes a parameter through the DTM's user interface messaging.
+                IDtmUiMessaging messaging = ((IFDT2DTMProxy)proxy).FDTDTM.DtmUiMessaging;
+                dynamic request = Activator.CreateInstance (messaging.GetType ().Assembly.GetType ("StandInDtms.ParameterRequest"));
+                request.Name = "Unit";
+                request.Value = "psi";
+                messaging.EndSendMessages (messaging.BeginSendMessages (new Fdt.FdtList<DtmRequestMessage> { (DtmRequestMessage)request }, null, null, null));
+
+                Assert.Equal (OnlineState.Connected, status.OnlineState);
+                Assert.Equal (Fdt.Dtm.DataAccess.ModificationInDtm.Yes, status.ModifiedInDtm);
+                Assert.Equal (new [ ] { "Connecting", "Connected", "Modified False", "Modified True" }, changes);
+            }
+        }
+
+        [Fact]
         public void ListFunctionsAndRunTheCommandFunction ()
         {
             IFrameProject project;

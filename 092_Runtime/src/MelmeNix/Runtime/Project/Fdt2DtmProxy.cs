@@ -8,7 +8,9 @@ using Fdt.Communication;
 using Fdt.Dtm;
 using Fdt.Dtm.AccessControl;
 using Fdt.Dtm.Channels;
+using Fdt.Dtm.DataAccess;
 using Fdt.Dtm.Functions;
+using Fdt.Dtm.Ui;
 using Fdt.Frame;
 using MelmeNix.Runtime.Callbacks;
 using MelmeNix.Runtime.Catalog;
@@ -425,7 +427,7 @@ namespace MelmeNix.Runtime.Project
             ui.DtmSystemGuiLabel = this.TAG;
             ui.EndInit (ui.BeginInit (typeInfo.DtmRootPath, uiFunction.FunctionId, typeInfo.DtmInitData, this.Dtm.ActiveType, this.Dtm.DtmUiMessaging, new UserInfo (), this.m_item.Project.FrameHost, null, Guid.NewGuid (), true, null, null, null));
             object control = ui.CreateControl ();
-            var openUi = new DtmUi (this.m_item.OpenUis, uiFunction.FunctionId, ui);
+            var openUi = new DtmUi (this.m_item, uiFunction, ui);
             openUi.Window = this.m_item.Project.Environment.EnvironmentGui.OpenWindow (this.DTMID, uiFunction.Label, uiFunction.FunctionId.ToString (CultureInfo.InvariantCulture),
                 uiFunction.ApplicationId == Fdt.ApplicationId.OfflineParameter, uiFunction.ApplicationId == Fdt.ApplicationId.OnlineParameter, false, true, openUi);
             var winFormsHost = openUi.Window as IEnvironmentDtmUiHostWinForms;
@@ -521,29 +523,179 @@ namespace MelmeNix.Runtime.Project
 
     /// <summary>
     /// A user interface function of a DTM open in a window of the frame: the window's close
-    /// request closes it.
+    /// request closes it. It gives the window the status of its DTM: the online state and the
+    /// communication from the DTM's state, the data source from the function, the modified flags
+    /// from the DTM's instance and device data, each change told when the DTM's state changes or
+    /// the DTM commits a change of its user interface.
     /// </summary>
-    internal sealed class DtmUi : IEnvironmentWindowCallback
+    internal sealed class DtmUi : IEnvironmentWindowCallbackFdt2, IUiStatusFacade
     {
         private readonly List<DtmUi> m_openUis;
         private readonly IDtmUiControlFunction m_ui;
+        private readonly DtmListItem m_item;
+        private readonly IDtmUiMessaging m_messaging;
+        private OnlineState m_onlineState;
+        private bool m_communicationInProgress;
+        private ModificationInDtm m_modifiedInDtm;
+        private ModificationInDevice m_modifiedInDevice;
 
-        public DtmUi (List<DtmUi> openUis, int functionId, IDtmUiControlFunction ui)
+        public event CommunicationInProgressChangedEventHandler CommunicationInProgressChanged;
+
+        public event DataSourceChangedEventHandler DataSourceChanged;
+
+        public event ModifiedChangedEventHandler ModifiedInDtmChanged;
+
+        public event ModifiedChangedEventHandler ModifiedInDeviceChanged;
+
+        public event ParametersSummaryStateChangedEventHandler ParametersSummaryStateChanged;
+
+        public event OnlineStateChangedEventHandler OnlineStateChanged;
+
+        public event ServiceModeActiveChangedEventHandler ServiceModeActiveChanged;
+
+        public event DeviceStatusChangedEventHandler DeviceStatusChanged;
+
+        public DtmUi (DtmListItem item, UiFunction function, IDtmUiControlFunction ui)
         {
-            this.m_openUis = openUis;
-            this.FunctionId = functionId;
+            this.m_openUis = item.OpenUis;
+            this.FunctionId = function.FunctionId;
+            this.DataSource = function.ApplicationId == Fdt.ApplicationId.OnlineParameter ? DataSource.Device : DataSource.ActualDataSet;
             this.m_ui = ui;
+            this.m_item = item;
+            this.m_messaging = item.Dtm.DtmUiMessaging;
+            this.OnStatusChanged (null);
+            item.Project.DtmStateChanged += this.OnDtmStateChanged;
+            this.m_messaging.TransactionCommitted += this.OnTransactionCommitted;
         }
 
         public int FunctionId { get; private set; }
 
         public IEnvironmentWindow Window { get; set; }
 
+        public IUiStatusFacade UiStatus
+        {
+            get { return this; }
+        }
+
+        public bool IsCommunicationAllowed
+        {
+            get { return this.m_item.DTMState >= DTMStateEnum.Offline; }
+        }
+
+        public OnlineState OnlineState
+        {
+            get
+            {
+                switch (this.m_item.DTMState)
+                {
+                    case DTMStateEnum.DTMGoingOnline:
+                        return OnlineState.Connecting;
+                    case DTMStateEnum.DTMGoingOffline:
+                        return OnlineState.Disconnecting;
+                    case DTMStateEnum.DTMCommProblemDetected:
+                        return OnlineState.Disturbed;
+                    default:
+                        return this.m_item.IsOnline ? OnlineState.Connected : OnlineState.Disconnected;
+                }
+            }
+        }
+
+        public bool CommunicationInProgress
+        {
+            get { return this.m_item.DTMState == DTMStateEnum.Upload || this.m_item.DTMState == DTMStateEnum.Download; }
+        }
+
+        public DataSource DataSource { get; private set; }
+
+        public ModificationInDtm ModifiedInDtm
+        {
+            get { return this.m_item.Dtm == null || this.m_item.Dtm.InstanceData == null ? ModificationInDtm.Equal : this.m_item.Dtm.InstanceData.ModifiedInDtm; }
+        }
+
+        public ModificationInDevice ModifiedInDevice
+        {
+            get { return this.m_item.Dtm == null || this.m_item.Dtm.DeviceData == null ? ModificationInDevice.NotModified : this.m_item.Dtm.DeviceData.ModifiedInDevice; }
+        }
+
+        public bool ServiceModeIsActive
+        {
+            get { return false; }
+        }
+
+        public ParametersSummaryState ParameterSummaryState
+        {
+            get { throw new NotSupportedException ("The DTM reports no summary of its parameters."); }
+        }
+
+        public IAsyncResult BeginReadDeviceStatus (ProgressCallback progress, AsyncCallback callback, object asyncState)
+        {
+            throw new NotSupportedException ("The DTM reports no device status.");
+        }
+
+        public DeviceStatus EndReadDeviceStatus (IAsyncResult asyncResult)
+        {
+            throw new NotSupportedException ("The DTM reports no device status.");
+        }
+
         public bool CloseRequest (bool forced)
         {
             this.m_ui.EndClose (this.m_ui.BeginClose (null, null, null));
             this.m_openUis.Remove (this);
+            this.m_item.Project.DtmStateChanged -= this.OnDtmStateChanged;
+            this.m_messaging.TransactionCommitted -= this.OnTransactionCommitted;
             return true;
+        }
+
+        private static bool Changed<T> (ref T stored, T current)
+        {
+            bool changed = !EqualityComparer<T>.Default.Equals (stored, current);
+            stored = current;
+            return changed;
+        }
+
+        /// <summary>
+        /// Tells what changed of the online state, the communication and the modified flags since
+        /// the last call.
+        /// </summary>
+        private void OnStatusChanged (CommunicationError error)
+        {
+            var dtmSystemTag = new Guid (this.m_item.DTMID);
+            OnlineStateChangedEventHandler onlineStateChanged = this.OnlineStateChanged;
+            if (Changed (ref this.m_onlineState, this.OnlineState) && onlineStateChanged != null)
+            {
+                onlineStateChanged (dtmSystemTag, this.m_onlineState, error);
+            }
+
+            CommunicationInProgressChangedEventHandler communicationInProgressChanged = this.CommunicationInProgressChanged;
+            if (Changed (ref this.m_communicationInProgress, this.CommunicationInProgress) && communicationInProgressChanged != null)
+            {
+                communicationInProgressChanged (dtmSystemTag, this.m_communicationInProgress);
+            }
+
+            ModifiedChangedEventHandler modifiedInDtmChanged = this.ModifiedInDtmChanged;
+            if (Changed (ref this.m_modifiedInDtm, this.ModifiedInDtm) && modifiedInDtmChanged != null)
+            {
+                modifiedInDtmChanged (dtmSystemTag, this.m_modifiedInDtm == ModificationInDtm.Yes);
+            }
+
+            ModifiedChangedEventHandler modifiedInDeviceChanged = this.ModifiedInDeviceChanged;
+            if (Changed (ref this.m_modifiedInDevice, this.ModifiedInDevice) && modifiedInDeviceChanged != null)
+            {
+                modifiedInDeviceChanged (dtmSystemTag, this.m_modifiedInDevice != ModificationInDevice.NotModified);
+            }
+        }
+
+        private void OnDtmStateChanged (object sender, string dtmId, DTMStateEnum dtmState, CommunicationError error)
+        {
+            if (dtmId == this.m_item.DTMID)
+            {
+                this.OnStatusChanged (error);
+            }
+        }
+
+        private void OnTransactionCommitted (FdtList<Fdt.Frame.Storage.DataSubsetInfo> subsetsChanged)
+        {
+            this.OnStatusChanged (null);
         }
     }
 
