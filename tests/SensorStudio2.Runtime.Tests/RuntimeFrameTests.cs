@@ -308,6 +308,7 @@ namespace SensorStudio2.Runtime.Tests
                 IFrameProject opened = this.OpenAsTheOpenActionDoes (file);
                 IDTMListItem notInstalled = opened.DTMs [ device.DTMID ];
                 Assert.Equal (device.TAG, notInstalled.DTMTypeInfo.Name);
+                Assert.Equal (new [ ] { device.DTMTypeInfo.Vendor, device.DTMTypeInfo.Version }, new [ ] { notInstalled.DTMTypeInfo.Vendor, notInstalled.DTMTypeInfo.Version });
                 Assert.False (notInstalled.IsInstalled);
                 Assert.Equal (DTMStateEnum.NeverAddressed, notInstalled.DTMState);
                 Assert.Throws<DTMNotInstalledException> (() => notInstalled.OpenDTM ());

@@ -431,6 +431,8 @@ namespace MelmeNix.Application.ApplicationViews.Service
                             this.AppendDynamicFunctionsMenuData(result);
                         }
 
+                        this.AppendFunctionCommands(result);
+
                         this.AppendChannelFunctionMenuData(result);
 
                         result.Add(this.GenerateScanMenuData());
@@ -958,23 +960,6 @@ namespace MelmeNix.Application.ApplicationViews.Service
                     this.UpdateDynamicFunctionsMenuInfo(functionMenuBuilderItem.Children);
                 }
 
-                // An entry that carries a function of the DTM starts it through its own function
-                // command, enabled as the entry is.
-                var executableFunction = functionMenuBuilderItem.FunctionItem as ExecutableFunction;
-                var documentFunction = functionMenuBuilderItem.FunctionItem as DocumentFunction;
-                if (executableFunction != null || documentFunction != null)
-                {
-                    var command = ServiceLocator.Current.GetInstance<IFunctionDeviceCommand>();
-                    if (executableFunction != null)
-                    {
-                        command.ExecutableFunction = executableFunction;
-                    }
-
-                    command.DocumentFunction = documentFunction;
-                    command.IsFunctionEnabled = functionMenuBuilderItem.Enabled;
-                    functionMenuBuilderItem.Command = command;
-                }
-
                 // An item the builder marked disabled is turned back on if a window for its
                 // function is already open on the selected device. The EnabledAlthoughDisabled
                 // flag records that it was forced on.
@@ -995,6 +980,36 @@ namespace MelmeNix.Application.ApplicationViews.Service
                         functionMenuBuilderItem.Enabled = true;
                         functionMenuBuilderItem.EnabledAlthoughDisabled = true;
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gives each entry that carries a function of the DTM its own function command, enabled as
+        /// the builder enabled the entry. It runs outside the build lock, because enabling a command
+        /// notifies the UI thread, which may be waiting for that lock.
+        /// </summary>
+        /// <param name="menuBuilderItems">
+        /// The menu builder items.
+        /// </param>
+        private void AppendFunctionCommands(IEnumerable<MenuBuilderItem> menuBuilderItems)
+        {
+            foreach (var functionMenuBuilderItem in menuBuilderItems.OfType<FunctionMenuBuilderItem>())
+            {
+                this.AppendFunctionCommands(functionMenuBuilderItem.Children);
+                var executableFunction = functionMenuBuilderItem.FunctionItem as ExecutableFunction;
+                var documentFunction = functionMenuBuilderItem.FunctionItem as DocumentFunction;
+                if (executableFunction != null || documentFunction != null)
+                {
+                    var command = ServiceLocator.Current.GetInstance<IFunctionDeviceCommand>();
+                    if (executableFunction != null)
+                    {
+                        command.ExecutableFunction = executableFunction;
+                    }
+
+                    command.DocumentFunction = documentFunction;
+                    command.IsFunctionEnabled = functionMenuBuilderItem.Enabled && !functionMenuBuilderItem.EnabledAlthoughDisabled;
+                    functionMenuBuilderItem.Command = command;
                 }
             }
         }

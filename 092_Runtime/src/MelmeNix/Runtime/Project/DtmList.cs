@@ -81,7 +81,7 @@ namespace MelmeNix.Runtime.Project
                 throw new FdtVersionDisabledException ("Only device types of installed FDT 2 DTMs can be added.");
             }
 
-            var item = new DtmListItem (this.m_project, Guid.NewGuid ().ToString ("D"), fdt2TypeInfo, this.UniqueTag (fdt2TypeInfo.Name), new Dataset (), true, null);
+            var item = new DtmListItem (this.m_project, Guid.NewGuid ().ToString ("D"), fdt2TypeInfo, this.UniqueTag (fdt2TypeInfo.Name), new Dataset (), true, null, null);
             this.Add (item);
             this.m_project.OnDtmChanged (item.DTMID);
             return item;
@@ -221,7 +221,7 @@ namespace MelmeNix.Runtime.Project
             }
 
             Dataset dataset = withData ? ProjectStore.ReadDataset (DtmElement (dtmNode)) : new Dataset ();
-            var item = new DtmListItem (this.m_project, Guid.NewGuid ().ToString ("D"), typeInfo, this.UniqueTag (dtmNode.DtmSystemGuiLabel), dataset, dataset.Values.Count == 0, null);
+            var item = new DtmListItem (this.m_project, Guid.NewGuid ().ToString ("D"), typeInfo, this.UniqueTag (dtmNode.DtmSystemGuiLabel), dataset, dataset.Values.Count == 0, null, null);
             this.Add (item);
             this.m_project.OnDtmChanged (item.DTMID);
             return item;

@@ -32,12 +32,12 @@ namespace MelmeNix.Runtime.Project
         private DTMStateEnum m_state = DTMStateEnum.NotRunning;
         private readonly List<DtmUi> m_openUis = new List<DtmUi> ();
 
-        public DtmListItem (FrameProject project, string dtmId, Fdt2TypeInfoProvider typeInfo, string tag, Dataset dataset, bool isNew, string storedTypeKey)
+        public DtmListItem (FrameProject project, string dtmId, Fdt2TypeInfoProvider typeInfo, string tag, Dataset dataset, bool isNew, string storedTypeKey, DeviceTypeInfo storedType)
         {
             this.m_project = project;
             this.DTMID = dtmId;
             this.m_typeInfo = typeInfo;
-            this.m_originalTypeInfo = typeInfo ?? new Fdt2TypeInfoProvider (null, null, null, null, new DeviceTypeInfo { Name = tag }, null);
+            this.m_originalTypeInfo = typeInfo ?? new Fdt2TypeInfoProvider (null, null, null, null, storedType, null);
             this.m_tag = tag;
             this.m_dataset = dataset;
             this.m_isNew = isNew;

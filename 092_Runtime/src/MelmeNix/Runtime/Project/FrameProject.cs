@@ -212,9 +212,9 @@ namespace MelmeNix.Runtime.Project
             ProjectStore.Load (this, record);
         }
 
-        internal DtmListItem CreateStoredItem (string dtmId, string typeKey, string tag, Dataset dataset)
+        internal DtmListItem CreateStoredItem (string dtmId, string typeKey, string tag, Dataset dataset, Fdt.Dtm.DeviceTypeInfo storedType)
         {
-            var item = new DtmListItem (this, dtmId, this.InstalledType (typeKey), tag, dataset, false, typeKey);
+            var item = new DtmListItem (this, dtmId, this.InstalledType (typeKey), tag, dataset, false, typeKey, storedType);
             this.m_dtms.Add (item);
             return item;
         }

@@ -85,7 +85,8 @@ namespace MelmeNix.Runtime.Project
             {
                 IDTMRecord2 dtmRecord = dtmTable [ i ];
                 XmlElement dtmElement = Read (dtmRecord.LoadEngineeringData (), "Dtm");
-                DtmListItem item = project.CreateStoredItem (dtmRecord.DTMID, dtmElement.GetAttribute ("type"), dtmElement.GetAttribute ("tag"), ReadDataset (dtmElement));
+                DtmListItem item = project.CreateStoredItem (dtmRecord.DTMID, dtmElement.GetAttribute ("type"), dtmElement.GetAttribute ("tag"), ReadDataset (dtmElement),
+                    new Fdt.Dtm.DeviceTypeInfo { Name = dtmElement.GetAttribute ("tag"), Vendor = dtmElement.GetAttribute ("vendor"), Version = dtmElement.GetAttribute ("version") });
                 ReadAttributes (dtmRecord.LoadCustomAttributes (), item.CustomAttributes);
             }
 
@@ -179,7 +180,8 @@ namespace MelmeNix.Runtime.Project
         }
 
         /// <summary>
-        /// A DTM's tag, device type and data set; an export with data sets carries the same.
+        /// A DTM's tag, device type (with its vendor and version, which a DTM whose type is not
+        /// installed shows) and data set; an export with data sets carries the same.
         /// </summary>
         internal static byte [ ] DtmData (DtmListItem item)
         {
@@ -187,6 +189,8 @@ namespace MelmeNix.Runtime.Project
             {
                 element.SetAttribute ("tag", item.TAG);
                 element.SetAttribute ("type", item.StoredTypeKey);
+                element.SetAttribute ("vendor", item.DTMTypeInfo.Vendor);
+                element.SetAttribute ("version", item.DTMTypeInfo.Version);
                 XmlElement data = Append (element, "Data");
                 foreach (KeyValuePair<string, string> value in item.Dataset.Values.OrderBy (pair => pair.Key, StringComparer.Ordinal))
                 {
