@@ -10,6 +10,7 @@ using CommonServiceLocator;
 using MelmeNix.Application.ApplicationViews.Service;
 using MelmeNix.Application.ApplicationViews.ServiceInterface;
 using MelmeNix.Application.Infrastructure;
+using MelmeNix.Application.Infrastructure.Service;
 using MelmeNix.Application.OEMInterfaces;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
@@ -71,6 +72,17 @@ namespace SensorStudio2.Application.Tests
             Assert.Equal("HART,IO-Link,Other bus", protocolsProvider.GetAllProtocolsName(new[] { hart }, new[] { hart, ioLink, other }));
             Assert.Equal(string.Empty, protocolsProvider.GetAllProtocolsName(new IProtocolEntry[0], null));
             Assert.Throws<ArgumentNullException>(() => protocolsProvider.GetAllProtocolsName((IEnumerable<IProtocolEntry>)null, null));
+        }
+
+        [Fact]
+        public void EachFdtClassificationOfADeviceTypeIsNamedFromTheApplicationResource()
+        {
+            // The runtime gives a device type's classifications by the names of the FDT classification ids.
+            Compose();
+            string[] names = Enum.GetNames(typeof(Fdt.Dtm.DeviceClassification.ClassificationId));
+            var classificationValueProvider = new ClassificationValueProvider { LocalizeService = LocalizeService.Current };
+
+            Assert.Equal(string.Join(",", names.Select(name => "DeviceClassification_" + name)), classificationValueProvider.ComposeClassification(names));
         }
 
         private IDtmCatalogueService Compose()

@@ -15,18 +15,20 @@ using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
 using MelmeNix.Runtime.Callbacks;
 using Microsoft.Practices.Prism.MefExtensions;
+using SensorStudio2.Scanning.Tests;
 
 namespace SensorStudio2.Application.Tests
 {
     /// <summary>
     /// The program's project service, application actions, catalogue and FDT container (078), composed by MEF with the
     /// given parts and exports on the runtime and its catalogue of the stand-in DTMs; what the WPF desktop brings is
-    /// null. The project service's handlers of the runtime's events need that desktop: its project is created as
+    /// null, but for the message boxes, whose texts are kept in ShownMessages. The project service's handlers of the runtime's events need that desktop: its project is created as
     /// CreateProject does, making the project node of each node the topology adds as OnNodeAdded does.
     /// </summary>
     public abstract class RuntimeProjectTestsBase : IDisposable
     {
         protected readonly List<Exception> HandledExceptions = new List<Exception>();
+        protected readonly List<string> ShownMessages = new List<string>();
         protected readonly CompositionContainer Container;
         private readonly string _catalogFile = Path.Combine(Path.GetTempPath(), "DtmCatalog-" + Guid.NewGuid().ToString("N") + ".xml");
 
@@ -49,7 +51,7 @@ namespace SensorStudio2.Application.Tests
             batch.AddExportedValue<ICustomBusAddressProviderFdt1>(null);
             batch.AddExportedValue<INamedPipesManager>(null);
             batch.AddExportedValue<IUserAccountService>(null);
-            batch.AddExportedValue<IMessageBoxService>(null);
+            batch.AddExportedValue<IMessageBoxService>(new InterfaceDouble<IMessageBoxService>((name, args) => { ShownMessages.Add((string)args[0]); return null; }).Instance);
             batch.AddExportedValue<ILoggingService>(null);
             batch.AddExportedValue<ILogEventListener>("LogEventListener", null);
             batch.AddExportedValue<IOEMSettings>(null);

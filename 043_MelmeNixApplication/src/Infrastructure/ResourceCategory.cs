@@ -64,14 +64,14 @@ namespace MelmeNix.Application.Infrastructure
         Language = ApplicationResource,
         TechnicalDialogString = ApplicationResource,
         DataManagementResource = ApplicationResource,
-        StatusAreaLabels = ApplicationResource,
+        StatusAreaLabels = ButtonLessUi,
         FdtPublic = ApplicationResource,
         OEM = ApplicationResource,
         Applications = ApplicationResource,
         Manual = ApplicationResource,
         Image = Resources,
         ImageResource = Resources,
-        ExceptionMessage = Exception,
+        ExceptionMessage = ApplicationResource,
         Errors = Exception
     }
 }
