@@ -22,8 +22,9 @@ namespace SensorStudio2.Application.Tests
     /// <summary>
     /// The program's project service, application actions, catalogue and FDT container (078), composed by MEF with the
     /// given parts and exports on the runtime and its catalogue of the stand-in DTMs; what the WPF desktop brings is
-    /// null, but for the message boxes, whose texts are kept in ShownMessages. The project service's handlers of the runtime's events need that desktop: its project is created as
-    /// CreateProject does, making the project node of each node the topology adds as OnNodeAdded does.
+    /// null, but for the message boxes, whose texts are kept in ShownMessages. The project service's handlers of the
+    /// runtime's events need that desktop: its project is created as CreateProject does, making the project node of
+    /// each node the topology adds as OnNodeAdded does.
     /// </summary>
     public abstract class RuntimeProjectTestsBase : IDisposable
     {

@@ -30,7 +30,7 @@ namespace MelmeNix.Application.Infrastructure
         /// </summary>
         DDPResources,
         Resources,
-        // The names the callers use: texts read from the application resource, images from the image resources.
+        // The names the callers use, each an alias of the file that holds its keys: most texts the application resource, images the image resources.
         Ui = ApplicationResource,
         ButtonlessUi = ButtonLessUi,
         StringFormat = Format,
