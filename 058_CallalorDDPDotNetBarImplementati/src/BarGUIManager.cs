@@ -286,16 +286,6 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 			get { return _isCustomizing; }
 		}
 
-		bool ICustomiseManager.IsInCustomiseMode
-		{
-			get { return _isCustomizing; }
-		}
-
-		void ICustomiseManager.OpenCustomiseDialog()
-		{
-			Customize();
-		}
-
 		#endregion
 
 		public void HideAllToolbars()
@@ -738,6 +728,20 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 		{
 			get { return SuspendLayout; }
 			set { SuspendLayout = value; }
+		}
+
+		#endregion
+
+		#region ICustomiseManager Members
+
+		bool ICustomiseManager.IsInCustomiseMode
+		{
+			get { return _isCustomizing; }
+		}
+
+		void ICustomiseManager.OpenCustomiseDialog()
+		{
+			Customize();
 		}
 
 		#endregion

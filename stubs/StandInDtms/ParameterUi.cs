@@ -17,6 +17,7 @@ namespace StandInDtms
     public class ParameterUi : IDtmUiControlFunction
     {
         private IDtmUiMessaging _messaging;
+        private ListBox _list;
 
         public string DtmSystemGuiLabel { get; set; }
 
@@ -41,8 +42,12 @@ namespace StandInDtms
             AsyncOperation<bool>.End(asyncResult);
         }
 
+        /// <summary>
+        /// Releases the list the window showed.
+        /// </summary>
         public IAsyncResult BeginClose(ProgressCallback progress, AsyncCallback callback, object asyncState)
         {
+            _list.Dispose();
             return AsyncOperation<FunctionResult>.Start(operation =>
             {
                 _messaging = null;
@@ -63,13 +68,13 @@ namespace StandInDtms
             var requests = new FdtList<DtmRequestMessage> { new ParameterRequest() };
             FdtList<DtmResponseMessage> responses = _messaging.EndSendMessages(_messaging.BeginSendMessages(requests, null, null, null));
             var response = responses.OfType<ParameterResponse>().First();
-            var list = new ListBox { Dock = DockStyle.Fill };
+            _list = new ListBox { Dock = DockStyle.Fill };
             foreach (var parameter in response.Parameters)
             {
-                list.Items.Add(parameter.Key + " = " + parameter.Value);
+                _list.Items.Add(parameter.Key + " = " + parameter.Value);
             }
 
-            return list;
+            return _list;
         }
 
         public void ControlLoaded()

@@ -75,6 +75,7 @@ namespace DDP.EngineeringDesktop.Tests
                 Desktop.Exit(frame);
             }
         }
+
         [Fact]
         public void EnterAfterTypingANewShortcutAssignsIt()
         {

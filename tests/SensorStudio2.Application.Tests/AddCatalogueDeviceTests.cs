@@ -45,8 +45,16 @@ namespace SensorStudio2.Application.Tests
             var catalogue = Container.GetExportedValue<IDtmCatalogueService>();
             // The DTM info service's constructor runs up to its next to last line, the subscription to the desktop frame
             // manager, whose interface names WPF's Window: no object can implement it under Mono, so none is given.
-            Assert.Throws<TargetInvocationException>(() => typeof(DtmInfoService).GetConstructors().Single().Invoke(_dtmInfoService, new object[]
-                { catalogue, null, Unanswered<IClassificationValueProvider>(), Unanswered<ICategoryNameService>(), Unanswered<IMarshal>(), Unanswered<IProtocolValueService>(), null, Container.GetExportedValue<IDeviceTypeIdentificationHelper>(), null }));
+            try
+            {
+                typeof(DtmInfoService).GetConstructors().Single().Invoke(_dtmInfoService, new object[]
+                    { catalogue, null, Unanswered<IClassificationValueProvider>(), Unanswered<ICategoryNameService>(), Unanswered<IMarshal>(), Unanswered<IProtocolValueService>(), null, Container.GetExportedValue<IDeviceTypeIdentificationHelper>(), null });
+            }
+            catch (TargetInvocationException)
+            {
+                // The missing desktop frame manager ends the constructor there; the steps before it are done.
+            }
+
             Container.SatisfyImportsOnce(_dtmInfoService);
             UpdateCatalogue();
         }

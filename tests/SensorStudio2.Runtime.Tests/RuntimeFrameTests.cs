@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Fdt.Dtm;
+using Fdt.Dtm.DataAccess;
 using Fdt.Dtm.Functions;
 using MelmeNix.Runtime;
 using MelmeNix.Runtime.BackwardCompatible;
@@ -199,8 +200,13 @@ namespace SensorStudio2.Runtime.Tests
             {
                 FunctionItem [ ] items = proxy.DTMFunctions.FunctionItems.ToArray ();
                 CommandFunction command = items.OfType<CommandFunction> ().First ();
+                proxy.GoOnline (ConnectMode.Online);
+                proxy.UploadParameters ();
 
+                // The reset sets the DTM's parameters back to their defaults: its data set counts as modified again.
                 Assert.NotNull (proxy.ExecuteFunction (command));
+                Assert.Equal (ModificationInDtm.Yes, ((IFDT2DTMProxy)proxy).FDTDTM.InstanceData.ModifiedInDtm);
+                Assert.Throws<DTMFunctionNotSupportedException> (() => proxy.ExecuteFunction (new DocumentFunction ()));
             }
         }
 
@@ -225,6 +231,7 @@ namespace SensorStudio2.Runtime.Tests
                 Assert.True (proxy.IsGUIOpened);
                 Assert.True (callback.CloseRequest (false));
                 Assert.False (proxy.IsGUIOpened);
+                Assert.True (window.Control.IsDisposed);
             }
         }
 

@@ -14,6 +14,12 @@ namespace SensorStudio2.Start.Tests
         public void TheFolderTheTabShowsIsTheFolderItWritesAndTheSwitchReachesTheLogService()
         {
             var settings = LoggingSettings.Default;
+            // The stored switch reaches the log service each time the settings load.
+            settings.ReloadWithoutNotifyPropertyChanged();
+            Log4NetService.Instance.EnableGeneralLogger(!settings.EnableLogging);
+            settings.ReloadWithoutNotifyPropertyChanged();
+            Assert.Equal(settings.EnableLogging, Log4NetService.Instance.IsGeneralLoggerActive);
+
             // The tab shows LogFolderPath; its OK writes the folder shown into Location.
             settings.Location = settings.LogFolderPath;
             Assert.Equal(settings.Location, settings.LogFolderPath);

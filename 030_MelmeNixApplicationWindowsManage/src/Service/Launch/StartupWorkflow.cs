@@ -7,6 +7,7 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
     using Microsoft.Practices.Prism.Regions;
     using MelmeNix.Application.Infrastructure;
     using MelmeNix.Application.Infrastructure.Utility;
+    using MelmeNix.Application.PersistencyControl;
     using MelmeNix.Application.Services;
     using MelmeNix.Application.WindowsManagement.ViewModel;
     using MelmeNix.Application.WindowsManagement.Views;
@@ -14,8 +15,8 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
 
     /// <summary>
     /// The startup sequence that the launcher runs once the application is composed: it shows the
-    /// shell window, logs the user in, starts the FDT runtime, then shows the start view, or the main view when the
-    /// command line names a project to open, a file to import or a new project.
+    /// shell window, logs the user in, starts the FDT runtime, then shows the start view when the user setting asks for it
+    /// (else the main view), or the main view when the command line names a project to open, a file to import or a new project.
     /// </summary>
     [Export(typeof(IStartupWorkflow))]
     [PartCreationPolicy(CreationPolicy.Shared)]
@@ -93,7 +94,8 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
         }
 
         /// <summary>
-        /// Logs the user in, starts the FDT runtime and checks the device catalogue, then opens what the command line asks for, or the start view.
+        /// Logs the user in, starts the FDT runtime and checks the device catalogue, then opens what the command line asks for, or
+        /// the start view when the user setting asks for it, else the main view.
         /// </summary>
         public void DoWorkflow(bool firstTimeRunning)
         {
@@ -129,7 +131,7 @@ namespace MelmeNix.Application.WindowsManagement.Service.Launch
             {
                 projectOperationService.CreateNewProjectFromCommandLine();
             }
-            else if (ServiceLocator.Current.GetInstance<MelmeNix.Application.PersistencyControl.IUserSettings>().IsShowStartScreen)
+            else if (ServiceLocator.Current.GetInstance<IUserSettings>().IsShowStartScreen)
             {
                 ShowStartPage();
             }

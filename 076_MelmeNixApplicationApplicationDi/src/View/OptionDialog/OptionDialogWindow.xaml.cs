@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
+using CommonServiceLocator;
 using MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog;
 using MelmeNix.Application.PersistencyControl;
 
@@ -28,7 +29,7 @@ namespace MelmeNix.Application.ApplicationDialogs.View.OptionDialog
 			{
 				// The General tab reloads the user settings: what the program changed since the
 				// start (last role, filter, default folders) is saved first, so it is kept.
-				CommonServiceLocator.ServiceLocator.Current.GetInstance<IUserSettings>().Save();
+				ServiceLocator.Current.GetInstance<IUserSettings>().Save();
 				loadedCommand = ((GeneralOptionViewModel)tab).LoadedCommand;
 			}
 			else if(tab is PdfReportSettingsViewModel)
