@@ -11,6 +11,9 @@ using MelmeNix.Application.FdtInfo.ExtraInfo;
 using MelmeNix.Runtime;
 using Xunit;
 
+// Mono's configuration system is not safe when two tests read a configuration section for the first time at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace SensorStudio2.Runtime.Tests
 {
     /// <summary>
