@@ -530,7 +530,6 @@ namespace MelmeNix.Runtime.Project
     /// </summary>
     internal sealed class DtmUi : IEnvironmentWindowCallbackFdt2, IUiStatusFacade
     {
-        private readonly List<DtmUi> m_openUis;
         private readonly IDtmUiControlFunction m_ui;
         private readonly DtmListItem m_item;
         private readonly IDtmUiMessaging m_messaging;
@@ -557,7 +556,6 @@ namespace MelmeNix.Runtime.Project
 
         public DtmUi (DtmListItem item, UiFunction function, IDtmUiControlFunction ui)
         {
-            this.m_openUis = item.OpenUis;
             this.FunctionId = function.FunctionId;
             this.DataSource = function.ApplicationId == Fdt.ApplicationId.OnlineParameter ? DataSource.Device : DataSource.ActualDataSet;
             this.m_ui = ui;
@@ -640,7 +638,7 @@ namespace MelmeNix.Runtime.Project
         public bool CloseRequest (bool forced)
         {
             this.m_ui.EndClose (this.m_ui.BeginClose (null, null, null));
-            this.m_openUis.Remove (this);
+            this.m_item.OpenUis.Remove (this);
             this.m_item.Project.DtmStateChanged -= this.OnDtmStateChanged;
             this.m_messaging.TransactionCommitted -= this.OnTransactionCommitted;
             return true;
