@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Fdt.Dtm;
 using Fdt.Dtm.DataAccess;
 using Fdt.Dtm.Functions;
+using Fdt.Dtm.Ui;
 using MelmeNix.Runtime;
 using MelmeNix.Runtime.BackwardCompatible;
 using MelmeNix.Runtime.Callbacks;
@@ -202,13 +204,15 @@ namespace SensorStudio2.Runtime.Tests
             {
                 proxy.ExecuteFunction (proxy.DTMFunctions.FunctionItems.OfType<UiFunction> ().First ());
                 IUiStatusFacade status = ((IEnvironmentWindowCallbackFdt2)callback).UiStatus;
-                var changes = new System.Collections.Generic.List<string> ();
+                var changes = new List<string> ();
                 status.OnlineStateChanged += (tag, state, error) => changes.Add (state.ToString ());
+                status.CommunicationInProgressChanged += (tag, communicating) => changes.Add ("Communicating " + communicating);
                 status.ModifiedInDtmChanged += (tag, modified) => changes.Add ("Modified " + modified);
-                Assert.Equal (Fdt.Dtm.Ui.DataSource.ActualDataSet, status.DataSource);
+                Assert.Equal (DataSource.ActualDataSet, status.DataSource);
                 Assert.Equal (OnlineState.Disconnected, status.OnlineState);
 
                 proxy.GoOnline (ConnectMode.Online);
+                Assert.True (status.IsCommunicationAllowed);
                 proxy.UploadParameters ();
                 // As the parameter user interface changes a parameter through the DTM's user interface messaging.
                 IDtmUiMessaging messaging = ((IFDT2DTMProxy)proxy).FDTDTM.DtmUiMessaging;
@@ -218,8 +222,14 @@ namespace SensorStudio2.Runtime.Tests
                 messaging.EndSendMessages (messaging.BeginSendMessages (new Fdt.FdtList<DtmRequestMessage> { (DtmRequestMessage)request }, null, null, null));
 
                 Assert.Equal (OnlineState.Connected, status.OnlineState);
-                Assert.Equal (Fdt.Dtm.DataAccess.ModificationInDtm.Yes, status.ModifiedInDtm);
-                Assert.Equal (new [ ] { "Connecting", "Connected", "Modified False", "Modified True" }, changes);
+                Assert.Equal (ModificationInDtm.Yes, status.ModifiedInDtm);
+                Assert.Equal (new [ ] { "Connecting", "Connected", "Communicating True", "Communicating False", "Modified False", "Modified True" }, changes);
+
+                // After the window's close request no state change of its DTM reaches it; a released DTM allows no communication.
+                Assert.True (callback.CloseRequest (false));
+                project.DTMs.DisposeAllDTMs (true);
+                Assert.False (status.IsCommunicationAllowed);
+                Assert.Equal (6, changes.Count);
             }
         }
 

@@ -431,7 +431,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
                             this.AppendDynamicFunctionsMenuData(result);
                         }
 
-                        this.AppendFunctionCommands(result);
+                        this.UpdateFunctionCommands(result);
 
                         this.AppendChannelFunctionMenuData(result);
 
@@ -992,11 +992,11 @@ namespace MelmeNix.Application.ApplicationViews.Service
         /// <param name="menuBuilderItems">
         /// The menu builder items.
         /// </param>
-        private void AppendFunctionCommands(IEnumerable<MenuBuilderItem> menuBuilderItems)
+        private void UpdateFunctionCommands(IEnumerable<MenuBuilderItem> menuBuilderItems)
         {
             foreach (var functionMenuBuilderItem in menuBuilderItems.OfType<FunctionMenuBuilderItem>())
             {
-                this.AppendFunctionCommands(functionMenuBuilderItem.Children);
+                this.UpdateFunctionCommands(functionMenuBuilderItem.Children);
                 var executableFunction = functionMenuBuilderItem.FunctionItem as ExecutableFunction;
                 var documentFunction = functionMenuBuilderItem.FunctionItem as DocumentFunction;
                 if (executableFunction != null || documentFunction != null)
