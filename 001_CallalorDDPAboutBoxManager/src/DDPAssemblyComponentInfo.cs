@@ -602,9 +602,15 @@ namespace Callalor.DDP.AboutBoxManager
         /// </summary>
         public override int GetHashCode()
         {
-            // This stays reference-based, so two instances that are Equal can still have different
-            // hash codes. Hash-based collections will not treat them as duplicates.
-            return base.GetHashCode();
+            // Built from the same fields that Equals compares, so equal instances hash alike.
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (assemblyFile == null ? 0 : assemblyFile.GetHashCode());
+                hash = hash * 31 + (assemblyTitle == null ? 0 : assemblyTitle.GetHashCode());
+                hash = hash * 31 + (assemblyCompany == null ? 0 : assemblyCompany.GetHashCode());
+                return hash;
+            }
         }
 
         /// <summary>
