@@ -110,9 +110,12 @@ namespace Callalor.DDP.AboutBoxManager
         /// </summary>
         public override int GetHashCode()
         {
-            // This stays reference-based, so equal instances can hash differently. Hash-based
-            // collections will not deduplicate them.
-            return base.GetHashCode();
+            // Built from the ProgID and the file version, the same fields that Equals compares.
+            unchecked
+            {
+                int hash = (componentProgID == null) ? 0 : componentProgID.GetHashCode();
+                return hash * 31 + ((componentFileVersion == null) ? 0 : componentFileVersion.GetHashCode());
+            }
         }
 
         /// <summary>
