@@ -1225,7 +1225,7 @@ namespace Callalor.DDP.ApplicationBaseClasses
 				//ModalFormCollection
 				desktopObjectPool.ModalFormCollection.Remove(id);
 			}
-			else if (obj.GetType().IsSubclassOf(typeof(StatusbarPanel)))
+			else if (obj.GetType().IsSubclassOf(typeof(StatusbarPanelDescription)))
 			{
 				//StatusbarPanels
 				desktopObjectPool.StatusbarPanels.Remove(id);
