@@ -688,9 +688,10 @@ namespace Callalor.DDP.ApplicationBaseClasses
 		{
 			HostedURIDescription uriDescription = desktopObjectPool.NewHostedURIDescription();
 			uriDescription.Name = id;
-			// new Uri throws UriFormatException for a string that is not an absolute URI, and
-			// ArgumentNullException for null. The table and pool are then left unchanged.
-			uriDescription.URI = new Uri(URI);
+			// new Uri accepts absolute and relative strings; it throws UriFormatException for an
+			// invalid one, and ArgumentNullException for null. The table and pool are then left
+			// unchanged.
+			uriDescription.URI = new Uri(URI, UriKind.RelativeOrAbsolute);
 
 			desktopObjectPool.HostedControlDescriptions.Add(uriDescription);
 			_objectTable.Add(id, uriDescription);

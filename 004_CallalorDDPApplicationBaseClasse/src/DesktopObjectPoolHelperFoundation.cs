@@ -923,9 +923,9 @@ namespace Callalor.DDP.ApplicationBaseClasses
         {
             HostedURIDescription uriDescription = desktopObjectPool.NewHostedURIDescription();
             uriDescription.Name = id;
-            // System.Uri throws UriFormatException for a relative string. This happens before
-            // anything is added to the pool or the table.
-            uriDescription.URI = new System.Uri(URI);
+            // System.Uri accepts absolute and relative strings and throws UriFormatException for an
+            // invalid one. This happens before anything is added to the pool or the table.
+            uriDescription.URI = new System.Uri(URI, UriKind.RelativeOrAbsolute);
 
             // URI descriptions share the hosted control collection with user control and COM
             // descriptions.
@@ -1826,7 +1826,7 @@ namespace Callalor.DDP.ApplicationBaseClasses
                 desktopObjectPool.Menubars.Remove(id);
             else if (obj.GetType().IsSubclassOf(typeof(ModalForm)))
                 desktopObjectPool.ModalFormCollection.Remove(id);
-            else if (obj.GetType().IsSubclassOf(typeof(StatusbarPanel)))
+            else if (obj.GetType().IsSubclassOf(typeof(StatusbarPanelDescription)))
                 desktopObjectPool.StatusbarPanels.Remove(id);
             else if (obj.GetType().IsSubclassOf(typeof(Statusbar)))
                 desktopObjectPool.Statusbars.Remove(id);

@@ -156,9 +156,9 @@ namespace Callalor.DDP.XmlHelper
 				var hyperlink = ReadStringAttribute(attribute, reader, String.Empty);
 				if (!String.IsNullOrEmpty(hyperlink))
 				{
-					// Relative or malformed text throws UriFormatException; only absolute URIs are
-					// accepted here.
-					return new Uri(hyperlink);
+					// Absolute and relative URIs are accepted; malformed text throws
+					// UriFormatException.
+					return new Uri(hyperlink, UriKind.RelativeOrAbsolute);
 				}
 			}
 			return defaultValue;

@@ -4,6 +4,7 @@ using Callalor.DDP.ApplicationBaseClasses;
 using Callalor.DDP.DesktopFoundationLayer.DesktopObjectPoolManagerImplementation;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
+using Callalor.DDP.DesktopObjects.HostedControls;
 using Callalor.DDP.DesktopObjects.Resources;
 using Callalor.DDP.DesktopObjects.Windows;
 using Callalor.DDP.DesktopServices.DesktopApplication;
@@ -43,6 +44,18 @@ namespace DDP.Applications.Tests
             AddItemToContainer("Start", "TrendBar");
             AddItemToContainer("Start", "TrendMenu");
             AddToolWindow("TrendView");
+        }
+    }
+
+    /// <summary>A plug-in desktop application that shows a page beside it, named by a relative URI.</summary>
+    public class HelpPageApplication : DesktopObjectPoolHelperFoundation
+    {
+        public HelpPageApplication() : base("HelpRes") { }
+
+        public HostedURIDescription AddPage(string uri)
+        {
+            PrepareDesktopObjectPool();
+            return AddURIDescription("HelpPage", uri);
         }
     }
 
@@ -119,6 +132,21 @@ namespace DDP.Applications.Tests
             if (failure != null)
             {
                 throw new Exception("Failed on the desktop thread", failure);
+            }
+        }
+
+        [Fact]
+        public void PluginApplicationAddsAPageByItsRelativeUri()
+        {
+            MultiDesktopServiceInstancesManager.RegisterThreadId("helpPageDesktop");
+            try
+            {
+                HostedURIDescription page = new HelpPageApplication().AddPage("index.html");
+                Assert.Equal("index.html", page.URI.OriginalString);
+            }
+            finally
+            {
+                MultiDesktopServiceInstancesManager.UnRegisterThreadId("helpPageDesktop");
             }
         }
     }
