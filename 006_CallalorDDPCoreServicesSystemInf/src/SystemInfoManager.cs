@@ -109,6 +109,7 @@ public class SystemInfoManager : ISystemInfoService
 	// 将所采集的信息记录下来。
       _currentSection = section; 
 
+      _currentInfo = string.Empty;
 	  // 将事件绑定后采集信息
 	  BindEvents(_currentInfoBuilder);
       bool result = _currentInfoBuilder.GatherInformation();
