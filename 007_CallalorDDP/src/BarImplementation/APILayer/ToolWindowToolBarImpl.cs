@@ -63,6 +63,9 @@ namespace Callalor.DDP.BarImplementation.APILayer
 
 		private void HandleToolWindowActivated(DesktopObject sender, EventArgs args)
 		{
+			if (ActionImplSettings.SupportToolbars == false)
+				return;
+
 			GetDesktopFrameManager();
 
 			IActionCreator gbm = _desktopFrameManager.FrameWindow.GuiBarManager;
