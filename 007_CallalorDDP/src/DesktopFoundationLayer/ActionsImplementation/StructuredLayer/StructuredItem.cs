@@ -257,9 +257,9 @@ namespace Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLa
 
 				if (parent is ActionGroupSlotItem)
 				{
-					// A customizable slot ancestor excludes the item: its contents are supplied by
+					// A non-customizable slot ancestor excludes the item: its contents are supplied by
 					// the slot each time rather than restored from the layout.
-					if (((ActionGroupSlotItem)parent).IsCustomizable)
+					if (!((ActionGroupSlotItem)parent).IsCustomizable)
 					{
 						_noPersist = true;
 						return;
@@ -374,6 +374,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLa
 
 		public void DisconnectFromAPILayer()
 		{
+			RefreshCustomData();
 			_groupItem			= null;
 			_customDataProvider	= null;
 
