@@ -467,10 +467,16 @@ namespace Callalor.DDP.EngineeringDesktop
 				return;
 			}
 
-			if (_hostedControlDesc is IControlDescriptionImpl controlDescription)
+			if (sender is IControlDescriptionImpl controlDescription)
 			{
 				// Unsubscribes on the first call, so the handler runs once for each subscription.
 				controlDescription.ControlReadyToUse -= DescriptionControlReadyToUse;
+			}
+
+			// A description the host no longer shows does not fire into it.
+			if (!object.ReferenceEquals(sender, _hostedControlDesc))
+			{
+				return;
 			}
 
 			if (args != null && args.Control != null)

@@ -952,9 +952,15 @@ namespace Callalor.DDP.EngineeringDesktop
             }
 
             // Do we need this restriction..??
-            if (_hostedControlDesc is IControlDescriptionImpl)
+            if (sender is IControlDescriptionImpl)
             {
-                ((IControlDescriptionImpl)_hostedControlDesc).ControlReadyToUse -= new DesktopFoundationLayer.ControlReadyToUseEventHandler(this.DescriptionControlReadyToUse);
+                ((IControlDescriptionImpl)sender).ControlReadyToUse -= new DesktopFoundationLayer.ControlReadyToUseEventHandler(this.DescriptionControlReadyToUse);
+            }
+
+            // A description the host no longer shows does not fire into it.
+            if (!object.ReferenceEquals(sender, _hostedControlDesc))
+            {
+                return;
             }
             
             // Advanced control hosting..just pass notification events up to the subscribed event handlers.. leaving the 

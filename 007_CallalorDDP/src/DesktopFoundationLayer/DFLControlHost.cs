@@ -91,7 +91,7 @@ namespace Callalor.DDP.DesktopFoundationLayer
       }
       //workaround to prevent display crap during initialization
 
-      if (!dockFillstyle)
+      if (!dockFillstyle && !controlAnchored)
       {
         // Non-fill controls stay hidden until DockInnerControl shows them after sizing.
         innerControl.Visible = false;
@@ -127,12 +127,14 @@ namespace Callalor.DDP.DesktopFoundationLayer
 
     public System.Windows.Forms.Control DetachContainedControl ()
     {
-      // The control is only detached, not disposed, and the host still references it. The
+      // The control is only detached, not disposed, and the host no longer references it. The
       // description is forgotten by RemoveEventHandlers.
       RemoveEventHandlers ();
+      Control detached = innerControl;
       if (innerControl != null)
         panel.Controls.Remove (innerControl);
-      return innerControl;
+      innerControl = null;
+      return detached;
     }
 
     /// <summary>
@@ -354,13 +356,13 @@ namespace Callalor.DDP.DesktopFoundationLayer
 
     void Description_ControlReadyToUse (object sender, DFLControlReadyToUseEventArgs args)
     {
-      if (hostedControlDesc != null)
-      {
-        // The handler is one-shot. It unsubscribes before acting, so a later description does not
-        // fire into this host.
-        if (hostedControlDesc is IControlDescriptionImpl)
-          ((IControlDescriptionImpl)hostedControlDesc).ControlReadyToUse -= new ControlReadyToUseEventHandler (Description_ControlReadyToUse);
-      }
+      // The handler is one-shot. It unsubscribes from the sender before acting, and a description
+      // the host no longer shows does not fire into it.
+      if (sender is IControlDescriptionImpl)
+        ((IControlDescriptionImpl)sender).ControlReadyToUse -= new ControlReadyToUseEventHandler (Description_ControlReadyToUse);
+
+      if (!object.ReferenceEquals (sender, hostedControlDesc))
+        return;
 
       if (args != null && args.Control != null)
       {
@@ -384,7 +386,7 @@ namespace Callalor.DDP.DesktopFoundationLayer
       {
         ((Callalor.DDP.DesktopFoundationLayer.DescriptionsImplementation.DFLHostedCOMControlDescription)hostedControlDesc).ProgIDChanged += new EventHandler (ControlProperty_Changed);
       }
-      else if (hostedControlDesc.GetType().IsSubclassOf (typeof (Callalor.DDP.DesktopFoundationLayer.DescriptionsImplementation.DFLHostedURIDescription)))
+      else if (hostedControlDesc.GetType().IsSubclassOf (typeof (DesktopObjects.HostedControls.HostedURIDescription)))
       {
         ((Callalor.DDP.DesktopFoundationLayer.DescriptionsImplementation.DFLHostedURIDescription)hostedControlDesc).UriChanged += new EventHandler (ControlProperty_Changed);
       }
