@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Windows.Forms;
 using Callalor.DDP.DesktopFoundationLayer.DesktopApplicationManagerImplementation;
 using Callalor.DDP.DesktopServices.DesktopApplication;
 using Callalor.DDP.DesktopServices.DesktopApplicationManager;
@@ -47,6 +49,43 @@ namespace DDP.FoundationLayer.Tests
                 // The entry without an application info is reported and skipped.
                 Assert.IsType<ApplicationLoadException>(Assert.Single(Desktop.Reports));
                 Assert.True(((IDesktopApplicationManager)frame.DesktopApplicationManager).IsApplicationRunning("DDP.FoundationLayer.Tests", "DDP.FoundationLayer.Tests.SampleDesktopApplication"));
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
+
+        [Fact]
+        public void ARunningSingleInstanceApplicationIsNotLoadedAgain()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(ARunningSingleInstanceApplicationIsNotLoadedAgainJob);
+        }
+
+        private static void ARunningSingleInstanceApplicationIsNotLoadedAgainJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                SampleDesktopApplication running = SampleDesktopApplication.Created;
+                // The user acknowledges the warning that the application is already loaded.
+                Timer user = new Timer();
+                user.Interval = 100;
+                user.Tick += delegate
+                {
+                    Form warning = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Visible && form.GetType().Name.Contains("MessageBox"));
+                    if (warning != null)
+                    {
+                        warning.Close();
+                    }
+                };
+                user.Start();
+                object loaded = ((IDesktopApplicationManager)frame.DesktopApplicationManager).LoadApplication("DDP.FoundationLayer.Tests", "DDP.FoundationLayer.Tests.SampleDesktopApplication", "<Sample/>");
+                user.Dispose();
+
+                Assert.Null(loaded);
+                Assert.Same(running, SampleDesktopApplication.Created);
             }
             finally
             {

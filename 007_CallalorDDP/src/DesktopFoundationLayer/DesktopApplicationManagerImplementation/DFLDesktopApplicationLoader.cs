@@ -279,9 +279,8 @@ namespace Callalor.DDP.DesktopFoundationLayer.DesktopApplicationManagerImplement
 			if (!allowMultipleInstances)
 			{
 				var appManager = ServiceManager.GetInstance().QueryService(DesktopApplicationManagerService.GUID) as IDesktopApplicationManager;
-				// The running check uses the stored _typeName, not the type passed in, so it
-				// relies on the name fields being set beforehand.
-				if (appManager != null && appManager.IsApplicationRunning(assembly.GetName().Name, _typeName))
+				// The running check uses the full name of the type passed in.
+				if (appManager != null && appManager.IsApplicationRunning(assembly.GetName().Name, type.FullName))
 				{
 					// The resource manager is created lazily, only when the warning has to be
 					// shown.
