@@ -76,5 +76,26 @@ namespace DDP.FoundationLayer.Tests
                 Desktop.Exit(frame);
             }
         }
+
+        [Fact]
+        public void BoundsPlaceTheFrameAtTheirLeftAndTop()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(BoundsPlaceTheFrameAtTheirLeftAndTopJob);
+        }
+
+        private static void BoundsPlaceTheFrameAtTheirLeftAndTopJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                ((IDesktopFrameManager)frame.DesktopFrameManager).Bounds = new System.Drawing.Rectangle(40, 120, 800, 600);
+                Assert.Equal(new System.Drawing.Point(40, 120), frame.Location);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
     }
 }

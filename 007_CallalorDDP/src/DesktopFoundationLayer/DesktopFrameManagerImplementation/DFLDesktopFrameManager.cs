@@ -453,6 +453,11 @@ namespace Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation
                 doShowMenuBarAndTitleBarChange = false;
             }
 
+            if (persistenceManager == null)
+            {
+                return;
+            }
+
             // An empty layout entry ends start-up here, before the AskOnClose subscription is
             // made. In that case later configuration changes to AskOnClose are not tracked.
             string subscriberRegistry = persistenceManager.RestoreXMLInfo(persistGUID);
@@ -798,7 +803,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation
 
         protected virtual void SetFrameWindowBounds(Rectangle bounds)
         {
-            frameWindow.SetDesktopBounds(bounds.Top, bounds.Left, bounds.Width, bounds.Height);
+            frameWindow.SetDesktopBounds(bounds.Left, bounds.Top, bounds.Width, bounds.Height);
         }
 
         protected virtual void SetFrameWindowTopPosition(int top)
@@ -1360,6 +1365,11 @@ namespace Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation
             // The persistence manager is queried again here rather than taken from the cached
             // field. This also refreshes the field that the other handlers use.
             persistenceManager = ServiceManager.GetInstance().QueryService(PersistenceManagerService.GUID) as IPersistenceManager;
+
+            if (persistenceManager == null)
+            {
+                return;
+            }
 
             string editorSetupXml = persistenceManager.RestoreXMLInfo(persistGUID);
 
