@@ -1442,6 +1442,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.KeyStrokeControl
                 }
 
                 _newShortcut.Text = string.Empty;
+                ChangeAssignShortCutButton(false);
             }
 
             // The keys are copied into a list so the dictionary is not enumerated while the
