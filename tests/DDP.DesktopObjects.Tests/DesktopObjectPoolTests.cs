@@ -193,5 +193,16 @@ namespace DDP.DesktopObjects.Tests
                 poolInternal.Destroy(false);
             }
         }
+
+        [Fact]
+        public void MenuBarsCanBeHiddenAfterTheLastHandlerIsRemoved()
+        {
+            EventHandler handler = (sender, args) => { };
+            Menubar.ShowMenuBarsChanged += handler;
+            Menubar.ShowMenuBarsChanged -= handler;
+            Menubar.ShowMenuBars = false;
+            Assert.False(Menubar.ShowMenuBars);
+            Menubar.ShowMenuBars = true;
+        }
     }
 }

@@ -44,7 +44,7 @@ namespace Callalor.DDP.DesktopObjects.Actions
 				if ( StaticObjectsPool.IsVariableRegistered( "Callalor.DDP.DesktopObjects.Actions.MenuBar.ShowMenuBarsChanged" ) )
 				{
 					EventData filterArgs = StaticObjectsPool.GetValue( "Callalor.DDP.DesktopObjects.Actions.MenuBar.ShowMenuBarsChanged" ) as EventData;
-					if ( null != filterArgs )
+					if ( null != filterArgs && null != filterArgs.EventHandlerList[filterArgs.EventKey] )
 					{
 						// Each handler is invoked through reflection with a null sender and
 						// EventArgs.Empty.
