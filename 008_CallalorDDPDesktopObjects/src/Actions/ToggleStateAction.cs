@@ -241,21 +241,21 @@ namespace Callalor.DDP.DesktopObjects.Actions
 			}
 
 			// Group members are synced only when at least one handler is subscribed to
-			// StateChanged. Each member setter calls OnStateChanged again, but the equality check
-			// stops the recursion once every member holds the same state.
+			// StateChanged. Each member setter calls OnStateChanged again, but a member set to
+			// false syncs nothing further, so the recursion stops.
 			if (StateChangedEvent != null)
 			{
 				StateChangedEvent(this, EventArgs.Empty);
-				// Members are set to the same state as this one, not its inverse. The list
-				// includes this action, which is skipped because its state already matches.
+				// When this action becomes true, the other members are cleared. The list
+				// includes this action, which is skipped.
 				IList<ToggleStateAction> members = _optionGroupManager.GetGroupMembers(_optionGroupName);
 				if (members != null)
 				{
 					foreach (ToggleStateAction member in members)
 					{
-						if (member.CurrentState != _currentState)
+						if (_currentState && member != this && member.CurrentState)
 						{
-							member.CurrentState = _currentState;
+							member.CurrentState = false;
 						}
 					}
 				}
