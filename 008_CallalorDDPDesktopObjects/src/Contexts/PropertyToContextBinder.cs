@@ -51,9 +51,9 @@ namespace Callalor.DDP.DesktopObjects.Contexts
             // The reference is named "ContextReference" and is owned by this binder for its whole
             // lifetime.
             this._contextReference = new ContextReference(this, "ContextReference");
-            // Only the valid event is subscribed here; ContextReferenceInvalidHandler is never
-            // attached in the shown code.
+            // Both the valid and the invalid events of the reference are subscribed here.
             this._contextReference.ReferenceValid += this.ContextValidHandler;
+            this._contextReference.ReferenceInvalid += this.ContextReferenceInvalidHandler;
         }
         #endregion
 
@@ -269,11 +269,14 @@ namespace Callalor.DDP.DesktopObjects.Contexts
         /// <param name="args">     The arguments of the reference invalid event. </param>
         protected void ContextReferenceInvalidHandler(object sender, ReferenceInvalidEventArgs args)
         {
-            // Reference is read again instead of taken from args, so it must still resolve when
-            // this runs, or the unsubscribe throws on null.
+            // Reference is read again instead of taken from args; when it no longer resolves,
+            // there is no context to unsubscribe from here.
             Context context = this._contextReference.Reference;
 
-            context.ContextStateChanged -= this.ContextStateChangedEventHandler;
+            if (context != null)
+            {
+                context.ContextStateChanged -= this.ContextStateChangedEventHandler;
+            }
         }
 
         /// <summary>
