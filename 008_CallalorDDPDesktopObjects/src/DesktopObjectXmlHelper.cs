@@ -181,6 +181,11 @@ namespace Callalor.DDP.DesktopObjects
 					break;
 				}
 
+				if (reader.NodeType == XmlNodeType.EndElement && reader.Depth <= nodeLevel)
+				{
+					return defaultValue;
+				}
+
 				// Gives up and returns defaultValue once a non-element node lies more than two
 				// levels below the starting element. For example, starting at depth 1, a node at
 				// depth 4 ends the search.
