@@ -227,9 +227,10 @@ namespace Callalor.DDP.DesktopObjects.References
             // Ereignishandler für das Löschen des referenzierten Objektes abmelden falls vorhanden
             else
             {
-                // Bound state: only the Destroyed subscription exists, so only that one is
-                // removed.
+                // Bound state: the Destroyed subscription and a name observer left from the add
+                // event are removed.
                 _referenced.Destroyed -= ReferenceDestroyedEventHandler;
+                _referencedDesktopObjectPool.RemoveLocalNameObserver(ObjectAddedRemovedEventHandler, _name);
             }
         }
 
@@ -290,8 +291,9 @@ namespace Callalor.DDP.DesktopObjects.References
             {
                 // The pool is taken from the event object; the observer was registered for the
                 // GUID only, so this assumes the added object is that pool. The global observer is
-                // not removed here.
+                // removed here.
                 _referencedDesktopObjectPool = e.Object as DesktopObjectPool;
+                FoundationObjects.GlobalObjects.GlobalObjectManager.GetInstance().RemoveObserver(GlobalObjectAddedRemovedEventHandler, _guid);
                 // Prepare runs immediately so an object already inside the newly added pool is
                 // bound without waiting for a further add event.
                 Prepare();
@@ -551,8 +553,10 @@ namespace Callalor.DDP.DesktopObjects.References
             }
             else
             {
-                // Otherwise a target is bound and only its Destroyed subscription is live.
+                // Otherwise a target is bound; its Destroyed subscription and a name observer
+                // left from the add event are removed.
                 _referenced.Destroyed -= ReferenceDestroyedEventHandler;
+                owner.AttachedDesktopObjectPool.RemoveLocalNameObserver(ObjectAddedRemovedEventHandler, _name);
             }
         } // end public UnPrepare
 
@@ -823,8 +827,10 @@ namespace Callalor.DDP.DesktopObjects.References
             }
             else
             {
-                // Bound: only the Destroyed subscription on the target remains.
+                // Bound: the Destroyed subscription on the target and an access-path observer
+                // left from the create event are removed.
                 _referenced.Destroyed -= ReferenceDestroyedEventHandler;
+                owner.AttachedDesktopObjectPool.RemoveAccessPathObserver(ObjectCreatedEventHandler, _accessPath);
             }
         } // end public UnPrepare
 
@@ -1256,6 +1262,7 @@ namespace Callalor.DDP.DesktopObjects.References
                 // Takes the added object as the pool without comparing GUIDs, relying on the
                 // observer being keyed by _guid.
                 _referencedDesktopObjectPool = e.Object as DesktopObjectPool;
+                FoundationObjects.GlobalObjects.GlobalObjectManager.GetInstance().RemoveObserver(GlobalObjectAddedRemovedEventHandler, _guid);
                 // Resolves at once within the new pool.
                 Prepare();
             }
@@ -1685,8 +1692,9 @@ namespace Callalor.DDP.DesktopObjects.References
                     // updater object not ready yet
                     tmp.UserFriendlyNameReady += UserFriendlyNameReadyEventHandler;
                 }
-                // Relink tracking is set up whether or not the object was ready. Unlike Prepare,
-                // the entry's Destroyed is not hooked on this path.
+                // Relink tracking is set up whether or not the object was ready. As in Prepare,
+                // the entry's Destroyed is hooked on this path.
+                tmp.Destroyed += DestroyedEventHandler;
                 tmp.LinkGUIDChanged += LinkGUIDChangedEventHandler;
             }
         }
