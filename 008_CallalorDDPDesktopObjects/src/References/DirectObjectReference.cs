@@ -25,8 +25,8 @@ namespace Callalor.DDP.DesktopObjects.References
 		// methods
 		public override void Prepare()
 		{
-			// The object given to the constructor is taken over on the first Prepare only, so the
-			// Destroyed handler is attached exactly once.
+			// The pending object is taken over on the first Prepare after construction or UnPrepare,
+			// so the Destroyed handler is attached once per preparation.
 			if (_objectToBePrepared != null)
 			{
 				referenced = _objectToBePrepared;
@@ -63,6 +63,7 @@ namespace Callalor.DDP.DesktopObjects.References
 			{
 				referenced.Destroyed -= ReferenceDestroyedEventHandler;
 				referenced.Created -= ReferenceCreatedEventHandler;
+				_objectToBePrepared = referenced;
 			}
 			_preparedForObject = null;
 		}
@@ -107,7 +108,9 @@ namespace Callalor.DDP.DesktopObjects.References
 			// Throws InvalidCastException if destination is of another reference style; only the
 			// target is copied, not the prepared state.
 			DirectObjectReference destinationReference = (DirectObjectReference)destination;
+			destinationReference.UnPrepare();
 			destinationReference.referenced = referenced;
+			destinationReference._objectToBePrepared = referenced ?? _objectToBePrepared;
 		}
 
 		private void ReferenceDestroyedEventHandler(object sender, EventArgs args) 
