@@ -227,8 +227,8 @@ namespace Callalor.DDP.DesktopObjects.Resources
     {
       // Fields are set directly so no component is built and no events fire while reading; a
       // missing attribute gives the default passed here.
-      _baseName = _xmlHelper.ReadStringAttribute("BaseName", reader, null);
-      _assembly = _xmlHelper.ReadStringAttribute("Assembly", reader, null);
+      _baseName = _xmlHelper.ReadStringAttribute("BaseName", reader, String.Empty);
+      _assembly = _xmlHelper.ReadStringAttribute("Assembly", reader, String.Empty);
       base.Deserialize (reader);
     }
 
