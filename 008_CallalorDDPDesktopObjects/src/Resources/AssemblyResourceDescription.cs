@@ -169,8 +169,7 @@ namespace Callalor.DDP.DesktopObjects.Resources
     }
 
     /// <summary>
-    /// Releases the global manager held by the component; a copy made by CopyTo shares the same
-    /// component.
+    /// Releases the global manager held by this object's own component.
     /// </summary>
     protected internal override void PostDestroy()
     {
@@ -212,9 +211,9 @@ namespace Callalor.DDP.DesktopObjects.Resources
       AssemblyResourceDescription destinationDescription = (AssemblyResourceDescription) destination;
       destinationDescription._baseName = _baseName;
       destinationDescription._assembly = _assembly;
-      // The component is shared by reference, not rebuilt, so both objects translate through the
-      // same instance.
-      destinationDescription._languageSupportComponent = _languageSupportComponent;
+      // The destination builds its own component from the copied names (at once when it is
+      // created, else in PreCreate), so destroying either object releases only its own.
+      destinationDescription.CreateLanguageComponent();
       base.CopyTo (destination);
     }
 

@@ -104,11 +104,8 @@ namespace Callalor.DDP.DesktopObjects.Resources
 		/// <param name="destination">The desktop object which holds the properties to be copied.</param>
 		protected internal override void CopyTo(DesktopObject destination)
         {
-            DefaultResourceDescription resourceDescriptionObj = (DefaultResourceDescription)destination;
-            // The destination shares the same component instance, so destroying either object
-            // calls RemoveGlobalManager on it.
-            resourceDescriptionObj.languageSupportComponent = this.languageSupportComponent;
-
+            // The component is not shared: the destination keeps its own or gets one in PreCreate,
+            // so destroying either object removes only its own global manager.
             base.CopyTo(destination);
         }
 	}
