@@ -296,6 +296,12 @@ namespace Callalor.DDP.DesktopObjects.Resources
                 this.resourceDescription.Created -=
                     this.ResourceDescriptionCreated;
             }
+
+            if (this._isStandalone)
+            {
+                GlobalResourceManager.GetInstance().UICultureChanged -=
+                    this.CultureChangedEventHandler;
+            }
         }
 
         #endregion
