@@ -39,7 +39,8 @@ namespace Callalor.DDP.DesktopObjects.Resources
             }
             set
             {
-                // The setter inserts at the index rather than replacing, so the list grows by one.
+                // The setter replaces the element at the index, so the list size stays the same.
+                this.RemoveDesktopObjectAt(index);
                 this.InsertDesktopObjectAt(index, value);
             }
         }
@@ -164,18 +165,18 @@ namespace Callalor.DDP.DesktopObjects.Resources
                     ThrowDeserializationError(reader);
                 }
 
-                // An empty element has no children and no closing tag, so reading must stop here.
-                if (reader.IsEmptyElement)
-                {
-                    return;
-                }
-
                 string guidAttribute = _xmlHelper.ReadStringAttribute("GUID", reader, null);
                 if (guidAttribute != null)
                 {
                     // Normalises any GUID format to the braced "B" form; a malformed value throws
                     // a FormatException, which is wrapped below.
                     this.GUID = new System.Guid(guidAttribute).ToString("B");
+                }
+
+                // An empty element has no children and no closing tag, so reading must stop here.
+                if (reader.IsEmptyElement)
+                {
+                    return;
                 }
 
                 // Reads until the closing tag of this list; nested start elements keep the loop
