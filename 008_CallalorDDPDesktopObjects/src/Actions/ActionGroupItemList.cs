@@ -29,9 +29,10 @@ namespace Callalor.DDP.DesktopObjects.Actions
             {
                 return (ActionGroupItem)GetDesktopObject(index);
             }
-            // The setter inserts at the index instead of replacing, so the list grows by one.
+            // The setter replaces the element at the index, so the list size stays the same.
             set
             {
+                RemoveDesktopObjectAt(index);
                 InsertDesktopObjectAt(index, value);
             }
         }

@@ -29,6 +29,7 @@ namespace Callalor.DDP.DesktopObjects.Statusbar
 			} 
 			set
 			{ 
+				RemoveDesktopObjectAt (index); 
 				InsertDesktopObjectAt (index, value); 
 			} 
 		} 
