@@ -204,5 +204,17 @@ namespace DDP.DesktopObjects.Tests
             Assert.False(Menubar.ShowMenuBars);
             Menubar.ShowMenuBars = true;
         }
+
+        [Fact]
+        public void TextPanelWithoutFontLeavesTheNextPanel()
+        {
+            DesktopObjectPool loaded = DesktopObjectPool.NewDesktopObjectPool();
+            loaded.LoadXml("<DesktopObjectPool><StatusbarPanelCollection Name=\"StatusbarPanels\">"
+                + "<StatusbarTextPanelDescription Name=\"A\"></StatusbarTextPanelDescription>"
+                + "<StatusbarTextPanelDescription Name=\"B\"><Font Size=\"12\" /></StatusbarTextPanelDescription>"
+                + "</StatusbarPanelCollection></DesktopObjectPool>");
+            Assert.Equal(2, loaded.StatusbarPanels.Count);
+            Assert.Equal(12f, ((StatusbarTextPanelDescription)loaded.StatusbarPanels["B"]).Font.Size);
+        }
     }
 }

@@ -56,13 +56,19 @@ namespace Callalor.DDP.DesktopObjects.Statusbar
 			// the Font element must be consumed first.
 			base.Deserialize (reader, false);
 
-			// Skips nodes until the Font element. If the XML has no Font element, this loops until
-			// the reader reaches the end and then keeps spinning.
-			while(reader.Name.Equals("Font") == false)
-				reader.Read();
+			// Skips nodes until the Font element. If this element has no Font element, reading
+			// stops at its end and the current font is kept.
+			if (reader.IsEmptyElement)
+				return;
+			while(reader.Name.Equals("Font") == false && reader.Read())
+			{
+				if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals(GetXmlElement()))
+					return;
+			}
 
 			// currently only a proprietary deserialize method is used
-			Font = _xmlHelper.ReadFont(reader, "Font", Font); 
+			if (reader.Name.Equals("Font"))
+				Font = _xmlHelper.ReadFont(reader, "Font", Font); 
 
 			// deserialize child elements
 			DeserializeChildren(reader);
