@@ -7,6 +7,7 @@ using Callalor.DDP.DesktopObjects.Statusbar;
 using Callalor.DDP.DesktopObjects.Windows;
 using Callalor.DDP.FoundationObjects.Localization;
 using Xunit;
+using Callalor.DDP.DesktopObjects.UserFriendlyNames;
 
 namespace DDP.DesktopObjects.Tests
 {
@@ -215,6 +216,25 @@ namespace DDP.DesktopObjects.Tests
                 + "</StatusbarPanelCollection></DesktopObjectPool>");
             Assert.Equal(2, loaded.StatusbarPanels.Count);
             Assert.Equal(12f, ((StatusbarTextPanelDescription)loaded.StatusbarPanels["B"]).Font.Size);
+        }
+
+        [Fact]
+        public void FriendlyNameNotYetLinkedSavesAndLoads()
+        {
+            DesktopObjectPool pool = DesktopObjectPool.NewDesktopObjectPool();
+            pool.GenerateGuid();
+            UserFriendlyName friendlyName = pool.NewUserFriendlyName();
+            friendlyName.Name = "Output";
+            friendlyName.FriendlyName = "Output window";
+            pool.UserFriendlyNames.Add(friendlyName);
+            IDesktopObjectPoolInternal poolInternal = pool;
+            poolInternal.Create();
+            string saved = pool.SaveXml();
+            poolInternal.Destroy(false);
+
+            DesktopObjectPool loaded = DesktopObjectPool.NewDesktopObjectPool();
+            loaded.LoadXml(saved);
+            Assert.Equal("Output window", loaded.UserFriendlyNames[0].FriendlyName);
         }
     }
 }

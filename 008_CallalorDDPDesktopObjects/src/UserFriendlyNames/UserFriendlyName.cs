@@ -223,7 +223,11 @@ namespace Callalor.DDP.DesktopObjects.UserFriendlyNames
 			
 			// Setting LinkGUID first re-registers the observer and normalizes the GUID; a missing
 			// attribute keeps the current value.
-			this.LinkGUID = _xmlHelper.ReadStringAttribute("LinkGUID", reader, this.LinkGUID);
+			string linkGUID = _xmlHelper.ReadStringAttribute("LinkGUID", reader, this.LinkGUID);
+			if (!string.IsNullOrEmpty(linkGUID))
+			{
+				this.LinkGUID = linkGUID;
+			}
 			this.FriendlyName = _xmlHelper.ReadStringAttribute("FriendlyName", reader, this.FriendlyName);
 
 			base.Deserialize(reader);
