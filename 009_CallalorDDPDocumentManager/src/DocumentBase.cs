@@ -255,14 +255,13 @@ namespace Callalor.DDP.DocumentManager
 		}
 		
         /// <summary>
-        /// This property returns the private readonly dictionary, not the protected
-        /// _userObjectCollection field.
+        /// This property returns the protected _userObjectCollection field.
         /// </summary>
         public Dictionary<string, object> UserObjectCollection 
         {
             get
             {
-                return this.userObjectCollection;
+                return this._userObjectCollection;
             }
         }
         private readonly Dictionary<string, object> userObjectCollection = new Dictionary<string,object>();
