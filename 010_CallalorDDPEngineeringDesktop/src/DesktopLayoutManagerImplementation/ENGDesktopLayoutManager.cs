@@ -1179,7 +1179,7 @@ namespace Callalor.DDP.EngineeringDesktop.DesktopLayoutManagerImplementation
 			{
                 if (string.IsNullOrEmpty(_layoutID))
                 {
-                    _layoutID = (new Guid()).ToString("B");
+                    _layoutID = Guid.NewGuid().ToString("B");
                 }
 				return _layoutID;
 			}
