@@ -85,9 +85,6 @@ namespace Callalor.DDP.EngineeringDesktop.DesktopLayoutManagerImplementation
                 writer.WriteString(_isVertical.ToString());
                 writer.WriteEndAttribute();
             }
-            // Saving happens after the attributes are written, so the persisted layout includes
-            // this window's tab values.
-            if (_serializer != null) _serializer.PersistNow();
         }
 
         internal override void ReadLayoutInformation(Xml item)
