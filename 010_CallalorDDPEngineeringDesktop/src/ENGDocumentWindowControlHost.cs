@@ -519,7 +519,7 @@ namespace Callalor.DDP.EngineeringDesktop
 			{
 				((DFLHostedCOMControlDescription)_hostedControlDesc).ProgIDChanged += ControlProperty_Changed;
 			}
-			else if (descriptionType.IsSubclassOf(typeof(DFLHostedURIDescription)))
+			else if (descriptionType.IsSubclassOf(typeof(HostedURIDescription)))
 			{
 				((DFLHostedURIDescription)_hostedControlDesc).UriChanged += ControlProperty_Changed;
 			}
