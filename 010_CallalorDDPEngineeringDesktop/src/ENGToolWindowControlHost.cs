@@ -930,7 +930,8 @@ namespace Callalor.DDP.EngineeringDesktop
                         // The handler list is shared through StaticObjectsPool under a fixed key,
                         // so every host instance reports to the same subscribers. Handlers are
                         // invoked by reflection, one after the other.
-                        Delegate[] delegateList = data.EventHandlerList[data.EventKey].GetInvocationList();
+                        Delegate handlers = data.EventHandlerList[data.EventKey];
+                        Delegate[] delegateList = handlers != null ? handlers.GetInvocationList() : new Delegate[0];
 
                         foreach (Delegate del in delegateList)
                         {
@@ -1016,7 +1017,7 @@ namespace Callalor.DDP.EngineeringDesktop
             {
                 ((DFLHostedCOMControlDescription)_hostedControlDesc).ProgIDChanged += new System.EventHandler(this.ControlProperty_Changed);
             }
-            else if (_hostedControlDesc.GetType().IsSubclassOf(typeof(DFLHostedURIDescription)) == true)
+            else if (_hostedControlDesc is DFLHostedURIDescription)
             {
                 ((DFLHostedURIDescription)_hostedControlDesc).UriChanged += new System.EventHandler(this.ControlProperty_Changed);
             }
@@ -1173,10 +1174,17 @@ namespace Callalor.DDP.EngineeringDesktop
 
         internal void UpdateInnerControlSize()
         {
-            if (_innerControl != null && ClientSize != _innerControl.Size)
+            Size newSize = ClientSize;
+
+            if (_buttonManager != null && _buttonManager.Bars.Count > 0 && _buttonManager.Bars[0].Visible && _buttonManager.Bars[0].Items.Count > 0)
+            {
+                newSize = new Size(newSize.Width, newSize.Height - _buttonManager.Bars[0].Height);
+            }
+
+            if (_innerControl != null && newSize != _innerControl.Size)
             {
                 // Keep window notified of current size of inner control ..
-                _innerControl.Size = ClientSize;
+                _innerControl.Size = newSize;
                 _innerControl.Refresh();
             }
         }
