@@ -643,9 +643,9 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
                     case ToolWindowDefaultPosition.BottomLeft:
                         DockWindow(ctrl, DockingStyle.Bottom, sz.Height, toolWindow);
                         break;
-                    // MiddleBottom maps to DockingStyle.Top, and BottomLeft to Bottom.
+                    // MiddleBottom and BottomLeft both map to DockingStyle.Bottom.
                     case ToolWindowDefaultPosition.MiddleBottom:
-                        DockWindow(ctrl, DockingStyle.Top, sz.Height, toolWindow);
+                        DockWindow(ctrl, DockingStyle.Bottom, sz.Height, toolWindow);
                         break;
                     case ToolWindowDefaultPosition.TopLeft:
                         DockWindow(ctrl, DockingStyle.Left, sz.Width, toolWindow);
