@@ -351,6 +351,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
             {
                 // remove the document window from the window creators manager
                 _windowCreatorsCollection.Remove(key);
+                _documentWindowCreators.Remove(creator);
                 // finally destroy the window
                 creator.Destroy();
                 creatorDestroyed = true;
