@@ -22,8 +22,8 @@ namespace Callalor.DDP.FoundationObjects
         private static readonly object _lockObject = new object();
 		private static readonly Dictionary<Type, object>                _managersList = new Dictionary<Type, object>();
         /// <summary>
-        /// Managed thread id to desktop id. RegisterId adds a desktop id only once, so just the
-        /// first thread to register a given id appears here.
+        /// Managed thread id to desktop id. Every thread that registers appears here, so several
+        /// threads may map to the same desktop id.
         /// </summary>
         private static readonly Dictionary<int, string>                 _registeredInstances = new Dictionary<int, string>();
         /// <summary>
@@ -142,6 +142,8 @@ namespace Callalor.DDP.FoundationObjects
                 if(ManagerStartingMode == InstanceManagerStartingMode.SingleDesktop)
                 {
                     ManagerStartingMode = InstanceManagerStartingMode.MultiDesktop;
+                    _registeredInstances.Clear();
+                    _startedDesktops.Clear();
                 }
 
                 // The id lives in a named thread-local slot, so it follows the thread and not the
@@ -167,7 +169,7 @@ namespace Callalor.DDP.FoundationObjects
                 _startedDesktops.Add(id);
                 _startedDesktops.Sort();
             }
-            if(!_registeredInstances.ContainsValue(id))
+            if(!_registeredInstances.ContainsKey(Thread.CurrentThread.ManagedThreadId))
             {
                 _registeredInstances.Add(Thread.CurrentThread.ManagedThreadId, id);
             }            
@@ -188,6 +190,7 @@ namespace Callalor.DDP.FoundationObjects
                 
                 string desktopId = _registeredInstances[Thread.CurrentThread.ManagedThreadId];
                 _registeredInstances.Remove(Thread.CurrentThread.ManagedThreadId);
+                Thread.SetData(Thread.GetNamedDataSlot(MAINWINDOWGUID), null);
                 // The desktop leaves the started list only when no other thread is still
                 // registered for it.
                 if(!_registeredInstances.ContainsValue(desktopId))
