@@ -57,6 +57,18 @@ namespace DDP.Foundation.Tests
         }
 
         [Fact]
+        public void AServiceRegisteredAgainReplacesTheEarlierOne()
+        {
+            RunAsDesktop("desktopD", () =>
+            {
+                object service = new object();
+                ServiceManager.GetInstance().RegisterService(ServiceGuid, new object());
+                ServiceManager.GetInstance().RegisterService(ServiceGuid, service);
+                Assert.Same(service, ServiceManager.GetInstance().QueryService(ServiceGuid));
+            });
+        }
+
+        [Fact]
         public void RegisteredCommandRunsOnlyWhileEnabled()
         {
             RunAsDesktop("desktopC", () =>

@@ -17,7 +17,7 @@ namespace Callalor.DDP.FoundationObjects.Services
 		{
 			lock (this)
 			{
-				BaseAdd(id, service);
+				BaseSet(id, service);
 			}
 		}
 
