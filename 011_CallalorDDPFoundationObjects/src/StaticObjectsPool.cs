@@ -114,9 +114,12 @@ namespace Callalor.DDP.FoundationObjects
         ///<param name="desktopId">The id of the desktop to remove</param>
         public static void ReleaseStaticObjectsForDesktop(string desktopId)
         {
-            // This method does not take _lockObject, unlike the other members of this class.
-            if (_staticObjectsPool.ContainsKey(desktopId))
-                _staticObjectsPool.Remove(desktopId);
+            // This method takes _lockObject, like the other members of this class.
+            lock (_lockObject)
+            {
+                if (_staticObjectsPool.ContainsKey(desktopId))
+                    _staticObjectsPool.Remove(desktopId);
+            }
         }
     }
 }
