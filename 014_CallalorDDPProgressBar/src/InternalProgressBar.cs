@@ -194,9 +194,9 @@ namespace Callalor.DDP.ProgressBar
             
             if (_progressShowPercentage || _progressShowValue)
             {                
-                // Percentage is rounded, for example 37 of 80 becomes 46. A maximum of 0 gives
-                // infinity, which Convert.ToInt32 does not accept.
-                percent = (_progressShowPercentage) ? System.Convert.ToInt32(CurrentValue / (MaximumValue / 100.0)) : CurrentValue;             
+                // Percentage is rounded, for example 37 of 80 becomes 46. A maximum of 0 shows
+                // 0 percent.
+                percent = (_progressShowPercentage) ? (MaximumValue == 0 ? 0 : System.Convert.ToInt32(CurrentValue / (MaximumValue / 100.0))) : CurrentValue;             
                 
                 // Only the percentage is capped at 100; a raw value is shown as it is.
                 if (_progressShowPercentage && percent > 100)
@@ -297,6 +297,10 @@ namespace Callalor.DDP.ProgressBar
                     // minus 2.
                     int width = System.Math.Min(controlSize.Width - 2, System.Convert.ToInt32(textRect.Width + 0.9f) + 2);
                     int height = _internalProgressBar.ClientSize.Height;                    
+                    if (_db_bitmap != null)
+                    {
+                        _db_bitmap.Dispose();
+                    }
                     _db_bitmap = new Bitmap(width, height - 2);                    
                     Graphics g = Graphics.FromImage(_db_bitmap);                    
                     g.FillRectangle(Brushes.White, 0, 1, width, height);                    
@@ -305,10 +309,14 @@ namespace Callalor.DDP.ProgressBar
                         format.Alignment = format.LineAlignment = StringAlignment.Center;
                         format.Trimming = StringTrimming.EllipsisCharacter;
                         g.DrawString(displayText, _font, Brushes.Black, new RectangleF(0, 0, _db_bitmap.Width, _db_bitmap.Height), format);                        
-                        _internalProgressBar.CreateGraphics().DrawImage(_db_bitmap,
-                                                                        System.Convert.ToInt32(_internalProgressBar.Width/2 - _db_bitmap.Width/2),
-                                                                        1);
+                        using (Graphics controlGraphics = _internalProgressBar.CreateGraphics())
+                        {
+                            controlGraphics.DrawImage(_db_bitmap,
+                                                      System.Convert.ToInt32(_internalProgressBar.Width/2 - _db_bitmap.Width/2),
+                                                      1);
+                        }
                     }
+                    g.Dispose();
                     return;
                 }
 
@@ -326,6 +334,10 @@ namespace Callalor.DDP.ProgressBar
 
                 base.WndProc(ref m);
                 
+                if (_db_bitmap != null)
+                {
+                    _db_bitmap.Dispose();
+                }
                 _db_bitmap = new Bitmap(stringSize.Width, stringSize.Height);                
                 
                 using (Graphics graphics = _internalProgressBar.CreateGraphics())

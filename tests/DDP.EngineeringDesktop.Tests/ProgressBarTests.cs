@@ -79,5 +79,36 @@ namespace DDP.EngineeringDesktop.Tests
                 Desktop.Exit(frame);
             }
         }
+
+        [Fact]
+        public void ABarWithNoStepsPaintsItsPercentage()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(ABarWithNoStepsPaintsItsPercentageJob);
+        }
+
+        private static void ABarWithNoStepsPaintsItsPercentageJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                IProgressBarManager manager = (IProgressBarManager)ServiceManager.GetInstance().QueryService(ProgressBarService.guid);
+                IProgressBar progress = manager.CreateProgressControl(null, "Nothing to do");
+                // A job with nothing to do gives its bar a maximum of 0.
+                progress.SetBarProperties(0, new BarProperties { MaxValue = 0 });
+                progress.HostControl(false, true);
+                FindBar(progress.GetControl()).Refresh();
+                Desktop.Pump();
+                Assert.Empty(Desktop.Reports);
+
+                progress.Close();
+                manager.DestroyProgressControl("Nothing to do");
+                Desktop.Pump();
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
     }
 }
