@@ -106,6 +106,12 @@ namespace Callalor.DDP.ProgressBar
         // previous run's error is cleared.
         _active = true;
         _exception = null;
+        _worker.DoWork -= worker_DoWork;
+        _worker.DoWork += worker_DoWork;
+        _worker.RunWorkerCompleted -= worker_RunWorkerCompleted;
+        _worker.RunWorkerCompleted += worker_RunWorkerCompleted;
+        _worker.ProgressChanged -= worker_ProgressChanged;
+        _worker.ProgressChanged += worker_ProgressChanged;
         // Attaching through the interface also starts the job. BackgroundWorker throws
         // InvalidOperationException if it is still busy.
         _worker.RunWorkerAsync();
