@@ -116,9 +116,9 @@ namespace Callalor.DDP.ProgressBar
             UpdateCache(TxtTitle, value);
           else
           {
+            SetTitle(value);
             // The mutex serialises title writes with readers of _text from other threads.
             _progressBarDialogMutex.WaitOne();
-            SetTitle(value);
             _text = value;
             _progressBarDialogMutex.ReleaseMutex();
           }
@@ -189,9 +189,7 @@ namespace Callalor.DDP.ProgressBar
           UpdateCache(TxtCancel, value);
         else
         {
-          _progressBarDialogMutex.WaitOne();
           SetCancel(value);
-          _progressBarDialogMutex.ReleaseMutex();
         }
       }
     }
@@ -296,7 +294,7 @@ namespace Callalor.DDP.ProgressBar
                 int missedSteps = _missedSteps[index];
                 _missedSteps[index] = 0;
               
-                int value = GetBarValue(bar as IInternalProgressBar)  + missedSteps;
+                int value = GetBarValue(bar as IInternalProgressBar)  + missedSteps * ((System.Windows.Forms.ProgressBar) bar).Step;
                 SetMyBarValue(index, value);
                 _missedSteps[index] = 0;
               }
@@ -635,7 +633,7 @@ namespace Callalor.DDP.ProgressBar
       _cancel.Visible = properties.ShowCancelButton;
 
       // set size of dialog
-      Width = properties.WindowWidth;
+      Width = _animationControl != null ? Math.Max(properties.WindowWidth, _animationControl.Width + LEFT_POS) : properties.WindowWidth;
 
       // calculate control height and positions later
       _controlProperties = properties;
