@@ -242,7 +242,7 @@ namespace Callalor.DDP.ProgressBar
 			_control.Cancel = true;
 			_cancelClose = true;
 
-			if (_form == null)
+			if (_form == null || _form.IsDisposed)
 			{
 				_form = new Form();
 			}
