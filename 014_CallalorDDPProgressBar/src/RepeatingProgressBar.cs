@@ -34,6 +34,12 @@ namespace Callalor.DDP.ProgressBar
 			BackColor = SystemColors.Control;
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && _timer != null) _timer.Dispose();
+			base.Dispose(disposing);
+		}
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
@@ -42,6 +48,13 @@ namespace Callalor.DDP.ProgressBar
 
 		private void DoProgressUpdate(object state)
 		{
+			if (!IsHandleCreated || IsDisposed) return;
+			if (InvokeRequired)
+			{
+				try { BeginInvoke(new System.Threading.TimerCallback(DoProgressUpdate), state); }
+				catch (InvalidOperationException) { }
+				return;
+			}
 			// record the current adjusted width and height of the bounding rectangle
 			_displayRect = ClientRectangle;
 			// set the width of the adjusted rectangle to a fixed strip width.
