@@ -422,10 +422,12 @@ namespace Callalor.DDP.WindowListControlLibrary
 			this.itemsList.RemoveAt (index);
 
 			this.PositionControls();
-			// The active item is cleared only when it was the one removed. Removing an item before
-			// it leaves activeItem pointing at whichever item moved into that slot.
+			// The active item is cleared when it was the one removed. Removing an item before
+			// it shifts activeItem down so it still refers to the same item.
 			if (index == this.activeItem)
 				this.MakeItemActive (-1, false);
+			else if (index < this.activeItem)
+				this.activeItem--;
 		}
 
 		/// <summary>
@@ -448,8 +450,8 @@ namespace Callalor.DDP.WindowListControlLibrary
 			// Set color for Active Item
 			if (this.activeItem >= 0)
 			{
-				// The cast assumes activeItem is still inside the list. RemoveItem and RemoveAll
-				// keep it in range by resetting it to -1.
+				// The cast assumes activeItem is still inside the list. RemoveItem keeps it in range
+				// by shifting or resetting it, RemoveAll by resetting it to -1.
 				ItemWrapper wrapper = this.itemsList[this.activeItem] as ItemWrapper;
 				if (wrapper != null)
 					wrapper.ButtonProperty.BackColor = this.activeColor;
