@@ -367,7 +367,7 @@ namespace lorveZa.Api {
                 client.DefaultRequestHeaders.AcceptEncoding.Add(new StringWithQualityHeaderValue("deflate"));
                 client.DefaultRequestHeaders.ExpectContinue = false;
 
-                var result = client.PostAsync(Properties.Url + "/api/Account/Token", content).Result;
+                var result = await client.PostAsync(Properties.Url + "/api/Account/Token", content);
                 var resultContent = result.Content.ReadAsStringAsync();
                 try {
                     var readResult = await resultContent;
