@@ -31,12 +31,12 @@ namespace lorveZa.Model.Device
         {
             if (reader.TokenType == JsonToken.StartObject)
             {
-                Dictionary<string, int> idicitonary = serializer.Deserialize<Dictionary<string, int>>(reader);
+                Dictionary<string, object> idicitonary = serializer.Deserialize<Dictionary<string, object>>(reader);
 
                 // Each part is clamped to zero because Version throws on negatives; an unset Build
                 // or Revision of -1 becomes 0, so {3,11,-1,-1} reads as 3.11.0.0. A missing key
                 // throws.
-                return new Version(Math.Max(idicitonary["Major"], 0), Math.Max(idicitonary["Minor"], 0), Math.Max(idicitonary["Build"], 0), Math.Max(idicitonary["Revision"], 0));
+                return new Version(Math.Max(Convert.ToInt32(idicitonary["Major"]), 0), Math.Max(Convert.ToInt32(idicitonary["Minor"]), 0), Math.Max(Convert.ToInt32(idicitonary["Build"]), 0), Math.Max(Convert.ToInt32(idicitonary["Revision"]), 0));
             }
 
             // Non-object tokens, such as "3.11.0.1375" or null, go to the stock text handling.

@@ -18,6 +18,14 @@ namespace LorveZa.Tests
         }
 
         [Fact]
+        public void VersionConverterReadsAnObjectThatAlsoHoldsTextAndNestedEntries()
+        {
+            const string json = "{\"SourceAssembly\":\"Newtonsoft.Json\",\"Comparer\":{\"StaticProperty\":\"OrdinalIgnoreCase\"},\"Major\":3,\"Minor\":11,\"Build\":0,\"Revision\":1375}";
+
+            Assert.Equal(new Version(3, 11, 0, 1375), JsonConvert.DeserializeObject<Version>(json, new FixedJsonVersionConverter()));
+        }
+
+        [Fact]
         public void ProtocolsStringListsProtocolNames()
         {
             var deviceType = new DeviceType();
