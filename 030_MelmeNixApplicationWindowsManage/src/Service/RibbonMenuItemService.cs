@@ -82,9 +82,9 @@ namespace MelmeNix.Application.WindowsManagement.Service
             if (source.ContextMenu != null)
             {
                 // This assumes the ribbon puts its menu as the first item of the context menu; a
-                // different first item gives null, which then reaches the font setter.
-                Menu control = source.ContextMenu.Items[0] as Menu;
-                if (_fontFamily != null)
+                // different first item, or an empty menu, gives null, and the font is then not set.
+                Menu control = source.ContextMenu.Items.Count > 0 ? source.ContextMenu.Items[0] as Menu : null;
+                if (_fontFamily != null && control != null)
                 {
                     control.FontFamily = _fontFamily;
                 }
