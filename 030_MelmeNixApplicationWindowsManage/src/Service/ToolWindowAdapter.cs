@@ -550,11 +550,10 @@ namespace MelmeNix.Application.WindowsManagement.Service
                 }
                 else
                 {
-                    // Siblings are clamped to at least 10 px. A sibling left at exactly 10 px is
-                    // dropped from the list, so the array then has fewer entries than there are
-                    // slots.
+                    // Siblings are clamped to at least 10 px, and every sibling stays in the list,
+                    // so the array length always equals the child count.
                     var remainingWidth = Math.Max(10, container.ActualWidth - delta);
-                    if (remainingWidth > 10)
+                    if (remainingWidth >= 10)
                     {
                         sizeList.Add(remainingWidth);
                     }
