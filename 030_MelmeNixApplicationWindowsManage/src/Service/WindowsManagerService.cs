@@ -683,6 +683,7 @@ namespace MelmeNix.Application.WindowsManagement.Service
 
                         break;
                     default:
+                        toolWindow.SetWindowSource(window, ToolWindowType.NoDefaultTool);
                         break;
                 }
             }
