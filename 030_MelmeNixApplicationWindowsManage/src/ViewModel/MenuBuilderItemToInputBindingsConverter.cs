@@ -37,10 +37,10 @@ namespace MelmeNix.Application.WindowsManagement.ViewModel
                 if (index >= 0 && item.Caption.Length > index + 1)
                 {
                     char keyCharacter = item.Caption[index + 1];
-                    // The cast reuses the character code as a Key value, so only letters whose
-                    // codes happen to match Key members map correctly. Culture-aware upper-casing
-                    // can give a different letter in some cultures.
-                    result.Add(new InputBinding(item.Command, new KeyGesture((Key) char.ToUpper(keyCharacter, culture))));
+                    // Letters and digits share their upper-case character code with the virtual-key code,
+                    // so the character is mapped to a Key through the virtual-key table.
+                    Key key = KeyInterop.KeyFromVirtualKey(char.ToUpperInvariant(keyCharacter));
+                    result.Add(new KeyBinding { Command = item.Command, Key = key });
                 }
             }
             return result;
