@@ -74,8 +74,9 @@ namespace Callalor.DDP.DDPMenuLoader
                 else
                     image2 = Image.FromStream(outStream);
 
-                // The stream is closed after the Icon or Image is built.
-                outStream.Close();
+                // The stream is closed after the Icon is built; an Image needs it kept open.
+                if (type == typeof(Icon))
+                    outStream.Close();
                 return type == typeof(Icon) ? image : (object)image2;
             }
             catch (Exception e)
