@@ -248,6 +248,7 @@ namespace Callalor.DDP.DDPMenuLoader
                 {
                     foreach (XmlNode childNode in viewItemNode.ChildNodes)
                     {
+                        if (!(childNode is XmlElement)) continue;
                         XmlNodeList realActionList = ((XmlElement) childNode).GetElementsByTagName("ReferenceByGUID");
                         foreach (XmlNode childOfChild in realActionList)
                         {
@@ -341,9 +342,8 @@ namespace Callalor.DDP.DDPMenuLoader
                         if (null != action1)
                         {
                             Type type = action1.GetType();
-                            // IsSubclassOf is false for CommandAction itself, so only derived
-                            // types are clicked here.
-                            if (type.IsSubclassOf(typeof(CommandAction)))
+                            // CommandAction itself and its derived types are clicked here.
+                            if (typeof(CommandAction).IsAssignableFrom(type))
                             {
                                 ((CommandAction)((object)action1)).DoClick();
                             }
