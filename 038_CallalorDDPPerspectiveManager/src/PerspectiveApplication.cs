@@ -288,7 +288,12 @@ namespace Callalor.DDP.PerspectiveManager
 		/// </summary>
 		private static void OnDesktopShutdown(object sender, EventArgs e)
 		{
-		    ((PerspectiveManager) PerspectiveManager).PersistenceHelper.PersistentAutoSaveLayout = PerspectiveManager.AutoStoreLayout;
+		    IPerspectiveManager manager = PerspectiveManager;
+		    if (manager == null)
+		    {
+		        return;
+		    }
+		    ((PerspectiveManager) manager).PersistenceHelper.PersistentAutoSaveLayout = manager.AutoStoreLayout;
 		}
 		#endregion
 	}
