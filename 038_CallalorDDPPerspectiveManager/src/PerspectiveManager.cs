@@ -55,7 +55,7 @@ namespace Callalor.DDP.PerspectiveManager
         internal PerspectiveManager(PersistenceHelper persistenceHelper, ActionCategory actionCategory)
         {
             // Stays null when the layout manager does not implement the internal interface; every
-            // use below is guarded except the restore in ActivatePerspective.
+            // use below is guarded.
             _internalLayoutManager = _desktopLayoutManager as IInternalLayoutManager;
             _persistenceHelper = persistenceHelper;
             _actionCategory = actionCategory;
@@ -432,8 +432,8 @@ namespace Callalor.DDP.PerspectiveManager
                                                                myPerspAppData.XmlConfiguration);
                 }
 
-                bool restoreLayoutResult = true;
-                if (isLayoutAvailable)
+                bool restoreLayoutResult = _internalLayoutManager != null;
+                if (isLayoutAvailable && _internalLayoutManager != null)
                 {
                     RestoreLayoutResult restoreResult = new RestoreLayoutResult();
                     restoreLayoutResult =
