@@ -181,7 +181,14 @@ namespace Callalor.DDP.ToolWindowMenuService
                 ToolWindowObserver newToolWindowObserver = new ToolWindowObserver(toolWindow, _desktopObjectPool, id, category, _resStringForDescription);
                 ActionViewItem viewItem = newToolWindowObserver.CreateActionViewItem();                
 
-                observerList.Add(newToolWindowObserver);  
+                if (hasEntry)
+                {
+                    observerList.Insert(index, newToolWindowObserver);
+                }
+                else
+                {
+                    observerList.Add(newToolWindowObserver);
+                }
                 
                 
                 if(!hasEntry)
@@ -477,14 +484,10 @@ namespace Callalor.DDP.ToolWindowMenuService
                     int observerPosition = _configHelper.Indexof(observer.ToolWindow.GUID);
                     if (observerPosition > configuredPosition)
                     {
-                        // If earlier configured windows are not registered, the configured
-                        // position can be past the end; the found position is used instead. With
-                        // two observers ranked 5 and 7 and a new one ranked 6, the result is 1.
-                        if (configuredPosition >= _observers.Count)
-                        {
-                            return i;
-                        }
-                        return configuredPosition;                        
+                        // The found position is used, not the configured one, because earlier
+                        // configured windows need not be registered. With two observers ranked 5
+                        // and 7 and a new one ranked 6, the result is 1.
+                        return i;                        
                     }
                 }
             }
