@@ -41,6 +41,14 @@ namespace MelmeNix.Application.Services
             _context.Post(state => method.DynamicInvoke(args), null);
         }
 
+        /// <summary>
+        /// Runs the call on the creating thread's context and returns once it has run.
+        /// </summary>
+        public void Invoke(Delegate method, object[] args)
+        {
+            _context.Send(state => method.DynamicInvoke(args), null);
+        }
+
         public void OnProgress(object sender, ProgressEventArgs args)
         {
             if (InvokeRequired)

@@ -19,7 +19,8 @@ namespace MelmeNix.Application.Services
     {
         /// <summary>
         /// Subscribers to every event here are called on the thread that BaseEvents reports as not
-        /// requiring invoke; raisers on other threads are marshalled there asynchronously.
+        /// requiring invoke; raisers on other threads are marshalled there asynchronously, except the
+        /// cancelable raisers, which wait for their handlers.
         /// </summary>
         public event ProjectStateChangeHandler ProjectStateChanged;
 
@@ -104,14 +105,14 @@ namespace MelmeNix.Application.Services
         }
 
         /// <summary>
-        /// When called off the owning thread, the method returns before handlers run, so the caller
-        /// reads args.Cancel while it is still unset and cannot rely on it.
+        /// When called off the owning thread, the method waits until handlers have run, so the caller
+        /// can rely on args.Cancel afterwards.
         /// </summary>
         public void OnCreating(object sender, CancelEventArgs args)
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new CancelableEventHandler(OnCreating), new object[] {sender, args});
+                Invoke(new CancelableEventHandler(OnCreating), new object[] {sender, args});
                 return;
             }
 
@@ -153,7 +154,7 @@ namespace MelmeNix.Application.Services
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new CancelableEventHandler(OnOpening), new object[] {sender, args});
+                Invoke(new CancelableEventHandler(OnOpening), new object[] {sender, args});
                 return;
             }
 
@@ -193,7 +194,7 @@ namespace MelmeNix.Application.Services
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new CancelableEventHandler(OnClosing), new object[] {sender, args});
+                Invoke(new CancelableEventHandler(OnClosing), new object[] {sender, args});
                 return;
             }
 
@@ -233,7 +234,7 @@ namespace MelmeNix.Application.Services
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new CancelableEventHandler(OnSaving), new object[] {sender, args});
+                Invoke(new CancelableEventHandler(OnSaving), new object[] {sender, args});
                 return;
             }
 
