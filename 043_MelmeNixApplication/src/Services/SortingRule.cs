@@ -107,8 +107,8 @@ namespace MelmeNix.Application.Services
             // an ArgumentException.
             res.ApplyScope = (SortingRuleScope) Enum.Parse(typeof(SortingRuleScope), GetXmlValue(xmlDocument, ApplyScopeName));
             // ToString writes a trailing comma, so "A,B," splits into A, B and an empty entry that
-            // is added as a property as well.
-            foreach(string property in GetXmlValue(xmlDocument, PropertiesName).Split(','))
+            // is skipped.
+            foreach(string property in GetXmlValue(xmlDocument, PropertiesName).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 res.SortingProperties.Add(property);
             }
