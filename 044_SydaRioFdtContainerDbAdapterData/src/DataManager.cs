@@ -206,8 +206,11 @@ namespace SydaRio.FdtContainer.DbAdapter.Database
             {
                 // The caches are cleared even if a load throws. That way later lazy reads of
                 // instance data fetch current rows from the database instead of a stale snapshot.
-                _binaryDataCache = null;
-                _xmlDataCache = null;
+                lock (_dbLock)
+                {
+                    _binaryDataCache = null;
+                    _xmlDataCache = null;
+                }
             }
         }
 
@@ -226,8 +229,11 @@ namespace SydaRio.FdtContainer.DbAdapter.Database
             }
             finally
             {
-                _binaryDataCache = null;
-                _xmlDataCache = null;
+                lock (_dbLock)
+                {
+                    _binaryDataCache = null;
+                    _xmlDataCache = null;
+                }
             }
         }
 
