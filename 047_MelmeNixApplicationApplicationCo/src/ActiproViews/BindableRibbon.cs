@@ -86,7 +86,7 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
         }
 
         /// <summary>
-        /// Only Add and Remove are handled; Replace, Move and Reset change nothing on the ribbon.
+        /// Add, Remove and Reset are handled; Replace and Move change nothing on the ribbon.
         /// </summary>
         private void OnTabItemsSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -98,7 +98,18 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
             {
                 HandleOldItemRemoved(e.OldItems);
             }
+            else if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                for (int i = Tabs.Count - 1; i >= 0; i--)
+                {
+                    if (Tabs[i] is BindableRibbonTab)
+                    {
+                        Tabs.RemoveAt(i);
+                    }
+                }
 
+                HandleNewItemsAdded(sender as IList);
+            }
 
         }
 
