@@ -36,8 +36,8 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
                 return;
             }
 
-            // FindResource throws when the key is not found.
-            var style = button.FindResource(styleKey) as Style;
+            // TryFindResource returns null when the key is not found.
+            var style = button.TryFindResource(styleKey) as Style;
             if (style == null)
             {
                 return;

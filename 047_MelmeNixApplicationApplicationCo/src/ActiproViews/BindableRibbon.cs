@@ -178,8 +178,7 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
         }
 
         /// <summary>
-        /// A null key is ignored and the current style stays; FindResource throws for a key that
-        /// exists nowhere, before the null check on the result.
+        /// A null key, or one that exists nowhere, is ignored and the current style stays.
         /// </summary>
         private static void OnCustomStylePropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
@@ -195,7 +194,7 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
                 return;
             }
 
-            var findedStyle = bindableRibbon.FindResource(styleKey) as Style;
+            var findedStyle = bindableRibbon.TryFindResource(styleKey) as Style;
             if (findedStyle == null)
             {
                 return;

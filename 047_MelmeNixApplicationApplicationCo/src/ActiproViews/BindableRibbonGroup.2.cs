@@ -166,9 +166,9 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
                 return;
             }
 
-            // FindResource searches up the element tree and then the application resources,
-            // throwing if the key is found nowhere.
-            var findedStyle = bindableRibbonGroup.FindResource(styleKey) as Style;
+            // TryFindResource searches up the element tree and then the application resources,
+            // returning null if the key is found nowhere.
+            var findedStyle = bindableRibbonGroup.TryFindResource(styleKey) as Style;
             if (findedStyle == null)
             {
                 return;

@@ -48,8 +48,8 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
                 return;
             }
 
-            // FindResource throws when the key is not found.
-            var style = group.FindResource(styleKey) as Style;
+            // TryFindResource returns null when the key is not found.
+            var style = group.TryFindResource(styleKey) as Style;
             if (style == null)
             {
                 return;

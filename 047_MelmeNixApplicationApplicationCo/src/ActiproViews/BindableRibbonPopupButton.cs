@@ -50,10 +50,10 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
                 return;
             }
 
-            // FindResource searches this element, its ancestors and the application resources, and
-            // throws when the key is missing. The null check only skips a resource that is not a
-            // Style.
-            var newStyle = currentButton.FindResource(style) as Style;
+            // TryFindResource searches this element, its ancestors and the application resources,
+            // and returns null when the key is missing; the null check also skips a resource that
+            // is not a Style.
+            var newStyle = currentButton.TryFindResource(style) as Style;
             if (newStyle == null)
             {
                 return;

@@ -208,8 +208,8 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
         }
 
         /// <summary>
-        /// The style key is resolved through FindResource, so it must be reachable from this tab's
-        /// resource scope.
+        /// The style key is resolved through TryFindResource from this tab's resource scope; a key
+        /// not found there changes nothing.
         /// </summary>
         private static void OnCustomStylePropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs eventArgs)
         {
@@ -219,7 +219,7 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
             if (!(source is BindableRibbonTab bindableRibbonTab))
                 return;
 
-            if (!(bindableRibbonTab.FindResource(newStyleKey) is Style newStyle))
+            if (!(bindableRibbonTab.TryFindResource(newStyleKey) is Style newStyle))
                 return;
 
             var styleTargetType = newStyle.TargetType;

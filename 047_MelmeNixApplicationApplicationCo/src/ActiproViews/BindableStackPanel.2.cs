@@ -44,9 +44,8 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
                 return;
             }
 
-            // A missing key makes FindResource throw rather than return null. Null here means the
-            // key names something other than a Style.
-            var newStyle = currentStackPanel.FindResource(style) as Style;
+            // Null here means the key is missing or names something other than a Style.
+            var newStyle = currentStackPanel.TryFindResource(style) as Style;
             if (newStyle == null)
             {
                 return;

@@ -32,8 +32,8 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
                 return;
             }
 
-            // FindResource throws when the key is not found.
-            var style = panelItem.FindResource(styleKey) as Style;
+            // TryFindResource returns null when the key is not found.
+            var style = panelItem.TryFindResource(styleKey) as Style;
             if (style == null)
             {
                 return;

@@ -159,9 +159,8 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
             }
 
             // The four styles live in this control's own resources, so their keys are found here
-            // before any ancestor's. An unknown key makes FindResource throw instead of returning
-            // null.
-            var newStyle = currentButton.FindResource(style) as Style;
+            // before any ancestor's. An unknown key makes TryFindResource return null.
+            var newStyle = currentButton.TryFindResource(style) as Style;
             if (newStyle == null)
             {
                 return;
