@@ -69,6 +69,11 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
         {
             // Assumes every added item is a BindableStackPanelItem whose Content is enumerable;
             // any other item causes a cast exception.
+            if (e.NewItems == null)
+            {
+                return;
+            }
+
             foreach (BindableStackPanelItem stackPanelItem in e.NewItems)
             {
                 foreach (object child in (IEnumerable)stackPanelItem.Content)
@@ -80,11 +85,18 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
 
         private static void ApplyBindingOnChild(object child)
         {
+            var panel = child as BindableStackPanel;
+            if (panel == null)
+            {
+                return;
+            }
+
             var binding = new Binding();
             binding.Path = new PropertyPath(IsVisibleProperty);
             binding.Source = child;
+            binding.Converter = new System.Windows.Controls.BooleanToVisibilityConverter();
             // Binds each child's Visibility to its own IsVisible property.
-            BindingOperations.SetBinding(child as BindableStackPanel, VisibilityProperty, binding);
+            BindingOperations.SetBinding(panel, VisibilityProperty, binding);
         }
 
         public static readonly DependencyProperty CustomStyleProperty = DependencyProperty.Register(
