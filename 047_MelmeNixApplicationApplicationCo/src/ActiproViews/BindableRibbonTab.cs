@@ -86,7 +86,7 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
         }
 
         /// <summary>
-        /// Only Add and Remove are handled; Replace, Move and Reset change the collection without
+        /// Add, Remove, Replace and Reset are handled; Move changes the collection without
         /// touching the ribbon controls.
         /// </summary>
         private void OnTabGroupsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -99,6 +99,13 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
             else if (e.Action == NotifyCollectionChangedAction.Remove)
             {
                 HandleItemRemoved(e.OldItems);
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Replace || e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                // RemoveTabGroup leaves a group's controls on the tab, so the groups are rebuilt
+                // from the collection.
+                Items.Clear();
+                HandleItemsAdded(sender as IList);
             }
         }
 
