@@ -6,7 +6,7 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
     /// <summary>
     /// Bindable StackPanel with configurable style
     /// </summary>
-    public class BindableStackPanel : StackPanel
+    public partial class BindableStackPanel : StackPanel
     {
         /// <summary>
         /// Identifies the <see cref="CustomStyleProperty"/> dependency property.

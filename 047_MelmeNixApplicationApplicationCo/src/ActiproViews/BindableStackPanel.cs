@@ -5,5 +5,5 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
     /// <summary>
     /// This class allows to add binding to <see cref="StackPanel"/> controls
     /// </summary>
-    public class BindableStackPanel : StackPanel { }
+    public partial class BindableStackPanel : StackPanel { }
 }
