@@ -40,9 +40,12 @@ namespace MelmeNix.Application.Infrastructure.Utility
 
         private void TimerTickMethod(object sender, EventArgs e)
         {
-            // Command is executed with no null check, so this button needs a Command bound before
-            // it is pressed and held. The EventArgs is passed as the command parameter.
-            Command.Execute(e);
+            // A button without a Command only runs the timer. The EventArgs is passed as the command
+            // parameter.
+            if (Command != null)
+            {
+                Command.Execute(e);
+            }
             if (_timer.IsEnabled)
             {
                 // The interval switches to the fast rate after the first tick. It stays there
@@ -86,8 +89,9 @@ namespace MelmeNix.Application.Infrastructure.Utility
             base.OnKeyDown(e);
 
             // In Hover click mode Space does not drive the repeat, so the key path matches the
-            // button's click mode.
-            if (e.Key == Key.Space && ClickMode != System.Windows.Controls.ClickMode.Hover)
+            // button's click mode. A held key's repeated key-down events leave the running timer
+            // alone.
+            if (e.Key == Key.Space && !e.IsRepeat && ClickMode != System.Windows.Controls.ClickMode.Hover)
             {
                 ResetTimerInterval();
                 StartTimer();        

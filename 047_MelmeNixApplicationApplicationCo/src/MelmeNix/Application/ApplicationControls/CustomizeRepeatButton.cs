@@ -39,7 +39,10 @@ namespace MelmeNix.Application.ApplicationControls
         {
             // Runs the command on every tick, including the first one after the initial delay. The
             // tick's EventArgs is passed as the command parameter.
-            Command.Execute(e);
+            if (Command != null)
+            {
+                Command.Execute(e);
+            }
 
 
             // Switches to the short repeat interval only while the timer is still running, so a
@@ -81,7 +84,7 @@ namespace MelmeNix.Application.ApplicationControls
 
             // Only Space starts repeating, and never in Hover click mode, matching the key
             // handling in OnKeyUp.
-            if (e.Key != Key.Space || ClickMode == System.Windows.Controls.ClickMode.Hover)
+            if (e.Key != Key.Space || e.IsRepeat || ClickMode == System.Windows.Controls.ClickMode.Hover)
             {
                 return;
             }
