@@ -137,7 +137,7 @@ namespace Callalor.DDP.DDPMenuLoader
                         _actionGroupOverrides[n].Attributes["priority"].Value == string.Empty ||
                           actionGroup.GUID == string.Empty)
                         break;
-                    ((ActionGroup)sender).Priority = Convert.ToInt16(_actionGroupOverrides[n].Attributes["priority"].Value);
+                    ((ActionGroup)sender).Priority = Convert.ToInt32(_actionGroupOverrides[n].Attributes["priority"].Value);
                     break;
                 }
             }

@@ -177,9 +177,9 @@ namespace Callalor.DDP.DDPMenuEditor
 
                 if (doc.ChildNodes[0].ChildNodes[0].Attributes["priority"] != null)
                 {
-                    // Convert.ToInt16 throws on values outside -32768..32767 or on non-numeric
-                    // text, even though Priority is an int.
-                    this.newPriority = Convert.ToInt16(doc.ChildNodes[0].ChildNodes[0].Attributes["priority"].Value);
+                    // Convert.ToInt32 throws on values outside the int range or on non-numeric
+                    // text.
+                    this.newPriority = Convert.ToInt32(doc.ChildNodes[0].ChildNodes[0].Attributes["priority"].Value);
                     this.priorityOverridden = true;
                 }
             }

@@ -253,10 +253,10 @@ namespace Callalor.DDP.DDPMenuEditor
                 // group.
                 actionGroup.PriorityChanged -=
                     DDPMenuEditorOverridesManager_PriorityChanged;
-                // Convert.ToInt16 throws on text that is not a number or is outside -32768..32767;
+                // Convert.ToInt32 throws on text that is not a number or is outside the int range;
                 // nothing here catches it, so the exception reaches whoever raised
                 // PriorityChanged.
-                actionGroup.Priority = Convert.ToInt16(
+                actionGroup.Priority = Convert.ToInt32(
                     actionGroupOverrides[i].Attributes["priority"].Value);
                 break;
             }
