@@ -302,6 +302,10 @@ namespace Callalor.DDP.DDPMenuEditor
 				errorText.ResourceItemChanged -= new ResourceItemChangedEventHandler(errorText_ResourceItemChanged);
 			}
 			
+			ActionViewItem wrappedItem = wrappedObject as ActionViewItem;
+			wrappedItem.ActionReference.ReferenceValid -= new ReferenceValidEventHandler(ActionReference_ReferenceValid);
+			wrappedItem.ActionReference.ReferenceInvalid -= new ReferenceInvalidEventHandler(ActionReference_ReferenceInvalid);
+			
 			DDPMenuEditorNodeManager nm = DDPMenuEditorNodeManager.GetInstance();
 			
 			//unregister the node
