@@ -338,9 +338,9 @@ namespace Callalor.DDP.DDPMenuEditor
 		{
 			StringBuilder info = new StringBuilder();
 
-			// The name is inserted without escaping, so a quote or angle bracket in the title ends
-			// up directly in this markup.
-			info.Append("<DesktopApplication name='" + name + "'>");
+			// The name is escaped before it is inserted, so a quote or angle bracket in the title
+			// stays valid in this markup.
+			info.Append("<DesktopApplication name='" + System.Security.SecurityElement.Escape(name) + "'>");
 			// The application element wraps the override info of each of its pools, in child
 			// order.
 			for (int i = 0; i < childWrappers.Count; i++)
@@ -356,7 +356,7 @@ namespace Callalor.DDP.DDPMenuEditor
 		{
 			StringBuilder info = new StringBuilder();
 
-			info.Append("<DesktopApplication name='" + name + "'>");
+			info.Append("<DesktopApplication name='" + System.Security.SecurityElement.Escape(name) + "'>");
 			for (int i = 0; i < childWrappers.Count; i++)
 			{
 				info.Append(childWrappers[i].GetInvalidOverrideInfo());

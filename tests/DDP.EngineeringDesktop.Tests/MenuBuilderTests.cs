@@ -301,6 +301,44 @@ namespace DDP.EngineeringDesktop.Tests
         }
 
         [Fact]
+        public void AProjectHoldingAnApplicationWhoseTitleHasAnApostropheIsSavedAndLoadedBack()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(AProjectHoldingAnApplicationWhoseTitleHasAnApostropheIsSavedAndLoadedBackJob);
+        }
+
+        private static void AProjectHoldingAnApplicationWhoseTitleHasAnApostropheIsSavedAndLoadedBackJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                DeleteFiles();
+                Keyboard.Press(frame, "Control_L", "Alt_L", "c");
+                XmlDocument capture = new XmlDocument();
+                capture.Load(CaptureFile);
+                capture.DocumentElement.SetAttribute("Title", "Operator's Desktop");
+                capture.Save(CaptureFile);
+                Click("NewProject");
+                Dialogs.AnswerNextFileDialog(CaptureFile);
+                Click("AddCaptureAction");
+
+                Dialogs.AnswerNextFileDialog(ProjectFile);
+                Click("SaveProject");
+                Click("CloseProject");
+                Dialogs.AnswerNextFileDialog(ProjectFile);
+                Click("LoadProject");
+                Assert.NotNull(StartInTheEditor);
+                Assert.Empty(Dialogs.Failures);
+                Assert.Empty(Desktop.Reports);
+            }
+            finally
+            {
+                DeleteFiles();
+                Desktop.Exit(frame);
+            }
+        }
+
+        [Fact]
         public void AnEntryRenamedAndGivenAnIconInTheMenuEditorShowsSoAtTheNextStartThroughTheExportedLoaderFiles()
         {
             Desktop.ForgetUserData();
