@@ -183,7 +183,7 @@ namespace Callalor.DDP.DDPMenuEditor
                 // find new items
                 /// There are new items if the collection (of storedAccessPath) doesn't contain the newly created child paths
                 ArrayList childItems = GetAccessPaths(pool);
-                for (int i = 0; i < childItems.Count - 1; i++)
+                for (int i = 0; i < childItems.Count; i++)
                 {
                     if (!storedDeletedObjectInfos.Contains(childItems[i]))
                     {
@@ -194,11 +194,11 @@ namespace Callalor.DDP.DDPMenuEditor
                         {
                             newNodes = DDPMenuEditorNodeManager.GetInstance().GetAllRelatedNodes(child.GUID);
                         }
-                        else // ActionGroup
+                        else if (child is Callalor.DDP.DesktopObjects.Actions.ActionGroup) // ActionGroup
                         {
-                            // Other children are taken to be action groups; these are matched
-                            // through the GUID of their slot item reference, and are left unmarked
-                            // when the reference is not by GUID.
+                            // Action groups are matched through the GUID of their slot item
+                            // reference, and are left unmarked when the reference is not by GUID;
+                            // sub-list items are left unmarked.
                             IDesktopObjectReferenceInfo info = (child as Callalor.DDP.DesktopObjects.Actions.ActionGroup).ActionGroupSlotItemReference;
                             IReferenceInfo refInfo = info.ReferenceInfo;
                             IReferenceByGUIDInfo guidInfo = refInfo as IReferenceByGUIDInfo;
