@@ -34,9 +34,10 @@ namespace Callalor.DDP.DDPMenuEditor
             if (editorService != null) 
             {
             	editorService.DropDownControl(ctl);
-				// The text of the list is taken even when nothing was picked, so an empty choice
-				// overwrites the old value.
-				value = ctl.Text;
+				// The text of the list is taken only when an entry was picked, so an empty choice
+				// keeps the old value.
+				if (!string.IsNullOrEmpty(ctl.Text))
+					value = ctl.Text;
 				return value;
             }
             return value;
