@@ -92,6 +92,14 @@ namespace Callalor.DDP.DDPMenuEditor
 			TreeView currentTreeView = node.TreeView;
 			ArrayList relatedNodes = new ArrayList();
 
+			// convert to standard notation
+			try
+			{
+				identifier = new Guid(identifier).ToString("B");
+			}
+			catch
+			{
+			}
 			// uppercase
 			identifier = identifier.ToUpper();
 
@@ -133,6 +141,14 @@ namespace Callalor.DDP.DDPMenuEditor
 		{
 			ArrayList relatedNodes = new ArrayList();
 
+			// convert to standard notation
+			try
+			{
+				identifier = new Guid(identifier).ToString("B");
+			}
+			catch
+			{
+			}
 			// uppercase
 			identifier = identifier.ToUpper();
 
