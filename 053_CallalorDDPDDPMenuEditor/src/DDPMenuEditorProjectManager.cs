@@ -349,7 +349,7 @@ namespace Callalor.DDP.DDPMenuEditor
 													// search GUID for ResourseDescription
 
 													// search for ResourceString node
-													XmlNode resString = collChild.SelectSingleNode("//ns:ResourceString/ns:ResourceDescriptionReference/ns:ReferenceByGUID", nsmgr);
+													XmlNode resString = collChild.SelectSingleNode(".//ns:ResourceString/ns:ResourceDescriptionReference/ns:ReferenceByGUID", nsmgr);
 													if (resString != null)
 													{
 														// get ResDesc reference node
