@@ -78,7 +78,7 @@ namespace Callalor.DDP.DDPMenuEditor
         // Colors are reset on the old list before it is replaced, because afterwards the old nodes
         // are no longer reachable from this view.
         RemoveHightlightFromSelectedNodes();    
-        nodes.Clear();    
+        if (!object.ReferenceEquals(nodes, value)) nodes.Clear();    
         // The passed list is kept by reference, not copied. Later selection changes modify the
         // caller's list as well.
         nodes = value;
@@ -301,7 +301,7 @@ namespace Callalor.DDP.DDPMenuEditor
 
       // Keeps the native selection inside the multi-selection. The flag stops this assignment from
       // rebuilding the list in OnAfterSelect.
-      if (!this.nodes.Contains(this.SelectedNode))
+      if (this.nodes.Count > 0 && !this.nodes.Contains(this.SelectedNode))
       {
         ignoreSelectEvents = true;
         this.SelectedNode = this.nodes[this.nodes.Count - 1] as TreeNode;
