@@ -37,8 +37,8 @@ namespace Callalor.DDP.DDPMenuEditor
 		}
 
 		/// <summary>
-		/// A branch matches when the object's type is X, derives from X, or is a type X derives
-		/// from. The first matching branch wins, so the order of the tests decides the wrapper for
+		/// A branch matches when the object's type is X or derives from X. The first matching
+		/// branch wins, so the order of the tests decides the wrapper for
 		/// a type that passes more than one. Unknown types return null, and a null obj throws at
 		/// GetType.
 		/// </summary>
@@ -46,11 +46,11 @@ namespace Callalor.DDP.DDPMenuEditor
 		{
 			System.Type filterType = obj.GetType();
 
-			if (filterType.IsAssignableFrom(typeof (ActionViewItem)) || filterType.IsSubclassOf(typeof (ActionViewItem)))
+			if (filterType == typeof (ActionViewItem) || filterType.IsSubclassOf(typeof (ActionViewItem)))
 			{
 				return new DDPActionViewItemWrapper(obj as ActionViewItem);
 			}
-			else if(filterType.IsAssignableFrom(typeof(ActionGroupSlotItem)) || filterType.IsSubclassOf(typeof(ActionGroupSlotItem)))
+			else if(filterType == typeof(ActionGroupSlotItem) || filterType.IsSubclassOf(typeof(ActionGroupSlotItem)))
 			{				
 				// Slot items created in this editor get the custom wrapper. All others get the
 				// external one.
@@ -60,39 +60,39 @@ namespace Callalor.DDP.DDPMenuEditor
 					return new DDPExternalActionGroupSlotItemWrapper(obj as ActionGroupSlotItem);
 			}
 
-			else if (filterType.IsAssignableFrom(typeof (ActionGroup)) || filterType.IsSubclassOf(typeof (ActionGroup)))
+			else if (filterType == typeof (ActionGroup) || filterType.IsSubclassOf(typeof (ActionGroup)))
 			{
 				return new DDPActionGroupWrapper(obj as ActionGroup);
 			}
-			else if (filterType.IsAssignableFrom(typeof (ActionSubListItem)) || filterType.IsSubclassOf(typeof (ActionSubListItem)))
+			else if (filterType == typeof (ActionSubListItem) || filterType.IsSubclassOf(typeof (ActionSubListItem)))
 			{
 				return new DDPActionSubListItemWrapper(obj as ActionSubListItem);
 			}
-			else if (filterType.IsAssignableFrom(typeof (ActionCategory)) || filterType.IsSubclassOf(typeof (ActionCategory)))
+			else if (filterType == typeof (ActionCategory) || filterType.IsSubclassOf(typeof (ActionCategory)))
 			{
 				return new DDPActionCategoryWrapper(obj as ActionCategory);
 			}
-			else if (filterType.IsAssignableFrom(typeof (CommandAction)) || filterType.IsSubclassOf(typeof (CommandAction)))
+			else if (filterType == typeof (CommandAction) || filterType.IsSubclassOf(typeof (CommandAction)))
 			{
 				return new DDPCommandActionWrapper(obj as CommandAction);
 			}
-			else if (filterType.IsAssignableFrom(typeof (DesktopObjectPool)) || filterType.IsSubclassOf(typeof (DesktopObjectPool)))
+			else if (filterType == typeof (DesktopObjectPool) || filterType.IsSubclassOf(typeof (DesktopObjectPool)))
 			{
 				return new DDPDesktopObjectPoolWrapper(obj as DesktopObjectPool);
 			}
-			else if (filterType.IsAssignableFrom(typeof (EnterTextAction)) || filterType.IsSubclassOf(typeof (EnterTextAction)))
+			else if (filterType == typeof (EnterTextAction) || filterType.IsSubclassOf(typeof (EnterTextAction)))
 			{
 				return new DDPEnterTextActionWrapper(obj as EnterTextAction);
 			}
-			else if (filterType.IsAssignableFrom(typeof (HostControlAction)) || filterType.IsSubclassOf(typeof (HostControlAction)))
+			else if (filterType == typeof (HostControlAction) || filterType.IsSubclassOf(typeof (HostControlAction)))
 			{
 				return new DDPHostControlActionWrapper(obj as HostControlAction);
 			}
-			else if (filterType.IsAssignableFrom(typeof (SelectFromListAction)) || filterType.IsSubclassOf(typeof (SelectFromListAction)))
+			else if (filterType == typeof (SelectFromListAction) || filterType.IsSubclassOf(typeof (SelectFromListAction)))
 			{
 				return new DDPSelectFromListActionWrapper(obj as SelectFromListAction);
 			}
-			else if (filterType.IsAssignableFrom(typeof (ToggleStateAction)) || filterType.IsSubclassOf(typeof (ToggleStateAction)))
+			else if (filterType == typeof (ToggleStateAction) || filterType.IsSubclassOf(typeof (ToggleStateAction)))
 			{
 				return new DDPToggleStateActionWrapper(obj as ToggleStateAction);
 			}
