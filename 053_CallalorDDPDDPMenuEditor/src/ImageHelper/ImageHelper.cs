@@ -75,7 +75,8 @@ namespace Callalor.DDP.DDPMenuEditor.ImageHelper
 					icon = new Icon(bufferedStream);
 				else
 					image = Image.FromStream(bufferedStream);
-				bufferedStream.Close();
+				if (type == typeof(Icon))
+					bufferedStream.Close();
 
 				if (type == typeof(Icon))
 					return icon;
