@@ -71,7 +71,7 @@ namespace Callalor.DDP.DDPMenuEditor.TextHelper {
 			nativerect.bottom		= nativerect.top + rect.Height;
 			// draw the text using the native rect
 			NativeAPI.DrawText(dc,text, text.Length, ref nativerect, 
-				DT_SINGLELINE | DT_MODIFYSTRING | DT_WORD_ELLIPSIS);
+				DT_SINGLELINE | DT_WORD_ELLIPSIS);
 			
 			NativeAPI.SelectObject(dc, origFontHandle);
 			NativeAPI.DeleteObject(currFontHandle);
