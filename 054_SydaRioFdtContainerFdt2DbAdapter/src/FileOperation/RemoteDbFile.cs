@@ -63,8 +63,8 @@ namespace SydaRio.FdtContainer.Fdt2DbAdapter.FileOperation
                             ? new FileStream(this._remoteFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)
                             : new FileStream(this._remoteFile, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
 
-            // The copy runs after the stream is opened. It only reads the file, which both share
-            // modes above allow.
+            // The copy runs after the stream is opened. It reads through that stream, so the share
+            // modes above do not block it.
             LoadRemoteFileToLocal();
 
             _innerDbFile = new InnerDbFile(this._tempPath);
@@ -100,7 +100,11 @@ namespace SydaRio.FdtContainer.Fdt2DbAdapter.FileOperation
 
         private void LoadRemoteFileToLocal()
         {
-            File.Copy(this._remoteFile, this._tempPath, true);
+            _remoteStream.Seek(0, SeekOrigin.Begin);
+            using (FileStream localStream = new FileStream(this._tempPath, FileMode.Create, FileAccess.Write))
+            {
+                _remoteStream.CopyTo(localStream);
+            }
         }
 
         private void StoreLocalFileToRemote()
