@@ -356,7 +356,7 @@ namespace SydaRio.FdtContainer.DbAdapter
                 case States.MemoryOnly:                    
                     // A MemoryOnly record is kept for the later save, so only its user is
                     // detached.
-                    _records[0].DetachUser();
+                    record.DetachUser();
                     break;
                 case States.DbAndMemory:
                     lock (_recordsLock)
