@@ -65,11 +65,12 @@ namespace SydaRio.FdtContainer.DbAdapter
 
         public void Close()
         {
-            // Deletions queued in _delayDeleteProjects are not cleared here.
+            // Deletions queued in _delayDeleteProjects are dropped with the store.
             _dataManager = null;
             lock (_projectsLock)
             {
                 _projects.Clear();
+                _delayDeleteProjects.Clear();
             }
         }
 
@@ -226,6 +227,7 @@ namespace SydaRio.FdtContainer.DbAdapter
             lock (_projectsLock)
             {
                 _projects.Clear();
+                _delayDeleteProjects.Clear();
                 // A null list leaves the manager with no projects.
                 var projectList = _dataManager.Projects;
                 if (projectList == null)

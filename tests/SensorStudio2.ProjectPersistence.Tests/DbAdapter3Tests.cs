@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using MelmeNix.Runtime;
+using MelmeNix.Runtime.Callbacks;
 using SydaRio.FdtContainer.DbAdapter;
 using SydaRio.FdtContainer.DbAdapter.Exceptions;
 using Xunit;
@@ -35,6 +36,29 @@ namespace SensorStudio2.ProjectPersistence.Tests
             {
                 Assert.False (adapter.Open (text, DataAccessModeEnum.ReadAndWrite));
                 Assert.Throws<ProjectFileNotFoundException> (() => adapter.Open (Path.Combine (this.m_directory, "missing.s2p"), DataAccessModeEnum.ReadAndWrite));
+            }
+        }
+
+        [Fact]
+        public void ADeletionNotSavedAtCloseIsNotRunInTheNextOpenedFile ()
+        {
+            string file = Path.Combine (this.m_directory, "Project.s2p");
+            using (var adapter = new DBAdapter3 (string.Empty))
+            {
+                ((IDBAdapter2) adapter).CreateNewProjectRecord ("Plant", new UserInformation { UserName = "test", UserRole = UserRoleEnum.Engineer }).Dispose ();
+                adapter.SaveAs (file);
+                adapter.Close ();
+
+                Assert.True (adapter.Open (file, DataAccessModeEnum.ReadAndWrite));
+                ((IDBAdapter2) adapter).DeleteProjectRecord ("Plant");
+                adapter.Close ();
+                Assert.True (adapter.Open (file, DataAccessModeEnum.ReadAndWrite));
+                adapter.Save ();
+                adapter.Close ();
+
+                Assert.True (adapter.Open (file, DataAccessModeEnum.Read));
+                Assert.Equal (new [] { "Plant" }, adapter.ProjectNames);
+                adapter.Close ();
             }
         }
     }
