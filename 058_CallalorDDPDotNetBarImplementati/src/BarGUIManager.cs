@@ -93,7 +93,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 		public void RefreshDockSites()
 		{
 			foreach (var site in GetDockSites())
-				site.RecalcLayout();
+				if (site != null) site.RecalcLayout();
 
 			foreach (Bar bar in Bars)
 			{
