@@ -131,11 +131,13 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
                 return;
             }
 
-            // Freezing only records that an update is pending. The code below still runs, so a
-            // frozen Create still creates, either at once or after the delay.
+            // Freezing only records that an update is pending and merges the behavior flags. The
+            // GUI is created when the creator is unfrozen.
             if (_frozen)
             {
                 _needsUpdateOnUnfreeze = true;
+                _behavior |= behavior;
+                return;
             }
 
             // Flags accumulate, so several delayed calls merge into one pass that honors all of
