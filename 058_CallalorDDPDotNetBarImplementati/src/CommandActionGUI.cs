@@ -148,7 +148,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 			}
 		}
 
-		public eButtonStyle ButtonStyle
+		public override eButtonStyle ButtonStyle
 		{
 			get
 			{

@@ -284,7 +284,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
         /// Gets or sets the button style.
         /// </summary>
         /// <value>The button style.</value>
-        public new eButtonStyle ButtonStyle
+        public override eButtonStyle ButtonStyle
         {
             get
             {

@@ -730,7 +730,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
         /// <summary>
         /// Gets or sets the Button Style of the BaseItem.
         /// </summary>
-        public eButtonStyle ButtonStyle
+        public override eButtonStyle ButtonStyle
         {
             get
             {

@@ -100,7 +100,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
             }
         }
 
-        public eButtonStyle ButtonStyle
+        public override eButtonStyle ButtonStyle
         {
             get { return base.ButtonStyle; }
             set

@@ -323,7 +323,7 @@ namespace DevComponents.DotNetBar
 		{
 		}
 
-		public eButtonStyle ButtonStyle
+		public virtual eButtonStyle ButtonStyle
 		{
 			get { return _buttonStyle; }
 			set
