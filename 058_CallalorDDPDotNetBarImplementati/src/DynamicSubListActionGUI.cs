@@ -373,7 +373,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
             // items are being arranged.
             if (_barManager != null && _barManager.IsCustomizing == false)
             {
-                if (!Expanded)
+                if (!Expanded && _apiObject != null)
                 {
                     // Raised first, so handlers can fill SubItemsList before it is read.
                     _apiObject.FireBeforeItemExpand();
