@@ -530,7 +530,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
             // The width is at least the button width and the default width; example: a 40-wide
             // control on a 90-wide button becomes 90 wide.
             size.Width = Math.Max(m_Rect.Width, Math.Max(_defaultSize.Width, size.Width));
-            size.Height = Math.Max(size.Width, Math.Max(_defaultSize.Height, size.Height));
+            size.Height = Math.Max(m_Rect.Height, Math.Max(_defaultSize.Height, size.Height));
             hostedControl.Size = size;          
             // The container's client area gets the same size as the control, so the control fills
             // it.
@@ -661,7 +661,6 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
         /// </summary>
         protected override void OnClick()
         {
-            base.OnClick();
             base.OnClick();
             // The click is passed on to the action only once a structured item is connected.
             if (!IsConnected)
