@@ -311,9 +311,13 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
                 // The flag brackets the assignment, so OnVisibleChanged does not copy the GUI
                 // value back to the model.
                 _ignoreVisibleChanged = true;
-                // The cast assumes a Menubar container. Because UpdateProperties calls this for
-                // every container, a non-Menubar container throws here when ShowMenuBars is true.
-                Visible = ((Menubar)_item.ActionContainer).Visible;
+                // UpdateProperties calls this for every container, so only a Menubar container
+                // takes its visibility from the model here.
+                Menubar menubar = _item.ActionContainer as Menubar;
+                if (menubar != null)
+                {
+                    Visible = menubar.Visible;
+                }
                 _ignoreVisibleChanged = false;
             }
             else
