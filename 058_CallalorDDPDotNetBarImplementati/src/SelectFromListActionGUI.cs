@@ -251,6 +251,9 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
             // never holds and Text is never reset here.
             if (text == string.Empty)
                 Text = _apiObject.Text.Text;
+
+            PopulateComboBox();
+            ResizeComboBoxWidth();
         }
 
         private void HandleIsCustomizableChanged(object sender, EventArgs e)
@@ -411,7 +414,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 
             if (_leaved)
             {
-                _apiObject.FireMouseLeaveEvent();
+                _apiObject?.FireMouseLeaveEvent();
                 _leaved = false;
                 _entered = false;
             }
