@@ -741,8 +741,14 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 
         private void UpdateText()
         {
-            // Needs a connected API object; calling this for a customized sublist without one
-            // fails on _apiObject.
+            // A customized sublist has no API object; it takes its text from custom data or the
+            // localized default label.
+            if (_apiObject == null)
+            {
+                Text = _customProperties.TextChanged ? _customProperties.Text : _barManager.ResourceManager.GetString("New Menu Item");
+                return;
+            }
+
             this.Text = _customProperties.TextChanged ? _customProperties.Text : _apiObject.Text.Text;
             // Line breaks are stripped so a multi-line action text fits on one menu line; for
             // example "Open\nFile" becomes "OpenFile".
