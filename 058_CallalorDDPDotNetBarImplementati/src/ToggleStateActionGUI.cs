@@ -88,7 +88,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
             }
         }
 
-        public eButtonStyle ButtonStyle 
+        public override eButtonStyle ButtonStyle 
         {
             get
             {
