@@ -945,9 +945,9 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 			{
 				string toolbarID = action.Name;
 				ToolbarGUI bar = BarGUIManager.GetInstance().FindBar<ToolbarGUI>( toolbarID );
-				// FindBar can return null when no bar with this name exists. The result is used
-				// without a check.
-				if( bar.Visible != action.CurrentState )
+				// FindBar can return null when no bar with this name exists. Such an entry is
+				// ignored.
+				if( bar != null && bar.Visible != action.CurrentState )
 				{
 					bar.Visible = action.CurrentState; 
 				}
