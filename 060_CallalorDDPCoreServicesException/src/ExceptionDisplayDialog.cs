@@ -6,8 +6,8 @@ namespace Callalor.DDP.CoreServices.ExceptionReportManager
 {
     /// <summary>
     /// Tells the user that an unexpected error occurred and offers its details, a copy of the
-    /// report on the clipboard and a report folder. The report manager shows it while it handles
-    /// the report, so Show waits until the user closes it.
+    /// report on the clipboard and a report folder. The report manager shows it modally while it
+    /// handles the report.
     /// </summary>
     internal class ExceptionDisplayDialog : Form
     {
@@ -50,14 +50,6 @@ namespace Callalor.DDP.CoreServices.ExceptionReportManager
             CancelButton = _close;
             Controls.AddRange(new Control[] { _message, _extraText, _details, _copyToClipboard, _createErrorReport, _close });
             GetTranslatedText();
-        }
-
-        /// <summary>
-        /// Shows the dialog and waits until the user closes it.
-        /// </summary>
-        public new void Show(IWin32Window owner)
-        {
-            ShowDialog(owner);
         }
 
         /// <summary>

@@ -588,8 +588,8 @@ namespace Callalor.DDP.CoreServices.ExceptionReportManager
             _displayedExceptionList.AddRange(_exceptionList);
             try
             {
-                // The dialog is created once and reused; Show is non-modal, so the
-                // _displayingExceptionDialog flag is only set during the Show call.
+                // The dialog is created once and reused; ShowDialog is modal, so the
+                // _displayingExceptionDialog flag stays set while the dialog is open.
                 if (_displayedExceptionDialog == null)
                 {
                     _displayedExceptionDialog = new ExceptionDisplayDialog();
@@ -597,7 +597,7 @@ namespace Callalor.DDP.CoreServices.ExceptionReportManager
                 }
                 
                 _displayedExceptionDialog.SetExtraText(_extraText);
-                _displayedExceptionDialog.Show(GetMainForm(mainWindowHandle));
+                _displayedExceptionDialog.ShowDialog(GetMainForm(mainWindowHandle));
             }
             catch (Exception e)
             {
