@@ -542,6 +542,11 @@ namespace Callalor.DDP.ConfigurationManagement
         {
             // Text is built by repeated string concatenation, so time grows with the square of the
             // length for long values.
+            if (str == null)
+            {
+                return string.Empty;
+            }
+
             string ret = string.Empty;
             char[] chars = str.ToCharArray();
             bool convert = false;

@@ -47,5 +47,23 @@ namespace DDP.Services.Tests
             // The previous file is kept as the backup beside it.
             Assert.True(File.Exists(Path.ChangeExtension(file, "bak")));
         }
+
+        [Fact]
+        public void AnOldFileWithAnEmptyStringParameterIsReadWhole()
+        {
+            const string section = "{6E0A4B2C-1D3F-4A5B-8C7D-9E0F1A2B3C4D}";
+            string file = Path.Combine(_folder, "user.pmf");
+            Directory.CreateDirectory(_folder);
+            File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"utf-8\"?><Sections version=\"1.0\"><Section id=\"" + section + "\">"
+                + "<Parameters_F9E706C3-4215-43e5-9A63-A22A8F3E8F70>"
+                + "<Parameter_8266329C-505B-449a-A27E-D18E67B1CA50 id=\"Title\" version=\"1.0\" dataType=\"string\"/>"
+                + "<Parameter_8266329C-505B-449a-A27E-D18E67B1CA50 id=\"Width\" version=\"1.0\" dataType=\"int\">640</Parameter_8266329C-505B-449a-A27E-D18E67B1CA50>"
+                + "</Parameters_F9E706C3-4215-43e5-9A63-A22A8F3E8F70></Section></Sections>");
+
+            PersistenceFileManager manager = new PersistenceFileManager();
+            manager.FileName = file;
+            Assert.Equal(string.Empty, manager.GetParameterInfo(section, "Title", Constants.ParameterDataType.typeString));
+            Assert.Equal(640, manager.GetParameterInfo(section, "Width", Constants.ParameterDataType.typeInt));
+        }
     }
 }
