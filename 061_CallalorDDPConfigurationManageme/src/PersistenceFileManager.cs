@@ -387,9 +387,10 @@ namespace Callalor.DDP.ConfigurationManagement
                     this._persistenceData = null;
                 }
 
-                this._persistenceData = new PersistenceFileContent();
-                // ReadPMFile may throw; the field then holds a partly loaded content.
-                this._persistenceData.ReadPMFile(this._persistenceFilePath);
+                PersistenceFileContent content = new PersistenceFileContent();
+                // ReadPMFile may throw; the field then stays empty.
+                content.ReadPMFile(this._persistenceFilePath);
+                this._persistenceData = content;
             }
             else
             {
