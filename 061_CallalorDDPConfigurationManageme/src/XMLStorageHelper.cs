@@ -63,10 +63,11 @@ namespace Callalor.DDP.ConfigurationManagement
             var lastIndex = _path.LastIndexOfAny(separators);
 
             var directionPath = _path;
-            // A path without any separator leaves directionPath as the whole path, which is then
-            // created as a directory.
-            if (lastIndex != -1)
-                directionPath = directionPath.Substring(0, lastIndex);
+            // A path without any separator names a file in the current directory, so there is no
+            // directory to create.
+            if (lastIndex == -1)
+                return;
+            directionPath = directionPath.Substring(0, lastIndex);
 
             if (!Directory.Exists(directionPath))
                 Directory.CreateDirectory(directionPath);
@@ -144,8 +145,8 @@ namespace Callalor.DDP.ConfigurationManagement
         }
 
         /// <summary>
-        /// Writes an element recursively; attribute values and content are written as they are,
-        /// without escaping.
+        /// Writes an element recursively; attribute values and content are written with XML
+        /// escaping.
         /// </summary>
         private static void WriteElement(TextWriter writer, Xml element)
         {
@@ -156,7 +157,7 @@ namespace Callalor.DDP.ConfigurationManagement
             for (var i = 0; i < element.NumAttributes; i++)
             {
                 var attribute = new StringBuilder();
-                attribute.AppendFormat("{0}=\"{1}\" ", element.GetAttributeName(i), element.GetAttributeValue(i));
+                attribute.AppendFormat("{0}=\"{1}\" ", element.GetAttributeName(i), System.Security.SecurityElement.Escape(element.GetAttributeValue(i)));
                 writer.Write(attribute);
             }
 
@@ -164,7 +165,7 @@ namespace Callalor.DDP.ConfigurationManagement
             // Elements without content get a line break after the opening tag so children start on
             // their own line.
             if (element.Content.Length > 0)
-                writer.Write(element.Content);
+                writer.Write(System.Security.SecurityElement.Escape(element.Content));
             else
                 writer.WriteLine("");
 
