@@ -145,8 +145,8 @@ namespace MelmeNix.Application.ButtonlessUi
         }
 
         /// <summary>
-        /// Does nothing before Initialize has set the facade. Passing false only stops the blink
-        /// timer.
+        /// Does nothing before Initialize has set the facade. Passing false unsubscribes the
+        /// handlers and stops the blink timer.
         /// </summary>
         private void ConnectEvents(bool connect)
         {
@@ -168,6 +168,14 @@ namespace MelmeNix.Application.ButtonlessUi
             }
             else
             {
+                _uiStatus.CommunicationInProgressChanged -= HandleCommunicationInProgressChanged;
+                _uiStatus.DataSourceChanged -= HandleDataSourceChanged;
+                _uiStatus.ModifiedInDtmChanged -= HandleModifiedInDtmOrDeviceChanged;
+                _uiStatus.ModifiedInDeviceChanged -= HandleModifiedInDtmOrDeviceChanged;
+                _uiStatus.ParametersSummaryStateChanged -= HandleParametersSummaryStateChanged;
+                _uiStatus.OnlineStateChanged -= HandleOnlineStateChanged;
+                _uiStatus.ServiceModeActiveChanged -= HandleServiceModeActiveChanged;
+                _uiStatus.DeviceStatusChanged -= HandleUiStatusDeviceStatusChanged;
                 if (_communicationIconTimer.Enabled)
                 {
                     _communicationIconTimer.Stop();
@@ -489,7 +497,13 @@ namespace MelmeNix.Application.ButtonlessUi
         {
             try
             {
-                DeviceStatus deviceStatus = this._uiStatus.EndReadDeviceStatus(asyncResult);
+                IUiStatusFacade uiStatus = this._uiStatus;
+                if (uiStatus == null)
+                {
+                    return;
+                }
+
+                DeviceStatus deviceStatus = uiStatus.EndReadDeviceStatus(asyncResult);
 
                 if (deviceStatus == null)
                 {
