@@ -562,11 +562,11 @@ namespace MelmeNix.Application.Bootstrapper
             var dotnetVersionHelper = ServiceLocator.Current.GetInstance<IDotnetVersionsHelper>();
             var versions = dotnetVersionHelper.GetInstalledDotnetVersions();
 
-            // All three conditions are checked on separate version entries. A Minor of 5 on any
-            // installed version meets the last condition.
+            // All three conditions are checked on separate version entries. Only a 3.5 entry meets
+            // the last condition.
             if (versions.Any(version => version.Major == 2)
                 && versions.Any(version => version.Major == 3)
-                && versions.Any(version => version.Minor == 5))
+                && versions.Any(version => version.Major == 3 && version.Minor == 5))
             {
                 return true;
             }
