@@ -231,6 +231,11 @@ namespace SydaRio.FdtContainer.DtmWebUiHost
                     Trace($"Web page loaded [{_startPage}]");
                 }
             }
+            catch (Exception ex)
+            {
+                Trace($"WebView2 initialization failed [{ex.Message}]");
+                MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK);
+            }
             finally
             {
                 lock (_lock)
