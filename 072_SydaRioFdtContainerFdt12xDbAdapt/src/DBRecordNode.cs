@@ -854,18 +854,18 @@ namespace SydaRio.FdtContainer.Fdt12xDbAdapter
 					xmlDocument.LoadXml(cachedString);
 					// SelectSingleNode("Data") works relative to the document node, so it finds
 					// the root Data element.
-					data = xmlDocument.SelectSingleNode("Data").InnerText;
+					data = xmlDocument.SelectSingleNode("Data").InnerXml;
 				}
 				else
 				{
 					System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(dataLocation);
 					reader.DtdProcessing = System.Xml.DtdProcessing.Prohibit;
 					reader.XmlResolver = null;
-					// This branch keeps the inner markup of Data as XML text, while the cached
-					// branch above returns InnerText. The two paths can therefore return different
-					// strings for the same file.
-					reader.ReadStartElement("Data");
-					data = reader.ReadOuterXml();
+					// This branch keeps the inner markup of Data as XML text, as the cached
+					// branch above does with InnerXml. The two paths therefore return the same
+					// string for the same file.
+					reader.MoveToContent();
+					data = reader.ReadInnerXml();
 					reader.Close();
 					StringBuilder sb = new StringBuilder(@"<?xml version=""1.0""?><Data>");
 					sb.Append(data);
