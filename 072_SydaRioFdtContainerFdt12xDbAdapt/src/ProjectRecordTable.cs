@@ -194,6 +194,14 @@ namespace SydaRio.FdtContainer.Fdt12xDbAdapter
 			cln.InitVars();
 			return cln;
 		}
+
+		protected override DataTable CreateInstance()
+		{
+			return new ProjectRecordTable(this.m_SaveFunction,
+				this.m_projectID,
+				this.m_PassThrough,
+				this.m_externalMode);
+		}
 		#region Row Methods
 
 		/// <summary>
