@@ -31,7 +31,6 @@ namespace MelmeNix.Application.FoundationObjects.Actions
         /// </param>
         public int AppendSubProgress(float radioOfRemainingProgress)
         {
-            // The ratio is a percentage, but it multiplies a fraction.
             if (radioOfRemainingProgress < 0 || radioOfRemainingProgress > 100)
             {
                 throw new ArgumentOutOfRangeException("radioOfRemainingProgress");
@@ -46,8 +45,8 @@ namespace MelmeNix.Application.FoundationObjects.Actions
 
             float baseValue = _lastProgress;
             // Each sub step starts where the last reported progress stopped. For example, after
-            // 0.4 is reached, a ratio of 50 gives weight (1-0.4)*50 = 30.
-            float weight = (1 - baseValue) * radioOfRemainingProgress;
+            // 0.4 is reached, a ratio of 50 gives weight (1-0.4)*50/100 = 0.3.
+            float weight = (1 - baseValue) * radioOfRemainingProgress / 100;
             _weights.Add(new ProgressWeight(baseValue, weight));
             return _weights.Count - 1;
         }
