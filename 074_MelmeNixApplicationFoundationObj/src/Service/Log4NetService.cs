@@ -49,8 +49,7 @@ namespace MelmeNix.Application.FoundationObjects.Service
         #endregion
 
         /// <summary>
-        /// Log calls through this field, so Instance must have been read at least once before Log
-        /// is used.
+        /// Returns the shared instance, creating it on first use.
         /// </summary>
         [Export(typeof(ILog4NetService))]
         public static Log4NetService Instance
@@ -75,19 +74,19 @@ namespace MelmeNix.Application.FoundationObjects.Service
                 case LogEventTypeEnum.Layer:
                 case LogEventTypeEnum.Port:
                 case LogEventTypeEnum.CommData:
-                    _log4NetService.LogInfo(this, (identifier + ": " + FormateLogEventItem(logEventItem)));
+                    LogInfo(this, (identifier + ": " + FormateLogEventItem(logEventItem)));
                     break;
                 case LogEventTypeEnum.Warning:
-                    _log4NetService.LogWarning(this, (identifier + ": " + FormateLogEventItem(logEventItem)));
+                    LogWarning(this, (identifier + ": " + FormateLogEventItem(logEventItem)));
                     break;
                 case LogEventTypeEnum.Error:
-                    _log4NetService.LogError(this, (identifier + ": " + FormateLogEventItem(logEventItem)));
+                    LogError(this, (identifier + ": " + FormateLogEventItem(logEventItem)));
                     break;
                 case LogEventTypeEnum.Break:
-                    _log4NetService.LogFatal(this, (identifier + ": " + FormateLogEventItem(logEventItem)));
+                    LogFatal(this, (identifier + ": " + FormateLogEventItem(logEventItem)));
                     break;
                 default:
-                    _log4NetService.LogInfo(this, (identifier + ": " + FormateLogEventItem(logEventItem)));
+                    LogInfo(this, (identifier + ": " + FormateLogEventItem(logEventItem)));
                     break;
             }
         }
