@@ -70,7 +70,7 @@ namespace SydaRio.FdtContainer.ExportXmlConverters
             var dtmNodes = this.doc.SelectNodes("/Fdt:Data/FdtCfg:SourceInfo/FdtCfg:DtmInfo", this.ns);
             if (dtmNodes == null || dtmNodes.Count == 0)
             {
-                dtmNodes = this.doc.SelectNodes("/Fdt:Data/FdtCfg:SourceInfo//FdtCfg:DtmInfo", this.ns);
+                dtmNodes = this.doc.SelectNodes("/Fdt:Data/FdtCfg:SourceInfo//FdtCfg:DtmInfo[not(ancestor::FdtCfg:DtmInfo)]", this.ns);
             }
 
             if (dtmNodes == null || dtmNodes.Count == 0)

@@ -42,6 +42,20 @@ namespace SensorStudio2.Application.Tests
         }
 
         [Fact]
+        public void ChildDevicesOfDevicesInAWrapperElementAreNotTakenAsRoots()
+        {
+            string channels = "<FdtCfg:Channels><FdtCfg:Channel Label=\"Channel 1\" Descriptor=\"bus\"><FdtCfg:ListOfChildDTMInfos>"
+                + DtmInfo(Guid.NewGuid(), "Device", string.Empty) + "</FdtCfg:ListOfChildDTMInfos></FdtCfg:Channel></FdtCfg:Channels>";
+            string export = "<Fdt:Data " + Namespaces + "><FdtCfg:SourceInfo TcrId=\"1\" Label=\"L\"><FdtCfg:DtmInfos>"
+                + DtmInfo(Guid.NewGuid(), "Gateway", channels) + "</FdtCfg:DtmInfos></FdtCfg:SourceInfo></Fdt:Data>";
+            IExportXmlConverter converter = new ExportXmlConverter();
+
+            Assert.True(converter.ConvertFdt1ExportXmlToFdt3ImportData(export));
+
+            Assert.Equal("Gateway", Assert.Single(converter.ImportData.DtmNodes).DtmSystemGuiLabel);
+        }
+
+        [Fact]
         public void FailsWhenARequiredAttributeIsMissingAndSkipsDtmsWithoutDtmInfo()
         {
             IExportXmlConverter converter = new ExportXmlConverter();
