@@ -298,9 +298,9 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
                     counter++;
                 }
 
-                // With no required protocols, an empty array is used, so the list stays empty
+                // With no matching required protocol, an empty array is used, so the list stays empty
                 // rather than indexing into nothing.
-                IDeviceTypeInfoEntry[] deviceTypeInfoEntries = requiredProtocols.Length == 0 ?
+                IDeviceTypeInfoEntry[] deviceTypeInfoEntries = counter >= requiredProtocols.Length ?
                     new IDeviceTypeInfoEntry[] { } :
                     requiredProtocols[counter].DevicesRequiringProtocol;
 
