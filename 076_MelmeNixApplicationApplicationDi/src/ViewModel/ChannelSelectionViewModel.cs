@@ -93,9 +93,12 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
             }
 
             SelectedItems.Clear();
-            // Preselects the first channel. With an empty list this adds a null entry, which still
-            // makes CanAdd return true.
-            SelectedItems.Add(ChannelItems.FirstOrDefault());
+            // Preselects the first channel. With an empty list nothing is preselected, so CanAdd
+            // returns false.
+            if (ChannelItems.Any())
+            {
+                SelectedItems.Add(ChannelItems.First());
+            }
 
             _selectedIDs = parameters[1] as ArrayList;
             base.Initialize(parameters);
