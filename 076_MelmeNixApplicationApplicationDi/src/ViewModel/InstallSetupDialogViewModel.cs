@@ -2,6 +2,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
 {
     using System;
     using System.Collections.Generic;
+    using System.Collections.ObjectModel;
     using System.ComponentModel;
     using System.ComponentModel.Composition;
     using System.Diagnostics;
@@ -71,7 +72,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
             CloseCommand = new DelegateCommand(base.CloseDialog);
             InstallSetupCommand = new DelegateCommand(InstallSetup);
             OpenSetupFolderCommand = new DelegateCommand(OpenSetupFolder);
-            AdditionalFileDataEntries = new List<AdditionalFileDataEntry>();
+            AdditionalFileDataEntries = new ObservableCollection<AdditionalFileDataEntry>();
             GotoNextCommand = new DelegateCommand(GotoNext);
             CancelCommand = new DelegateCommand(Cancel);
             GotoPreviousCommand = new DelegateCommand(GotoPrevious);
