@@ -360,9 +360,8 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
             // The first entry of any new list is always the "not used" placeholder. Only its
             // Caption is compared later, so this separate instance can stand for all five copies.
             _notUsedOption = GetAvailableSortOrder(isRootNode).First();
-            // This can be null. InitializeSortType, InitializeApplyScope and
-            // InitializeSelectedValue check for null, but InitializeSelectedSortOrder reads
-            // SortingMode first.
+            // This can be null. InitializeSortType, InitializeApplyScope,
+            // InitializeSelectedSortOrder and InitializeSelectedValue check for null.
             _sortingRule = _sortingController.GetSuitableSortRule(_networkInfo);
 
             // The order matters. The option lists must exist before any SortOrder setter runs,
@@ -394,11 +393,11 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
             SetSelectedSortOrderToEmpty();
 
             // Dtm mode carries no property list, so the pickers stay on "not used".
-            if (_sortingRule.SortingMode == SortingMode.Dtm)
+            if (_sortingRule != null && _sortingRule.SortingMode == SortingMode.Dtm)
             {
                 _sortingRule.SortingProperties.Clear();
             }
-            else if (_sortingRule.SortingMode == SortingMode.Default)
+            else if (_sortingRule != null && _sortingRule.SortingMode == SortingMode.Default)
             {
                 _sortingRule.SortingProperties.Clear();
                 // In Default mode the pickers show the provider's default properties instead of
