@@ -201,7 +201,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
         private void AnalyzeExecutableSetupFile()
         {
             // Selection priority is an .EXE whose path contains SETUP, then any .EXE, then any
-            // .MSI. If none of these exist, SelectedExecutableFile is left as it was.
+            // .MSI. If none of these exist, SelectedExecutableFile is cleared.
             if (DtmSetupInformation.ExecutableFiles.Any(x => x.FullPath.EndsWith(ExeFileExtendsion, StringComparison.OrdinalIgnoreCase)))
             {
                 /*If exe file is SETUP.exe, it's better to be default selected item*/
@@ -217,6 +217,10 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
             else if (DtmSetupInformation.ExecutableFiles.Any(x => x.FullPath.EndsWith(MsiFileExtendsion, StringComparison.OrdinalIgnoreCase)))
             {
                 DtmSetupInformation.SelectedExecutableFile = DtmSetupInformation.ExecutableFiles.First(x => x.FullPath.EndsWith(MsiFileExtendsion, StringComparison.OrdinalIgnoreCase));
+            }
+            else
+            {
+                DtmSetupInformation.SelectedExecutableFile = null;
             }
         }
 
