@@ -40,6 +40,12 @@ namespace MelmeNix.Application.ApplicationViews.Command
             CopyAll = new DelegateCommand<object>(OnCopyAll, CanExecuteCopyAll);
             CopySelected = new DelegateCommand<object>(OnCopySelected, CanExecuteCopySelected);
             AutoScrollCommand = new DelegateCommand(SaveAutoScrollOfUserSettings);
+            _logEventItems.CollectionChanged += (sender, e) =>
+            {
+                ((DelegateCommand<object>)CleanAllEntriesCommand).RaiseCanExecuteChanged();
+                ((DelegateCommand<object>)CopyAll).RaiseCanExecuteChanged();
+                ((DelegateCommand<object>)CopySelected).RaiseCanExecuteChanged();
+            };
 		}
 
         public ICommand CleanAllEntriesCommand { get; private set; }
