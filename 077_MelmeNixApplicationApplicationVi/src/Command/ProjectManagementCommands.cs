@@ -107,7 +107,9 @@ namespace MelmeNix.Application.ApplicationViews.Command
             // action are forwarded to it.
             _projectManagementActions.Save.CanExecuteChanged += (a, b) => saveCommand.RaiseCanExecuteChanged();
 
-            SaveAsProjectCommand = new DelegateCommand(SaveasProject, CanExecuteSaveasProject);
+            DelegateCommand saveAsCommand = new DelegateCommand(SaveasProject, CanExecuteSaveasProject);
+            SaveAsProjectCommand = saveAsCommand;
+            _projectManagementActions.SaveAs.CanExecuteChanged += (a, b) => saveAsCommand.RaiseCanExecuteChanged();
 
             CloseProjectCommand = new ActionWrapper<object>(_projectManagementActions.CloseProject).Command;
 
