@@ -414,8 +414,12 @@ namespace MelmeNix.Application.ApplicationViews.Model
 				for (var i = 0; i < children.Length; i++)
 				{
 					// Children of a real parent are renumbered 0..n-1 in the project's child
-					// order. First throws if any child has no entry in Nodes yet.
-					Nodes.First(x => x.DtmId.Equals(children[i].ListItem.DTMID)).OriginalOrder = i;
+					// order. A child with no entry in Nodes yet is skipped.
+					var siblingNode = Nodes.FirstOrDefault(x => x.DtmId.Equals(children[i].ListItem.DTMID));
+					if (siblingNode != null)
+					{
+						siblingNode.OriginalOrder = i;
+					}
 				}
 			}
 		}
@@ -921,9 +925,9 @@ namespace MelmeNix.Application.ApplicationViews.Model
 				}
 				else
 				{
-					// A node that is not in the tree is added under its former parent, along with
+					// A node that is not in the tree is added under its new parent, along with
 					// its direct children.
-					this.AddProjectNode(nodeId, fromTopologyNodeId);
+					this.AddProjectNode(nodeId, toTopologyNodeId);
 					var projectNode = _projectService.GetProjectNode(nodeId);
 					this.AddChildren(projectNode);
 				}
