@@ -39,14 +39,20 @@ namespace MelmeNix.Application.ApplicationViews.Model
 
 		public override void UpdateDtmNotes()
 		{
-			// The lines are concatenated with no separator. Example: the lines "a" and "b" become
-			// "ab".
+			// The lines are joined with line breaks. Example: the lines "a" and "b" become
+			// "a", a line break, then "b".
 			string[] notes = _projectService.Description;
 
 			StringBuilder comments = new StringBuilder();
+			bool first = true;
 			foreach (string line in notes)
 			{
+				if (!first)
+				{
+					comments.Append(System.Environment.NewLine);
+				}
 				comments.Append(line);
+				first = false;
 			}
 
 			DtmNotes = comments.ToString();
