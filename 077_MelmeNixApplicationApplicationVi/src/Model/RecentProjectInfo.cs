@@ -104,6 +104,7 @@ namespace MelmeNix.Application.ApplicationViews.Model
                         // lazily. Disposing it here could leave an empty image.
                         var memStream = new MemoryStream();
                         bitmap.Save(memStream, ImageFormat.Png);
+                        memStream.Position = 0;
                         return BitmapFrame.Create(memStream);
                     }
                 }
