@@ -45,7 +45,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
 
         private string GetClassificationName(string classificationName)
         {
-            if (string.IsNullOrEmpty(classificationName))
+            if (string.IsNullOrWhiteSpace(classificationName))
             {
                 return string.Empty;
             }
