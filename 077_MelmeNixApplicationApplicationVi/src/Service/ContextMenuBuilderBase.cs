@@ -78,9 +78,14 @@ namespace MelmeNix.Application.ApplicationViews.Service
         {
             Key result;
 
-            // Enum.TryParse also accepts names and numbers, not just single letters. For example,
-            // a "1" maps to the Key whose value is 1, not to D1.
-            if(Enum.TryParse(charToResolve, out result))
+            // Enum.TryParse also accepts names, not just single letters. A single digit such as
+            // "1" is mapped to D1, and letters are matched regardless of case.
+            if (charToResolve.Length == 1 && charToResolve[0] >= '0' && charToResolve[0] <= '9')
+            {
+                charToResolve = "D" + charToResolve;
+            }
+
+            if(Enum.TryParse(charToResolve, true, out result))
             {
                 return result;
             }           
