@@ -203,8 +203,8 @@ namespace MelmeNix.Application.ApplicationViews.Service
                 System.Windows.Forms.Cursor.Position = tmpPoint;
             }
 
-            // The hidden cursor set in ShowElementsFilter is restored here, but only once a
-            // matching header has queued this call.
+            // The hidden cursor set in ShowElementsFilter is restored here, and also by a call
+            // ShowElementsFilter queues after the header calls.
             Mouse.OverrideCursor = null;
         }
 
@@ -222,6 +222,9 @@ namespace MelmeNix.Application.ApplicationViews.Service
             {
                 LayoutHelper.ForEachElement(element, FindFilterDropDown);
             }
+
+            GridDataControlBase.Dispatcher.BeginInvoke(new Action(() => Mouse.OverrideCursor = null),
+                                                       DispatcherPriority.Input);
         }
 
         private void InitializeContext(GridDataControlBase context, ColumnBase column)
