@@ -1,8 +1,10 @@
 using System;
 using System.Windows.Input;
+using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
 using MelmeNix.Application.ApplicationViews.Model;
 using MelmeNix.Application.ApplicationViews.Service;
+using MelmeNix.Application.FoundationObjects.Service;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Model;
 using MelmeNix.Application.PersistencyControl;
@@ -37,6 +39,44 @@ namespace SensorStudio2.Application.Tests
             Assert.True(filter.UseFilterOnAllowed);
             Assert.True(grid.Fit(allowed));
             Assert.False(grid.Fit(notAllowed));
+        }
+
+        [Fact]
+        public void TurningTheToggleOffRemovesTheConditionTheFilterEditorWroteAsEquals()
+        {
+            var filter = CreateFilter();
+            filter.DataFilter = new GroupOperator(GroupOperatorType.And, new BinaryOperator("AddButtonState", AddButtonState.Normal), new BinaryOperator("DeviceName", "Sensor"));
+            Assert.True(filter.UseFilterOnAllowed);
+
+            filter.FilterOnAllowedCommand.Execute(null);
+
+            Assert.False(filter.UseFilterOnAllowed);
+            Assert.Equal(new BinaryOperator("DeviceName", "Sensor"), filter.DataFilter);
+        }
+
+        [Fact]
+        public void AServiceUserKeepsTheToggleWhenTheProgramLeavesReadOnlyMode()
+        {
+            ReadOnlyHelper.GetInstance().Readonly = true;
+            try
+            {
+                var filter = CreateFilter();
+                ReadOnlyHelper.GetInstance().Readonly = false;
+
+                Assert.True(filter.IsFilterOnAllowedEnable);
+                Assert.True(filter.FilterOnAllowedCommand.CanExecute(null));
+            }
+            finally
+            {
+                ReadOnlyHelper.GetInstance().Readonly = false;
+            }
+        }
+
+        private static DeviceCatalogueFilter CreateFilter()
+        {
+            var user = new InterfaceDouble<IUserAccountService>((name, args) => name == "get_CurrentUser" ? new UserInformation { UserRole = UserRoleEnum.Service } : null).Instance;
+            var cursor = new InterfaceDouble<ICursorStateService>((name, args) => { ((Action)args[0])(); return null; }).Instance;
+            return new DeviceCatalogueFilter(new InterfaceDouble<IUserSettings>((name, args) => null).Instance, user, cursor);
         }
     }
 }

@@ -299,9 +299,10 @@ namespace MelmeNix.Application.ApplicationViews.Service
                 return;
             }
 
-            // Removal relies on the operator's value equality with a freshly built IN operator. An
-            // equivalent binary form is not removed by this call.
+            // Removal relies on the operator's value equality with freshly built IN and binary
+            // operators, so both equivalent forms are removed.
             filters.Remove(this.AddButtonFilter);
+            filters.Remove(this.AddButtonBinaryFilter);
             // A group left with one operand is unwrapped to that operand.
             if (filters.Count == 1)
             {
@@ -434,8 +435,8 @@ namespace MelmeNix.Application.ApplicationViews.Service
         private void DeviceCatalogueFilter_ReadOnlyChanged(object sender)
         {
             // On losing rights the current state is saved and the toggle is forced off and
-            // disabled. On gaining rights the saved state is put back. Before any loss has
-            // occurred both saved values are false.
+            // disabled. On gaining rights after a recorded loss the saved state is put back.
+            // Before any loss has occurred both saved values are false.
             if (!this.IsUserRoleAllowedToAdd())
             {
                 this._useFilterOnAllowedPreviousSetting = this.UseFilterOnAllowed;
@@ -443,7 +444,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
                 this.UseFilterOnAllowed = false;
                 this.IsFilterOnAllowedEnable = false;
             }
-            else
+            else if (!this.IsFilterOnAllowedEnable)
             {
                 this.UseFilterOnAllowed = this._useFilterOnAllowedPreviousSetting;
                 this.IsFilterOnAllowedEnable = this._isFilterOnAllowedEnablePreviousSetting;
