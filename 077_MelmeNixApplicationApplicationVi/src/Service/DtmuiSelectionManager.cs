@@ -298,7 +298,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
             }
             // Clicking another device's window makes that device's node active; the device id
             // match ignores case.
-            if (documentWindow.DtmId != _fdtProject.ActiveNode.DtmId)
+            if (_fdtProject.ActiveNode == null || documentWindow.DtmId != _fdtProject.ActiveNode.DtmId)
             {
                 INetworkInfo networkInfo = _fdtProject.Nodes.FirstOrDefault(node => string.Equals(node.DtmId, documentWindow.DtmId, StringComparison.OrdinalIgnoreCase));
 
