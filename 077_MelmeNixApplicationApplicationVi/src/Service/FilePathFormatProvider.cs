@@ -47,12 +47,11 @@ namespace MelmeNix.Application.ApplicationViews.Service
 
       public Visibility GetFolderPathVisibility(string fileName)
       {
-          // Only the first enum value is compared, because FirstOrDefault takes the first
-          // projected result.
+          // Every enum value is compared; a name equal to any of them collapses the path.
           return Enum.GetValues(typeof(Environment.SpecialFolder))
                         .Cast<Environment.SpecialFolder>()
-                        .Select(item => string.Equals(fileName, item.ToString())
-                        ? Visibility.Collapsed : Visibility.Visible).FirstOrDefault();
+                        .Any(item => string.Equals(fileName, item.ToString()))
+                        ? Visibility.Collapsed : Visibility.Visible;
       }
 
    }
