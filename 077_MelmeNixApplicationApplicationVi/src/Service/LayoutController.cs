@@ -26,8 +26,24 @@ namespace MelmeNix.Application.ApplicationViews.Service
 		/// Filled by MEF imports and also by RegisterLayoutAccessor, so both sources share one list
 		/// and duplicates are not rejected.
 		/// </summary>
-		[ImportMany(typeof(ILayoutAccessor), AllowRecomposition = true)]
 		private readonly List<ILayoutAccessor> _layoutAccessors;
+
+		private readonly List<ILayoutAccessor> _registeredLayoutAccessors = new List<ILayoutAccessor>();
+
+		private ILayoutAccessor[] _importedLayoutAccessors = new ILayoutAccessor[0];
+
+		[ImportMany(typeof(ILayoutAccessor), AllowRecomposition = true)]
+		private IEnumerable<ILayoutAccessor> ImportedLayoutAccessors
+		{
+			get { return this._importedLayoutAccessors; }
+			set
+			{
+				this._importedLayoutAccessors = value.ToArray();
+				this._layoutAccessors.Clear();
+				this._layoutAccessors.AddRange(this._importedLayoutAccessors);
+				this._layoutAccessors.AddRange(this._registeredLayoutAccessors);
+			}
+		}
 
 		private readonly ICursorStateService _cursorStateService;
 
@@ -147,6 +163,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
 		{
 			Throws.IfNull(layoutAccessor, "layoutAccessor");
 
+			this._registeredLayoutAccessors.Add(layoutAccessor);
 			this._layoutAccessors.Add(layoutAccessor);
 		}
 

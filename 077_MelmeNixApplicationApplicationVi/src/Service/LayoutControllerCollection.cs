@@ -28,10 +28,19 @@ namespace MelmeNix.Application.ApplicationViews.Service
         private readonly ILayoutSettings _layoutSettings;
 
         /// <summary>
-        /// The layout accessors.
+        /// The layout accessors: the imported ones, then the registered ones.
         /// </summary>
-        [ImportMany(typeof(ILayoutAccessor), AllowRecomposition = true)]
         private readonly List<ILayoutAccessor> _layoutAccessors;
+
+        /// <summary>
+        /// The layout accessors given to RegisterLayoutAccessor, kept when MEF imports again.
+        /// </summary>
+        private readonly List<ILayoutAccessor> _registeredLayoutAccessors = new List<ILayoutAccessor>();
+
+        /// <summary>
+        /// The layout accessors imported by MEF.
+        /// </summary>
+        private ILayoutAccessor[] _importedLayoutAccessors = new ILayoutAccessor[0];
 
         /// <summary>
         /// Cursor state service
@@ -47,6 +56,26 @@ namespace MelmeNix.Application.ApplicationViews.Service
         /// The ShellContentController.
         /// </summary>
         private readonly IShellContentController _shellContentController;
+
+        /// <summary>
+        /// Gets or sets the imported layout accessors; each import rebuilds the list of all accessors.
+        /// </summary>
+        [ImportMany(typeof(ILayoutAccessor), AllowRecomposition = true)]
+        private IEnumerable<ILayoutAccessor> ImportedLayoutAccessors
+        {
+            get
+            {
+                return this._importedLayoutAccessors;
+            }
+
+            set
+            {
+                this._importedLayoutAccessors = value.ToArray();
+                this._layoutAccessors.Clear();
+                this._layoutAccessors.AddRange(this._importedLayoutAccessors);
+                this._layoutAccessors.AddRange(this._registeredLayoutAccessors);
+            }
+        }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="LayoutControllerCollection"/> class.
@@ -205,6 +234,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
         {
             Infrastructure.Utility.Throws.IfNull(layoutAccessor, "layoutAccessor");
 
+            this._registeredLayoutAccessors.Add(layoutAccessor);
             this._layoutAccessors.Add(layoutAccessor);
         }
 
