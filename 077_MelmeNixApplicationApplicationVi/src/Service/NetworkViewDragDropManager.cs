@@ -248,7 +248,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
 
             // Only the device type's fit under the target is checked here. Whether the target is a
             // descendant of the source is not checked in this method.
-            if (!ProjectService.ValidateFitDTM(_treeViewSourceNode.ListItem.DTMTypeInfo, _targetNode))
+            if (_treeViewSourceNode == null || !ProjectService.ValidateFitDTM(_treeViewSourceNode.ListItem.DTMTypeInfo, _targetNode))
             {
                 AllowMoveDtmDrop(sourceManager, false);
                 return;
