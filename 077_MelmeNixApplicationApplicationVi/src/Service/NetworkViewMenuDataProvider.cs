@@ -188,10 +188,10 @@ namespace MelmeNix.Application.ApplicationViews.Service
         {
             get
             {
-                // When there is no active node, or the node's DTM is not installed, a fresh
-                // disabled empty item is returned instead of the cached one. This way callers
-                // never operate on menus that belong to another device.
-                return ProjectService.ActiveNode == null || FdtProject.ActiveNode.IsDtmNotInstalled
+                // When there is no active node, the node's DTM is not installed or the device offers
+                // no additional functions, a fresh disabled empty item is returned instead of the
+                // cached one. This way callers never operate on menus that belong to another device.
+                return ProjectService.ActiveNode == null || FdtProject.ActiveNode.IsDtmNotInstalled || this._additionalFunctionsMenuData == null
                     ? new FunctionMenuBuilderItem(string.Empty) { Enabled = false }
                     : this._additionalFunctionsMenuData;
             }
@@ -346,6 +346,11 @@ namespace MelmeNix.Application.ApplicationViews.Service
             // is enabled. These need not be the same child. It reads _additionalFunctionsMenuData
             // directly, so it relies on that field having been assigned by
             // AppendDynamicFunctionsMenuData.
+            if (this._additionalFunctionsMenuData == null)
+            {
+                return;
+            }
+
             this._additionalFunctionsMenuData.Enabled = this._additionalFunctionsMenuData.Children.Any(child => child.Visible) && this._additionalFunctionsMenuData.Children.Any(child => child.Enabled);
         }
 
@@ -510,8 +515,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
                 }
 
                 // This is null when the device offers no child with this application id. The
-                // getter then returns null, unless there is no active node, in which case it
-                // returns a disabled placeholder.
+                // getter then returns a disabled placeholder.
                 this._additionalFunctionsMenuData = dynamicRootMenuItem.Children.FirstOrDefault(child => child.ApplicationId == FdtAdditionalFunctionsAppId);
                 this.UpdateAdditionalFunctionMenuState();
 
