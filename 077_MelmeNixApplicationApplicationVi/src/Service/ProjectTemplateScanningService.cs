@@ -156,7 +156,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
                     try
                     {
                         string tempFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-                        // Malformed base64 throws FormatException, which is not caught here.
+                        // Malformed base64 throws FormatException, which falls back to the default icon.
                         byte[] data = Convert.FromBase64String(icon);
                         File.WriteAllBytes(tempFile, data);
 
@@ -165,6 +165,9 @@ namespace MelmeNix.Application.ApplicationViews.Service
                         return tempFile;
                     }
                     catch (IOException)
+                    {
+                    }
+                    catch (FormatException)
                     {
                     }
                 }
