@@ -449,11 +449,11 @@ namespace MelmeNix.Application.ApplicationViews.Service
             int result;
             IComparable valueOfA = ReadPropertyValue(nodeA, sortingProperty);
             IComparable valueOfB = ReadPropertyValue(nodeB, sortingProperty);
-            // A null or non-comparable value on the left always sorts first. When only the right
-            // value is null, CompareTo decides.
+            // A null or non-comparable value on the left sorts first, and two such values are equal.
+            // When only the right value is null, CompareTo decides.
             if (valueOfA == null)
             {
-                result = -1;
+                result = valueOfB == null ? 0 : -1;
             }
             else
             {
