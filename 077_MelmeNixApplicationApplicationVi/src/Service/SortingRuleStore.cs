@@ -89,8 +89,9 @@ namespace MelmeNix.Application.ApplicationViews.Service
 
 				if (sortingRule.ApplyScope == SortingRuleScope.All)
 				{
-					// All scope drops every device and type rule, leaving just this one, matched
-					// as the catch-all only if its DeviceType is null or empty.
+					// All scope drops every device and type rule, leaving just this one, whose
+					// DeviceType is cleared so it is matched as the catch-all.
+					sortingRule.DeviceType = string.Empty;
 					SortingRules.Clear();
 					SortingRules.Add(sortingRule);
 				}
