@@ -32,10 +32,10 @@ namespace MelmeNix.Application.ApplicationViews.View.Helper
     {
       // A join or aggregate with no condition has a null Condition, and calling Accept on it would
       // throw.
-      var condOperator = theOperand.Condition.Accept(this)as CriteriaOperator;
-      var aggregatedOperator = theOperand.AggregatedExpression.Accept(this)as CriteriaOperator;
-      if (condOperator == null
-          || aggregatedOperator == null)
+      var condOperator = theOperand.Condition == null ? null : theOperand.Condition.Accept(this)as CriteriaOperator;
+      var aggregatedOperator = theOperand.AggregatedExpression == null ? null : theOperand.AggregatedExpression.Accept(this)as CriteriaOperator;
+      if ((theOperand.Condition != null && condOperator == null)
+          || (theOperand.AggregatedExpression != null && aggregatedOperator == null))
       {
         return null;
       }
@@ -51,10 +51,10 @@ namespace MelmeNix.Application.ApplicationViews.View.Helper
     public object Visit(AggregateOperand theOperand)
     {
       var op1 = theOperand.CollectionProperty.Accept(this) as OperandProperty;
-      var condOperator = theOperand.Condition.Accept(this) as CriteriaOperator;
-      var aggregatedOperator = theOperand.AggregatedExpression.Accept(this) as CriteriaOperator;
-      if (condOperator == null
-          || aggregatedOperator == null
+      var condOperator = theOperand.Condition == null ? null : theOperand.Condition.Accept(this) as CriteriaOperator;
+      var aggregatedOperator = theOperand.AggregatedExpression == null ? null : theOperand.AggregatedExpression.Accept(this) as CriteriaOperator;
+      if ((theOperand.Condition != null && condOperator == null)
+          || (theOperand.AggregatedExpression != null && aggregatedOperator == null)
           || op1 == null)
       {
         return null;
