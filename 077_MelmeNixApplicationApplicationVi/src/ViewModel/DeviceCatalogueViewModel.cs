@@ -868,7 +868,6 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
                 return;
             }
 
-            SetUseLayoutRounding();
             _firstLoaded = true;
 
             DeviceCatalogueView devicesView = ((RoutedEventArgs)parameter).OriginalSource as DeviceCatalogueView;
@@ -882,6 +881,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
 
             if (TableView != null)
             {
+                SetUseLayoutRounding();
                 var groupedColumns = TableView.GroupedColumns;
 
                 ObservableObject<object> context = RegionContext.GetObservableContext(devicesView);
@@ -1207,8 +1207,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
         {
             UnSelectFocusedRow();
 
-            // Only the dialog instance detaches its handlers when unloaded. The
-            // FilterOnAllowedChanged handler is not detached here.
+            // Only the dialog instance detaches its handlers when unloaded.
             if (IsAddingDeviceDialog.Equals(true))
             {
                 _dtmInfoService.DtmInfoListUpdated -= DtmInfoService_DtmInfoListUpdated;
@@ -1217,6 +1216,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
                 if (_deviceCatalogueFilter != null)
                 {
                     _deviceCatalogueFilter.PropertyChanged -= DeviceCatalogueViewModelFilterOnAllowedChanged;
+                    _deviceCatalogueFilter.FilterOnAllowedChanged -= DeviceCatalogueFilterOnAllowedChanged;
                 }
             }
         }
