@@ -594,7 +594,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel.GeneralInfo
             if (currentDevice.TypeInfo != null)
             {
                 var extendedInfo = currentDevice.DtmInfo as IDtmExtendedInfo;
-                Info = extendedInfo.ExtendedInfo;
+                Info = extendedInfo?.ExtendedInfo;
             }
 
             CanOpenInfo = GetCanOpenDeviceInfo();
