@@ -78,8 +78,8 @@ namespace MelmeNix.Application.Actions
             // device type becomes one row.
             foreach (var identEntery in from q in this._dtmCatalogueService.QueryForDeviceType(string.Empty, string.Empty) from p in q.DeviceIdentifications select p)
             {
-                // Values are joined with commas as they stand.
-                csv.AppendLine($"{identEntery.ProtocolID},{ToHexString(identEntery.ManufacturerId.ToString())},{ToHexString(identEntery.DeviceTypeId.ToString())},{identEntery.DeviceTypes.Version},{identEntery.DeviceTypes.Name},{identEntery.DeviceTypes.Vendor.Name}");
+                // Values are joined with commas; names are quoted when they hold a comma, quote or line break.
+                csv.AppendLine($"{identEntery.ProtocolID},{ToHexString(identEntery.ManufacturerId.ToString())},{ToHexString(identEntery.DeviceTypeId.ToString())},{identEntery.DeviceTypes.Version},{EscapeCsvField(identEntery.DeviceTypes.Name)},{EscapeCsvField(identEntery.DeviceTypes.Vendor.Name)}");
             }
 
             // Replaces any existing file; Encoding.UTF8 writes a byte order mark first.
@@ -104,6 +104,19 @@ namespace MelmeNix.Application.Actions
             }
 
             return value;
+        }
+
+        /// <summary>
+        /// Quotes a CSV field when it contains a comma, quote or line break; inner quotes are doubled.
+        /// </summary>
+        private static string EscapeCsvField(string value)
+        {
+            if (string.IsNullOrEmpty(value) || value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0)
+            {
+                return value ?? string.Empty;
+            }
+
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
         #endregion BaseApplicationAction Members
     }
