@@ -254,6 +254,7 @@ namespace MelmeNix.Application.Actions
                 // This distinguished MessageBox type is used in Windows Vista UAC scenario
                 _messageBoxService.Show(stringTable, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 _manager.CancelExport();
+                _canceled = true;
                 return;
             }
 
@@ -275,6 +276,7 @@ namespace MelmeNix.Application.Actions
             if (!window.DialogResult.HasValue)
             {
                 _manager.CancelExport();
+                _canceled = true;
             }
             else
             {
@@ -367,6 +369,12 @@ namespace MelmeNix.Application.Actions
                 {
                 }
                 return true;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                string stringTable = MelmeNix.Application.Resources.TokenBundle.Export_Error_CantOpenForWriteAccess;
+                _messageBoxService.Show(stringTable, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
             }
             catch (IOException)
             {
