@@ -258,9 +258,9 @@ namespace MelmeNix.Application.Actions
                 return;
             }
 
-            // Hashtable.Add throws on a duplicate key, so a second error from the same dtmInfo
-            // object raises here.
-            _dtmsWhichReportedErrors.Add(dtmInfo, tag);
+            // A second error from the same dtmInfo object replaces the tag recorded for it
+            // earlier.
+            _dtmsWhichReportedErrors[dtmInfo] = tag;
 
             if (_exportErrorSuppressed)
             {

@@ -229,9 +229,9 @@ namespace MelmeNix.Application.Actions
                 return;
             }
             
-            // Hashtable.Add throws on a duplicate key, so a second error from the same type info
-            // object raises an exception here.
-            _dtmsWhichReportedErrors.Add(dtmInfo, tag);
+            // A second error from the same type info object replaces the tag recorded for it
+            // earlier.
+            _dtmsWhichReportedErrors[dtmInfo] = tag;
 
             // Once the user chooses to suppress, later device errors are only recorded, not shown.
             if (_importErrorSuppressed)
