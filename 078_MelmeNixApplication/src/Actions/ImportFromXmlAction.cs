@@ -41,8 +41,8 @@ namespace MelmeNix.Application.Actions
         /// </summary>
         private bool _importErrorSuppressed;
         /// <summary>
-        /// Keyed by the DTM type info, so a second error from the same DTM throws from
-        /// Hashtable.Add; replaced with a fresh table on every successful prepare.
+        /// Keyed by the DTM type info, so a second error from the same DTM replaces the tag
+        /// stored for it; replaced with a fresh table on every successful prepare.
         /// </summary>
         private IDictionary _dtmsWhichReportedErrors;
 
@@ -253,7 +253,7 @@ namespace MelmeNix.Application.Actions
             }
 
             //To collect all failed DTMs for containment in 1 dialog.
-            _dtmsWhichReportedErrors.Add(dtmInfo, tag);
+            _dtmsWhichReportedErrors[dtmInfo] = tag;
             if (_importErrorSuppressed)
                 return;
 
