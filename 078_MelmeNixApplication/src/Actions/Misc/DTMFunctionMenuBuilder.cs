@@ -625,11 +625,11 @@ namespace MelmeNix.Application.Actions.Misc
                         foreach (XmlNode childNode in xmlElement.ChildNodes)
                         {
                             XmlElement childElement = childNode as XmlElement;
-                            // Stops at the first child that is not an element, such as a comment
-                            // or text, so any later siblings in this submenu are skipped.
+                            // Skips a child that is not an element, such as a comment or text,
+                            // and goes on with the later siblings in this submenu.
                             if (childElement == null)
                             {
-                                return;
+                                continue;
                             }
 
                             InsertTemplateElement(childElement, child);
