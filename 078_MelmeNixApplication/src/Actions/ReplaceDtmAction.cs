@@ -113,6 +113,12 @@ namespace MelmeNix.Application.Actions
 
         protected override void FinalizeExecute(bool prepareSucceed)
         {
+            if (!prepareSucceed)
+            {
+                base.FinalizeExecute(prepareSucceed);
+                return;
+            }
+
             lock (_lock)
             {
                 _replacingInProgress = false;

@@ -99,13 +99,13 @@ namespace MelmeNix.Application.Actions
             // Force progress to 100% so user won't have to wait until progress catches up
             OnProgressEvent(this, eventArgs);
 
-            _updateInProgress = false;
             base.FinalizeExecute(prepareSucceed);
 
-            // Handlers were attached only when PrepareExecute succeeded, so they are detached only
-            // in that case.
+            // The flag was set and the handlers attached only when PrepareExecute succeeded, so
+            // they are reset only in that case; a refused second start leaves the running update's.
             if (prepareSucceed)
             {
+                _updateInProgress = false;
                 UnregisterCatalogueEvents();
             }
 
