@@ -137,12 +137,12 @@ namespace MelmeNix.Application.Actions
         protected override void FinalizeExecute(bool prepareSucceed)
         {
             // For a single device the only proxy is the first entry, which PrepareExecute added.
-            // If preparing failed and left the dictionary empty, First throws.
+            // If preparing failed and left the dictionary empty, there is no proxy to finalize.
             base.FinalizeExecute(prepareSucceed);
 
             if (!m_wholeProject)
             {
-                this.FinalizeProxy(_dtmProxies.First().Value, prepareSucceed);
+                this.FinalizeProxy(_dtmProxies.Values.FirstOrDefault(), prepareSucceed);
             }
 
             m_errorList.Clear();
@@ -277,8 +277,6 @@ namespace MelmeNix.Application.Actions
             var progress = new ProgressEventArgs(ProgressEventArgs.ProgressType.Show, 100, string.Empty, true);
             OnProgressEvent(this, progress);
 
-            m_waitEvent.Set();
-
             if (!success)
             {
                 string logError = TokenBundle.ResourceManager.GetString(m_operationFinishedLogErrorToken);
@@ -295,6 +293,8 @@ namespace MelmeNix.Application.Actions
 
                 _messageBoxService.ShowDtmMessage(dtmID, builder.ToString(), MessageBoxButtons.OK, MessageBoxIcon.None);
             }
+
+            m_waitEvent.Set();
         }
 
         /// <summary>
@@ -447,7 +447,7 @@ namespace MelmeNix.Application.Actions
         protected void ExecuteMultipleProxyOperation(IProjectNode[] nodes)
         {
             // A cancel stops the descent into deeper levels. Nodes left in the current loop are
-            // still visited.
+            // skipped as well.
             if (m_canceled)
             {
                 return;
@@ -455,6 +455,10 @@ namespace MelmeNix.Application.Actions
             // Using PrepareProxy, because the operation "Upload-/Download" to a multiple DTM-Proxy is processed syncronously. 
             foreach (IProjectNode node in nodes)
             {
+                if (m_canceled)
+                {
+                    break;
+                }
                 bool prepareSuccess = false;
                 // The online state is read before PrepareProxy, which may put the driver online,
                 // so only drivers this code put online are taken offline again.
