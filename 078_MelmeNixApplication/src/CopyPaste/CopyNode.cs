@@ -134,6 +134,10 @@ namespace MelmeNix.Application.CopyPaste
 																totalNodes,
 																destinationNode,
 																ref nodeIndex);
+			if (pastedNode == null)
+			{
+				return null;
+			}
 			// If any descendant fails, the whole pasted subtree including this root is removed and
 			// the exception rethrown, so no partial paste remains.
 			try
@@ -198,10 +202,13 @@ namespace MelmeNix.Application.CopyPaste
 																							totalNodes,
 																							parentNode,
 																							ref nodeIndex);
-				child.AddAllDescendants(frameProject, 
-												totalNodes,
-												childNode,
-												ref nodeIndex);
+				if (childNode != null)
+				{
+					child.AddAllDescendants(frameProject, 
+													totalNodes,
+													childNode,
+													ref nodeIndex);
+				}
 				child.Progress -=new ProgressEventHandler (child_Progress);
 			}
 		}
