@@ -37,6 +37,13 @@ namespace MelmeNix.Application.Presentations.ExecuteStaticFunction
         /// <param name="progressInfo">The progress information.</param>
         private void HandleStaticFunctionProgress(object senderprivate, System.Guid staticFunctionTag, Fdt.ProgressInfo progressInfo)
         {
+            // Always execute method on GUI thread.
+            if (this.InvokeRequired)
+            {
+                Invoke(new System.Action(() => HandleStaticFunctionProgress(senderprivate, staticFunctionTag, progressInfo)));
+                return;
+            }
+
             this.labelStatus.Text = progressInfo.Message;
             this.progressBarExecute.Value = progressInfo.PercentComplete;
         }
