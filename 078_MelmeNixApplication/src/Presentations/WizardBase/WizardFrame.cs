@@ -644,12 +644,9 @@ namespace MelmeNix.Application.Presentations.WizardBase
             if (CurrentPageIndex == 0)
             {
                 // Index 0 takes this branch even when it is also the last page. With a single
-                // page, Next then keeps whatever state it had.
+                // page, Next is disabled.
                 _buttonBack.Enabled = false;
-                if (_wizardPages.Count > 1)
-                {
-                    _buttonNext.Enabled = true;
-                }
+                _buttonNext.Enabled = _wizardPages.Count > 1;
             }
             else if (CurrentPageIndex == _wizardPages.Count - 1)
             {
