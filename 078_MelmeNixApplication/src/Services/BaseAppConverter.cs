@@ -80,9 +80,11 @@ namespace MelmeNix.Application.Services
                     {
                         case DTMDialog.MessageButtonsEnum.MessageButtonsOKCancel:
                         case DTMDialog.MessageButtonsEnum.MessageButtonsRetryCancel:
+                        case DTMDialog.MessageButtonsEnum.MessageButtonsYesNo:
                             return DefaultButton.Second;
 
                         case DTMDialog.MessageButtonsEnum.MessageButtonsYesNoCancel:
+                        case DTMDialog.MessageButtonsEnum.MessageButtonsAbortRetryIgnore:
                             return DefaultButton.Third;
 
                         default:
