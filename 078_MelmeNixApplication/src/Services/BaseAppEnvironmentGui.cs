@@ -104,9 +104,8 @@ namespace MelmeNix.Application.Services
                 }
             }
 
-            // Called without a null check, so any change to the list throws while
-            // OpenedWindowChanged has no subscriber.
-            OpenedWindowChanged.Invoke(this, new EnvironmentWindowChangedEventArgs(enterWindow, e.Action));
+            // Listeners are notified only when OpenedWindowChanged has a subscriber.
+            OpenedWindowChanged?.Invoke(this, new EnvironmentWindowChangedEventArgs(enterWindow, e.Action));
         }
 
         internal bool BringWindowToFrontEnabled
@@ -180,9 +179,9 @@ namespace MelmeNix.Application.Services
         public IEnvironmentDialog OpenDialog(string dtmID, string caption, bool captionIsApplicationID, bool sizable, IEnvironmentWindowCallback callback)
         {
             // Makes the target DTM the active node before opening the dialog; if the id matches no
-            // node, the ListItem read below throws.
+            // node, the dialog is opened without a list item.
             _projectService.ActiveNode = _projectService.GetProjectNode(dtmID);
-            EnvironmentWindow environmentWindow = new EnvironmentWindow(_fDTCONTAINERService, _windowsManagerService, _desktopFrameManager, callback, ServiceLocator.Current.GetInstance<BaseAppEnvironmentGui>(), _messageBoxService, _fdtProject, _projectService.ActiveNode.ListItem, _userSettings);
+            EnvironmentWindow environmentWindow = new EnvironmentWindow(_fDTCONTAINERService, _windowsManagerService, _desktopFrameManager, callback, ServiceLocator.Current.GetInstance<BaseAppEnvironmentGui>(), _messageBoxService, _fdtProject, _projectService.ActiveNode?.ListItem, _userSettings);
             string text2 = ConvertWindowCaption(dtmID, caption, captionIsApplicationID);
             // The converted caption is used both as title and tooltip.
             environmentWindow.ShowAsDialog(dtmID, text2, text2, sizable);
@@ -279,8 +278,8 @@ namespace MelmeNix.Application.Services
             }
 
             var openedWindowFunctionIds = GetOpenedWindowFunctionIDs(dtmId);
-            // Every open function id must parse as an integer; one that does not makes this throw.
-            return openedWindowFunctionIds.Any(openedFunctionId => functionId.Value == int.Parse(openedFunctionId, CultureInfo.InvariantCulture));
+            // Open function ids that do not parse as an integer never match.
+            return openedWindowFunctionIds.Any(openedFunctionId => int.TryParse(openedFunctionId, NumberStyles.Integer, CultureInfo.InvariantCulture, out var parsedId) && functionId.Value == parsedId);
         }
 
         /// <summary>
