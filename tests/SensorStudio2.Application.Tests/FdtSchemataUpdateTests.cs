@@ -47,5 +47,27 @@ namespace SensorStudio2.Application.Tests
                 Directory.Delete(root, true);
             }
         }
+
+        [Fact]
+        public void AVersionStampLeftEmptyIsRewrittenByTheStart()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "FdtSchemata-" + Guid.NewGuid().ToString("N")), stamp = Path.Combine(root, "FrameVersion.dat");
+            Directory.CreateDirectory(root);
+            File.WriteAllText(stamp, string.Empty);
+            IRuntimeFrame frame = new RuntimeFrameReflectionFactory().CreateRuntimeFrame(string.Empty);
+            var service = new InterfaceDouble<IFDTCONTAINERService>((name, a) => name == "get_RuntimeFrame" ? frame
+                : name == "get_FDTSchemaPath" || name == "get_OriginalFdtXmlSchemataPath" ? (object)new Uri(Path.Combine(root, "FDTXMLSchemas")) : null).Instance;
+            try
+            {
+                typeof(BaseAppServiceRegister).GetMethod("EnsureThatFdtSchemataAreUpToDate", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { service });
+
+                Assert.NotEmpty(File.ReadAllText(stamp));
+            }
+            finally
+            {
+                frame.DisposeRequest(true);
+                Directory.Delete(root, true);
+            }
+        }
     }
 }

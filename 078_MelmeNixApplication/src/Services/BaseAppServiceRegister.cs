@@ -373,11 +373,11 @@ namespace MelmeNix.Application.Services
             if (File.Exists(versionStampInfoPath))
             {
                 string readVersion = File.ReadAllText(versionStampInfoPath);
-                // Throws if the stamp file holds text that is not a version string; there is no
-                // fallback here.
-                var currentVersion = new Version(readVersion);
+                // Text that is not a version string leaves upToDate false, so the schemata are
+                // updated and the stamp is rewritten.
+                Version currentVersion;
 
-                if (currentVersion >= new Version(frameVersion))
+                if (Version.TryParse(readVersion.Trim(), out currentVersion) && currentVersion >= new Version(frameVersion))
                 {
                     upToDate = true;
                 }
