@@ -244,9 +244,16 @@ namespace MelmeNix.Application.Services
             }
             catch (Exception exception)
             {
-                // Other failures are swallowed here; the in-progress flag stays set until
-                // OnUpdated or Cancel clears it.
+                // Other failures are reported here; the in-progress flag is cleared and waiters
+                // are released.
                 Marshal.GetHRForException(exception);
+                UnregisterCatalogueUpdateEvents();
+                lock (_locking)
+                {
+                    _catalogUpdatingInProgress = false;
+                    _waitEvent.Set();
+                }
+                _exceptionHandler.HandleException(exception);
             }
             _changed = false;
         }
