@@ -31,7 +31,7 @@ namespace SensorStudio2.Application.Tests
             File.WriteAllText(Path.Combine(beside, "FDTDataTypesSchema.xml"), "1");
             IRuntimeFrame frame = new RuntimeFrameReflectionFactory().CreateRuntimeFrame(configuration.OuterXml);
             var service = new InterfaceDouble<IFDTCONTAINERService>((name, a) => name == "get_RuntimeFrame" ? frame
-                : name == "get_FDTSchemaPath" ? new Uri(schemata) : name == "get_OriginalFdtXmlSchemataPath" ? (object)new Uri(program) : null).Instance;
+                : name == "get_FDTSchemaPath" ? new Uri(schemata) : name == "get_OriginalFdtXmlSchemataPath" ? (object)new Uri(beside) : null).Instance;
             MethodInfo update = typeof(BaseAppServiceRegister).GetMethod("EnsureThatFdtSchemataAreUpToDate", BindingFlags.NonPublic | BindingFlags.Static);
             try
             {

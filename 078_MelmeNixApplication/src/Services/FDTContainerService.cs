@@ -284,14 +284,8 @@ namespace MelmeNix.Application.Services
             {
                 path = path.Substring(1);
             }
-            else if (!Path.IsPathRooted(path))
-            {
-                // A path with no leading separator that is also not rooted, such as "Schemas",
-                // resolves to the assembly folder itself rather than to a subfolder of it.
-                return AssemblyPath;
-            }
-            // For ".\Schemas" the prefix is stripped, giving e.g. C:\App\Schemas; for a rooted
-            // path like D:\S, Path.Combine returns D:\S unchanged.
+            // A relative path such as "Schemas" or ".\Schemas" lies below the assembly folder, e.g.
+            // C:\App\Schemas; for a rooted path like D:\S, Path.Combine returns D:\S unchanged.
             return Path.Combine(AssemblyPath, path);
         }
 

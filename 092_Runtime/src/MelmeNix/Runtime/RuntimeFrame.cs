@@ -76,12 +76,12 @@ namespace MelmeNix.Runtime
         }
 
         /// <summary>
-        /// Brings the files of the folder named as the schema folder in the given folder (the program's)
+        /// Brings the files of the given folder (the schema folder as configured, beside the program)
         /// into the configured schema folder; without that folder there is nothing to bring.
         /// </summary>
         public void UpdateFdtSchemaPath (Uri fdtSchemaPath)
         {
-            string source = Path.Combine (fdtSchemaPath.LocalPath, Path.GetFileName (this.m_fdtSchemaDirectory));
+            string source = fdtSchemaPath.LocalPath;
             if (Directory.Exists (source))
             {
                 Directory.CreateDirectory (this.m_fdtSchemaDirectory);
