@@ -215,6 +215,7 @@ namespace MelmeNix.Application.Services
 
             //Reset cancel flag
             _exportCanceled = false;
+            _exportedData = null;
 
             // trigger export
             if (this._projectService.FrameProject != null)
@@ -225,8 +226,7 @@ namespace MelmeNix.Application.Services
                 _manualWaitEvent.Wait(); //Wait for exporting finish
             }
 
-            // With no project this returns the result of the previous export, or null if there was
-            // none.
+            // With no project, or when ExportEnd was not reached, this returns null.
             return _exportedData;
         }
 
