@@ -37,6 +37,17 @@ namespace SensorStudio2.Application.Tests
         }
 
         [Fact]
+        public void AProjectWhoseOpenFailedIsNotTakenAsOpenWhenItIsOpenedAgain()
+        {
+            var projectService = (ProjectService)Container.GetExportedValue<IProjectService>();
+            projectService.NamedPipesManager = new InterfaceDouble<INamedPipesManager>((name, args) => null).Instance;
+            UserInformation[] competitiveUsers;
+
+            Assert.False(projectService.OpenProject("Project", DataAccessModeEnum.ReadWrite, out competitiveUsers, null));
+            Assert.False(projectService.OpenProject("Project", DataAccessModeEnum.ReadWrite, out competitiveUsers, null));
+        }
+
+        [Fact]
         public void ACancelOfAnOpeningRaisedOnAnotherThreadReachesTheRaiser()
         {
             var desktop = new DesktopContext();

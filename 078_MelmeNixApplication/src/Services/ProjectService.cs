@@ -701,11 +701,12 @@ namespace MelmeNix.Application.Services
                     return;
                 }
                 var dtmList = FrameProject.DTMs;
-                // Contains is checked for the old and new parent ids as well, and either may be
-                // null for a root node. If any check fails, the method returns without moving
-                // anything and without an error.
+                // Contains is checked for the old and new parent ids as well when they are not
+                // null; a null id means root level. If any check fails, the method returns without
+                // moving anything and without an error.
                 if (dtmList == null || !dtmList.Any() || !dtmList.Contains(nodeId) ||
-                    !dtmList.Contains(oldParentNodeId) || !dtmList.Contains(newParentNodeId))
+                    (oldParentNodeId != null && !dtmList.Contains(oldParentNodeId)) ||
+                    (newParentNodeId != null && !dtmList.Contains(newParentNodeId)))
                 {
                     return;
                 }
@@ -765,10 +766,10 @@ namespace MelmeNix.Application.Services
         /// <returns></returns>
         public bool OpenProject(string projectName, DataAccessModeEnum requestedAccessMode, out UserInformation[] competitiveUsers, ProgressEventHandler progressHandler, bool takeAsNew)
         {
-            // Reopening the project that is already current counts as success and does nothing.
+            // Reopening the project that is already current and open counts as success and does nothing.
             // CurrentProject is set before the remaining checks, so a failed open still leaves it
             // set to the new name.
-            if (this.CurrentProject == projectName)
+            if (this.CurrentProject == projectName && m_project != null)
             {
                 competitiveUsers = new UserInformation[0];
                 return true;
