@@ -336,10 +336,9 @@ namespace MelmeNix.lorveZa.Integration
 			
 	        if(additionalFiles!=null && additionalFiles.Any())
 	        {
-		        // Additional files are ordered by FileInfo.GetHashCode, which is object identity.
-		        // The order can therefore change from run to run, and with it the resulting hash.
-		        // Two FileInfos sharing a hash code would make ToDictionary throw.
-		        foreach ( var fileIndex in additionalFiles.Select(file => new FileInfo(file)).ToDictionary( file => file.GetHashCode(), file => file.FullName ).OrderBy( item => item.Key ) )
+		        // Additional files are ordered by their full path, so the order, and with it the
+		        // resulting hash, stays the same from run to run.
+		        foreach ( var fileIndex in additionalFiles.Select(file => new FileInfo(file)).Select( file => new KeyValuePair< string, string >( file.FullName, file.FullName ) ).OrderBy( item => item.Key, StringComparer.Ordinal ) )
 		        {
 			        _progressCallback( 15, string.Format( CultureInfo.InvariantCulture, "  ... {0}", fileIndex.Value ) );
 			        using ( var fileStream = new FileStream( fileIndex.Value, FileMode.Open, FileAccess.Read ) )
