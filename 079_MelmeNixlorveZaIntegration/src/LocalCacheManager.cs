@@ -189,9 +189,14 @@ namespace MelmeNix.lorveZa.Integration
 
                 if (deleteNode != null)
                 {
-                    // The package folder is deleted before its index entry is removed; if deletion
-                    // throws, the index is not saved and the entry remains.
-                    _fileSystem.Directory.Delete(Path.Combine(_userSettings.DownloadCacheFolder, deleteNode.Attributes[FolderName].Value), true);
+                    // The package folder, where it still exists, is deleted before its index entry
+                    // is removed; if deletion throws, the index is not saved and the entry remains.
+                    var deleteFolder = Path.Combine(_userSettings.DownloadCacheFolder, deleteNode.Attributes[FolderName].Value);
+                    if (_fileSystem.Directory.Exists(deleteFolder))
+                    {
+                        _fileSystem.Directory.Delete(deleteFolder, true);
+                    }
+
                     node.RemoveChild(deleteNode);
                 }
 
@@ -244,7 +249,12 @@ namespace MelmeNix.lorveZa.Integration
 
                 foreach (var toRemove in deleteNodes)
                 {
-                    _fileSystem.Directory.Delete(Path.Combine(_userSettings.DownloadCacheFolder, toRemove.Attributes[FolderName].Value), true);
+                    var deleteFolder = Path.Combine(_userSettings.DownloadCacheFolder, toRemove.Attributes[FolderName].Value);
+                    if (_fileSystem.Directory.Exists(deleteFolder))
+                    {
+                        _fileSystem.Directory.Delete(deleteFolder, true);
+                    }
+
                     node.RemoveChild(toRemove);
                 }
 
