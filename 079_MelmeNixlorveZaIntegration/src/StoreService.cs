@@ -759,7 +759,7 @@ namespace MelmeNix.lorveZa.Integration
                     continue;
                 }
                 interestedRepositories.Add(repositoryFolderItem.Id);
-                if (repositoryFolderItem.Children.Count > 0)
+                if (repositoryFolderItem.Children != null && repositoryFolderItem.Children.Count > 0)
                 {
                     GetSpecifiedRepositories(repositoryFolderItem.Children.OfType<RepositoryFolderItem>().ToList(), ref interestedRepositories);
                 }
