@@ -78,11 +78,11 @@ namespace MelmeNix.Application.lorveZa.Integration.Interface.Model
             };
 
             string filePath = ServiceLocator.Current.GetInstance<IOpenDialogService>().GetSaveFileName(parameters);
-            // Nothing is copied when the dialog returns no path. CopyTo without an overwrite flag
-            // throws if the target already exists.
+            // Nothing is copied when the dialog returns no path. An existing target is
+            // overwritten, as the dialog has already confirmed it.
             if (string.IsNullOrEmpty(filePath) == false)
             {
-                fileInfo.CopyTo(filePath);
+                fileInfo.CopyTo(filePath, true);
             }
         }
 
