@@ -688,9 +688,10 @@ namespace Callalor.DDP.ApplicationBaseClasses
 		{
 			HostedURIDescription uriDescription = desktopObjectPool.NewHostedURIDescription();
 			uriDescription.Name = id;
-			// new Uri throws UriFormatException for a string that is not an absolute URI, and
-			// ArgumentNullException for null. The table and pool are then left unchanged.
-			uriDescription.URI = new Uri(URI);
+			// new Uri accepts absolute and relative strings; it throws UriFormatException for an
+			// invalid one, and ArgumentNullException for null. The table and pool are then left
+			// unchanged.
+			uriDescription.URI = new Uri(URI, UriKind.RelativeOrAbsolute);
 
 			desktopObjectPool.HostedControlDescriptions.Add(uriDescription);
 			_objectTable.Add(id, uriDescription);
@@ -1225,7 +1226,7 @@ namespace Callalor.DDP.ApplicationBaseClasses
 				//ModalFormCollection
 				desktopObjectPool.ModalFormCollection.Remove(id);
 			}
-			else if (obj.GetType().IsSubclassOf(typeof(StatusbarPanel)))
+			else if (obj.GetType().IsSubclassOf(typeof(StatusbarPanelDescription)))
 			{
 				//StatusbarPanels
 				desktopObjectPool.StatusbarPanels.Remove(id);

@@ -284,7 +284,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
         /// Gets or sets the button style.
         /// </summary>
         /// <value>The button style.</value>
-        public new eButtonStyle ButtonStyle
+        public override eButtonStyle ButtonStyle
         {
             get
             {
@@ -373,7 +373,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
             // items are being arranged.
             if (_barManager != null && _barManager.IsCustomizing == false)
             {
-                if (!Expanded)
+                if (!Expanded && _apiObject != null)
                 {
                     // Raised first, so handlers can fill SubItemsList before it is read.
                     _apiObject.FireBeforeItemExpand();

@@ -31,7 +31,7 @@ namespace SensorStudio2.Application.Tests
             File.WriteAllText(Path.Combine(beside, "FDTDataTypesSchema.xml"), "1");
             IRuntimeFrame frame = new RuntimeFrameReflectionFactory().CreateRuntimeFrame(configuration.OuterXml);
             var service = new InterfaceDouble<IFDTCONTAINERService>((name, a) => name == "get_RuntimeFrame" ? frame
-                : name == "get_FDTSchemaPath" ? new Uri(schemata) : name == "get_OriginalFdtXmlSchemataPath" ? (object)new Uri(program) : null).Instance;
+                : name == "get_FDTSchemaPath" ? new Uri(schemata) : name == "get_OriginalFdtXmlSchemataPath" ? (object)new Uri(beside) : null).Instance;
             MethodInfo update = typeof(BaseAppServiceRegister).GetMethod("EnsureThatFdtSchemataAreUpToDate", BindingFlags.NonPublic | BindingFlags.Static);
             try
             {
@@ -40,6 +40,28 @@ namespace SensorStudio2.Application.Tests
                 update.Invoke(null, new object[] { service });
 
                 Assert.Equal("1", File.ReadAllText(Path.Combine(schemata, "FDTDataTypesSchema.xml")));
+            }
+            finally
+            {
+                frame.DisposeRequest(true);
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void AVersionStampLeftEmptyIsRewrittenByTheStart()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "FdtSchemata-" + Guid.NewGuid().ToString("N")), stamp = Path.Combine(root, "FrameVersion.dat");
+            Directory.CreateDirectory(root);
+            File.WriteAllText(stamp, string.Empty);
+            IRuntimeFrame frame = new RuntimeFrameReflectionFactory().CreateRuntimeFrame(string.Empty);
+            var service = new InterfaceDouble<IFDTCONTAINERService>((name, a) => name == "get_RuntimeFrame" ? frame
+                : name == "get_FDTSchemaPath" || name == "get_OriginalFdtXmlSchemataPath" ? (object)new Uri(Path.Combine(root, "FDTXMLSchemas")) : null).Instance;
+            try
+            {
+                typeof(BaseAppServiceRegister).GetMethod("EnsureThatFdtSchemataAreUpToDate", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { service });
+
+                Assert.NotEmpty(File.ReadAllText(stamp));
             }
             finally
             {

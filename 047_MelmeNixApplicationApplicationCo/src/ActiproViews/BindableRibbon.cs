@@ -86,7 +86,7 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
         }
 
         /// <summary>
-        /// Only Add and Remove are handled; Replace, Move and Reset change nothing on the ribbon.
+        /// Add, Remove and Reset are handled; Replace and Move change nothing on the ribbon.
         /// </summary>
         private void OnTabItemsSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -98,7 +98,18 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
             {
                 HandleOldItemRemoved(e.OldItems);
             }
+            else if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                for (int i = Tabs.Count - 1; i >= 0; i--)
+                {
+                    if (Tabs[i] is BindableRibbonTab)
+                    {
+                        Tabs.RemoveAt(i);
+                    }
+                }
 
+                HandleNewItemsAdded(sender as IList);
+            }
 
         }
 
@@ -167,8 +178,7 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
         }
 
         /// <summary>
-        /// A null key is ignored and the current style stays; FindResource throws for a key that
-        /// exists nowhere, before the null check on the result.
+        /// A null key, or one that exists nowhere, is ignored and the current style stays.
         /// </summary>
         private static void OnCustomStylePropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
@@ -184,7 +194,7 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
                 return;
             }
 
-            var findedStyle = bindableRibbon.FindResource(styleKey) as Style;
+            var findedStyle = bindableRibbon.TryFindResource(styleKey) as Style;
             if (findedStyle == null)
             {
                 return;

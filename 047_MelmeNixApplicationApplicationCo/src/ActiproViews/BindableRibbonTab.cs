@@ -86,7 +86,7 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
         }
 
         /// <summary>
-        /// Only Add and Remove are handled; Replace, Move and Reset change the collection without
+        /// Add, Remove, Replace and Reset are handled; Move changes the collection without
         /// touching the ribbon controls.
         /// </summary>
         private void OnTabGroupsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -99,6 +99,13 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
             else if (e.Action == NotifyCollectionChangedAction.Remove)
             {
                 HandleItemRemoved(e.OldItems);
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Replace || e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                // RemoveTabGroup leaves a group's controls on the tab, so the groups are rebuilt
+                // from the collection.
+                Items.Clear();
+                HandleItemsAdded(sender as IList);
             }
         }
 
@@ -208,8 +215,8 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
         }
 
         /// <summary>
-        /// The style key is resolved through FindResource, so it must be reachable from this tab's
-        /// resource scope.
+        /// The style key is resolved through TryFindResource from this tab's resource scope; a key
+        /// not found there changes nothing.
         /// </summary>
         private static void OnCustomStylePropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs eventArgs)
         {
@@ -219,7 +226,7 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
             if (!(source is BindableRibbonTab bindableRibbonTab))
                 return;
 
-            if (!(bindableRibbonTab.FindResource(newStyleKey) is Style newStyle))
+            if (!(bindableRibbonTab.TryFindResource(newStyleKey) is Style newStyle))
                 return;
 
             var styleTargetType = newStyle.TargetType;
