@@ -8,6 +8,7 @@ namespace SensorStudio2.Start.Tests
     /// The logging settings the Logging tab shows and writes back through the logging service, and the log
     /// service they hand the logging switch to.
     /// </summary>
+    [Collection("UserSettings")]
     public class LoggingSettingsTests
     {
         [Fact]

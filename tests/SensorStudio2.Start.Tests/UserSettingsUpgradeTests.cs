@@ -7,6 +7,7 @@ namespace SensorStudio2.Start.Tests
     /// After an installation the launcher takes the previous version's settings over once; the
     /// layout settings' flag tells it that this start is the first one.
     /// </summary>
+    [Collection("UserSettings")]
     public class UserSettingsUpgradeTests
     {
         [Fact]
