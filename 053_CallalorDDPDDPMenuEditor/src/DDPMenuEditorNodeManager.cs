@@ -26,8 +26,29 @@ namespace Callalor.DDP.DDPMenuEditor
 
 		private static readonly ServicesCreationManager<DDPMenuEditorNodeManager> _serviceCreationManager = new ServicesCreationManager<DDPMenuEditorNodeManager>();
 
-		#endregion static members
+		/// <summary>
+		/// Converts an identifier to the notation nodes are registered under: a GUID in braced form,
+		/// upper case.
+		/// </summary>
+		private static string ToStandardNotation(string identifier)
+		{
+			// convert to standard notation
+			string convertedIdentifier = identifier;
+			try
+			{
+				// GUID strings are normalised to braced form, for example "{...}"; non-GUID
+				// identifiers such as pool GUID plus path keep their text.
+				Guid id = new Guid(identifier);
+				convertedIdentifier = id.ToString("B");
+			}
+			catch
+			{
+			}
+			// uppercase
+			return convertedIdentifier.ToUpper();
+		}
 
+		#endregion static members
 
 		#region Public methods
 
@@ -44,20 +65,7 @@ namespace Callalor.DDP.DDPMenuEditor
 				return;
 			}
 
-			// convert to standard notation
-			string convertedIdentifier = identifier;
-			try
-			{
-				// GUID strings are normalised to braced form, for example "{...}"; non-GUID
-				// identifiers such as pool GUID plus path keep their text.
-				Guid id = new Guid(identifier);
-				convertedIdentifier = id.ToString("B");
-			}
-			catch
-			{
-			}
-			// uppercase
-			convertedIdentifier = convertedIdentifier.ToUpper();
+			string convertedIdentifier = ToStandardNotation(identifier);
 
 			// refresh if already registered
 			if (this.registeredNodes.Contains(node))
@@ -92,16 +100,7 @@ namespace Callalor.DDP.DDPMenuEditor
 			TreeView currentTreeView = node.TreeView;
 			ArrayList relatedNodes = new ArrayList();
 
-			// convert to standard notation
-			try
-			{
-				identifier = new Guid(identifier).ToString("B");
-			}
-			catch
-			{
-			}
-			// uppercase
-			identifier = identifier.ToUpper();
+			identifier = ToStandardNotation(identifier);
 
 			foreach (object obj in this.registeredNodes)
 			{
@@ -141,16 +140,7 @@ namespace Callalor.DDP.DDPMenuEditor
 		{
 			ArrayList relatedNodes = new ArrayList();
 
-			// convert to standard notation
-			try
-			{
-				identifier = new Guid(identifier).ToString("B");
-			}
-			catch
-			{
-			}
-			// uppercase
-			identifier = identifier.ToUpper();
+			identifier = ToStandardNotation(identifier);
 
 			foreach (object obj in this.registeredNodes)
 			{
