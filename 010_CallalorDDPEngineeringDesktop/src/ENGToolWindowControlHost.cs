@@ -458,14 +458,9 @@ namespace Callalor.DDP.EngineeringDesktop
                     Size newSize = ClientSize;
 
                         // check for available buttons and adapt client size of hosted control ..
-                        Bar bar = null;
+                        Bar bar = VisibleButtonBar();
 
-                        if (_buttonManager != null && _buttonManager.Bars.Count > 0)
-                        {
-                            bar = _buttonManager.Bars[0];
-                        }
-
-                        if (bar != null && bar.Visible && bar.Items.Count > 0)
+                        if (bar != null)
                         {
                             // When the first bar is visible and has items, the inner control
                             // starts below it and loses its height. Example: a client height of
@@ -1172,13 +1167,27 @@ namespace Callalor.DDP.EngineeringDesktop
             }
         }
 
+        /// <summary>
+        /// The button manager's first bar when it is visible and has items; the inner control lies
+        /// below it. Null otherwise.
+        /// </summary>
+        private Bar VisibleButtonBar()
+        {
+            if (_buttonManager != null && _buttonManager.Bars.Count > 0 && _buttonManager.Bars[0].Visible && _buttonManager.Bars[0].Items.Count > 0)
+            {
+                return _buttonManager.Bars[0];
+            }
+            return null;
+        }
+
         internal void UpdateInnerControlSize()
         {
             Size newSize = ClientSize;
+            Bar bar = VisibleButtonBar();
 
-            if (_buttonManager != null && _buttonManager.Bars.Count > 0 && _buttonManager.Bars[0].Visible && _buttonManager.Bars[0].Items.Count > 0)
+            if (bar != null)
             {
-                newSize = new Size(newSize.Width, newSize.Height - _buttonManager.Bars[0].Height);
+                newSize = new Size(newSize.Width, newSize.Height - bar.Height);
             }
 
             if (_innerControl != null && newSize != _innerControl.Size)
