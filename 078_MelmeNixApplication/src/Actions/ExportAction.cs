@@ -370,13 +370,7 @@ namespace MelmeNix.Application.Actions
                 }
                 return true;
             }
-            catch (UnauthorizedAccessException)
-            {
-                string stringTable = MelmeNix.Application.Resources.TokenBundle.Export_Error_CantOpenForWriteAccess;
-                _messageBoxService.Show(stringTable, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return false;
-            }
-            catch (IOException)
+            catch (Exception exception) when (exception is UnauthorizedAccessException || exception is IOException)
             {
                 string stringTable = MelmeNix.Application.Resources.TokenBundle.Export_Error_CantOpenForWriteAccess;
                 _messageBoxService.Show(stringTable, MessageBoxButtons.OK, MessageBoxIcon.Error);
