@@ -29,9 +29,7 @@ namespace SensorStudio2.Application.Tests
             var deviceCommands = new InterfaceDouble<IDeviceCommands>((name, args) => name == "get_AddDevice" ? addDevice : null).Instance;
             var allowed = new DeviceCatalogue(deviceCommands, addable);
             var notAllowed = new DeviceCatalogue(deviceCommands, new DtmInfo());
-            var user = new InterfaceDouble<IUserAccountService>((name, args) => name == "get_CurrentUser" ? new UserInformation { UserRole = UserRoleEnum.Service } : null).Instance;
-            var cursor = new InterfaceDouble<ICursorStateService>((name, args) => { ((Action)args[0])(); return null; }).Instance;
-            var filter = new DeviceCatalogueFilter(new InterfaceDouble<IUserSettings>((name, args) => null).Instance, user, cursor);
+            var filter = CreateFilter();
 
             filter.FilterOnAllowedCommand.Execute(null);
 
