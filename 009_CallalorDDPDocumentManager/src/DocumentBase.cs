@@ -264,6 +264,5 @@ namespace Callalor.DDP.DocumentManager
                 return this._userObjectCollection;
             }
         }
-        private readonly Dictionary<string, object> userObjectCollection = new Dictionary<string,object>();
 	}
 }
