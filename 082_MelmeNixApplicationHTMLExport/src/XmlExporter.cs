@@ -233,11 +233,10 @@ namespace MelmeNix.Application.HTMLExport
                 string line;
                 var stream = new FileStream(Path.Combine(savePath, outputFileName), FileMode.OpenOrCreate, FileAccess.ReadWrite);
                 var readStream = new StreamReader(stream);
-                // ReadLine drops line breaks, so the lines are joined without separators. The
-                // rewritten file is therefore one line long.
+                // ReadLine drops line breaks, so each line is appended with a line break again.
                 while((line = readStream.ReadLine())!=null)
                 {
-                    builder.Append(line);
+                    builder.AppendLine(line);
                 }
                 readStream.Close();
                 
@@ -1032,7 +1031,7 @@ namespace MelmeNix.Application.HTMLExport
                     var report = reportItem as ExecutableReport;
                     if (functionId == report.LinkedFunctionId)
                     {
-                        var relativePath = dtmProxy.GetReport(functionId, new Uri(exportJob.SaveLocation));
+                        var relativePath = dtmProxy.GetReport(report.ReportId, new Uri(exportJob.SaveLocation));
                         return new PrintableFunction(functionId.ToString(), reportItem.Label, reportItem.Label, relativePath);
                     }
                 }
