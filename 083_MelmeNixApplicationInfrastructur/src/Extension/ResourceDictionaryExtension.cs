@@ -62,7 +62,7 @@ namespace MelmeNix.Application.Infrastructure.Extension
                 {
                     result = null;
 
-                    Log4NetService.Instance.LogWarning(resourceDictionary[key], "Parse xaml file failed. " + ex);
+                    Log4NetService.Instance.LogWarning(key, "Parse xaml file failed. " + ex);
                 }
             }
 
