@@ -101,6 +101,17 @@ namespace MelmeNix.Application.Infrastructure.Service
             // Get new DelegateCommand instance.
             _progressBarViewModel.ClickCommand = new SimpleCommand<object, object>(CheckIsCancelable, ExecuteCancel);
 
+            // Without a cursor service the work runs directly on the calling thread.
+            if (_cursorStateService == null)
+            {
+                if (_handler.StartWork())
+                {
+                    _progressBarViewModel.CloseParentWindow();
+                }
+
+                return;
+            }
+
             // The wait cursor covers the whole run, and ExecuteWithWaitingStateCursor restores it
             // even on failure.
             _cursorStateService.ExecuteWithWaitingStateCursor(() =>
@@ -165,7 +176,13 @@ namespace MelmeNix.Application.Infrastructure.Service
                 {
                     val = Min;
                 }
-                // The view model is updated through ToUiThread. The getter reads it directly.
+                // The view model is updated through ToUiThread when a marshal is available. The getter reads it directly.
+                if (_marshal == null)
+                {
+                    _progressBarViewModel.Value = val;
+                    return;
+                }
+
                 _marshal.ToUiThread(() =>
                 {
                     _progressBarViewModel.Value = val;
