@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using CommonServiceLocator;
@@ -17,6 +18,7 @@ using MelmeNix.Runtime;
 using MelmeNix.Runtime.Callbacks;
 using Microsoft.Practices.Prism.MefExtensions;
 using SensorStudio2.Runtime.Tests;
+using SensorStudio2.Scanning.Tests;
 using Xunit;
 
 namespace SensorStudio2.Application.Tests
@@ -109,6 +111,20 @@ namespace SensorStudio2.Application.Tests
             Assert.False(printManager.PrintDtmParameters(new Descriptor(_device, "99", saveFile), false));
         }
 
+        [Fact]
+        public void PdfConversionWithoutTheConverterProgramFinishesWithAnError()
+        {
+            var runner = new ProcessRunner();
+            var finished = new System.Threading.ManualResetEventSlim();
+            runner.TasksFinished += (sender, args) => finished.Set();
+
+            // No converter program stands in the folder, so its start fails on the worker thread.
+            runner.StartProcesses(new List<ProcessStartInfo> { new ProcessStartInfo(Path.Combine(_outputFolder, "wkhtmltopdf.exe")) });
+
+            Assert.True(finished.Wait(30000));
+            Assert.True(runner.SomeErrorOccured);
+        }
+
         private void ComposeWithProject()
         {
             var application = typeof(BaseAppEnvironment).Assembly;
@@ -124,6 +140,7 @@ namespace SensorStudio2.Application.Tests
             batch.AddExportedValue<ILocalizeService>(LocalizeService.Current);
             batch.AddExportedValue<IMessageBoxService>(null);
             batch.AddExportedValue<IPdfReportSettings>(new ReportSettings());
+            batch.AddExportedValue<IMarshal>(new InterfaceDouble<IMarshal>((name, args) => { ((Action)args[0])(); return null; }).Instance);
             var projectService = new ProjectDouble();
             batch.AddExportedValue<IProjectService>(projectService.Service);
             _container.Compose(batch);

@@ -22,6 +22,7 @@ namespace MelmeNix.Application.Infrastructure.Service
         private readonly int _countOfCpuCores;
         private readonly IMarshal _marshal;
         private int _countOfOrigionalProcessTasks;
+        private int _activeWorkerCount;
         private readonly ConcurrentBag<Thread> _workThreads;
         /// <summary>
         /// Set by Cancel so that workers still finishing do not raise TasksFinished.
@@ -31,8 +32,8 @@ namespace MelmeNix.Application.Infrastructure.Service
         public event EventHandler TasksFinished = (sender, e) => { };
         public event EventHandler ProgressUpdated = (sender, e) => { };
         /// <summary>
-        /// Set when a process had to be killed after its time limit; it is never reset here, so it
-        /// carries over between batches.
+        /// Set when a process could not be started or had to be killed after its time limit; it is
+        /// never reset here, so it carries over between batches.
         /// </summary>
         public bool SomeErrorOccured { get; set; }
 
@@ -132,6 +133,7 @@ namespace MelmeNix.Application.Infrastructure.Service
 
             // At most twice the core count of workers, and never more workers than tasks; for
             // example 4 cores and 3 tasks start 3 threads.
+            _activeWorkerCount = Math.Min(_countOfCpuCores * 2, _countOfOrigionalProcessTasks);
             for (var i = 0; i < _countOfCpuCores * 2; i++)
             {
                 if (i >= _countOfOrigionalProcessTasks) break;
@@ -149,7 +151,16 @@ namespace MelmeNix.Application.Infrastructure.Service
                 ProcessStartInfo startInfo;
                 if (_processStartTasks.TryDequeue(out startInfo))
                 {
-                    var process = Process.Start(startInfo);
+                    Process process;
+                    try
+                    {
+                        process = Process.Start(startInfo);
+                    }
+                    catch (Win32Exception)
+                    {
+                        SomeErrorOccured = true;
+                        continue;
+                    }
                     _runningProcesses.Add(process);
                     // 300 * 1000 ms gives each process five minutes before it is counted as an
                     // error and killed.
@@ -174,11 +185,12 @@ namespace MelmeNix.Application.Infrastructure.Service
                     _marshal.ToUiThread(() => ProgressUpdated(this, progressEventArgs));
                 }
             }
+            var remainingWorkers = Interlocked.Decrement(ref _activeWorkerCount);
             if (_processStartTasks.Count == 0 && _runningProcesses.Count == 0)
             {
-                // Only the last live worker raises TasksFinished; the count is checked while this
-                // thread is still alive, so it counts itself.
-                if (_workThreads.Count(task => task.IsAlive) == 1 && !_isProcessCanceled)
+                // Only the last worker to finish raises TasksFinished; each worker decrements the
+                // shared worker count atomically, so exactly one sees it reach zero.
+                if (remainingWorkers == 0 && !_isProcessCanceled)
                     _marshal.ToUiThread(() => TasksFinished(this, new EventArgs()));
             }
         }
