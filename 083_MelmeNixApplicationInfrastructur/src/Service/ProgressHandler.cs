@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using MelmeNix.Application.FoundationObjects;
 using System.Threading.Tasks;
+using System.Runtime.ExceptionServices;
 
 namespace MelmeNix.Application.Infrastructure.Service
 {
@@ -13,6 +14,7 @@ namespace MelmeNix.Application.Infrastructure.Service
     {
         private readonly IProgressAction _progressAction;
         private readonly DynamicWaitEvent _waitEvent;
+        private Exception _actionException;
 
         public bool ExecuteStarted { get; set; }
 
@@ -39,6 +41,12 @@ namespace MelmeNix.Application.Infrastructure.Service
             // Waits without a time limit; the caller stays blocked until the action or its inner
             // threads signal completion.
             _waitEvent.Wait(Timeout.Infinite);
+            var error = _actionException;
+            _actionException = null;
+            if (error != null)
+            {
+                ExceptionDispatchInfo.Capture(error).Throw();
+            }
             return !_progressAction.IsMultipleThreadInsideAction;
         }
 
@@ -54,6 +62,20 @@ namespace MelmeNix.Application.Infrastructure.Service
                     _progressAction.IsMultipleThreadWorkFinished += IsMultipleThreadWorkFinished;
                 }
                 _progressAction.PerformAction();
+            }
+            catch (Exception ex)
+            {
+                // An asynchronous action with inner threads that throws never raises its finish
+                // event, so the waiting caller is released here and StartWork rethrows the
+                // exception on the caller's thread.
+                if (!_progressAction.IsAsynchronous || !_progressAction.IsMultipleThreadInsideAction)
+                {
+                    throw;
+                }
+                _progressAction.IsMultipleThreadWorkFinished -= IsMultipleThreadWorkFinished;
+                ExecuteStarted = false;
+                _actionException = ex;
+                _waitEvent.Set();
             }
             finally
             {
