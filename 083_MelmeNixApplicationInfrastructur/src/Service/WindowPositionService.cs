@@ -129,9 +129,9 @@ namespace MelmeNix.Application.Infrastructure.Service
 
         public static Screen GetCurrentWindowScreen(Window window)
         {
-            // Left, Top, Width and Height are passed in as DIPs, not pixels, so on a scaled
-            // display the screen lookup can differ from the real pixel position.
-            return Screen.FromRectangle(new Rectangle((int)window.Left, (int)window.Top, (int)window.Width, (int)window.Height));
+            // Left, Top and the actual size are in DIPs, so they are converted to pixels for the
+            // screen lookup.
+            return Screen.FromRectangle(DipToPixel(GetWindowRect(window)));
         }
 
         public static Point GetMainWindowCenterDialogTopLeftPoint(double width, double height, string windowStartupPosition, Window window)
