@@ -90,10 +90,13 @@ namespace MelmeNix.Application.Infrastructure.Settings
         }
 
         /// <summary>
-        /// A missing folder or file leaves every property as it was, so nothing is loaded.
+        /// The per-mode defaults are set first, so a missing folder or file leaves every property
+        /// at its default.
         /// </summary>
         protected virtual void LoadCustomizedLayoutSettings()
         {
+            ReadDefaultLayoutSettings();
+
             if (Directory.Exists(WindowLayoutsPath) && File.Exists(LayoutFilePath))
             {
                 try
