@@ -100,10 +100,14 @@ namespace MelmeNix.Application.ProjectManagement.Actions
                 // so two new projects never share a path.
                 string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("D"));
                 ProjectService.CreateProject(path);
-            }
 
-            // The custom steps run even when no project was created.
-            this.SafeRunOemLogic(this.RunOemStepsAfterProjectCreated, "Failed to run OEM steps after a new project is created.");
+                // The custom steps run only when a project was created.
+                this.SafeRunOemLogic(this.RunOemStepsAfterProjectCreated, "Failed to run OEM steps after a new project is created.");
+            }
+            else
+            {
+                _exitCode.Failure = Failure.UserCancel;
+            }
         }
 
         #region Protected Methods
