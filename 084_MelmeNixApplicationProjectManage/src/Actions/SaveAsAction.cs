@@ -158,9 +158,9 @@ namespace MelmeNix.Application.ProjectManagement.Actions
                                                                          OpenTransactionExistingWarning);
 
             MessageBoxResult result = _messageBoxService.Show(warningText, MessageBoxButtons.OkCancel, MessageBoxIcon.Warning);
-            // The warning offers OK and Cancel, yet only a Retry result stops the action, so with
-            // this comparison the save goes ahead whichever button is pressed.
-            if (result == MessageBoxResult.Retry)
+            // The warning offers OK and Cancel; a Cancel result stops the action, while OK lets
+            // the save go ahead.
+            if (result == MessageBoxResult.Cancel)
             {
                return false;
             }
