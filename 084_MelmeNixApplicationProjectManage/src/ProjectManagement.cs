@@ -946,12 +946,20 @@ namespace MelmeNix.Application.ProjectManagement.Services
             var dbAdapter = new DBAdapter3(Path.Combine(catalogFolderPath, DtmCatalogFile)) { BulkDataPath = bulkDataFolderPath };
             // The template is always opened read-only with its own adapter, separate from the
             // shared project adapter.
-            dbAdapter.Open(projectTemplateName, DataAccessModeEnum.dataAccessModeReadOnly);
-            var userAccountService = ServiceLocator.Current.GetInstance<IUserAccountService>();
-            UserInformation[] workers;
-            var project = ((IDBAdapter2)dbAdapter).GetProjectRecord(ProjectName, userAccountService.CurrentUser, DataAccessModeEnum.dataAccessModeReadOnly, out workers);
+            try
+            {
+                dbAdapter.Open(projectTemplateName, DataAccessModeEnum.dataAccessModeReadOnly);
+                var userAccountService = ServiceLocator.Current.GetInstance<IUserAccountService>();
+                UserInformation[] workers;
+                var project = ((IDBAdapter2)dbAdapter).GetProjectRecord(ProjectName, userAccountService.CurrentUser, DataAccessModeEnum.dataAccessModeReadOnly, out workers);
 
-            return project.LoadCustomAttributes();
+                return project.LoadCustomAttributes();
+            }
+            finally
+            {
+                // Dispose, not Close: Close refuses while the project record read above is open.
+                dbAdapter.Dispose();
+            }
         }
 
         private bool ExtractCustomIconString(string attriubtesXml, out string imageData)
