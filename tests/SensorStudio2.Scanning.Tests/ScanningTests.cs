@@ -145,6 +145,22 @@ namespace SensorStudio2.Scanning.Tests
         }
 
         [Fact]
+        public void HardwareScanThatFailsToStartForAnotherReasonEndsCanceledInsteadOfWaiting()
+        {
+            var failure = new InvalidOperationException("The DTM cannot go online.");
+            var events = new InterfaceDouble<IDTMProxyEvents>((name, args) => null).Instance;
+            var proxy = new InterfaceDouble<IDTMProxy>((name, args) => name == "get_Events" ? events : name == "GoOnline" ? throw failure : (object)null).Instance;
+            var scanArgs = new HardwareScanActionEventArgs(proxy);
+
+            var scan = System.Threading.Tasks.Task.Run(() => ActionFactory.GetInstance().CreateAction(ActionFactory.HardwareScan).CommandHandler(this, scanArgs));
+
+            Assert.True(scan.Wait(TimeSpan.FromSeconds(30)));
+            Assert.True(scanArgs.Canceled);
+            Assert.Null(scanArgs.IScanResult);
+            Assert.Same(failure, Assert.Single(_handledExceptions));
+        }
+
+        [Fact]
         public void SelectProtocolTakesTheChannelsOnlyProtocolAndLeavesAnUnknownChannelUnanswered()
         {
             var known = new ProtocolSelectionEventArgs { ChannelId = "Channel1" };

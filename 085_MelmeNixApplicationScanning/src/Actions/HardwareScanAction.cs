@@ -98,8 +98,7 @@ namespace MelmeNix.Application.Scanning.Actions
             }
             catch (Exception exception)
             {
-                // Only these two exception types clear _scanningInProgress; for any other
-                // exception the flag stays true and Execute still blocks on the wait.
+                // Any exception clears _scanningInProgress, so Execute does not block on the wait.
                 if (exception is DTMFunctionNotSupportedException)
                 {
                     _scanningInProgress = false;
@@ -115,6 +114,12 @@ namespace MelmeNix.Application.Scanning.Actions
                     _args.IScanResult = null;
                     _args.Canceled = true;
                     _args.RequestFailed = true;
+                }
+                else
+                {
+                    _scanningInProgress = false;
+                    _args.IScanResult = null;
+                    _args.Canceled = true;
                 }
                 _exceptionHandler.HandleException(exception);
             }
