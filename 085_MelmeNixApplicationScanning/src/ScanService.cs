@@ -367,15 +367,15 @@ namespace MelmeNix.Application.Scanning
                       childTypeInfo.ID;
 
                 if (!deviceTypeId.Equals(childDeviceId))
-                    return String.Empty;
+                    continue;
 
                 var childBusAddressString = _customBusAddressService.GetDisplayBusAddress(child.ListItem, protocolId);
                 if (!childBusAddressString.Equals(busAddressString))
-                    return String.Empty;
+                    continue;
 
                 var childChannelId = child.TopologyNode.GetCommChannelID(child.Parents[0].ListItem.DTMID);
                 if (!childChannelId.Equals(channelId))
-                    return String.Empty;
+                    continue;
 
                 if (_projectService.RemoveDTM(child))
                 {
