@@ -223,6 +223,22 @@ namespace MelmeNix.Runtime.Persistence.Version2x
 
                         formatter.SetSurrogateSelector (null);
                     }
+
+                    // Child and parent nodes are read as StringCollection after this switch.
+                    whiteList.AddTrustedType (typeof (StringCollection), true);
+                    whiteList.AddTrustedType (typeof (System.Collections.ArrayList), true);
+
+                    whiteList.AddTrustedTypeMapping (
+                        "System.Collections.Specialized.StringCollection",
+                        "System",
+                        true,
+                        typeof (StringCollection));
+
+                    whiteList.AddTrustedTypeMapping (
+                        "System.Collections.ArrayList",
+                        "mscorlib",
+                        true,
+                        typeof (System.Collections.ArrayList));
                     break;
                 }
 
@@ -238,7 +254,7 @@ namespace MelmeNix.Runtime.Persistence.Version2x
 
                     // StringCollection is trusted together with ArrayList, which is also mapped
                     // here. Child and parent nodes are read as StringCollection after this switch,
-                    // so for channel nodes these reads rely on trust granted earlier.
+                    // so channel nodes grant the same trust in their own branch.
                     whiteList.AddTrustedType (typeof (StringCollection), true);
                     whiteList.AddTrustedType (typeof (System.Collections.ArrayList), true);
 
