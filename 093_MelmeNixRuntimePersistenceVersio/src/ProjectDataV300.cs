@@ -474,13 +474,39 @@ namespace MelmeNix.Runtime.Persistence.Version300
 
         private static AddressInfo ReadAddressInfo(IFormatter formatter, Stream stream)
         {
-            IEnumerable<Type> knownTypes = (IEnumerable<Type>)formatter.Deserialize(stream);
+            IEnumerable<Type> storedKnownTypes = (IEnumerable<Type>)formatter.Deserialize(stream);
+            List<Type> knownTypes = new List<Type>();
+            if (storedKnownTypes != null)
+            {
+                foreach (Type t in storedKnownTypes)
+                {
+                    if (t != null && (t.Assembly == typeof(AddressInfo).Assembly || t.Assembly == typeof(Fdt.FdtDatatype<>).Assembly || IsFdtDatatype(t)))
+                    {
+                        knownTypes.Add(t);
+                    }
+                }
+            }
             byte[] contractBytes = (byte[])formatter.Deserialize(stream);
             using (MemoryStream contractStream = new MemoryStream(contractBytes))
             {
                 DataContractSerializer serializer = new DataContractSerializer(typeof(AddressInfo), knownTypes);
                 return (AddressInfo)serializer.ReadObject(contractStream);
             }
+        }
+
+        /// <summary>
+        /// An FDT data type, such as a protocol's or a DTM's own device address, wherever it is defined.
+        /// </summary>
+        private static bool IsFdtDatatype(Type type)
+        {
+            for (Type baseType = type; baseType != null; baseType = baseType.BaseType)
+            {
+                if (baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(Fdt.FdtDatatype<>))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private FDTVersion EnsureDefaultFdtVersion(FDTVersion fdtVersion)
