@@ -40,8 +40,7 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
 
         /// <summary>
         /// The choice is also stored in WizardData, where OnNext and later pages read it. CanNext
-        /// is only ever raised here, never lowered, and clearing the selection to null leaves it
-        /// unchanged.
+        /// follows the selection and is lowered when the selection is cleared to null.
         /// </summary>
         public DeviceTypeItemViewModel SelectedDeviceType
         {
@@ -54,10 +53,7 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
                     _selectedDeviceType = value;
                     WizardData.SelectedDeviceDtm = _selectedDeviceType?.TypeInfoProvider;
 
-                    if (_selectedDeviceType != null)
-                    {
-                        CanNext = true;
-                    }
+                    CanNext = _selectedDeviceType != null;
 
                     OnPropertyChanged(nameof(SelectedDeviceType));
                 }
