@@ -31,10 +31,6 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
         /// </summary>
         TemplateWithCommAndDeviceDtm,
         /// <summary>
-        /// The name the wizard data gives a template with a communication DTM and its device DTM.
-        /// </summary>
-        TemplateWithDevice = TemplateWithCommAndDeviceDtm,
-        /// <summary>
         /// If the template project contains more than one communication DTM.
         /// </summary>
         InvalidTemplateWithMultipleCommDtm,

@@ -12,12 +12,12 @@ namespace SensorStudio2.CmdLinePlugin.Wizard
             SelectedDeviceDtm = deviceDtmInTemplate;
             SelectedCommDtm = commDtmInTemplate;
             // A communication DTM alone gives TemplateWithCommDtm, and one with a device DTM gives
-            // TemplateWithDevice. Without a communication DTM, the mode keeps the enum's default.
+            // TemplateWithCommAndDeviceDtm. Without a communication DTM, the mode keeps the enum's default.
             if (SelectedCommDtm != null)
             {
                 StartWizardMode = SelectedDeviceDtm == null
                     ? StartWizardModes.TemplateWithCommDtm
-                    : StartWizardModes.TemplateWithDevice;
+                    : StartWizardModes.TemplateWithCommAndDeviceDtm;
             }
         }
 
