@@ -225,20 +225,7 @@ namespace MelmeNix.Runtime.Persistence.Version2x
                     }
 
                     // Child and parent nodes are read as StringCollection after this switch.
-                    whiteList.AddTrustedType (typeof (StringCollection), true);
-                    whiteList.AddTrustedType (typeof (System.Collections.ArrayList), true);
-
-                    whiteList.AddTrustedTypeMapping (
-                        "System.Collections.Specialized.StringCollection",
-                        "System",
-                        true,
-                        typeof (StringCollection));
-
-                    whiteList.AddTrustedTypeMapping (
-                        "System.Collections.ArrayList",
-                        "mscorlib",
-                        true,
-                        typeof (System.Collections.ArrayList));
+                    TrustStringCollections (whiteList);
                     break;
                 }
 
@@ -252,23 +239,9 @@ namespace MelmeNix.Runtime.Persistence.Version2x
                         throw new DBAdapterRecordReadException ((ILoggingAspectProvider)null, message);
                     }
 
-                    // StringCollection is trusted together with ArrayList, which is also mapped
-                    // here. Child and parent nodes are read as StringCollection after this switch,
-                    // so channel nodes grant the same trust in their own branch.
-                    whiteList.AddTrustedType (typeof (StringCollection), true);
-                    whiteList.AddTrustedType (typeof (System.Collections.ArrayList), true);
-
-                    whiteList.AddTrustedTypeMapping (
-                        "System.Collections.Specialized.StringCollection",
-                        "System",
-                        true,
-                        typeof (StringCollection));
-
-                    whiteList.AddTrustedTypeMapping (
-                        "System.Collections.ArrayList",
-                        "mscorlib",
-                        true,
-                        typeof (System.Collections.ArrayList));
+                    // Channel IDs, and the child and parent nodes after this switch, are read as
+                    // StringCollection; channel nodes grant the same trust in their own branch.
+                    TrustStringCollections (whiteList);
 
                     this.ChannelIDs = (StringCollection)formatter.Deserialize (memoryStream);
                     break;
@@ -283,6 +256,28 @@ namespace MelmeNix.Runtime.Persistence.Version2x
             this.NodeId = (string)formatter.Deserialize (memoryStream);
             this.ChildNodes = (StringCollection)formatter.Deserialize (memoryStream);
             this.ParentNodes = (StringCollection)formatter.Deserialize (memoryStream);
+        }
+
+        /// <summary>
+        /// Trusts StringCollection together with ArrayList, which is also mapped here; child, parent
+        /// and channel node IDs are read as StringCollection.
+        /// </summary>
+        private static void TrustStringCollections (ITypeWhiteList whiteList)
+        {
+            whiteList.AddTrustedType (typeof (StringCollection), true);
+            whiteList.AddTrustedType (typeof (System.Collections.ArrayList), true);
+
+            whiteList.AddTrustedTypeMapping (
+                "System.Collections.Specialized.StringCollection",
+                "System",
+                true,
+                typeof (StringCollection));
+
+            whiteList.AddTrustedTypeMapping (
+                "System.Collections.ArrayList",
+                "mscorlib",
+                true,
+                typeof (System.Collections.ArrayList));
         }
     }
 }
