@@ -273,19 +273,19 @@ namespace Callalor.DDP.DDPMenuEditor
             }            
             // The report is written to the user's Personal folder under a fixed name, so a second
             // run overwrites the previous file.
-            string temfilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+            string personalFolderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 
-            string ovtaideinOutput = DDPMenuEditorManager.GetInstance().GetInvalidOverrideInfo();
+            string invalidOverrideInfo = DDPMenuEditorManager.GetInstance().GetInvalidOverrideInfo();
             
             // WriteRaw copies the text unchanged, so the indented formatting setting does not
             // reformat it.
-            XmlTextWriter rawTextWriter = new XmlTextWriter(temfilePath + "\\TempOverridesInfo.xml", null);
+            XmlTextWriter rawTextWriter = new XmlTextWriter(personalFolderPath + "\\TempOverridesInfo.xml", null);
             rawTextWriter.Formatting = Formatting.Indented;
-            rawTextWriter.WriteRaw(ovtaideinOutput);
+            rawTextWriter.WriteRaw(invalidOverrideInfo);
             rawTextWriter.Flush();
             rawTextWriter.Close();
             HostedURIDescription hostedURIDescription = desktopObjectPool.NewHostedURIDescription();
-            hostedURIDescription.URI = new Uri(temfilePath + "\\TempOverridesInfo.xml");
+            hostedURIDescription.URI = new Uri(personalFolderPath + "\\TempOverridesInfo.xml");
             // The URI description and the form are added to the object pool on every call.
             desktopObjectPool.HostedControlDescriptions.Add(hostedURIDescription);
             ModalForm errorFrame   = desktopObjectPool.NewModalForm();
@@ -310,7 +310,7 @@ namespace Callalor.DDP.DDPMenuEditor
             }
             // Deletion happens after Show returns, so the file must stay in place while the dialog
             // reads it.
-            FileInfo tmpFileInfo = new FileInfo(temfilePath + "\\TempOverridesInfo.xml");
+            FileInfo tmpFileInfo = new FileInfo(personalFolderPath + "\\TempOverridesInfo.xml");
             tmpFileInfo.Delete();
         }
 
