@@ -245,19 +245,19 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 			}
 
 			// Extra palette entry that lets the user drag a new, empty submenu onto a bar.
-			SublistGUI subItemCrap = new SublistGUI(this, true);
+			SublistGUI newMenuItem = new SublistGUI(this, true);
 			if (_resourceManager != null)
 			{
-				subItemCrap.Text = _resourceManager.GetString("NewMenuItem");
-				subItemCrap.Category = _resourceManager.GetString("NewMenuItem");
+				newMenuItem.Text = _resourceManager.GetString("NewMenuItem");
+				newMenuItem.Category = _resourceManager.GetString("NewMenuItem");
 			}
 			else
 			{
-				subItemCrap.Text = "New Menu";
-				subItemCrap.Category = "New Menu";
+				newMenuItem.Text = "New Menu";
+				newMenuItem.Category = "New Menu";
 			}
-			subItemCrap.PopupType = ePopupType.Menu;
-			Items.Add(subItemCrap);
+			newMenuItem.PopupType = ePopupType.Menu;
+			Items.Add(newMenuItem);
 
 			foreach (BaseItem item in _registeredItems.Values)
 			{
