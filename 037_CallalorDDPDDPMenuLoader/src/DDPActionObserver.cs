@@ -64,10 +64,9 @@ namespace Callalor.DDP.DDPMenuLoader
         {
             try
             {
-                var serialisedImage = serialisedInfo;
                 Icon image = null;
                 Image image2 = null;
-                var outStream = new MemoryStream(Convert.FromBase64String(serialisedImage));
+                var outStream = new MemoryStream(Convert.FromBase64String(serialisedInfo));
 
                 if (type == typeof (Icon))
                     image = new Icon(outStream);

@@ -65,10 +65,9 @@ namespace Callalor.DDP.DDPMenuEditor.ImageHelper
 		{
 			try
 			{
-				string imageString = serialisedInfo;
 				Icon icon = null;
 				Image image = null;
-				byte[] buffer = System.Convert.FromBase64String(imageString);
+				byte[] buffer = System.Convert.FromBase64String(serialisedInfo);
 				MemoryStream bufferedStream = new MemoryStream(buffer);
 
 				if (type == typeof(Icon))
