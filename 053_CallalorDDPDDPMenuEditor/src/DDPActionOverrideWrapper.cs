@@ -457,8 +457,8 @@ namespace Callalor.DDP.DDPMenuEditor
 					// A fresh description is always created and added to the pool, then the item
 					// is pointed at it. Any exception here is swallowed, so a failed add or link
 					// leaves the item's previous reference in place without notice.
-					DDPMenuEditorManager.GetInstance().DesktopObjectPool.ResourceDescriptions.Add((ResourceDescription)desc);
-					((DesktopObjectReference)item.ResourceDescription).SetByObject((DesktopObject)desc);
+					DDPMenuEditorManager.GetInstance().DesktopObjectPool.ResourceDescriptions.Add(desc);
+					item.ResourceDescription.SetByObject(desc);
 				}
                 catch
                 {

@@ -391,7 +391,7 @@ namespace Callalor.DDP.DDPMenuEditor
 			}
 			for(int i = 0; i < this.childWrappers.Count; i++)
 			{
-				if(((DDPWrapper)this.childWrappers[i]).IsDirty())
+				if(this.childWrappers[i].IsDirty())
 				{
 					return true;
 				}
@@ -406,7 +406,7 @@ namespace Callalor.DDP.DDPMenuEditor
 			this.isDirty = false;
 			for(int i = 0; i < this.childWrappers.Count; i++)
 			{
-				((DDPWrapper)this.childWrappers[i]).ClearDirty();
+				this.childWrappers[i].ClearDirty();
 			}
 		}
 		/// <summary>

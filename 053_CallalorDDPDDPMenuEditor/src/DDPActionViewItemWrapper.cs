@@ -246,7 +246,7 @@ namespace Callalor.DDP.DDPMenuEditor
 			// share one key.
 			if (stKey == string.Empty && referencedAction != null)
 			{
-				stKey = (referencedAction.AttachedDesktopObjectPool as DesktopObject).GUID + referencedAction.AccessPath;
+				stKey = referencedAction.AttachedDesktopObjectPool.GUID + referencedAction.AccessPath;
 			}
 			// No action could be resolved, so the key comes from how the reference was written: a
 			// GUID reference gives the GUID, a global access-path reference gives GUID plus path,
@@ -380,7 +380,7 @@ namespace Callalor.DDP.DDPMenuEditor
 				stKey = referencedAction.GUID;
 				if (stKey == string.Empty)
 				{
-					stKey = (referencedAction.AttachedDesktopObjectPool as DesktopObject).GUID + referencedAction.AccessPath;
+					stKey = referencedAction.AttachedDesktopObjectPool.GUID + referencedAction.AccessPath;
 				}
 			}
 			else
@@ -446,7 +446,7 @@ namespace Callalor.DDP.DDPMenuEditor
 			string stKey = referencedAction.GUID;
 			if (stKey == string.Empty)
 			{
-				stKey = (referencedAction.AttachedDesktopObjectPool as DesktopObject).GUID + referencedAction.AccessPath;
+				stKey = referencedAction.AttachedDesktopObjectPool.GUID + referencedAction.AccessPath;
 			}
 			DDPMenuEditorNodeManager.GetInstance().RegisterNode(node, stKey);
 			if (DDPActionErrorManager.GetInstance().HasInvalidOverride(referencedAction))

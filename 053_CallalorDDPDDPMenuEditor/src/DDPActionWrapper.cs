@@ -34,7 +34,7 @@ namespace Callalor.DDP.DDPMenuEditor
 				Callalor.DDP.DesktopObjects.Actions.Action action = wrappedObject as Callalor.DDP.DesktopObjects.Actions.Action;
 				if ( action.ActionCategory.Reference != null )
 				{
-					return ( ( Callalor.DDP.DesktopObjects.Actions.ActionCategory ) action.ActionCategory.Reference ).Description.Text;
+					return action.ActionCategory.Reference.Description.Text;
 				}
 				else
 				{
@@ -125,8 +125,8 @@ namespace Callalor.DDP.DDPMenuEditor
 
 			Callalor.DDP.DesktopObjects.Actions.Action action = wrappedObject as Callalor.DDP.DesktopObjects.Actions.Action;
 
-			( action.Text as ResourceItem ).ResourceItemChanged += new ResourceItemChangedEventHandler( Text_ResourceItemChanged );
-			( action.Icon as ResourceItem ).ResourceItemChanged += new ResourceItemChangedEventHandler( Icon_ResourceItemChanged );
+			action.Text.ResourceItemChanged += new ResourceItemChangedEventHandler( Text_ResourceItemChanged );
+			action.Icon.ResourceItemChanged += new ResourceItemChangedEventHandler( Icon_ResourceItemChanged );
 
 			// The node shows the current text and icon; the ResourceItemChanged handlers
 			// subscribed above keep it in sync with later changes.
@@ -325,8 +325,8 @@ namespace Callalor.DDP.DDPMenuEditor
 			// act as it is.
 			if ( act != null )
 			{
-				( act.Text as ResourceItem ).ResourceItemChanged -= new ResourceItemChangedEventHandler( Text_ResourceItemChanged );
-				( act.Icon as ResourceItem ).ResourceItemChanged -= new ResourceItemChangedEventHandler( Icon_ResourceItemChanged );
+				act.Text.ResourceItemChanged -= new ResourceItemChangedEventHandler( Text_ResourceItemChanged );
+				act.Icon.ResourceItemChanged -= new ResourceItemChangedEventHandler( Icon_ResourceItemChanged );
 			}
 
 			DDPActionGUIDManager.GetInstance().UnRegisterAction( act );

@@ -81,7 +81,7 @@ namespace Callalor.DDP.DDPMenuEditor
 				errorIconString = action.Text.Text;
 			}
 			
-			g.DrawString(errorIconString+" "+action.GUID, Font, foreColor, (float)(iconRect.Left+iconRect.Width), (float) iconRect.Top, StringFormat.GenericDefault);
+			g.DrawString(errorIconString+" "+action.GUID, Font, foreColor, iconRect.Left+iconRect.Width, iconRect.Top, StringFormat.GenericDefault);
 			
 		}
 	}

@@ -444,7 +444,7 @@ namespace Callalor.DDP.DDPMenuEditor
 			// Get CustomDraw Struct
       NativeAPI.NMTVCUSTOMDRAW customDraw = (NativeAPI.NMTVCUSTOMDRAW) m.GetLParam(typeof(NativeAPI.NMTVCUSTOMDRAW));
 			// get treenode reference
-			IntPtr hTreeItem = (IntPtr) customDraw.nmcd.dwItemSpec;
+			IntPtr hTreeItem = customDraw.nmcd.dwItemSpec;
 			// get rect of the node
 			System.Drawing.Rectangle itemRect = GetItemRect( hTreeItem);
 			DDPMenuEditorTreeNode node;

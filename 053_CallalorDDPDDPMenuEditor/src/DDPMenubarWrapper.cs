@@ -40,7 +40,7 @@ namespace Callalor.DDP.DDPMenuEditor
                 POOL_MANAGER_SERVICE.CreateDesktopObjectPool(menuEditorPool);
             }
 
-            group = (ActionGroup)menuEditorPool.NewActionGroup();
+            group = menuEditorPool.NewActionGroup();
             group.Name = "DDPMenuEditorActionGroup";
             // The edited group is bound to the menu base slot of the desktop frame.
             group.ActionGroupSlotItemReference.SetByGUID(DesktopServices.DesktopFrameManager.DesktopFrameManagerService.MenuBaseSlotGUID);

@@ -30,7 +30,7 @@ namespace Callalor.DDP.DDPMenuEditor
 			this.service = service;
 			// The button starts with the designer caption "GUID" and only takes the resource text
 			// once the resource raises its changed event.
-			guidString = ((DDPMenuEditorManager) DDPMenuEditorManager.GetInstance()).AssemblyResourceDescription.CreateString("GUID");
+			guidString = DDPMenuEditorManager.GetInstance().AssemblyResourceDescription.CreateString("GUID");
 			guidString.ResourceItemChanged += new ResourceItemChangedEventHandler(guidString_ResourceItemChanged);
 			availableGUIDs.DoubleClick += new EventHandler(availableGUIDs_DoubleClick);
 			ArrayList guids = DDPActionGroupSlotItemGUIDManager.GetInstance().AvailableGUIDs;

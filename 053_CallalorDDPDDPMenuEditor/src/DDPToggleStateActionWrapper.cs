@@ -25,7 +25,7 @@ namespace Callalor.DDP.DDPMenuEditor
 		[DDPMenuEditorDescription("The KeyStroke which can be pressed to invoke the Action.")]
 		public Keys Key
 		{
-			get { return((KeyStrokedAction)(ToggleStateAction) this.wrappedObject).Key.Key;}
+			get { return((ToggleStateAction) this.wrappedObject).Key.Key;}
 		}
 
 		private ResourceItemWrapper toggledIcon;

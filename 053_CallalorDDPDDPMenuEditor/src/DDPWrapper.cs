@@ -170,7 +170,7 @@ namespace Callalor.DDP.DDPMenuEditor
 				{
 					// The name is the pool GUID followed by the access path, so it is unique
 					// across pools and serves as the key in childWrappers.
-					return ((DesktopObject)wrappedObject.AttachedDesktopObjectPool).GUID + wrappedObject.AccessPath;
+					return wrappedObject.AttachedDesktopObjectPool.GUID + wrappedObject.AccessPath;
 				}
 			}
 

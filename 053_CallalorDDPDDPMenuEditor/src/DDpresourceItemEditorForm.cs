@@ -455,7 +455,7 @@ namespace Callalor.DDP.DDPMenuEditor
 
 				if (constantText.Enabled)
 				{
-					ResourceString resString = ((ResourceDescription)description).CreateString(token.Text);
+					ResourceString resString = description.CreateString(token.Text);
 					textPreview.Text = resString.Text;
 					// An empty resolved text is shown as the error string.
 					if (resString.Text == string.Empty)
@@ -467,12 +467,12 @@ namespace Callalor.DDP.DDPMenuEditor
 				{
 					if (useConstantIcon)
 					{
-						ResourceIcon resIcon = ((ResourceDescription)description).CreateIcon(token.Text);
+						ResourceIcon resIcon = description.CreateIcon(token.Text);
 						imagePreview.Image = (resIcon.Icon.ToBitmap());
 					}
 					else
 					{
-						ResourceImage resImage = ((ResourceDescription)description).CreateImage(token.Text);
+						ResourceImage resImage = description.CreateImage(token.Text);
 						imagePreview.Image = (resImage.Image);
 					}
 					// A null resolved image falls back to the error icon.

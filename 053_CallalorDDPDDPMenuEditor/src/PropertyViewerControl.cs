@@ -9,7 +9,7 @@ namespace Callalor.DDP.DDPMenuEditor
 		/// </summary>
 		public PropertyViewerControl()
 		{
-			((DDPMenuEditorUIManager)DDPMenuEditorUIManager.GetInstance()).PropertyViewerControl = this;
+			DDPMenuEditorUIManager.GetInstance().PropertyViewerControl = this;
 		}
 
 		public DDPWrapper SelectedDDPObject
