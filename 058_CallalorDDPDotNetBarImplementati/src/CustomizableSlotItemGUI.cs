@@ -169,7 +169,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
 	
 			foreach( ReferencingItem item in referencingItems )
 			{
-				StructuredItem structuredItemOfItem = ( item.item as IGuiItem ).GroupItem as StructuredItem;
+				StructuredItem structuredItemOfItem = ( item.item as IGuiItem ).GroupItem;
 				
 				if( !structuredItemOfItem.MovedByEndUser )
 				{

@@ -685,7 +685,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
             if (_apiObject == null)
                 return;
             if (_apiObject.AutoSize)
-                ComboWidth = (int)Convert.ToInt16(GetMaximalComboBoxSize().Width);
+                ComboWidth = Convert.ToInt16(GetMaximalComboBoxSize().Width);
         }
 
         private bool IsConnected => !(_structuredItem == null);

@@ -60,7 +60,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
             UpdateText();
             UpdateIcon();
             // When the action has no category, "." is used as the category name.
-            this.Category = ((Callalor.DDP.DesktopObjects.Actions.Action)action).ActionCategory.Reference != null ? ((Callalor.DDP.DesktopObjects.Actions.Action)action).ActionCategory.Reference.DisplayText.Text : ".";
+            this.Category = action.ActionCategory.Reference != null ? action.ActionCategory.Reference.DisplayText.Text : ".";
         }
 
         #endregion Constructors
