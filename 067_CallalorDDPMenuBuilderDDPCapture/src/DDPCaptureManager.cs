@@ -237,7 +237,7 @@ namespace Callalor.DDP.MenuBuilder.DDPCaptureApplication
             try
             {
                 //Looping for every Desktop Object Poll created
-                IEnumerator enumPool = (IEnumerator)_poolCollection.GetEnumerator();
+                IEnumerator enumPool = _poolCollection.GetEnumerator();
                 while (enumPool.MoveNext())
                 {
                     DesktopObjectPool pool = (DesktopObjectPool)(enumPool.Current);
