@@ -62,15 +62,15 @@ namespace Callalor.DDP.ConfigurationManagement
             char[] separators = { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
             var lastIndex = _path.LastIndexOfAny(separators);
 
-            var directionPath = _path;
+            var directoryPath = _path;
             // A path without any separator names a file in the current directory, so there is no
             // directory to create.
             if (lastIndex == -1)
                 return;
-            directionPath = directionPath.Substring(0, lastIndex);
+            directoryPath = directoryPath.Substring(0, lastIndex);
 
-            if (!Directory.Exists(directionPath))
-                Directory.CreateDirectory(directionPath);
+            if (!Directory.Exists(directoryPath))
+                Directory.CreateDirectory(directoryPath);
         }
 
         /// <summary>
