@@ -64,19 +64,19 @@ namespace Callalor.DDP.DDPMenuLoader
         {
             try
             {
-                Icon image = null;
-                Image image2 = null;
+                Icon icon = null;
+                Image image = null;
                 var outStream = new MemoryStream(Convert.FromBase64String(serialisedInfo));
 
                 if (type == typeof (Icon))
-                    image = new Icon(outStream);
+                    icon = new Icon(outStream);
                 else
-                    image2 = Image.FromStream(outStream);
+                    image = Image.FromStream(outStream);
 
                 // The stream is closed after the Icon is built; an Image needs it kept open.
                 if (type == typeof(Icon))
                     outStream.Close();
-                return type == typeof(Icon) ? image : (object)image2;
+                return type == typeof(Icon) ? icon : (object)image;
             }
             catch (Exception e)
             {
