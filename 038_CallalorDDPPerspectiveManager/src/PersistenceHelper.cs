@@ -35,8 +35,7 @@ namespace Callalor.DDP.PerspectiveManager
                 // bool.Parse accepts "True" or "False" in any letter case and throws
                 // FormatException for any other stored text; the setter writes exactly those
                 // forms.
-                var bResult = bool.Parse(sValue);
-                return bResult;
+                return bool.Parse(sValue);
             }
             set
             {

@@ -251,8 +251,7 @@ namespace Callalor.DDP.XmlDoc
             
             XmlNameTable TagName = _element.OwnerDocument.NameTable;
             string _tag = TagName.Get(tag);
-            Xml _Child = SelectSingleNode(_tag);
-            return _Child;
+            return SelectSingleNode(_tag);
         }
 
         public Xml FirstChild()

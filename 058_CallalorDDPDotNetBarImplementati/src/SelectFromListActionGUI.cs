@@ -756,8 +756,7 @@ namespace Callalor.DDP.DotNetBarImplementation.GUI
                     if (biggestString.Length == 0)
                         biggestString = "A";
 
-                    SizeF sizeF = graphics.MeasureString(biggestString, comboBox.Font);
-                    return sizeF;
+                    return graphics.MeasureString(biggestString, comboBox.Font);
                 }
 
                 // find size that is needed for the selected item

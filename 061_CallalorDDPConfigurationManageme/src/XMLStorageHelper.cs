@@ -114,8 +114,7 @@ namespace Callalor.DDP.ConfigurationManagement
         {
             if (_configDocument == null)
                 return null;
-            var node = _configDocument.SearchForAttribute(_configDocument, "Section", "id", propertyName);
-            return node;
+            return _configDocument.SearchForAttribute(_configDocument, "Section", "id", propertyName);
         }
 
         public bool DeleteProperty(string propertyName)
