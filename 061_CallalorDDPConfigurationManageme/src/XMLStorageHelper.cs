@@ -149,9 +149,9 @@ namespace Callalor.DDP.ConfigurationManagement
         /// </summary>
         private static void WriteElement(TextWriter writer, Xml element)
         {
-            var bu = new StringBuilder();
-            bu.AppendFormat("<{0} ", element.Tag);
-            writer.Write(bu);
+            var openingTagStart = new StringBuilder();
+            openingTagStart.AppendFormat("<{0} ", element.Tag);
+            writer.Write(openingTagStart);
 
             for (var i = 0; i < element.NumAttributes; i++)
             {
@@ -171,10 +171,10 @@ namespace Callalor.DDP.ConfigurationManagement
             for (var i = 0; i < element.NumChildren; i++)
                 WriteElement(writer, element.GetChild(i));
 
-            var bu2 = new StringBuilder();
-            bu2.AppendFormat("</{0}>", element.Tag);
+            var closingTag = new StringBuilder();
+            closingTag.AppendFormat("</{0}>", element.Tag);
 
-            writer.WriteLine(bu2);
+            writer.WriteLine(closingTag);
         }
     }
 }
