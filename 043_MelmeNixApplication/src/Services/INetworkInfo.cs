@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using MelmeNix.Runtime;
-using DtmInfoSource = MelmeNix.Application.Infrastructure.IDtmInfo;
+using IDtmInfo = MelmeNix.Application.Infrastructure.IDtmInfo;
 using CustomVersion = MelmeNix.Application.Infrastructure.CustomVersion;
 
 namespace MelmeNix.Application.Services
@@ -106,7 +106,7 @@ namespace MelmeNix.Application.Services
         /// </summary>
         bool IsDtmNotInstalled { get; set; }
 
-        DtmInfoSource DtmInfo { get; }
+        IDtmInfo DtmInfo { get; }
 
         IDTMListItem DtmListItem { get; }
 
