@@ -43,7 +43,7 @@ namespace MelmeNix.Application.FFH1ProtocolHandler
 
             // Throws if ThisNode has no thisNode attribute; only a missing ThisNode element yields
             // null.
-            var numberOfDevicesOnNet = (string) nodeWithAddress.Attributes["thisNode"].Value;
+            var numberOfDevicesOnNet = nodeWithAddress.Attributes["thisNode"].Value;
 
             return new BusAddress(xmlUserDefinedBusNode.OuterXml, numberOfDevicesOnNet);
         }
