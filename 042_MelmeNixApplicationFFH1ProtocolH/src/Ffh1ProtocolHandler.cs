@@ -43,9 +43,9 @@ namespace MelmeNix.Application.FFH1ProtocolHandler
 
             // Throws if ThisNode has no thisNode attribute; only a missing ThisNode element yields
             // null.
-            var numberOfDevicesOnNet = nodeWithAddress.Attributes["thisNode"].Value;
+            var thisNodeAddress = nodeWithAddress.Attributes["thisNode"].Value;
 
-            return new BusAddress(xmlUserDefinedBusNode.OuterXml, numberOfDevicesOnNet);
+            return new BusAddress(xmlUserDefinedBusNode.OuterXml, thisNodeAddress);
         }
 
         /// <summary>
