@@ -460,7 +460,7 @@ namespace SydaRio.FdtContainer.Fdt2DbAdapter.Database
                 return indexInSourceArray;
             }
 
-            length = length > 8000 ? 8000 : length;
+            length = length > DatabaseConstants.BinaryDataColumnMaxLength ? DatabaseConstants.BinaryDataColumnMaxLength : length;
 
             newData = new byte[length];
             Array.Copy(data, indexInSourceArray, newData, 0, length);
@@ -483,7 +483,7 @@ namespace SydaRio.FdtContainer.Fdt2DbAdapter.Database
                 return indexInSource;
             }
 
-            length = length > 4000 ? 4000 : length;
+            length = length > DatabaseConstants.XmlDataColumnMaxLength ? DatabaseConstants.XmlDataColumnMaxLength : length;
 
             newData = data.Substring(indexInSource, length);
 
