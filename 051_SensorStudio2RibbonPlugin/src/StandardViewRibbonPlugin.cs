@@ -9,7 +9,6 @@ using System.Windows.Input;
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.OEMInterfaces;
 using MelmeNix.Application.Services;
-using System.Collections.ObjectModel;
 
 namespace SensorStudio2.RibbonPlugin
 {
@@ -21,8 +20,6 @@ namespace SensorStudio2.RibbonPlugin
         private readonly IDeviceCommands _deviceCommands;
         private readonly ILocalizeService _localizeService;
         private const string ResourceKeyPrefix = "Sensor Studio 2.RibbonPlugin:Resources.PluginResource:";
-
-        private ReadOnlyDictionary<string, string> _expertViewLayout;
 
         [ImportingConstructor]
         public StandardViewRibbonPlugin(IMessageBoxService messageBoxService,
