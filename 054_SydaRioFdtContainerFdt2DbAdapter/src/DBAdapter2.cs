@@ -20,7 +20,6 @@ namespace SydaRio.FdtContainer.Fdt2DbAdapter
         /// </summary>
         private readonly string _dtmCatalogLocation;
         private readonly ProjectManager _projects;
-        private IDTMCatalogRecord2 _dtmCatalogRecord2;
         #region FileOperation
         /// <summary>
         /// Operation for connect Db file
