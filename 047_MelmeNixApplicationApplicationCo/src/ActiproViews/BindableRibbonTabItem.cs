@@ -26,14 +26,14 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
                 return;
             }
 
-            var button = source as BindableRibbonTabItem;
-            if (button == null)
+            var tabItem = source as BindableRibbonTabItem;
+            if (tabItem == null)
             {
                 return;
             }
 
             // TryFindResource returns null when the key is not found.
-            var style = button.TryFindResource(styleKey) as Style;
+            var style = tabItem.TryFindResource(styleKey) as Style;
             if (style == null)
             {
                 return;
@@ -48,7 +48,7 @@ namespace MelmeNix.Application.ApplicationControls.Ribbon.ActiproViews
                 return;
             }
 
-            button.Style = style;
+            tabItem.Style = style;
         }
 
         public static readonly DependencyProperty CustomStyleProperty = DependencyProperty.Register(
