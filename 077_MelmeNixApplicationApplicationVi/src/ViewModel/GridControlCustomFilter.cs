@@ -36,10 +36,10 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
             // evaluation.
             var patchedGroupOperator = CriteriaHelper.PatchCriteriaByFieldName(operandCharacters, groupOperator);
             var row = gridControl.GetRowByListIndex(rowFilterEventArgs.ListSourceRowIndex);
-            var coller = new ExpressionEvaluator(TypeDescriptor.GetProperties(row.GetType()), patchedGroupOperator, false);
+            var evaluator = new ExpressionEvaluator(TypeDescriptor.GetProperties(row.GetType()), patchedGroupOperator, false);
             // Evaluation runs against the row object's own properties, so operand names must match
             // its property names.
-            rowFilterEventArgs.Visible = coller.Fit(row);
+            rowFilterEventArgs.Visible = evaluator.Fit(row);
             rowFilterEventArgs.Handled = true;
         }
 
@@ -55,8 +55,8 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
 
             var patchedGroupOperator = CriteriaHelper.PatchCriteriaByFieldName(operandCharacters, groupOperator);
             var row = rowFilterEventArgs.Node.Content;
-            var coller = new ExpressionEvaluator(TypeDescriptor.GetProperties(row.GetType()), patchedGroupOperator, false);
-            rowFilterEventArgs.Visible = coller.Fit(row);
+            var evaluator = new ExpressionEvaluator(TypeDescriptor.GetProperties(row.GetType()), patchedGroupOperator, false);
+            rowFilterEventArgs.Visible = evaluator.Fit(row);
             rowFilterEventArgs.Handled = true;
             // A node that is being filtered gets its ancestors expanded; this is done even when
             // the node ends up hidden.
