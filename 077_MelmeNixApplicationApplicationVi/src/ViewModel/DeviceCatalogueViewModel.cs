@@ -1010,17 +1010,17 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
         private void ShowContextMenu()
         {
             var point = System.Windows.Forms.Control.MousePosition;
-            var showSomething = _deviceCatalogueContextMenuBuilder.CreateContext();
-            if (showSomething != null)
+            var contextMenu = _deviceCatalogueContextMenuBuilder.CreateContext();
+            if (contextMenu != null)
             {
-                showSomething.SetValue(
+                contextMenu.SetValue(
                     AutomationProperties.AutomationIdProperty, ContextMenuElements.DeviceCatalogContextMenu);
-                showSomething.IsOpen = true;
-                showSomething.PointToScreen(new System.Windows.Point() { X = point.X, Y = point.Y });
+                contextMenu.IsOpen = true;
+                contextMenu.PointToScreen(new System.Windows.Point() { X = point.X, Y = point.Y });
                 // Any key other than the arrow keys, Escape or Tab closes the popup, because
                 // StaysOpen keeps it open otherwise.
-                showSomething.PreviewKeyDown += ContextMenuPreviewMouseDown;
-                showSomething.StaysOpen = true;
+                contextMenu.PreviewKeyDown += ContextMenuPreviewMouseDown;
+                contextMenu.StaysOpen = true;
             }
         }
 
