@@ -180,13 +180,13 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
                 channelContextMenu.IsOpen = true;
                 channelContextMenu.PointToScreen(new Point(x: mousePointer.X, y: mousePointer.Y));
                 // Any key pressed while the menu is open closes the popup that hosts it.
-                channelContextMenu.PreviewKeyDown += ContextMenuPreviewMouseDown;
+                channelContextMenu.PreviewKeyDown += ContextMenuPreviewKeyDown;
             }
             // Cleared even when no menu was shown, so the next request needs a new mouse press.
             _canMoveContextMenuItem = false;
         }
 
-        private void ContextMenuPreviewMouseDown(object sender, EventArgs e)
+        private void ContextMenuPreviewKeyDown(object sender, EventArgs e)
         {
             ((Popup)((FrameworkElement)sender).Parent).IsOpen = false;
         }

@@ -1019,12 +1019,12 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
                 contextMenu.PointToScreen(new System.Windows.Point() { X = point.X, Y = point.Y });
                 // Any key other than the arrow keys, Escape or Tab closes the popup, because
                 // StaysOpen keeps it open otherwise.
-                contextMenu.PreviewKeyDown += ContextMenuPreviewMouseDown;
+                contextMenu.PreviewKeyDown += ContextMenuPreviewKeyDown;
                 contextMenu.StaysOpen = true;
             }
         }
 
-        private void ContextMenuPreviewMouseDown(object sender, KeyEventArgs e)
+        private void ContextMenuPreviewKeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Up || e.Key == Key.Down || e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Escape || e.Key == Key.Tab)
             {

@@ -386,7 +386,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
         /// Any key other than navigation, Escape or Tab closes the popup that hosts the context
         /// menu.
         /// </summary>
-        private void ContextMenuPreviewMouseDown(object sender, KeyEventArgs e)
+        private void ContextMenuPreviewKeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key != Key.Up && e.Key != Key.Down && e.Key != Key.Left && e.Key != Key.Right &&
                 e.Key != Key.Escape && e.Key != Key.Tab)
@@ -629,7 +629,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
 
                     // StaysOpen keeps the menu up after focus moves; the key handler closes it
                     // instead.
-                    contextMenu.PreviewKeyDown += ContextMenuPreviewMouseDown;
+                    contextMenu.PreviewKeyDown += ContextMenuPreviewKeyDown;
                     contextMenu.StaysOpen = true;
                 }
             });
