@@ -258,7 +258,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
 
             // The rule is recorded in the store before sorting, so SortChildren picks it up
             // through GetSuitableSortingRule, and it is then persisted.
-            _sortingRuleStore.BuySortRule(sortingRule, selectedNode);
+            _sortingRuleStore.RecordSortRule(sortingRule, selectedNode);
             if (sortingRule.ApplyScope == SortingRuleScope.OnlyForSelectedDTM)
             {
                 SortChildren(selectedNode, true);

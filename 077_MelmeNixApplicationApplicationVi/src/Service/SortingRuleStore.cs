@@ -56,7 +56,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
 		/// A node with an empty DtmId is the root, so the rule becomes the root rule whatever its
 		/// scope.
 		/// </summary>
-		public void BuySortRule(SortingRule sortingRule, INetworkInfo node)
+		public void RecordSortRule(SortingRule sortingRule, INetworkInfo node)
 		{
 			Throws.IfNull("sortingRule", "sortingRule");
 			Throws.IfNull("node", "node");
