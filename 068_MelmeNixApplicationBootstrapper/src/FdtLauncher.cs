@@ -131,7 +131,7 @@ namespace MelmeNix.Application.Bootstrapper
         /// Finds the origin of the provided exception.
         /// It is assumed that an exception's cause is defined via its `InnerException` exception.
         /// </summary>
-        private Exception FinRootException(Exception exception)
+        private Exception FindRootException(Exception exception)
         {
             // Follows InnerException to the deepest one. For example, a TargetInvocationException
             // wrapping an IOException returns the IOException.
@@ -148,7 +148,7 @@ namespace MelmeNix.Application.Bootstrapper
         /// </summary>
         private void CollectStartupFirstChanceExceptions(Exception exception)
         {
-            var rootException = this.FinRootException(exception);
+            var rootException = this.FindRootException(exception);
             // Deduplication is by reference, so a root exception that is rethrown again and again
             // is logged only once. Distinct instances with the same message are still logged
             // separately.
