@@ -84,8 +84,7 @@ public class AssemblyResolver
     private static Assembly? TryLoadAssembly(string name)
     {
         var fileInfo = ExtractFileInfo(name);
-        var assembly = ResolverAssemblyInCurrentDomain(fileInfo);
-        return assembly;
+        return ResolverAssemblyInCurrentDomain(fileInfo);
     }
 
     internal class AssemblyInfo

@@ -178,8 +178,7 @@ namespace MelmeNix.Application.FoundationObjects.Service
                 return expectedFolder;
             }
 
-            string defaultFolder = GetUserDocumentsPath();
-            return defaultFolder;
+            return GetUserDocumentsPath();
         }
     }
 }

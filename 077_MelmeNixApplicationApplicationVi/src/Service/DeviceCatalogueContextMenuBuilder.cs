@@ -72,8 +72,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
             // command's CanExecute.
             menuItem.Enabled = true;
             menuItem.Visible = true;
-            var item = this.BuildMenuItem(menuItem);
-            return item;
+            return this.BuildMenuItem(menuItem);
         }
 
         /// <summary>
@@ -93,8 +92,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
                 Enabled = true,
                 Visible = true
             };
-            var item = this.BuildMenuItem(menuItem);
-            return item;
+            return this.BuildMenuItem(menuItem);
         }
 
         /// <summary>
@@ -114,8 +112,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
                 Enabled = true,
                 Visible = true
             };
-            var item = this.BuildMenuItem(menuItem);
-            return item;
+            return this.BuildMenuItem(menuItem);
         }
 
         /// <summary>
@@ -140,8 +137,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
                 Enabled = true,
                 Visible = true
             };
-            var item = this.BuildMenuItem(menuItem);
-            return item;
+            return this.BuildMenuItem(menuItem);
         }
     }
 }

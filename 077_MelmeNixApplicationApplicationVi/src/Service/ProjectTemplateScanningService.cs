@@ -88,8 +88,7 @@ namespace MelmeNix.Application.ApplicationViews.Service
             string folder = GetTemplateFolder();
 
             var templateFolderInfo = new DirectoryInfo(folder);
-            FileInfo[] allTemplates = templateFolderInfo.GetFiles("*" + projectTemplateService.GetProjectTemplateExtension());
-            return allTemplates;
+            return templateFolderInfo.GetFiles("*" + projectTemplateService.GetProjectTemplateExtension());
         }
 
         /// <summary>

@@ -203,8 +203,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
             // A missing property yields an empty string, not null, so that row still adds an empty
             // entry.
             if (info == null) return string.Empty;
-            var getValue = info.GetValue(node, null);
-            return getValue;
+            return info.GetValue(node, null);
         }
 
         private void AddDistinguishedItemToComboxItems(System.Collections.Generic.ICollection<CustomComboBoxItem> items,

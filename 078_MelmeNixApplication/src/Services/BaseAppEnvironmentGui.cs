@@ -229,8 +229,7 @@ namespace MelmeNix.Application.Services
             DefaultButton convertedDefaultButton = BaseAppConverter.Convert(defaultButton, buttons);
             caption = ConvertWindowCaption(dtmID, caption, false);
             MessageBoxResult messageBoxResult = _messageBoxService.ShowDtmMessage(dtmID, text, caption, convertedButtons, convertedIcon, convertedDefaultButton);
-            DTMDialog.ResultMessageEnum resultMessageEnum = BaseAppConverter.Convert(messageBoxResult);
-            return resultMessageEnum;
+            return BaseAppConverter.Convert(messageBoxResult);
         }
 
         /// <inheritdoc/>
@@ -240,8 +239,7 @@ namespace MelmeNix.Application.Services
             // are marshalled there and wait for the result.
             if (!_desktopFrameManager.CurrentDispatcher.CheckAccess())
             {
-                IProgressUi uiExecutor = _desktopFrameManager.CurrentDispatcher.Invoke(() => ShowProgress(dtmId, caption, cancelCallback));
-                return uiExecutor;
+                return _desktopFrameManager.CurrentDispatcher.Invoke(() => ShowProgress(dtmId, caption, cancelCallback));
             }
             else
             {
@@ -402,8 +400,7 @@ namespace MelmeNix.Application.Services
 
         private string GetWindowTooltip(string dtmId, string caption, bool captionIsApplicationId)
         {
-            string text = ConvertWindowCaption(dtmId, caption, captionIsApplicationId);
-            return text;
+            return ConvertWindowCaption(dtmId, caption, captionIsApplicationId);
         }
     }
 }

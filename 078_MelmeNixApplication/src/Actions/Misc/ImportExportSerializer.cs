@@ -206,8 +206,7 @@ namespace MelmeNix.Application.Actions.Misc
         {
             IExportXmlConverter converter = new ExportXmlConverter();
             var result = converter.ConvertFdt1ExportXmlToFdt3ImportData(contents);
-            var importData = result ? converter.ImportData : null;
-            return importData;
+            return result ? converter.ImportData : null;
         }
 
         static TopologyImportExport GetImportDataFromFdt3Content(FileStream stream)
