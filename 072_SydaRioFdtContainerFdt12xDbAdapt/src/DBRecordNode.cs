@@ -80,7 +80,7 @@ namespace SydaRio.FdtContainer.Fdt12xDbAdapter
 
 			// Only a ProjectRecordTable gives the typed column accessors. In any other table this
 			// field stays null and every typed property below throws.
-			if(((Type)Table.GetType()).ToString().Equals("SydaRio.FdtContainer.Fdt12xDbAdapter.ProjectRecordTable"))
+			if(Table.GetType().ToString().Equals("SydaRio.FdtContainer.Fdt12xDbAdapter.ProjectRecordTable"))
 				tableProjectRecordTable = (ProjectRecordTable)Table;
 
 			// Each record owns its own ReaderWriterLock. A write lock is therefore held per row
