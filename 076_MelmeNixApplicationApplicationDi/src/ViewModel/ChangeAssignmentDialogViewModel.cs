@@ -790,7 +790,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
 
                     foreach (CustomIdentValue entry in info.CustomIdentAttributes)
                     {
-                        if (((SimpleIdentAttribute)entry).ProtocolSpecificName != protocolSpecificName)
+                        if (entry.ProtocolSpecificName != protocolSpecificName)
                         {
                             continue;
                         }
@@ -804,7 +804,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
                         }
                         else
                         {
-                            DeviceAssignmentItems[i].DeviceType = ((IdentAttribute)entry).Value;
+                            DeviceAssignmentItems[i].DeviceType = entry.Value;
                         }
                     }
                 }

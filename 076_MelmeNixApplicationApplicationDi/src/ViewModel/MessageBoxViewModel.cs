@@ -390,7 +390,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
 
                     if (fdt1TypeInfoProvider != null)
                     {
-                        DeviceIcon = _dtmIconProvider.GetDtmIconFromResource(DtmInfo.DeviceIcon, ((ITypeInfoProvider)fdt1TypeInfoProvider).DTMType, DtmIconSizes.Size32);
+                        DeviceIcon = _dtmIconProvider.GetDtmIconFromResource(DtmInfo.DeviceIcon, fdt1TypeInfoProvider.DTMType, DtmIconSizes.Size32);
                     }
                 }
             }

@@ -36,9 +36,8 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel
             _projectService = projectService;
             SaveRenameCommand = new SimpleCommand<object, object>(RenameExecute);
             CancelRenameCommand = new SimpleCommand<object, object>(CancelExecute);
-            // Renaming is handed to the shared RenameDevice action; the cast to ActionWrapper is
-            // what gives access to its Command.
-            RenameCommand = ((ActionWrapper<RenameActionEventArgs>)new ActionWrapperWithEvent<RenameActionEventArgs>(_baseApplicationActions.RenameDevice)).Command;
+            // Renaming is handed to the shared RenameDevice action; the wrapper gives its Command.
+            RenameCommand = new ActionWrapperWithEvent<RenameActionEventArgs>(_baseApplicationActions.RenameDevice).Command;
             Title = localizeService.GetLocalizedStringByKey(ResourceCategory.TechnicalDialogString, "RenameDeviceDialog_Text_Title");
         }
 

@@ -292,7 +292,7 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
             // read it from the main user settings.
             this._userSettingsExtension.EncapsulationIsShowChannelNameInDeviceSummary = this._isShowChannelNameInDeviceSummaryTemporary ?? this.IsShowChannelNameInDeviceSummary;
             this._userSettings.IsDtmDeveloperMode = this._isDtmDeveloperModeTemporary ?? this.IsDtmDeveloperMode;
-            ((IUserSettingBase)this._userSettings).Save();
+            this._userSettings.Save();
 
             // Custom options are saved last; a failure there is logged in the base class and does
             // not undo the settings already saved.
