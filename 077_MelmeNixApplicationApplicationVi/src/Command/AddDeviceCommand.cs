@@ -71,8 +71,7 @@ namespace MelmeNix.Application.ApplicationViews.Command
             }
             else if (deviceCatalogue == null)
             {
-                // Throws InvalidCastException if the selected device is not an IDeviceCatalogue.
-                deviceCatalogue = (IDeviceCatalogue)_deviceCatalogueSelection.SelectedDevice;
+                deviceCatalogue = _deviceCatalogueSelection.SelectedDevice;
             }
 
             return deviceCatalogue != null && _projectService.ValidateDtmProtocolFit(deviceCatalogue, this.ProjectNode) && _addDeviceAction.CanExecute(null);

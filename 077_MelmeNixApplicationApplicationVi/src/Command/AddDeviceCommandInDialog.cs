@@ -67,8 +67,7 @@ namespace MelmeNix.Application.ApplicationViews.Command
             }
             else if (typeInfoPrivider == null)
             {
-               // Throws InvalidCastException if the dialog selection is not an ITypeInfoProvider.
-               typeInfoPrivider = (Runtime.ITypeInfoProvider)_deviceCatalogueSelection.SelectedDeviceInDialog;
+               typeInfoPrivider = _deviceCatalogueSelection.SelectedDeviceInDialog;
             }
             return typeInfoPrivider != null && _projectService.ValidateFitDTM(typeInfoPrivider, this.ProjectNode);
         }

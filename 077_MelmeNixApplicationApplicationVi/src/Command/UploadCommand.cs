@@ -41,9 +41,8 @@ namespace MelmeNix.Application.ApplicationViews.Command
                 return false;
             }
 
-            // The proxy must implement IProxyBaseOnline, otherwise the cast throws. Only DownloadUpload and
-            // Upload qualify.
-            SupportedTransfer onlineTransfer = ((IProxyBaseOnline)dtmProxy).SupportedOnlineTransfer;
+            // Only DownloadUpload and Upload qualify.
+            SupportedTransfer onlineTransfer = dtmProxy.SupportedOnlineTransfer;
             return onlineTransfer == SupportedTransfer.DownloadUpload || onlineTransfer == SupportedTransfer.Upload;
         }
     }
