@@ -292,7 +292,7 @@ namespace MelmeNix.Application.Actions
                     if (_loggingService != null)
                     {
                         String message = TokenBundle.ResourceManager.GetString("Import_Error_IncorrectFileFormat");
-                        _loggingService.DtmErrorLogEvent((IDTMListItem)null, message);
+                        _loggingService.DtmErrorLogEvent(null, message);
                         _messageBoxService.Show(message, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
                 }
@@ -302,7 +302,7 @@ namespace MelmeNix.Application.Actions
                     {
                         String message = TokenBundle.ResourceManager.GetString("Import_Error_IncompleteFileFormat");
                         message = String.Format(message, filePath);
-                        _loggingService.DtmErrorLogEvent((IDTMListItem)null, message);
+                        _loggingService.DtmErrorLogEvent(null, message);
                         _messageBoxService.Show(message, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
                 }

@@ -42,7 +42,7 @@ namespace MelmeNix.Application.Actions
       // The user must pick a communication channel that matches the protocols the moved DTM
       // requires before the move is done.
       var eventArgsCommSelect = new CommChannelSelectionActionEventArgs(dtmInfo.RequiredProtocols);
-      var dtmsAction = (BaseAction)ActionFactory.Instance.CreateAction("actionCommChannelSelect");
+      var dtmsAction = ActionFactory.Instance.CreateAction("actionCommChannelSelect");
       dtmsAction.CommandHandler(this, eventArgsCommSelect);
 
       // Cancelling channel selection leaves the device where it is.

@@ -432,7 +432,7 @@ namespace MelmeNix.Application.Services
 
         private void OnProgress(object sender, Runtime.ProgressEventArgs args)
         {
-            ((BaseEvents)Events).OnProgress(sender, args);
+            Events.OnProgress(sender, args);
         }
 
         private void OnUpdated(object sender, string resultMessage)
