@@ -269,7 +269,7 @@ namespace MelmeNix.Application.Actions
 
             var window = ServiceLocator.Current.GetInstance<IDialogViewModel>("SuppressExportErrorWindow");
             window.Initialize(dtmInfo.Name);
-            var result = _dialogService.ShowDialog(window);
+            _dialogService.ShowDialog(window);
 
             // Closing the dialog without an answer cancels the export; a yes or no answer decides
             // whether later errors are still prompted.
