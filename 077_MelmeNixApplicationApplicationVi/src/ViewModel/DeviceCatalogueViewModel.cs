@@ -534,7 +534,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
             }
         }
 
-        private void CastToDeviceDialog(FrameworkElement element)
+        private void FindDeviceDialog(FrameworkElement element)
         {
             if (element != null)
             {
@@ -546,7 +546,7 @@ namespace MelmeNix.Application.ApplicationViews.ViewModel
         {
             if (IsAddingDeviceDialog.Equals(true))
             {
-                CastToDeviceDialog(frameworkElement);
+                FindDeviceDialog(frameworkElement);
                 DeviceDialog?.Close();
             }
         }
