@@ -202,7 +202,7 @@ namespace MelmeNix.Application.Actions
             // Rounded up. For 1 of 3 nodes this gives 33.3, shown as 34.
             double progress = (current / numberOfElements) * 100.0;
 
-            int progressmsg = (int)System.Math.Ceiling(progress);
+            int percent = (int)System.Math.Ceiling(progress);
             string mypbtext = TokenBundle.CopyTopology_Text_ProgressMessage;
 
             string msg = null;
@@ -212,7 +212,7 @@ namespace MelmeNix.Application.Actions
             }
 
             string myprogresstitle = TokenBundle.CopyTopology_Text_Title;
-            Progress(myprogresstitle, progressmsg, msg);
+            Progress(myprogresstitle, percent, msg);
         }
 
         private void FireFinalProgressEvent()
