@@ -203,24 +203,19 @@ namespace MelmeNix.Application.Actions
             double progress = (current / numberOfElements) * 100.0;
 
             int percent = (int)System.Math.Ceiling(progress);
-            string mypbtext = TokenBundle.CopyTopology_Text_ProgressMessage;
 
             string msg = null;
             if (nodeLabel != null)
             {
-                msg = string.Format(mypbtext, nodeLabel);
+                msg = string.Format(TokenBundle.CopyTopology_Text_ProgressMessage, nodeLabel);
             }
 
-            string myprogresstitle = TokenBundle.CopyTopology_Text_Title;
-            Progress(myprogresstitle, percent, msg);
+            Progress(TokenBundle.CopyTopology_Text_Title, percent, msg);
         }
 
         private void FireFinalProgressEvent()
         {
-            string mypbtext = TokenBundle.CopyTopology_Text_FinalProgressMessage;
-
-            string myprogresstitle = TokenBundle.CopyTopology_Text_Title;
-            Progress(myprogresstitle, 100, mypbtext);
+            Progress(TokenBundle.CopyTopology_Text_Title, 100, TokenBundle.CopyTopology_Text_FinalProgressMessage);
         }
 
         private void BuildCopyNodeTopology(CopyNode rootCopyNode, int numberNodes, TreeNode rootTreeNode, ref int nodeIndex)
