@@ -103,15 +103,15 @@ namespace SydaRio.FdtContainer.ExportXmlConverters
             }
 
             var label = xmlDtmNode.Attributes["Label"].Value;
-            var datasetValue = this.GetDtmInfoXmlElement(xmlDtmNode);
+            var dtmInfoXml = this.GetDtmInfoXmlElement(xmlDtmNode);
             // Entries lacking a DTMInfo under both Instance and ExternalRefInfo are skipped rather
             // than failing.
-            if (!string.IsNullOrEmpty(datasetValue))
+            if (!string.IsNullOrEmpty(dtmInfoXml))
             {
                 var dtmNode = new Fdt1DtmNode
                 {
                     Dataset = this.GetDescriptorValue(xmlDtmNode),
-                    DtmInfoXml = datasetValue,
+                    DtmInfoXml = dtmInfoXml,
                     DtmSystemGuiLabel = label,
                     DtmSystemTag = new Guid(xmlDtmNode.Attributes["DtmSystemTag"].Value),
                     ChannelNodes = this.LoadSourceChannelInfos(xmlDtmNode),
