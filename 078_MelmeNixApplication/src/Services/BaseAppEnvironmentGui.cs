@@ -31,7 +31,7 @@ namespace MelmeNix.Application.Services
     {
         private const string PreCallbackResKey = "Menu_Text_";
         private readonly IDesktopFrameManager _desktopFrameManager;
-        private readonly IDtmCatalogueService _dtmCatalogueServicel;
+        private readonly IDtmCatalogueService _dtmCatalogueService;
         private readonly IFDTCONTAINERService _fDTCONTAINERService;
         private readonly ILoggingService _loggingService;
         private readonly IMessageBoxService _messageBoxService;
@@ -49,7 +49,7 @@ namespace MelmeNix.Application.Services
         public BaseAppEnvironmentGui(
             IWindowsManagerService windowsManagerService,
             IProjectService projectService,
-            IDtmCatalogueService dtmCatalogueServicel,
+            IDtmCatalogueService dtmCatalogueService,
             IFDTCONTAINERService fDTCONTAINERService,
             IDesktopFrameManager desktopFrameManager,
             ILoggingService loggingService,
@@ -65,7 +65,7 @@ namespace MelmeNix.Application.Services
             _loggingService = loggingService;
             _messageBoxService = messageBoxService;
             _projectService = projectService;
-            _dtmCatalogueServicel = dtmCatalogueServicel;
+            _dtmCatalogueService = dtmCatalogueService;
             _projectNodeSelectionManager = projectNodeSelectionManager;
             _fdtProject = fdtProject;
             _userSettings = userSettings;
@@ -81,7 +81,7 @@ namespace MelmeNix.Application.Services
             projectServiceEvents.DTMParameterChanged += OnDTMChanged;
             projectServiceEvents.DTMError += OnDTMError;
 
-            _dtmCatalogueServicel.Events.DtmError += OnDTMError;
+            _dtmCatalogueService.Events.DtmError += OnDTMError;
         }
 
         /// <summary>
