@@ -182,9 +182,9 @@ namespace MelmeNix.Application.Services
             // node, the dialog is opened without a list item.
             _projectService.ActiveNode = _projectService.GetProjectNode(dtmID);
             EnvironmentWindow environmentWindow = new EnvironmentWindow(_fDTCONTAINERService, _windowsManagerService, _desktopFrameManager, callback, ServiceLocator.Current.GetInstance<BaseAppEnvironmentGui>(), _messageBoxService, _fdtProject, _projectService.ActiveNode?.ListItem, _userSettings);
-            string text2 = ConvertWindowCaption(dtmID, caption, captionIsApplicationID);
+            string title = ConvertWindowCaption(dtmID, caption, captionIsApplicationID);
             // The converted caption is used both as title and tooltip.
-            environmentWindow.ShowAsDialog(dtmID, text2, text2, sizable);
+            environmentWindow.ShowAsDialog(dtmID, title, title, sizable);
             return environmentWindow;
         }
 
@@ -198,19 +198,19 @@ namespace MelmeNix.Application.Services
             {
                 return externalUiHost.OpenWindow(dtmID, caption, functionID, isDefaultOfflineWindow, isDefaultOnlineWindow, captionIsApplicationID, sizable, callback);
             }
-            WindowCaption v = new WindowCaption(caption, captionIsApplicationID);
-            string text = ConvertWindowCaption(dtmID, caption, captionIsApplicationID);
-            string text2 = GetWindowTooltip(dtmID, caption, captionIsApplicationID);
+            WindowCaption windowCaption = new WindowCaption(caption, captionIsApplicationID);
+            string title = ConvertWindowCaption(dtmID, caption, captionIsApplicationID);
+            string tooltip = GetWindowTooltip(dtmID, caption, captionIsApplicationID);
             IDTMListItem dtm = _projectService.GetProjectNode(dtmID)?.ListItem;
             EnvironmentWindow environmentWindow = new EnvironmentWindow(_fDTCONTAINERService, _windowsManagerService, _desktopFrameManager, callback, ServiceLocator.Current.GetInstance<BaseAppEnvironmentGui>(), _messageBoxService, _fdtProject, dtm, _userSettings)
             {
                 OfflineDefault = isDefaultOfflineWindow,
                 OnlineDefault = isDefaultOnlineWindow
             };
-            environmentWindow.ShowAsWindow(dtmID, text, text2, functionID, sizable);
+            environmentWindow.ShowAsWindow(dtmID, title, tooltip, functionID, sizable);
             // Tracked together with the raw caption so the title can be rebuilt when the DTM
             // changes.
-            _openedEnvironmentWindows.Add(new OpenedWindowItem(environmentWindow, v));
+            _openedEnvironmentWindows.Add(new OpenedWindowItem(environmentWindow, windowCaption));
             var node = _projectService.GetProjectNode(dtmID);
             _projectNodeSelectionManager.SetAciveNode(node, true);
             return environmentWindow;
