@@ -52,10 +52,10 @@ namespace MelmeNix.Application.Actions
         protected void UnregisterEvents()
         {
             // Null-checked because disposal may run after the project service is gone.
-            var ev = ProjectService;
-            if (ev != null)
+            var projectService = ProjectService;
+            if (projectService != null)
             {
-                ev.Events.DTMStateChanged -= OnDTMStateChanged;
+                projectService.Events.DTMStateChanged -= OnDTMStateChanged;
             }
             
         }
