@@ -113,15 +113,15 @@ namespace MelmeNix.Application.FoundationObjects.Service
         {
             Assembly assembly = Assembly.GetEntryAssembly();
             var process = new Process();
-            var startInfo = new FileInfo(assembly.Location);
-            var startInfoProcessStartInfo = new ProcessStartInfo(startInfo.FullName)
+            var entryAssemblyFile = new FileInfo(assembly.Location);
+            var startInfo = new ProcessStartInfo(entryAssemblyFile.FullName)
             {                
                 Arguments = _commandLineArgsManager.BuildCommandLine(commandLineArgs),
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 UseShellExecute = false
             };
-            process.StartInfo = startInfoProcessStartInfo;
+            process.StartInfo = startInfo;
             process.Start();
         }
 
