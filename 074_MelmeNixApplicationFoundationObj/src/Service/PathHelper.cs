@@ -46,8 +46,7 @@ namespace MelmeNix.Application.FoundationObjects.Service
             if (Environment.OSVersion.Version.Major > 5)
             {
                 var publicDocumentsPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
-                var isNullOrEmpty = String.IsNullOrEmpty(publicDocumentsPath);
-                if (isNullOrEmpty)
+                if (String.IsNullOrEmpty(publicDocumentsPath))
                     return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                 var publicDirInfo = new DirectoryInfo(publicDocumentsPath);
                 // For example, C:\Users\Public\Documents gives C:\Users\Public. A drive root has
