@@ -213,10 +213,10 @@ namespace MelmeNix.Application.FoundationObjects.Service
                     return true;
 
                 }
-                var xmlDoc2 = new XmlDocument();
-                xmlDoc2.Load(destFilePath);
+                var savedXmlDoc = new XmlDocument();
+                savedXmlDoc.Load(destFilePath);
            
-                if (!xmlDoc.OuterXml.Equals(xmlDoc2.OuterXml))
+                if (!xmlDoc.OuterXml.Equals(savedXmlDoc.OuterXml))
                 {
                     xmlDoc.Save(destFilePath);
                     
