@@ -116,9 +116,9 @@ namespace MelmeNix.Application.FdtInfo.ExtraInfo
                         // to the list of assembly info objects.
 
                         Assembly assembly = LoadAssembly(transformerManifest.AssemblyInfo);
-                        InstalledAssemblyInfo info2 = GetInfoForAssembly(assembly);
+                        InstalledAssemblyInfo infoTransformer = GetInfoForAssembly(assembly);
 
-                        infos.Add(info2);
+                        infos.Add(infoTransformer);
                     }
                     catch
                     {
