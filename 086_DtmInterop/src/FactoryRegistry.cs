@@ -8,7 +8,7 @@ internal sealed class FactoryRegistry<T> where T : IDtmInteropFactory
 {
     private readonly IBaseAspects baseAspects;
 
-    private readonly List<T> speakers = [];
+    private readonly List<T> factories = [];
 
     public FactoryRegistry(IBaseAspects baseAspects)
     {
@@ -18,18 +18,18 @@ internal sealed class FactoryRegistry<T> where T : IDtmInteropFactory
     public void Register(Type type)
     {
         // The type must have a public parameterless constructor and implement T, or this throws.
-        T communicationSpeaker = (T)Activator.CreateInstance(type);
-        communicationSpeaker.Initialize(this.baseAspects);
+        T factory = (T)Activator.CreateInstance(type);
+        factory.Initialize(this.baseAspects);
 
-        this.speakers.Add(communicationSpeaker);
+        this.factories.Add(factory);
     }
 
     /// <summary>
-    /// When several speakers share a version, the first registered wins; returns default when none
+    /// When several factories share a version, the first registered wins; returns default when none
     /// matches.
     /// </summary>
     public T FindByVersion(int fdtVersion)
     {
-        return this.speakers.FirstOrDefault(speaker => speaker.SourceFdtVersion == fdtVersion);
+        return this.factories.FirstOrDefault(factory => factory.SourceFdtVersion == fdtVersion);
     }
 }
