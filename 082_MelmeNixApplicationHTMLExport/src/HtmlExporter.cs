@@ -231,7 +231,7 @@ namespace MelmeNix.Application.HTMLExport
             // Create truncates, so the HTML overwrites the source XML in the same file.
             FileStream file = new FileStream(fullSaveFileLocation, FileMode.Create, FileAccess.ReadWrite);
             // The HTML is written as UTF-16.
-            StreamWriter writer = new StreamWriter((Stream)file, Encoding.Unicode);
+            StreamWriter writer = new StreamWriter(file, Encoding.Unicode);
             writer.Write(strDocFile);
             writer.Close();
 
@@ -248,7 +248,7 @@ namespace MelmeNix.Application.HTMLExport
         /// <param name="args">progress arguments</param>
         protected virtual void OnProgress(object sender, ProgressEventArgs args)
         {
-            ((BaseEvents)m_manager.Events).OnProgress(sender, args);
+            m_manager.Events.OnProgress(sender, args);
         }
 
         /// <summary>
