@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
-using System.Windows.Media;
 using DevExpress.Utils.Localization;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Editors.Filtering;
@@ -23,7 +22,7 @@ namespace MelmeNix.Application.Infrastructure.View
             _filterControl = filterControl;
             Title = XtraLocalizer<GridControlStringId>.Active.GetLocalizedString(GridControlStringId.TreeListViewFilterEditorDialogTitle);
             Owner = System.Windows.Application.Current.MainWindow;
-            Icon = (ImageSource) ImageHelper.CreateImageFromEmbeddedResource(_filterControl.GetType().Assembly,"DevExpress.Xpf.Core.Editors.Images.FilterControl.filter.png");
+            Icon = ImageHelper.CreateImageFromEmbeddedResource(_filterControl.GetType().Assembly,"DevExpress.Xpf.Core.Editors.Images.FilterControl.filter.png");
             ShowIcon = true;
             // The supplied control is reparented into this window's grid, so it must not already
             // have another visual parent.
