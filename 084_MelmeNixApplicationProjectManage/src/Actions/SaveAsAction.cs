@@ -407,9 +407,7 @@ namespace MelmeNix.Application.ProjectManagement.Actions
          if (SupportProjectTemplate())
          {
             string fileFilterTemplate = localizeService.GetLocalizedStringByKey(ResourceCategory.Message, "SaveAs_Text_ProjectTemplate_Filter");
-            // The cast assumes that an OEM product which supports templates also implements
-            // IProjectTemplateSetting, otherwise it throws InvalidCastException.
-            var templateFileExtension = ((IProjectTemplateSetting)oemProduct).ProjectTemplateFileExtension;
+            var templateFileExtension = oemProduct.ProjectTemplateFileExtension;
             // The filter format takes the project extension, template extension and application
             // name as arguments 0, 1 and 2.
             return string.Format(fileFilterTemplate, projectFileExtension, templateFileExtension, applicationName);
