@@ -51,8 +51,7 @@ namespace MelmeNix.Application.Scanning.Actions
                 return false;
             try
             {
-                // Throws InvalidCastException if the proxy does not implement IProxyBaseOnline.
-                if (((IProxyBaseOnline)_args.Proxy).CancelScanHardware())
+                if (_args.Proxy.CancelScanHardware())
                 {
                     // This override only clears the finished callback, so a callback arriving
                     // after the cancel no longer reaches this action through that field.
