@@ -57,7 +57,7 @@ namespace MelmeNix.DtmInterop.Fdt3From2
                 throw new ArgumentException(string.Format("The type info provider must be of type '{0}'.", typeof(ITypeInfoProviderFdt3)), "newType");
             }
 
-            Fdt.Dtm.DatasetFormat currentFormat = ((ITypeInfoProvider)oldTypeFdt2).CurrentDataSetFormat;
+            Fdt.Dtm.DatasetFormat currentFormat = oldTypeFdt2.CurrentDataSetFormat;
             // Used may be null; the null Guid then never equals the current format's Id, so the
             // check falls through to the readable formats.
             Guid? usedFormatId = newTypeFdt3.Fdt3TypeInfo.DatasetFormats.Used?.Id;
