@@ -110,7 +110,7 @@ namespace MelmeNix.Runtime.Persistence.Version2x
             }
             catch (Exception ex)
             {
-                throw new EngineeringDataReadException ((ILoggingAspectProvider)null, "read", ex);
+                throw new EngineeringDataReadException (null, "read", ex);
             }
         }
 
@@ -139,7 +139,7 @@ namespace MelmeNix.Runtime.Persistence.Version2x
                     if (recordVersion > 2)
                     {
                         var message = string.Format (CultureInfo.InvariantCulture, "Unable to read Topology Data V{0:D}. As such data in V{1:D} is required.", 2, recordVersion);
-                        throw new DBAdapterRecordReadException ((ILoggingAspectProvider)null, message);
+                        throw new DBAdapterRecordReadException (null, message);
                     }
 
                     this.ChannelCaption = (string)formatter.Deserialize (memoryStream);
@@ -236,7 +236,7 @@ namespace MelmeNix.Runtime.Persistence.Version2x
                     if (recordVersion != 1)
                     {
                         var message = string.Format (CultureInfo.InvariantCulture, "Unable to read Topology Data V{0:D}. As such data in V{1:D} is required.", 1, recordVersion);
-                        throw new DBAdapterRecordReadException ((ILoggingAspectProvider)null, message);
+                        throw new DBAdapterRecordReadException (null, message);
                     }
 
                     // Channel IDs, and the child and parent nodes after this switch, are read as
@@ -249,7 +249,7 @@ namespace MelmeNix.Runtime.Persistence.Version2x
 
                 default:
                 {
-                    throw new EngineeringDataReadException ((ILoggingAspectProvider)null, ("unkown node type"));
+                    throw new EngineeringDataReadException (null, ("unkown node type"));
                 }
             }
 
