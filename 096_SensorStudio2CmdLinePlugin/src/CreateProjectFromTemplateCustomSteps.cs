@@ -93,7 +93,7 @@ namespace SensorStudio2.CmdLinePlugin
                     // A root with no children leaves the device node null. The null-conditional
                     // reads below then yield null type info, so a template with only a
                     // communication DTM still passes.
-                    var deviceDtmNode = (IProjectNode)commDtmNode.Children.FirstOrDefault();
+                    var deviceDtmNode = commDtmNode.Children.FirstOrDefault();
                     var commDtmItem = commDtmNode?.ListItem;
                     var deviceDtmItem = deviceDtmNode?.ListItem;
                     var commDtmTypeInfo = commDtmItem?.DTMTypeInfo as ITypeInfoProviderFdt1;
