@@ -9,12 +9,12 @@ internal abstract partial class AssemblyWhitelistBinder : SerializationBinder
     #region TypeName Assembly URN definitions
     private sealed class StrongNameAssemblyBinder : AssemblyEntry
     {
-        public StrongNameAssemblyBinder (AssemblyName assemblyName, bool isFullyQualified, bool checkVersion, TypeBindingPolicy typeBindingPolicy)
+        public StrongNameAssemblyBinder (AssemblyName assemblyName, bool isPartiallyQualified, bool checkVersion, TypeBindingPolicy typeBindingPolicy)
             : base (checkVersion, typeBindingPolicy)
         {
             // When the flag passed in is true, only the simple name and the public key token are
             // compared. When it is false, the full display name must match, ignoring case.
-            this.m_isAssemblyPartiallyQualified = isFullyQualified;
+            this.m_isAssemblyPartiallyQualified = isPartiallyQualified;
             this.m_assemblyName = assemblyName;
             this.m_pk = m_assemblyName.GetPublicKeyToken ();
         }
