@@ -1001,8 +1001,8 @@ namespace MelmeNix.Application.HTMLExport
             {
                 return default;
             }
-            var ret = dtmProxy.AvailableReports.AvailableReports;
-            return GetPrintableFunction(dtmProxy, exportJob, ret, functionId);
+            var reportItems = dtmProxy.AvailableReports.AvailableReports;
+            return GetPrintableFunction(dtmProxy, exportJob, reportItems, functionId);
         }
 
         /// <summary>
