@@ -184,8 +184,7 @@ namespace MelmeNix.Runtime.Persistence.Version300
 			whitelist.AddTrustedType(typeof(TopologyNodeType), true);
 			whitelist.AddTrustedTypeMapping(StringLiterals.ClassNames.MelmeNix.TopologyNodeType, StringLiterals.Constants.FDT_VERSION_3_X_INTERFACES_ASSEMBLY_NAME, true, typeof(TopologyNodeType));
 			whitelist.AddTrustedTypeMapping(StringLiterals.ClassNames.MelmeNix.TopologyNodeType, StringLiterals.Constants.FDT_VERSION_3_X_INTERFACES_DEVICE_DEDICATED_ASSEMBLY_NAME, true, typeof(TopologyNodeType));
-			object obj = mmFormatter.Deserialize(stream);
-			_type = (TopologyNodeType)obj;
+			_type = (TopologyNodeType)mmFormatter.Deserialize(stream);
 			int serializedVersion = (int)formatter.Deserialize(stream);
 			switch (_type)
 			{
@@ -215,7 +214,7 @@ namespace MelmeNix.Runtime.Persistence.Version300
 					IList<string> channellist = channelIdsObj as IList<string>;
 					if (channellist != null)
 					{
-						_channelIDs = (IList<string>)channelIdsObj;
+						_channelIDs = channellist;
 					}
 					else
 					{
