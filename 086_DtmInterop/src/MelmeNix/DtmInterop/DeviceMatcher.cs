@@ -170,7 +170,7 @@ namespace MelmeNix.DtmInterop
             MatchDtmDevice(scanInfo, matchingResult);
             if (matchingResult.Count == 0)
             {
-                MatchDrivelessDTM2(scanInfo, matchingResult);
+                MatchDrivelessDTMFdt3(scanInfo, matchingResult);
             }
 
             return matchingResult.ToArray();
@@ -283,7 +283,7 @@ namespace MelmeNix.DtmInterop
         /// <summary>
         /// Same as MatchDrivelessDTM, but it records an FDT3 result type.
         /// </summary>
-        private void MatchDrivelessDTM2(DeviceScanInfo orgScanInfo, List<MatchingDeviceResult> matchingResult)
+        private void MatchDrivelessDTMFdt3(DeviceScanInfo orgScanInfo, List<MatchingDeviceResult> matchingResult)
         {
             LogEvent(LogEventTypeEnum.Information, StringResources.LocalizedString16());
 
