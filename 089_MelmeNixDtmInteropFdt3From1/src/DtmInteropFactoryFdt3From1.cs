@@ -30,14 +30,14 @@ namespace MelmeNix.DtmInterop.Fdt3From1
         /// FDT 1 drivers are not adapted directly: the FDT 2 factory with source version 1 wraps
         /// them first, and DataMapper lifts that result to the FDT 3 proxy.
         /// </summary>
-        IDtmProxy IDtmInteropFactoryFdt3.Adapt(IDtmContainer dtmInfoEntry, Guid id)
+        IDtmProxy IDtmInteropFactoryFdt3.Adapt(IDtmContainer dtmContainer, Guid id)
         {
-            return DataMapper.Adapt<IDtmProxy>(l_dtmInteropFactory.Adapt(dtmInfoEntry, id));
+            return DataMapper.Adapt<IDtmProxy>(l_dtmInteropFactory.Adapt(dtmContainer, id));
         }
 
-        ICommunicationChannelProxy IDtmInteropFactoryFdt3.Adapt(ICommChannelContainer commChannelInfoEntry, Guid id)
+        ICommunicationChannelProxy IDtmInteropFactoryFdt3.Adapt(ICommChannelContainer commChannelContainer, Guid id)
         {
-            return DataMapper.Adapt<ICommunicationChannelProxy>(l_dtmInteropFactory.Adapt(commChannelInfoEntry, id));
+            return DataMapper.Adapt<ICommunicationChannelProxy>(l_dtmInteropFactory.Adapt(commChannelContainer, id));
         }
         #endregion
 
