@@ -275,7 +275,7 @@ namespace SensorStudio2.Application.Tests
             public string FooterRight { get; set; }
             public bool PrintApplicationLogo { get; set; } = true;
             public bool PrintCompanyLogo { get; set; } = true;
-            // Both read the DTM information service of 077, which is not in the build yet.
+            // Both read the DTM information service of 077, which this container does not hold.
             public bool PrintDeviceDescription { get; set; }
             public bool PrintDtmInfo { get; set; }
             public bool PrintNotes { get; set; } = true;

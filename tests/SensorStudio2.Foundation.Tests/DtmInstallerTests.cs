@@ -46,7 +46,7 @@ namespace SensorStudio2.Foundation.Tests
         }
 
         /// <summary>
-        /// Hands the runtime frame's catalogue on, as the application's catalogue service (078, not yet in the build) does.
+        /// Hands the runtime frame's catalogue on, as the application's catalogue service (078) does.
         /// </summary>
         private sealed class RuntimeCatalogueService : IDtmCatalogueService
         {
