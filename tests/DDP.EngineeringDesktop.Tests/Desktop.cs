@@ -135,10 +135,6 @@ namespace DDP.EngineeringDesktop.Tests
         }
 
         /// <summary>
-        /// The action with the GUID, from whichever desktop object pool holds it, found as a menu
-        /// item of an application finds it: through a reference.
-        /// </summary>
-        /// <summary>
         /// Closes the documents the applications of the shipped loading sequence opened at start.
         /// </summary>
         internal static void CloseDocuments()
@@ -151,6 +147,10 @@ namespace DDP.EngineeringDesktop.Tests
             Pump();
         }
 
+        /// <summary>
+        /// The action with the GUID, from whichever desktop object pool holds it, found as a menu
+        /// item of an application finds it: through a reference.
+        /// </summary>
         internal static Callalor.DDP.DesktopObjects.Actions.Action FindAction(string guid)
         {
             DesktopObjectPool pool = DesktopObjectPool.NewDesktopObjectPool();
