@@ -71,14 +71,13 @@ namespace DDP.EngineeringDesktop.Tests
         private static void CtrlAltCWritesTheObjectPoolsOfEachRunningApplicationToItsAssemblysFileJob()
         {
             ENGFrameWindow frame = Desktop.Start();
-            string file = Path.Combine(Personal, "DDP.EngineeringDesktop.Tests.xml");
             try
             {
-                File.Delete(file);
+                File.Delete(CaptureFile);
                 Keyboard.Press(frame, "Control_L", "Alt_L", "c");
 
                 XmlDocument capture = new XmlDocument();
-                capture.Load(file);
+                capture.Load(CaptureFile);
                 XmlElement pool = (XmlElement)capture.SelectSingleNode("/Application/DesktopObjectPools/DesktopObjectPool[@guid='" + TestApplication.PoolGuid + "']");
                 XmlDocument definition = new XmlDocument();
                 definition.LoadXml(pool.GetAttribute("definition"));
@@ -88,7 +87,7 @@ namespace DDP.EngineeringDesktop.Tests
             }
             finally
             {
-                File.Delete(file);
+                File.Delete(CaptureFile);
                 Desktop.Exit(frame);
             }
         }
