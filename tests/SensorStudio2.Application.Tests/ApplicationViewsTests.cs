@@ -185,21 +185,6 @@ namespace SensorStudio2.Application.Tests
             public object GetLocalizedObjectByKey(ResourceCategory resourceCategory, string shortenResourceKey) => shortenResourceKey;
         }
 
-        private sealed class RecordingExceptionService : IExceptionService
-        {
-            private readonly List<Exception> _exceptions;
-
-            public RecordingExceptionService(List<Exception> exceptions)
-            {
-                _exceptions = exceptions;
-            }
-
-            public void HandleException(Exception exception)
-            {
-                _exceptions.Add(exception);
-            }
-        }
-
         private sealed class NameIdentificationHelper : IDeviceTypeIdentificationHelper
         {
             public string GetDeviceTypeIdentifier(IDeviceTypeInfoEntry deviceTypeInfo) => deviceTypeInfo.Name;

@@ -179,21 +179,6 @@ namespace SensorStudio2.Application.Tests
             }
         }
 
-        private sealed class RecordingExceptionService : IExceptionService
-        {
-            private readonly List<Exception> _exceptions;
-
-            public RecordingExceptionService(List<Exception> exceptions)
-            {
-                _exceptions = exceptions;
-            }
-
-            public void HandleException(Exception exception)
-            {
-                _exceptions.Add(exception);
-            }
-        }
-
         /// <summary>
         /// The project service as the export reads it (its nodes, node count, description and state) over a project of
         /// the runtime frame; the frame's project service needs the WPF desktop, which doesn't load under Mono.
