@@ -103,7 +103,7 @@ namespace StandInDtms
             {
                 return new Dictionary<string, string>
                 {
-                    { AddressParameter, "1" },
+                    { AddressParameter, StandInChannel.ConnectedDeviceAddress },
                     { "Tag", "PT-100" },
                     { "RangeLow", "0" },
                     { "RangeHigh", "10" },
