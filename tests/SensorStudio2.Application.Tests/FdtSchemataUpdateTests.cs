@@ -30,7 +30,7 @@ namespace SensorStudio2.Application.Tests
             Directory.CreateDirectory(beside);
             File.WriteAllText(Path.Combine(beside, "FDTDataTypesSchema.xml"), "1");
             IRuntimeFrame frame = new RuntimeFrameReflectionFactory().CreateRuntimeFrame(configuration.OuterXml);
-            var service = new InterfaceDouble<IFDTCONTAINERService>((name, a) => name == "get_RuntimeFrame" ? frame
+            var service = new InterfaceDouble<IFDTCONTAINERService>((name, args) => name == "get_RuntimeFrame" ? frame
                 : name == "get_FDTSchemaPath" ? new Uri(schemata) : name == "get_OriginalFdtXmlSchemataPath" ? (object)new Uri(beside) : null).Instance;
             MethodInfo update = typeof(BaseAppServiceRegister).GetMethod("EnsureThatFdtSchemataAreUpToDate", BindingFlags.NonPublic | BindingFlags.Static);
             try
@@ -55,7 +55,7 @@ namespace SensorStudio2.Application.Tests
             Directory.CreateDirectory(root);
             File.WriteAllText(stamp, string.Empty);
             IRuntimeFrame frame = new RuntimeFrameReflectionFactory().CreateRuntimeFrame(string.Empty);
-            var service = new InterfaceDouble<IFDTCONTAINERService>((name, a) => name == "get_RuntimeFrame" ? frame
+            var service = new InterfaceDouble<IFDTCONTAINERService>((name, args) => name == "get_RuntimeFrame" ? frame
                 : name == "get_FDTSchemaPath" || name == "get_OriginalFdtXmlSchemataPath" ? (object)new Uri(Path.Combine(root, "FDTXMLSchemas")) : null).Instance;
             try
             {
