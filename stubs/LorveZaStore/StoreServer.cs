@@ -30,7 +30,7 @@ namespace LorveZaStore
     public class StoreServer : IDisposable
     {
         private const string BlobPathPrefix = "/devicepackages/packages/";
-        private const string ThirdPartyKeySeparator = "\n";
+        private const string KeySeparator = "\n";
 
         private static readonly JsonSerializerSettings JsonSettings = new JsonSerializerSettings
         {
@@ -232,13 +232,13 @@ namespace LorveZaStore
                     return;
                 case "/api/ThirdPartyApplication/GetThirdPartyApplicationInfo":
                     ThirdPartySetting setting;
-                    _thirdPartySettings.TryGetValue(user + ThirdPartyKeySeparator + context.Request.QueryString["Id"], out setting);
+                    _thirdPartySettings.TryGetValue(user + KeySeparator + context.Request.QueryString["Id"], out setting);
                     ReplyJson(context, 200, setting);
                     return;
                 case "/api/ThirdPartyApplication/UpdateThirdPartyApplicationInfo":
                     var parameters = ReadJson(context.Request);
                     var applicationName = parameters.Value<string>("ApplicationNameInfo");
-                    _thirdPartySettings[user + ThirdPartyKeySeparator + applicationName] = new ThirdPartySetting
+                    _thirdPartySettings[user + KeySeparator + applicationName] = new ThirdPartySetting
                     {
                         Id = Guid.NewGuid(),
                         UserId = user,
@@ -600,7 +600,7 @@ namespace LorveZaStore
 
         private static string TermsKey(string user, string vendorRepositoryId)
         {
-            return user + ThirdPartyKeySeparator + new Guid(vendorRepositoryId).ToString("D");
+            return user + KeySeparator + new Guid(vendorRepositoryId).ToString("D");
         }
 
         private static string NewSignature()
