@@ -240,8 +240,8 @@ namespace Callalor.DDP.AboutBoxManager
 		/// </summary>
 		private void ReadConfigurationFiles()
 		{
-			List<string>				list2				= new List<string>();			//Für Standard-AboutBox-Konfigurationen
-			List<string>				list3				= new List<string>();			//Für sprach-spezifische Konfigurationen
+			List<string>				standardConfigFileNames	= new List<string>();			//Für Standard-AboutBox-Konfigurationen
+			List<string>				specificConfigFileNames	= new List<string>();			//Für sprach-spezifische Konfigurationen
 			List<string>				aboutConfigFileNames= new List<string>();			//Alle gefunden Konfigurationsdateien (um einfacher damit umzugehen)
 
 			// Mit Hilfe des ConfigurationFileManagers soll ermittelt werden, in welchem Verzeichnis
@@ -264,7 +264,7 @@ namespace Callalor.DDP.AboutBoxManager
 			string wildCard = "DDP." + desktopFrameManager.DesktopImplementation.ShortName + "About*.xml";
 			// Skin-specific files are found first and go to the front of the list, so their main
 			// component wins.
-			FindFiles(new DirectoryInfo(configDirectoryPath), wildCard, list3);
+			FindFiles(new DirectoryInfo(configDirectoryPath), wildCard, specificConfigFileNames);
 
 			// Standard-Konfigurationen nur dann, wenn MAE (DesktopImpl = 1) und keine Default-Konfiguration aktiv ist
 			if(desktopFrameManager.DesktopImplementation.Id == DesktopImplementationId.MAE
@@ -272,22 +272,22 @@ namespace Callalor.DDP.AboutBoxManager
 			{
 				// Extra standard files are only gathered for the MAE desktop when no default
 				// configuration is active.
-				FindFiles(new DirectoryInfo(configDirectoryPath), "DDP.ENGAbout*.xml", list2);
+				FindFiles(new DirectoryInfo(configDirectoryPath), "DDP.ENGAbout*.xml", standardConfigFileNames);
 			}
 
 			// Standard-Konfigurationdateien (falls solche vorhanden sind)
-			FindFiles(new DirectoryInfo(configDirectoryPath), "DDP.About*.xml", list2);
+			FindFiles(new DirectoryInfo(configDirectoryPath), "DDP.About*.xml", standardConfigFileNames);
 
 			// Merken, welche Dateien sprachspezifische Konfigurationsdateien waren
-			int specificCount = list3.Count;
+			int specificCount = specificConfigFileNames.Count;
 			
 			// Konfigurationsdateien zusammen führen. Zuerst die Standard-Konfigurationsdateien,
 			// danach die sprachspezifischen Konfigurationen. Somit übernehmen die Sprach-Konfigurationen
 			// die Sprachinformationen aus der Standard-Konfigurationsdatei.
-			aboutConfigFileNames.AddRange(list3);
-			// Order is list3 then list2; with 2 skin files and 3 standard files, indexes 0 and 1
+			aboutConfigFileNames.AddRange(specificConfigFileNames);
+			// Order is specific then standard files; with 2 skin files and 3 standard files, indexes 0 and 1
 			// load in full and 2 to 4 load advanced-only.
-			aboutConfigFileNames.AddRange(list2);
+			aboutConfigFileNames.AddRange(standardConfigFileNames);
 
 			// Im MenuEnabling-Modus wird nicht die DefaultConfig verwendet (d.h sprach-sensitiv ist ausgeschaltet!)
 			if(desktopFrameManager.DesktopImplementation.IsDefaultConfigurationActive)
