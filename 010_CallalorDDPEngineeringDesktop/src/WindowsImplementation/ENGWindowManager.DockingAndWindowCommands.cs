@@ -30,8 +30,6 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
     {
         #region internal methods
 
-        #region internal methods
-
 
         /// <summary>
         /// Updates the sub title of the frame window with the title of the active document.
@@ -64,12 +62,6 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
         #endregion
 
 
-
-        #endregion
-
-
-
-        #region Eventhandler
 
         #region Eventhandler
 
@@ -348,12 +340,6 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 
 
 
-        #endregion
-
-
-
-        #region private methods
-
         #region private methods
 
 
@@ -469,10 +455,6 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
             // reference does not depend on pool lookup order.
             _desktopObjectPool.Actions.Add(_mdiIsTabbedToggleAction);
         }
-
-        #endregion
-
-
 
         #endregion
     }
