@@ -140,7 +140,7 @@ namespace Callalor.DDP.DesktopFoundationLayer
     /// <summary>
     /// Check the most important params for COM ProgId and ActiveX buildin DDP4
     /// </summary>
-    private static bool CompareHostedCOntrolDescriptions(Callalor.DDP.DesktopObjects.HostedControls.HostedControlDescription desc1, Callalor.DDP.DesktopObjects.HostedControls.HostedControlDescription desc2)
+    private static bool CompareHostedControlDescriptions(Callalor.DDP.DesktopObjects.HostedControls.HostedControlDescription desc1, Callalor.DDP.DesktopObjects.HostedControls.HostedControlDescription desc2)
     {
       Callalor.DDP.DesktopObjects.HostedControls.HostedCOMControlDescription hcd1 = desc1 as Callalor.DDP.DesktopObjects.HostedControls.HostedCOMControlDescription;
       Callalor.DDP.DesktopObjects.HostedControls.HostedCOMControlDescription hcd2 = desc2 as Callalor.DDP.DesktopObjects.HostedControls.HostedCOMControlDescription;
@@ -169,7 +169,7 @@ namespace Callalor.DDP.DesktopFoundationLayer
           // Reuse needs a live control and the same kind of description: the same ProgID for COM
           // descriptions, or the same assembly and type name for user control descriptions. URI
           // descriptions never match, so they are always rebuilt.
-          if (keepExisting && innerControl != null && CompareHostedCOntrolDescriptions (hostedControlDesc, hostedControlDescription))
+          if (keepExisting && innerControl != null && CompareHostedControlDescriptions (hostedControlDesc, hostedControlDescription))
             return;
 
           RemoveEventHandlers ();
