@@ -495,8 +495,8 @@ namespace Callalor.DDP.EngineeringDesktop
 		{
 			if (_windowManager != null && _windowManager.ParentFrameWindow != null)
 			{
-				((Form)_windowManager.ParentFrameWindow).Activated += MdiParent_Activated;
-				((Form)_windowManager.ParentFrameWindow).Deactivate += MdiParent_Deactivate;
+				_windowManager.ParentFrameWindow.Activated += MdiParent_Activated;
+				_windowManager.ParentFrameWindow.Deactivate += MdiParent_Deactivate;
 				_dynamicUserControlFocusProblemState = _windowManager.ParentFrameWindow.IsFormActive
 					? DynamicUserControlFocusProblem.MDIParentActivated
 					: DynamicUserControlFocusProblem.MDIParentDeactivated;
@@ -550,8 +550,8 @@ namespace Callalor.DDP.EngineeringDesktop
 		{
 			if (_windowManager != null && _windowManager.ParentFrameWindow != null)
 			{
-				((Form)_windowManager.ParentFrameWindow).Activated -= MdiParent_Activated;
-				((Form)_windowManager.ParentFrameWindow).Deactivate -= MdiParent_Deactivate;
+				_windowManager.ParentFrameWindow.Activated -= MdiParent_Activated;
+				_windowManager.ParentFrameWindow.Deactivate -= MdiParent_Deactivate;
 			}
 
 			RemoveEventHandlerFromChildren();

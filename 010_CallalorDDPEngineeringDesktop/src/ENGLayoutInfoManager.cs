@@ -275,7 +275,7 @@ namespace Callalor.DDP.EngineeringDesktop
             {
                 //set unbound to true for everything...then anything still having window or tab as
                 //a parent won't be deleted.
-                IDictionaryEnumerator enumerator = (IDictionaryEnumerator)documentWindowLayout.GetEnumerator();
+                IDictionaryEnumerator enumerator = documentWindowLayout.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
                     ENGLayoutInfo info = (enumerator.Value as ENGLayoutInfo);
@@ -287,7 +287,7 @@ namespace Callalor.DDP.EngineeringDesktop
 
                 // Nothing in the update shown here clears UnBound. Any rebinding depends on the
                 // info's own GetLayoutInfo.
-                this.UpdateDocWinLayoutInfos((IDictionary<string, ENGLayoutInfo>)documentWindowLayout);
+                this.UpdateDocWinLayoutInfos(documentWindowLayout);
             }
         }
 
@@ -304,7 +304,7 @@ namespace Callalor.DDP.EngineeringDesktop
             {
                 //set unbound to true for everything...then anything still having window or tab as
                 //a parent won't be deleted.
-                IDictionaryEnumerator enumerator = (IDictionaryEnumerator)toolWindowLayout.GetEnumerator();
+                IDictionaryEnumerator enumerator = toolWindowLayout.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
                     ENGLayoutInfo info = (enumerator.Value as ENGLayoutInfo);
@@ -314,7 +314,7 @@ namespace Callalor.DDP.EngineeringDesktop
                     }
                 }
 
-                this.UpdateToolWinLayoutInfos((IDictionary<string, ENGLayoutInfo>)toolWindowLayout);
+                this.UpdateToolWinLayoutInfos(toolWindowLayout);
             }
         }
 
@@ -332,7 +332,7 @@ namespace Callalor.DDP.EngineeringDesktop
                 return;
             }
 
-            RemoveUnboundDocWinLayoutInfos((IDictionary<string, ENGLayoutInfo>)documentWindowLayout);
+            RemoveUnboundDocWinLayoutInfos(documentWindowLayout);
         }
 
         /// -----------------------------------------------------------------------------

@@ -341,7 +341,7 @@ namespace Callalor.DDP.EngineeringDesktop
                 // Focus cannot be set before the handles exist and the control is shown, so the
                 // first focus request after a new inner control is posted as WM_SETFOCUS. Later
                 // requests focus the control directly.
-                NativeAPI.PostMessage(_innerControl.Handle, (uint)((int)WindowsMessages.WM_SETFOCUS), IntPtr.Zero, IntPtr.Zero);
+                NativeAPI.PostMessage(_innerControl.Handle, (uint)WindowsMessages.WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
             }
             else
             {

@@ -251,7 +251,7 @@ namespace Callalor.DDP.EngineeringDesktop.FrameWindow
 				desktopApplicationManager.CreateLoadedApplications();
 
 				_startUpPerformance.StartDetailed("CreateBars");
-				((IActionCreator)_barManager).Create(false, GUICreatorFlags.Default);
+				_barManager.Create(false, GUICreatorFlags.Default);
 
 				_startUpPerformance.StartDetailed("RestoreLayout");
 				// During start-up the layout manager only remembers the layout; it is applied here.

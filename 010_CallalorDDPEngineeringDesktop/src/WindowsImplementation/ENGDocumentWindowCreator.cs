@@ -196,7 +196,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 				_window.Icon.ResourceItemChanged                    += new ResourceItemChangedEventHandler( IconChangedEventHandler          );
 				_window.ToolTipText.ResourceItemChanged             += new ResourceItemChangedEventHandler( ToolTipTextChangedEventHandler   );
 
-				if( ((DocumentWindow)documentWindow).WindowHostedControl.Reference != null)
+				if( documentWindow.WindowHostedControl.Reference != null)
 				{
 					bool createHostedControl = true;
 
@@ -210,10 +210,10 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 						&& ((ENGDocumentWindow)documentWindow).ParkingControlHost.InnerControl != null
 						&& CompareHostedControlDescriptions(
 						    ((ENGDocumentWindow)documentWindow).ParkingControlHost.HostedControlDescription,
-						    ((DocumentWindow)documentWindow).WindowHostedControl.Reference))
+						    documentWindow.WindowHostedControl.Reference))
 					{
 						((ENGDocumentWindow)documentWindow).ControlHost.AdoptHostedControl(
-							((DocumentWindow)documentWindow).WindowHostedControl.Reference,
+							documentWindow.WindowHostedControl.Reference,
 							((ENGDocumentWindow)documentWindow).ParkingControlHost.DetachContainedControl(true));
 						((ENGDocumentWindow)documentWindow).ParkingControlHost.DestroyInnerControl();
 						((ENGDocumentWindow)documentWindow).ParkingControlHost = null;
@@ -236,8 +236,8 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 					((ENGDocumentWindow)documentWindow).ParkingControlHost = null;
 				}
 			
-				((DesktopObjectReference)((DocumentWindow)documentWindow).WindowHostedControl).ReferenceInvalid += new ReferenceInvalidEventHandler( ReferenceInvalidEventHandler );
-				((DesktopObjectReference)((DocumentWindow)documentWindow).WindowHostedControl).ReferenceValid += new ReferenceValidEventHandler( ReferenceValidEventHandler );
+				documentWindow.WindowHostedControl.ReferenceInvalid += new ReferenceInvalidEventHandler( ReferenceInvalidEventHandler );
+				documentWindow.WindowHostedControl.ReferenceValid += new ReferenceValidEventHandler( ReferenceValidEventHandler );
 
 				// Hides the host and sets MdiParent; this must come before the title and tooltip
 				// are set, because those go through the tabbed MDI manager.
@@ -352,10 +352,10 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 					_window.Icon.ResourceItemChanged                    -= new ResourceItemChangedEventHandler( IconChangedEventHandler          );
 					_window.ToolTipText.ResourceItemChanged             -= new ResourceItemChangedEventHandler( ToolTipTextChangedEventHandler   );
 
-                    ((DesktopObjectReference)_window.WindowHostedControl).ReferenceInvalid 
+                    _window.WindowHostedControl.ReferenceInvalid 
                         -= new ReferenceInvalidEventHandler( ReferenceInvalidEventHandler );
 
-					((DesktopObjectReference)_window.WindowHostedControl).ReferenceValid
+					_window.WindowHostedControl.ReferenceValid
 						-= new ReferenceValidEventHandler( ReferenceValidEventHandler );
 
 

@@ -247,7 +247,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 				{
 					DockingManager.ENGSetAsMDIChild(_control, false);
 				}
-				if (((DesktopObject)_window).Parent != null)
+				if (_window.Parent != null)
 				{
 					((ENGToolWindow)(object)_window).ObserveWindow();
 				}
@@ -477,7 +477,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 				{
 					return;
 				}
-				TraceToolWindowLayoutOperation("RAS title=" + _window.Title.Text + "  tw.active=" + ((ToolWindow)(ENGToolWindow)(object)_window).Active + "  active=" + active + " " + Key);
+				TraceToolWindowLayoutOperation("RAS title=" + _window.Title.Text + "  tw.active=" + ((ENGToolWindow)(object)_window).Active + "  active=" + active + " " + Key);
 
 				HandleTempState(active);
 
@@ -1271,7 +1271,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 					{
 						if (DockingManager.ENGIsTabbed(_control)
 							|| (type == ToolWindowDockTargetType.Framewindow
-							&& ((ToolWindow)(ENGToolWindow)(object)_window).DefaultPosition == ToolWindowDefaultPosition.TopRight
+							&& ((ENGToolWindow)(object)_window).DefaultPosition == ToolWindowDefaultPosition.TopRight
 							&& requiredDockStyle == DockingStyle.Right))
 						{
 							wasFloating = true;
@@ -1380,11 +1380,11 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 						hasParent = true;
 						if ((_control.Parent.Parent is FloatingForm) && (_control.Parent is DockHost))
 						{
-							if (((DockHost)(_control.Parent as DockHost)).InternalController is DockHostController)
+							if ((_control.Parent as DockHost).InternalController is DockHostController)
 							{
-								if (((DockHostController)((DockHost)(_control.Parent as DockHost)).InternalController as DockHostController).ParentController != null)
+								if (((DockHostController)(_control.Parent as DockHost).InternalController).ParentController != null)
 								{
-									DockControllerBase controller = ((DockHostController)((DockHost)(_control.Parent as DockHost)).InternalController as DockHostController).ParentController;
+									DockControllerBase controller = ((DockHostController)(_control.Parent as DockHost).InternalController).ParentController;
 									if (controller != null)
 									{
 										if (controller.ChildControllers.Count > 1)

@@ -204,7 +204,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
             // handler returns early for them.
             if (activeWindow != null && activeWindow.GetType() == typeof(ENGToolWindow))
             {
-                toolWindowCreator = _windowCreatorManager.GetToolWindowCreator(((Callalor.DDP.DesktopObjects.Windows.ToolWindow)(activeWindow as ENGToolWindow)));
+                toolWindowCreator = _windowCreatorManager.GetToolWindowCreator(activeWindow as ENGToolWindow);
 
                 if (toolWindowCreator != null)
                 {
@@ -317,7 +317,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 
             if (activeWindow != null && activeWindow.GetType() == typeof(ENGToolWindow))
             {
-                toolWindowCreator = _windowCreatorManager.GetToolWindowCreator(((Callalor.DDP.DesktopObjects.Windows.ToolWindow)(activeWindow as ENGToolWindow)));
+                toolWindowCreator = _windowCreatorManager.GetToolWindowCreator(activeWindow as ENGToolWindow);
 
                 if (toolWindowCreator != null)
                 {

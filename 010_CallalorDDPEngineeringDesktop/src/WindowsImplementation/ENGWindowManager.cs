@@ -289,7 +289,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
           methodStep = 6;
           // Clears the remembered previous window so a later activation never returns to a closed
           // document.
-          if (_previouslyActive == (Window)documentWindow)
+          if (_previouslyActive == documentWindow)
           {
             methodStep = 7;
             _previouslyActive = null;
@@ -744,7 +744,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
               ENGToolWindow theWindow = myToolWindows.GetAt((int)toolIndex) as ENGToolWindow;
               if ((theWindow != null) && theWindow.Active == true && theWindow.Docked == true)
               {
-                Control theControl = theWindow.ControlHost as Control;
+                Control theControl = theWindow.ControlHost;
                 if (theControl != null && _dockingManager.ENGGetAutoHideMode(theControl) == false)
                 {
                   toolWindowDocked = true;
