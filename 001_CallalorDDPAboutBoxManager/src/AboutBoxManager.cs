@@ -400,7 +400,7 @@ namespace Callalor.DDP.AboutBoxManager
 			}
 			// A missing token returns null and is not cached, so it is looked up again on every
 			// call.
-			string result = (string) _resources.GetString(token);
+			string result = _resources.GetString(token);
 			if (result != null)
 			{
 				_resourcesCache.Add(token, result);

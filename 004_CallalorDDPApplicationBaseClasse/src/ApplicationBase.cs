@@ -38,7 +38,7 @@ namespace Callalor.DDP.ApplicationBaseClasses
             // pool is a DesktopObject.
             if (!String.IsNullOrEmpty(fixedGUID))
             {
-                ((DesktopObject)desktopObjectPool).GUID = fixedGUID;
+                desktopObjectPool.GUID = fixedGUID;
             }
             else
             {

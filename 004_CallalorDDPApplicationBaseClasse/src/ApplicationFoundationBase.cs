@@ -35,7 +35,7 @@ namespace Callalor.DDP.ApplicationBaseClasses
       // generated on every Create.
       if (!string.IsNullOrEmpty(this.fixedGUID))
       {
-        ((DesktopObject)this.desktopObjectPool).GUID = this.fixedGUID;
+        this.desktopObjectPool.GUID = this.fixedGUID;
       }
       else
       {

@@ -93,8 +93,7 @@ namespace Callalor.DDP.ApplicationBaseClasses
 		{
 			// Every localized text, icon and title built by the Add methods points to this one
 			// description. This must run before any of them, or they get a null reference.
-			var resourceDesc = desktopObjectPool.NewAssemblyResourceDescription();
-			assemblyResourceDescription = resourceDesc as AssemblyResourceDescription;
+			assemblyResourceDescription = desktopObjectPool.NewAssemblyResourceDescription();
 			assemblyResourceDescription.BaseName = _resourceType;
 			// GetType() gives the runtime type, so the resources are looked up in the derived
 			// class's assembly, not in this helper's assembly.

@@ -90,7 +90,7 @@ namespace Callalor.DDP.ProgressBar
         {
             Style = ProgressBarStyle.Marquee;                
             long style = NativeAPI.GetWindowLong(Handle.ToInt32(), NativeAPI.GWL_STYLE);                             
-            NativeAPI.SendMessage(Handle, NativeAPI.PBM_SETMARQUEE, new System.IntPtr(System.Convert.ToInt16(true)), new System.IntPtr((int)repeatRate));
+            NativeAPI.SendMessage(Handle, NativeAPI.PBM_SETMARQUEE, new System.IntPtr(System.Convert.ToInt16(true)), new System.IntPtr(repeatRate));
             NativeAPI.SetWindowLong(Handle, NativeAPI.GWL_STYLE, (int)style | NativeAPI.PBS_MARQUEE);
         }
 

@@ -20,7 +20,7 @@ namespace Callalor.DDP.BarImplementation
 			{
 				if (desktopObject.AttachedDesktopObjectPool != null)
 				{
-					string actionKey = ((DesktopObject)desktopObject.AttachedDesktopObjectPool).GUID + "." + desktopObject.AccessPath;
+					string actionKey = desktopObject.AttachedDesktopObjectPool.GUID + "." + desktopObject.AccessPath;
 					
 					return actionKey;
 				}

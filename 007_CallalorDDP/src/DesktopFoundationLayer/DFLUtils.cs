@@ -23,7 +23,7 @@ namespace Callalor.DDP.DesktopFoundationLayer
 			string key = string.Empty;
 			if (IsDesktopObjectPoolGuidProvided(window))
 			{
-				key = ((DesktopObject)window.AttachedDesktopObjectPool).GUID;
+				key = window.AttachedDesktopObjectPool.GUID;
 			}
 			return key + window.AccessPath;
 		}
@@ -34,7 +34,7 @@ namespace Callalor.DDP.DesktopFoundationLayer
 		public static bool IsDesktopObjectPoolGuidProvided(DesktopObject window)
 		{
 			return window != null && window.AttachedDesktopObjectPool != null
-				&& !string.IsNullOrEmpty(((DesktopObject)window.AttachedDesktopObjectPool).GUID);
+				&& !string.IsNullOrEmpty(window.AttachedDesktopObjectPool.GUID);
 		}
 
 		/// <summary>

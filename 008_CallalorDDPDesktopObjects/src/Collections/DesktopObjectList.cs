@@ -179,7 +179,7 @@ namespace Callalor.DDP.DesktopObjects.Collections
                     if (currentChildType != null)
                     {
                         // create a new instance for child type
-                        DesktopObject newObject = (DesktopObject)
+                        DesktopObject newObject =
                             DesktopObjectFactory.CreateInstance(
                             currentChildType);
                         newObject.Deserialize(reader);

@@ -250,7 +250,7 @@ namespace Callalor.DDP.DesktopObjects.References
             if (_referencedDesktopObjectPool == null) return;
 
             // Referenziertes Objekt dem Desktop Pool ermitteln
-            _referenced = _referencedDesktopObjectPool.GetObjectByTypeAndName(_type, _name) as DesktopObject;
+            _referenced = _referencedDesktopObjectPool.GetObjectByTypeAndName(_type, _name);
 
             // A lookup miss leaves the reference pending on a name observer instead of failing.
             // The owner is told nothing until a match is added.
@@ -584,7 +584,7 @@ namespace Callalor.DDP.DesktopObjects.References
             else
             {
                 // Referenziertes Object dem Desktop Pool ermitteln
-                _referenced = owner.AttachedDesktopObjectPool.GetObjectByTypeAndName(_type, _name) as DesktopObject;
+                _referenced = owner.AttachedDesktopObjectPool.GetObjectByTypeAndName(_type, _name);
 
                 // Not found yet: waits on a name observer in the owner's pool. Found: the owner is
                 // notified before Destroyed is hooked.
@@ -864,7 +864,7 @@ namespace Callalor.DDP.DesktopObjects.References
                     // FindChild may throw InvalidAccessPathException for a path it rejects. That
                     // case is treated like "not found yet" and falls through to the observer
                     // registration.
-                    _referenced = owner.AttachedDesktopObjectPool.FindChild(_accessPath) as DesktopObject;
+                    _referenced = owner.AttachedDesktopObjectPool.FindChild(_accessPath);
                 }
                 catch (Exceptions.InvalidAccessPathException)
                 {
@@ -1199,7 +1199,7 @@ namespace Callalor.DDP.DesktopObjects.References
             {
                 // An invalid path is treated as "not yet present" and leads to observer
                 // registration below.
-                _referenced = _referencedDesktopObjectPool.FindChild(_accessPath) as DesktopObject;
+                _referenced = _referencedDesktopObjectPool.FindChild(_accessPath);
             }
             catch (Exceptions.InvalidAccessPathException)
             {
@@ -1490,7 +1490,7 @@ namespace Callalor.DDP.DesktopObjects.References
                     tmpFriendlyName.Destroyed += DestroyedEventHandler;
 
                     // get referenced object
-                    _referenced = tmpFriendlyName.GetObject() as DesktopObject;
+                    _referenced = tmpFriendlyName.GetObject();
 
                     // The entry can exist before its object is ready. In that case
                     // UserFriendlyNameReady finishes the binding later.
@@ -1568,7 +1568,7 @@ namespace Callalor.DDP.DesktopObjects.References
             {
                 // May still return null; the handler stays subscribed until a non-null object
                 // arrives.
-                _referenced = userFriendlyName.GetObject() as DesktopObject;
+                _referenced = userFriendlyName.GetObject();
 
                 if (_referenced != null)
                 {
@@ -1601,7 +1601,7 @@ namespace Callalor.DDP.DesktopObjects.References
             {
                 // The new object may not exist yet; null leads to waiting on UserFriendlyNameReady
                 // again.
-                _referenced = userFriendlyName.GetObject() as DesktopObject;
+                _referenced = userFriendlyName.GetObject();
 
                 if (_referenced != null)
                 {
@@ -1673,7 +1673,7 @@ namespace Callalor.DDP.DesktopObjects.References
                 owner.AttachedDesktopObjectPool.UserFriendlyNames.ObjectAdded -= ObjectAddedEventHandler;
 
                 // get referenced object
-                _referenced = tmp.GetObject() as DesktopObject;
+                _referenced = tmp.GetObject();
 
                 // Unsubscribed from ObjectAdded before binding, so later adds with the same name
                 // are not considered.

@@ -625,7 +625,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.KeyStrokeManager
             // FindKeyStrokeInfo.
             if (desktopObject != null && desktopObject.AttachedDesktopObjectPool != null && !string.IsNullOrEmpty(desktopObject.AccessPath))
             {
-                id = ((DesktopObject)desktopObject.AttachedDesktopObjectPool).GUID;
+                id = desktopObject.AttachedDesktopObjectPool.GUID;
                 id += desktopObject.AccessPath;
             }
 

@@ -33,7 +33,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.StatusbarManagerImplementation
             string key = statusbar.AccessPath;
             if (statusbar.AttachedDesktopObjectPool != null)
             {
-                key = ((Callalor.DDP.DesktopObjects.DesktopObject)statusbar.AttachedDesktopObjectPool).GUID + key;
+                key = statusbar.AttachedDesktopObjectPool.GUID + key;
             }
             _statusbars[key] = statusbar;
             if (StatusbarRegistered != null)

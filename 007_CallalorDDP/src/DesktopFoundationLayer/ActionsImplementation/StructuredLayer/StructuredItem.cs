@@ -230,7 +230,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLa
 				return;
 
 			//If our group item does not provide a name, exclude from persistence.
-			IDesktopObjectInternal groupItem = GroupItem as IDesktopObjectInternal;
+			IDesktopObjectInternal groupItem = GroupItem;
 			if (groupItem != null && !groupItem.NameProvided)
 			{
 				_noPersist = true;
