@@ -480,10 +480,10 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
             // sibling sub-lists can be reached.
             if (item != null)
             {
-                ActionGroupItemList list2 = item.Parent as ActionGroupItemList;
-                if (list2 != null)
+                ActionGroupItemList itemList = item.Parent as ActionGroupItemList;
+                if (itemList != null)
                 {
-                    ActionGroup group = list2.Parent as ActionGroup;
+                    ActionGroup group = itemList.Parent as ActionGroup;
                     if (group != null)
                     {
                         ActionGroupCollection parent = group.Parent as ActionGroupCollection;
@@ -491,17 +491,17 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
                         {
                             for (int i = 0; i < parent.Count; i++)
                             {
-                                ActionGroup group2 = parent[i];
-                                if (group2 != null)
+                                ActionGroup collectionGroup = parent[i];
+                                if (collectionGroup != null)
                                 {
-                                    for (int j = 0; j < group2.SubItems.Count; j++)
+                                    for (int j = 0; j < collectionGroup.SubItems.Count; j++)
                                     {
-                                        ActionSubListItem item2 = group2.SubItems[j] as ActionSubListItem;
+                                        ActionSubListItem siblingSubList = collectionGroup.SubItems[j] as ActionSubListItem;
                                         // The slot's own sub-list is skipped because it already
                                         // has the every-time handler from above.
-                                        if ((item2 != null) && (item2 != item))
+                                        if ((siblingSubList != null) && (siblingSubList != item))
                                         {
-                                            item2.BeforeExpandChange += new ExpandChangeEventHandler(this.subList2_BeforeExpandChange);
+                                            siblingSubList.BeforeExpandChange += new ExpandChangeEventHandler(this.siblingSubList_BeforeExpandChange);
                                         }
                                     }
                                 }
@@ -517,7 +517,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
             this.SetActionStates();
         }
 
-        private void subList2_BeforeExpandChange(object sender, ExpandChangeEventArgs args)
+        private void siblingSubList_BeforeExpandChange(object sender, ExpandChangeEventArgs args)
         {
             // Sibling sub-lists refresh action states only on the first expand; the flag stays set
             // afterwards, since no code shown here clears it.
