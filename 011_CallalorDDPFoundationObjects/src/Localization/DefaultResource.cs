@@ -20,8 +20,8 @@ namespace Callalor.DDP.FoundationObjects.Localization
 		protected internal DefaultResource() : base()
 		{
 			// Always reads from this library's own assembly.
-			System.Reflection.Assembly _assem = System.Reflection.Assembly.GetExecutingAssembly();
-			_resourceManager = new ResourceManager("Callalor.DDP.FoundationObjects.FoundationObjectsResources",_assem);
+			System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
+			_resourceManager = new ResourceManager("Callalor.DDP.FoundationObjects.FoundationObjectsResources",assembly);
 		}
 
 		#endregion

@@ -99,14 +99,14 @@ namespace Callalor.DDP.FoundationObjects.Localization
 					Directory.CreateDirectory(value);
 				}
 				
-				StringBuilder _fileNameBuilder = new StringBuilder( _desktop);
-				_fileNameBuilder.Append( ResourceItemCache.FILE_NAME_ASSEMBLIES_DATA );
-				_fileNameAssembliesData = System.IO.Path.Combine(value, _fileNameBuilder.ToString());
+				StringBuilder assembliesDataFileNameBuilder = new StringBuilder( _desktop);
+				assembliesDataFileNameBuilder.Append( ResourceItemCache.FILE_NAME_ASSEMBLIES_DATA );
+				_fileNameAssembliesData = System.IO.Path.Combine(value, assembliesDataFileNameBuilder.ToString());
 
-				StringBuilder _fileNameBuilder2 = new StringBuilder();
-				_fileNameBuilder2.Append(_desktop);
-				_fileNameBuilder2.Append(ResourceItemCache.FILE_NAME);
-                _fileName = System.IO.Path.Combine(value, _fileNameBuilder2.ToString());
+				StringBuilder fileNameBuilder = new StringBuilder();
+				fileNameBuilder.Append(_desktop);
+				fileNameBuilder.Append(ResourceItemCache.FILE_NAME);
+                _fileName = System.IO.Path.Combine(value, fileNameBuilder.ToString());
 			}
 		}
 
@@ -361,9 +361,9 @@ namespace Callalor.DDP.FoundationObjects.Localization
         private static Mutex SynchronizeFileAccess()
         {
             bool mutexFree;
-			StringBuilder _fileNameBuilder = new StringBuilder( _desktop);
-			_fileNameBuilder.Append( "ResourceItemCacheMutex");
-			Mutex mutex = new Mutex(true, _fileNameBuilder.ToString(), out mutexFree);
+			StringBuilder mutexNameBuilder = new StringBuilder( _desktop);
+			mutexNameBuilder.Append( "ResourceItemCacheMutex");
+			Mutex mutex = new Mutex(true, mutexNameBuilder.ToString(), out mutexFree);
 			if(!mutexFree)
 			{
 				mutex.WaitOne();
