@@ -208,7 +208,7 @@ namespace Callalor.DDP.EngineeringDesktop
                 
                 
                 // ENGDOC: Do not do anything when startWindow ist maximised window
-                // causes bug: #405310 window is loaded twice
+                // causes bug: window is loaded twice
 				if(startState == FormWindowState.Normal && MDIForm != null)
 				{		
 					NativeAPI.WINDOWPLACEMENT wp = new NativeAPI.WINDOWPLACEMENT();

@@ -91,7 +91,7 @@ namespace Callalor.DDP.DesktopObjects.Actions
 			{
 				_filterKeyStroke = value;				
 
-				//check, if FilterKeyStrokeChanged is not empty. Solution for Bug 30521
+				//check, if FilterKeyStrokeChanged is not empty
 				if (FilterKeyStrokeChanged != null)
 				{
 					FilterKeyStrokeChanged(this, System.EventArgs.Empty);
@@ -111,7 +111,7 @@ namespace Callalor.DDP.DesktopObjects.Actions
 			{
 				_keyCode = value;
 				
-				//check, if KeyChanged is not empty. Solution for Bug 30521
+				//check, if KeyChanged is not empty
 				if (KeyChanged != null)
 				{
 					KeyChanged(this, System.EventArgs.Empty);

@@ -24,7 +24,7 @@ namespace Callalor.DDP.DesktopObjects.Actions
 				// registered as true on first access.
 				if(!StaticObjectsPool.IsVariableRegistered("Callalor.DDP.DesktopObjects.Actions.MenuBar.ShowMenuBars"))
 				{
-					//OS-50960 Default: ShowMenuBars==true
+					//Default: ShowMenuBars==true
 					StaticObjectsPool.RegisterStaticObject( "Callalor.DDP.DesktopObjects.Actions.MenuBar.ShowMenuBars", true );
 				}
 				return (bool) ( StaticObjectsPool.GetValue( "Callalor.DDP.DesktopObjects.Actions.MenuBar.ShowMenuBars" ) );
@@ -34,7 +34,7 @@ namespace Callalor.DDP.DesktopObjects.Actions
 			{
 				if(!StaticObjectsPool.IsVariableRegistered("Callalor.DDP.DesktopObjects.Actions.MenuBar.ShowMenuBars"))
 				{
-					//OS-50960 Default: ShowMenuBars==true
+					//Default: ShowMenuBars==true
 					StaticObjectsPool.RegisterStaticObject( "Callalor.DDP.DesktopObjects.Actions.MenuBar.ShowMenuBars", true );
 				}
 				// The setter always raises ShowMenuBarsChanged, even when the value doesn't
@@ -73,7 +73,7 @@ namespace Callalor.DDP.DesktopObjects.Actions
 		{
 			add 
 			{
-				//OS-50960 Initilitation
+				//Initilitation
 				if(!StaticObjectsPool.IsVariableRegistered("Callalor.DDP.DesktopObjects.Actions.MenuBar.ShowMenuBarsChanged"))
 				{	
 					// The EventData entry is created lazily, the first time a handler is added or
@@ -88,7 +88,7 @@ namespace Callalor.DDP.DesktopObjects.Actions
 
 			remove 
 			{
-				//OS-50960 Initilitation
+				//Initilitation
 				if(!StaticObjectsPool.IsVariableRegistered("Callalor.DDP.DesktopObjects.Actions.MenuBar.ShowMenuBarsChanged"))
 				{					
 					StaticObjectsPool.RegisterStaticObject( "Callalor.DDP.DesktopObjects.Actions.MenuBar.ShowMenuBarsChanged", new EventData( new System.ComponentModel.EventHandlerList(), new object() ) );
@@ -252,7 +252,7 @@ namespace Callalor.DDP.DesktopObjects.Actions
 			set 
 			{ 
 				_enabled = value; 
-				//OS-50960 Fall of exceptions in MenuBarExtender
+				//Fall of exceptions in MenuBarExtender
 				if (EnabledChanged != null) 
 				{
 					EnabledChanged(this,System.EventArgs.Empty);
@@ -295,7 +295,7 @@ namespace Callalor.DDP.DesktopObjects.Actions
 			set 
 			{ 
 				_location = value; 
-				//OS-50960 Fall of exceptions in MenuBarExtender
+				//Fall of exceptions in MenuBarExtender
 				if(LocationChanged != null)
 				{
 					LocationChanged(this, System.EventArgs.Empty);
@@ -309,7 +309,7 @@ namespace Callalor.DDP.DesktopObjects.Actions
 			set 
 			{ 
 				_size = value; 
-				//OS-50960 Fall of exceptions in MenuBarExtender
+				//Fall of exceptions in MenuBarExtender
 				if (Resize != null) {
 					Resize(this,System.EventArgs.Empty);
 				}

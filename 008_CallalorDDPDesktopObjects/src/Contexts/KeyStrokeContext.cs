@@ -21,7 +21,7 @@ namespace Callalor.DDP.DesktopObjects.Contexts
         private readonly List<string> _documentWindows = new List<string>();
 
 		/// <summary>
-		/// Registriert ein DocumentWindow (s. Bug 21006)
+		/// Registriert ein DocumentWindow
 		/// </summary>
         /// <param name="documentWindow"> documentWindow Objekt</param>
 		public void RegisterDocumentWindow(DocumentWindow documentWindow)
@@ -35,7 +35,7 @@ namespace Callalor.DDP.DesktopObjects.Contexts
             }
 		}
 		/// <summary>
-		/// entfernt einen Registrierten DocuementWindow aus der Liste der registrierten documentWindows (s. Bug 21006)
+		/// entfernt einen Registrierten DocuementWindow aus der Liste der registrierten documentWindows
 		/// </summary>
         /// <param name="documentWindow"> documentWindow Objekt</param>
 		public void UnregisterDocumentWindow(DocumentWindow documentWindow)

@@ -200,7 +200,6 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
 				{
 					bool createHostedControl = true;
 
-					// Bug fix: 187609
 					// If a desktop object has been unloaded and was "kept alive"
 					// we shall try to bind the parked control to the new desktop
 					// object here

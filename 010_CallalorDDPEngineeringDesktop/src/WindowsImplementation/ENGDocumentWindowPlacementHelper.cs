@@ -115,7 +115,7 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
                     _savedMDISize = layoutInfo.MdiSize;
                     _savedMDILocation = layoutInfo.MdiPos;
 
-                    // #253992: Protect the setting of the LastMDIWindowState if
+                    // Protect the setting of the LastMDIWindowState if
                     // the window is maximized; this causes problems if the window is
                     // closed while in Maximized mode.
                     if (_lastMDIWindowState != FormWindowState.Maximized)

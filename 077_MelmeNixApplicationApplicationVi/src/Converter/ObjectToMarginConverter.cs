@@ -10,7 +10,7 @@ namespace MelmeNix.Application.ApplicationViews.Converter
     /// <summary>
     /// Places an element just to the right of the text typed in a TextEdit.
     /// </summary>
-    [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Reviewed (see also OEB-109618)")]
+    [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Reviewed")]
     public class ObjectToMarginConverter : IMultiValueConverter
     {
         private const double SpaceBetweenTagAndStar = 5;

@@ -2009,7 +2009,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.DesktopFrameManagerImplementation
 
                     if (f.WindowState == FormWindowState.Maximized)
                     {
-                        // logging.Corona ->PRS184160:  MessageValentine - Error on level "Error", source "Hydr_MessageServer"
+                        // logging.Corona ->  MessageValentine - Error on level "Error", source "Hydr_MessageServer"
                         //->Im Window 2003 server tauch auf wenn man die Überschrift unsichtbar schaltet, wenn das Window maximiert ist  
                         // jetzt wird bei dieser Kombination ein Maimize des Windows gemacht.
 

@@ -868,7 +868,7 @@ public class DFLFrameWindow : System.Windows.Forms.Form
 		if (_queryEndSession)
 			return;
 
-		// Due to SCR 41642 Ignore OnClosing while in StartingUp (PrimaryMainFrame)
+		// Ignore OnClosing while in StartingUp (PrimaryMainFrame)
 		if ( FrameManagerShutdown || startingUp)
 			return;
 

@@ -43,7 +43,6 @@ namespace Callalor.DDP.DesktopFoundationLayer.ModalFormManagerImplementation
 
         /// <summary>
         /// <see cref="IModalFormManager.Show(ModalForm modalFormToShow)"/>
-        /// <B>MSIMessageHint:</B>                      MSI-29775
         /// </summary>
         DialogResult IModalFormManager.Show(ModalForm modalFormToShow)
         {

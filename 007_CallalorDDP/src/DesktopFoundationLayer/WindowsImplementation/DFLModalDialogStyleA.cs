@@ -188,7 +188,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.WindowsImplementation
         #region [...] Private
 
         /// <summary>
-        /// <b>MSI-32627</b>
+        /// Places the buttons of the button set in the dialog's bottom row.
         /// </summary>
         protected override void ConfigureButtons()
         {

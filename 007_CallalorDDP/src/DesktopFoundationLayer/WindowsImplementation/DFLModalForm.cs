@@ -38,7 +38,6 @@ namespace Callalor.DDP.DesktopFoundationLayer.WindowsImplementation
 
         /// <summary>
         /// Shows the dialog
-        /// <B>MSIMessageHint:</B>                      MSI-24597,MSI-33045
         /// </summary>
         /// <returns></returns>
         public override DialogResult Show()
@@ -87,7 +86,6 @@ namespace Callalor.DDP.DesktopFoundationLayer.WindowsImplementation
 
         /// <summary>
         /// <see cref="ModalForm.Close"/>
-        /// <B>MSIMessageHint:</B>                      MSI-33045
         /// </summary>
         public override void Close()
         {

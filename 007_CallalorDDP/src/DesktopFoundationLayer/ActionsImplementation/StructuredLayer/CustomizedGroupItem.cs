@@ -70,7 +70,7 @@ namespace Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLa
             // Substring throw.
             int lastOpenBrace = key.LastIndexOf("]");
             int lastDollarSign = key.LastIndexOf("$");
-            if (lastDollarSign >= lastOpenBrace)  // Protect the servo item add buttons with the dollar sign in the class name (BUG 2343)
+            if (lastDollarSign >= lastOpenBrace)  // Protect the servo item add buttons with the dollar sign in the class name
                 return key.Substring(0, lastDollarSign);
             else
                 return key;
