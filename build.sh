@@ -37,7 +37,7 @@ PY
     ;;
   ddp)
     shift
-    exe=010_CallalorDDPEngineeringDesktop/bin/Debug/DDP.EngineeringDesktop.exe
+    exe=DDP.EngineeringDesktop/bin/Debug/DDP.EngineeringDesktop.exe
     if [ -n "${DISPLAY:-}" ]; then mono "$exe" "$@"; else xvfb-run -a mono "$exe" "$@"; fi
     ;;
 esac
