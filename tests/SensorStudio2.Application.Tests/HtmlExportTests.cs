@@ -179,21 +179,6 @@ namespace SensorStudio2.Application.Tests
             }
         }
 
-        private sealed class RecordingExceptionService : IExceptionService
-        {
-            private readonly List<Exception> _exceptions;
-
-            public RecordingExceptionService(List<Exception> exceptions)
-            {
-                _exceptions = exceptions;
-            }
-
-            public void HandleException(Exception exception)
-            {
-                _exceptions.Add(exception);
-            }
-        }
-
         /// <summary>
         /// The project service as the export reads it (its nodes, node count, description and state) over a project of
         /// the runtime frame; the frame's project service needs the WPF desktop, which doesn't load under Mono.
@@ -275,7 +260,7 @@ namespace SensorStudio2.Application.Tests
             public string FooterRight { get; set; }
             public bool PrintApplicationLogo { get; set; } = true;
             public bool PrintCompanyLogo { get; set; } = true;
-            // Both read the DTM information service of 077, which is not in the build yet.
+            // Both read the DTM information service of 077, which this container does not hold.
             public bool PrintDeviceDescription { get; set; }
             public bool PrintDtmInfo { get; set; }
             public bool PrintNotes { get; set; } = true;
