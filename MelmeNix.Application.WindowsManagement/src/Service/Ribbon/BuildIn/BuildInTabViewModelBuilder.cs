@@ -169,7 +169,7 @@ namespace MelmeNix.Application.WindowsManagement.Service.Ribbon.BuildIn
             return this.CreateStateButtonViewModel(
                 buttonName,
                 enableStateAdapter,
-                (IButtonCheckStateAdapter)null,
+                null,
                 labelResToken,
                 automationId,
                 keyAccessTip,

@@ -471,44 +471,44 @@ namespace MelmeNix.Application.WindowsManagement.Service.Ribbon.Custom
             //Automation id
             var automationId = groupItemJObject.Value<string>(Constants.RibbonConfigPropertyNames.AutomationId);
             if (!string.IsNullOrWhiteSpace(automationId))
-                (ribbonButtonViewModel as RibbonGroupItemViewModel).AutomationId = automationId;
+                ribbonButtonViewModel.AutomationId = automationId;
 
             //Tooltip for button
             var tooltipResToken = groupItemJObject.Value<string>(Constants.RibbonConfigPropertyNames.TooltipResToken);
             if (!string.IsNullOrWhiteSpace(tooltipResToken))
             {
-                (ribbonButtonViewModel as RibbonGroupItemViewModel).TooltipHeader = ribbonButtonViewModel.Caption;
-                (ribbonButtonViewModel as RibbonGroupItemViewModel).TooltipContent = ribbonPlugin.GetLocalizedString(tooltipResToken);
+                ribbonButtonViewModel.TooltipHeader = ribbonButtonViewModel.Caption;
+                ribbonButtonViewModel.TooltipContent = ribbonPlugin.GetLocalizedString(tooltipResToken);
             }
 
             //Key access tip for Button
             var keyAccessTip = groupItemJObject.Value<string>(Constants.RibbonConfigPropertyNames.KeyAccessTip);
             if (!string.IsNullOrWhiteSpace(keyAccessTip))
-                (ribbonButtonViewModel as RibbonGroupItemViewModel).KeyAccessTip = keyAccessTip;
+                ribbonButtonViewModel.KeyAccessTip = keyAccessTip;
 
             //Small icon for Button
             var smallIconPath = groupItemJObject.Value<string>(Constants.RibbonConfigPropertyNames.SmallIcon);
             if (!string.IsNullOrWhiteSpace(smallIconPath))
-                (ribbonButtonViewModel as RibbonGroupItemViewModel).SmallIcon = ImageUtility.CreateImageSource(smallIconPath);
+                ribbonButtonViewModel.SmallIcon = ImageUtility.CreateImageSource(smallIconPath);
 
             //Large icon for Button
             var largeIconPath = groupItemJObject.Value<string>(Constants.RibbonConfigPropertyNames.LargeIcon);
             if (!string.IsNullOrWhiteSpace(largeIconPath))
-                (ribbonButtonViewModel as RibbonGroupItemViewModel).LargeIcon = ImageUtility.CreateImageSource(largeIconPath);
+                ribbonButtonViewModel.LargeIcon = ImageUtility.CreateImageSource(largeIconPath);
 
             //Orientation Group for Button
             var associatedOrientationGroup = groupItemJObject.Value<string>(Constants.RibbonConfigPropertyNames.AssociatedOrientationGroup);
             // The id should match an orientation group id of the same group; it is stored as given
             // and not checked here.
             if (!string.IsNullOrWhiteSpace(associatedOrientationGroup))
-                (ribbonButtonViewModel as RibbonGroupItemViewModel).OrientationGroupId = associatedOrientationGroup;
+                ribbonButtonViewModel.OrientationGroupId = associatedOrientationGroup;
 
             // Assigned even when missing, so a null style is stored.
             var customStyle = groupItemJObject.Value<string>(Constants.RibbonConfigPropertyNames.CustomStyle);
-            (ribbonButtonViewModel as RibbonGroupItemViewModel).CustomStyle = customStyle;
+            ribbonButtonViewModel.CustomStyle = customStyle;
 
             //Command for ribbon button
-            (ribbonButtonViewModel as RibbonButtonViewModel).Command = command;
+            ribbonButtonViewModel.Command = command;
 
             return ribbonButtonViewModel;
         }
