@@ -55,7 +55,7 @@ namespace SydaRio.FdtContainer.Fdt2DbAdapter
                 {
                     lock (((System.Collections.ICollection) this._topologyRecords).SyncRoot)
                     {
-                        return (ITopologyRecord2) this._topologyRecords.Values[index];
+                        return this._topologyRecords.Values[index];
                     }
                 }
                 catch (Exception)
