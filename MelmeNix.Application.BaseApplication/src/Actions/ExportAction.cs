@@ -253,8 +253,7 @@ namespace MelmeNix.Application.Actions
 
                 // This distinguished MessageBox type is used in Windows Vista UAC scenario
                 _messageBoxService.Show(stringTable, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                _manager.CancelExport();
-                _canceled = true;
+                Cancel();
                 return;
             }
 
@@ -275,8 +274,7 @@ namespace MelmeNix.Application.Actions
             // whether later errors are still prompted.
             if (!window.DialogResult.HasValue)
             {
-                _manager.CancelExport();
-                _canceled = true;
+                Cancel();
             }
             else
             {
