@@ -338,10 +338,10 @@ namespace MelmeNix.lorveZa.Integration
 	        {
 		        // Additional files are ordered by their full path, so the order, and with it the
 		        // resulting hash, stays the same from run to run.
-		        foreach ( var fileIndex in additionalFiles.Select(file => new FileInfo(file)).Select( file => new KeyValuePair< string, string >( file.FullName, file.FullName ) ).OrderBy( item => item.Key, StringComparer.Ordinal ) )
+		        foreach ( var filePath in additionalFiles.Select(file => new FileInfo(file).FullName).OrderBy( path => path, StringComparer.Ordinal ) )
 		        {
-			        _progressCallback( 15, string.Format( CultureInfo.InvariantCulture, "  ... {0}", fileIndex.Value ) );
-			        using ( var fileStream = new FileStream( fileIndex.Value, FileMode.Open, FileAccess.Read ) )
+			        _progressCallback( 15, string.Format( CultureInfo.InvariantCulture, "  ... {0}", filePath ) );
+			        using ( var fileStream = new FileStream( filePath, FileMode.Open, FileAccess.Read ) )
 			        {
 				        while ( fileStream.Position < fileStream.Length )
 				        {
