@@ -1,5 +1,3 @@
-using System.Text;
-
 using MelmeNix.Application.Infrastructure;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
@@ -43,19 +41,7 @@ namespace MelmeNix.Application.ApplicationViews.Model
 			// "a", a line break, then "b".
 			string[] notes = _projectService.Description;
 
-			StringBuilder comments = new StringBuilder();
-			bool first = true;
-			foreach (string line in notes)
-			{
-				if (!first)
-				{
-					comments.Append(System.Environment.NewLine);
-				}
-				comments.Append(line);
-				first = false;
-			}
-
-			DtmNotes = comments.ToString();
+			DtmNotes = string.Join(System.Environment.NewLine, notes);
 		}
 	}
 }
