@@ -496,7 +496,7 @@ namespace Callalor.DDP.XmlDoc
         public bool LoadXmlFile(string fileName)
 	    {
             nLoadXmlFile++;
-            // Any failure (missing file, bad XML) is swallowed and the method still returns true,
+            // Any failure (missing file, bad XML) is swallowed and the method returns false,
             // leaving the previous element and cached children unchanged.
             try
             {
@@ -511,6 +511,7 @@ namespace Callalor.DDP.XmlDoc
             }
             catch(Exception)
             {
+                return false;
             }
             return true;
 	    }

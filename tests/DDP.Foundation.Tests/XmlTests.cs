@@ -47,6 +47,17 @@ namespace DDP.Foundation.Tests
         }
 
         [Fact]
+        public void XmlFileLoadReportsMissingOrMalformedFile()
+        {
+            string broken = Path.Combine(_folder, "broken.xml");
+            File.WriteAllText(broken, "<Config><Product></Config>");
+
+            Xml xml = new Xml();
+            Assert.False(xml.LoadXmlFile(Path.Combine(_folder, "missing.xml")));
+            Assert.False(xml.LoadXmlFile(broken));
+        }
+
+        [Fact]
         public void XmlHelperWritesAttributesItReadsBack()
         {
             XmlDocumentElementHelper helper = XmlDocumentElementHelperSingleton.Instance;
