@@ -766,7 +766,7 @@ namespace Callalor.DDP.XmlDoc
 				    Xml _xml = GetChild(index);
     				
 				    // The start node itself is not a match.
-				    if (_xml != after)
+				    if (_xml._element != after._element)
 				    {
 					    if (tag == _xml.Tag)
 					    {
@@ -880,7 +880,7 @@ namespace Callalor.DDP.XmlDoc
 			    {
 				    Xml _xml = GetChild(index);
 				    // The start node itself is not a match.
-				    if (_xml != after)
+				    if (_xml._element != after._element)
 				    {
 					    if (tag == _xml.Tag)
 					    {

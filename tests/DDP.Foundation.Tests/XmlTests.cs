@@ -58,6 +58,18 @@ namespace DDP.Foundation.Tests
         }
 
         [Fact]
+        public void SearchesFindEachLaterMatchOnce()
+        {
+            Xml root = new Xml();
+            root.LoadXml("<Root><Item id=\"1\"/><Item id=\"2\"/><Group><Entry id=\"3\"/></Group><Group><Entry id=\"4\"/></Group></Root>");
+
+            // The start node may be a new wrapper around a child.
+            Xml first = root.FirstChild();
+            Assert.Equal("2", root.SearchForTag(first, "Item").GetAttrValue("id"));
+            Assert.Equal("2", root.SearchForAttribute(first, "Item", "id", "*").GetAttrValue("id"));
+        }
+
+        [Fact]
         public void XmlHelperWritesAttributesItReadsBack()
         {
             XmlDocumentElementHelper helper = XmlDocumentElementHelperSingleton.Instance;
