@@ -734,20 +734,23 @@ namespace Callalor.DDP.XmlDoc
 			    index++;
             }
 
-            // 'after' is deeper in the tree, so the search is handed to each child in turn until
-            // one finds it and a match.
+            // 'after' is deeper in the tree, so each child searches in turn, up to the one holding
+            // it; without a match there, the search goes on with the children after that one.
             if(currentChild < 0)
             {
                 index = 0;
-                while(index < NumChildren)
+                while(index < NumChildren && currentChild < 0)
     			{
 				    Xml _xml = GetChild(index);
 				    Xml _xml2 = _xml.SearchForAttribute(after, tag, attr, valuePattern);
 				    if(_xml2 != null)
 					    return _xml2;
 				    index++;
+				    if (_xml._element.CreateNavigator().IsDescendant(after._element.CreateNavigator()))
+					    currentChild = index;
                 }
-                return null;
+                if(currentChild < 0)
+                    return null;
             }
 
             int level=0;
@@ -856,15 +859,18 @@ namespace Callalor.DDP.XmlDoc
             if(currentChild < 0)
             {
 			    index = 0;
-                while(index < NumChildren)
+                while(index < NumChildren && currentChild < 0)
 			    {
 				    Xml _xml = GetChild(index);
 				    Xml _xml2 = _xml.SearchForTag(after, tag);
 				    if(_xml2 != null)
     					return _xml2;
                     index++;
+				    if (_xml._element.CreateNavigator().IsDescendant(after._element.CreateNavigator()))
+					    currentChild = index;
                 }
-			    return null;
+			    if(currentChild < 0)
+				    return null;
             }
 
 		    int level = 0;

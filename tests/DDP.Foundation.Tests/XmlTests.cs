@@ -67,6 +67,14 @@ namespace DDP.Foundation.Tests
             Xml first = root.FirstChild();
             Assert.Equal("2", root.SearchForTag(first, "Item").GetAttrValue("id"));
             Assert.Equal("2", root.SearchForAttribute(first, "Item", "id", "*").GetAttrValue("id"));
+
+            Xml entry = root.SearchForTag(root, "Entry");
+            Assert.Equal("3", entry.GetAttrValue("id"));
+            Xml last = root.SearchForTag(entry, "Entry");
+            Assert.Equal("4", last.GetAttrValue("id"));
+            Assert.Null(root.SearchForTag(last, "Entry"));
+            entry = root.SearchForAttribute(root, "Entry", "id", "*");
+            Assert.Equal("4", root.SearchForAttribute(entry, "Entry", "id", "*").GetAttrValue("id"));
         }
 
         [Fact]
