@@ -101,7 +101,7 @@ namespace Callalor.DDP.ProgressBar
     {
       add
       {
-        _job += value;
+        _job = value;
         // Set before starting so Active reads true as soon as the handler is attached, and the
         // previous run's error is cleared.
         _active = true;

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Threading;
 using System.Windows.Forms;
 using Callalor.DDP.EngineeringDesktop.FrameWindow;
@@ -77,6 +78,52 @@ namespace DDP.EngineeringDesktop.Tests
             finally
             {
                 Desktop.Exit(frame);
+            }
+        }
+
+        [Fact]
+        public void AJobStartedAfterAnotherRunsAlone()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(AJobStartedAfterAnotherRunsAloneJob);
+        }
+
+        private static void AJobStartedAfterAnotherRunsAloneJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                IProgressBarManager manager = (IProgressBarManager)ServiceManager.GetInstance().QueryService(ProgressBarService.guid);
+                IProgressBar progress = manager.CreateProgressControl(null, "Two jobs");
+                int firstRuns = 0;
+                int secondRuns = 0;
+                RunJob(progress, delegate { firstRuns++; });
+                RunJob(progress, delegate { secondRuns++; });
+                Assert.Equal(1, firstRuns);
+                Assert.Equal(1, secondRuns);
+
+                manager.DestroyProgressControl("Two jobs");
+                Desktop.Pump();
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
+
+        private static void RunJob(IProgressBar progress, Action job)
+        {
+            BackgroundWorker worker = null;
+            progress.GetThread(0).ProgressBarJob += delegate(object sender, ProgressBarThreadData data)
+            {
+                job();
+                worker = data.Worker;
+            };
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while ((worker == null || worker.IsBusy) && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
             }
         }
 
