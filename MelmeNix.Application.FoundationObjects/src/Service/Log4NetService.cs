@@ -128,13 +128,13 @@ namespace MelmeNix.Application.FoundationObjects.Service
         #region update log setting methods
 
         /// <summary>
-        /// The working copy always sits in the user's temp folder, so every instance run by that
-        /// user shares one file.
+        /// The working copy sits in the user's temp folder behind the entry assembly name, so every
+        /// instance of one application run by that user shares one file.
         /// </summary>
         private string GetLogConfigFilePath()
         {
             string tempPath = Path.GetTempPath();
-            string configFilePath = Path.Combine(tempPath, Log4NetConfigFileName);
+            string configFilePath = Path.Combine(tempPath, Assembly.GetEntryAssembly().GetName().Name + Log4NetConfigFileName);
             return configFilePath;
         }
 
