@@ -21,7 +21,7 @@ namespace SydaRio.FdtContainer.Fdt12xDbAdapter
 		private ResourceManager m_resourcemanager;
 		private Hashtable m_cachedData;
 		private ProjectRecordTable tableProjectRecordTable;
-		private ReaderWriterLock m_lockSynchronisation;
+		private SemaphoreSlim m_lockSynchronisation;
 		private Guid m_lockId;
 		private MelmeNix.Runtime.UserInformation m_userInformation;
 		private DBRecordEvents m_DBRecordEvents;
@@ -83,9 +83,9 @@ namespace SydaRio.FdtContainer.Fdt12xDbAdapter
 			if(Table.GetType().ToString().Equals("SydaRio.FdtContainer.Fdt12xDbAdapter.ProjectRecordTable"))
 				tableProjectRecordTable = (ProjectRecordTable)Table;
 
-			// Each record owns its own ReaderWriterLock. A write lock is therefore held per row
-			// and never per table.
-			m_lockSynchronisation = new ReaderWriterLock();
+			// Each record owns its own semaphore. A write lock is therefore held per row and never
+			// per table, and it belongs to the lock id rather than to the acquiring thread.
+			m_lockSynchronisation = new SemaphoreSlim(1, 1);
 			m_lockId = Guid.Empty;
 			m_DBRecordEvents = new DBRecordEvents();
 			m_SaveFunction = saveFunction;
@@ -143,10 +143,9 @@ namespace SydaRio.FdtContainer.Fdt12xDbAdapter
 
 				if(m_lockSynchronisation != null)
 				{
-					// A timeout of zero means the call never waits. On contention ReaderWriterLock
-					// throws ApplicationException, and the catch below wraps it.
-					m_lockSynchronisation.AcquireWriterLock(0);
-					if(m_lockSynchronisation.IsWriterLockHeld == true)
+					// A timeout of zero means the call never waits. On contention Wait returns false
+					// and the branch below reports the holder.
+					if(m_lockSynchronisation.Wait(0))
 					{
 						// The order matters: the id and the user are set before OnLocked fires, so
 						// handlers can read the current holder.
@@ -213,8 +212,7 @@ namespace SydaRio.FdtContainer.Fdt12xDbAdapter
 
 				if(m_lockSynchronisation != null)
 				{
-					m_lockSynchronisation.AcquireWriterLock(0);
-					if(m_lockSynchronisation.IsWriterLockHeld == true)
+					if(m_lockSynchronisation.Wait(0))
 					{
 						// If projectLock is Guid.Empty, the writer lock is held but m_lockId stays
 						// empty. Later checks then treat the record as unlocked.
@@ -269,9 +267,9 @@ namespace SydaRio.FdtContainer.Fdt12xDbAdapter
 					throw new InvalidLockIdException(m_resourcemanager.GetString("InvalidLockID"));
 				}
 				
-				// ReleaseWriterLock must run on the thread that acquired the lock, or it throws. A
-				// matching lock id alone does not permit the release.
-				m_lockSynchronisation.ReleaseWriterLock();
+				// A matching lock id permits the release from any thread, not only the one that
+				// acquired the lock.
+				m_lockSynchronisation.Release();
 				m_DBRecordEvents.OnUnlocked(recordHelper,m_userInformation);
 				// The id and user are cleared only after OnUnlocked, so handlers still see who
 				// held the lock.
@@ -744,7 +742,7 @@ namespace SydaRio.FdtContainer.Fdt12xDbAdapter
 			}
 		}
 
-		internal ReaderWriterLock Lock
+		internal SemaphoreSlim Lock
 		{
 			get
 			{
