@@ -196,6 +196,46 @@ namespace DDP.DesktopObjects.Tests
         }
 
         [Fact]
+        public void ReferenceByFriendlyNameSetAnewNoLongerFollowsTheEntry()
+        {
+            DesktopObjectPool pool = DesktopObjectPool.NewDesktopObjectPool();
+            pool.GenerateGuid();
+            CommandAction save = pool.NewCommandAction();
+            save.Name = "Save";
+            pool.Actions.Add(save);
+            UserFriendlyName friendlyName = pool.NewUserFriendlyName();
+            friendlyName.Name = "SaveName";
+            friendlyName.FriendlyName = "Save action";
+            friendlyName.LinkGUID = save.GUID;
+            pool.UserFriendlyNames.Add(friendlyName);
+            Toolbar toolbar = pool.NewToolbar();
+            toolbar.Name = "Standard";
+            ActionViewItem byFriendlyName = pool.NewActionViewItem();
+            byFriendlyName.Name = "ByFriendlyName";
+            byFriendlyName.ActionReference.SetByUserFriendlyName("Save action");
+            toolbar.SubItems.Add(byFriendlyName);
+            pool.Toolbars.Add(toolbar);
+
+            IDesktopObjectPoolInternal poolInternal = pool;
+            poolInternal.Create();
+            try
+            {
+                Assert.Same(save, byFriendlyName.ActionReference.Reference);
+                byFriendlyName.ActionReference.SetByGUID(save.GUID);
+                int invalid = 0;
+                byFriendlyName.ActionReference.ReferenceInvalid += (sender, args) => invalid++;
+
+                pool.UserFriendlyNames.Remove("SaveName");
+                Assert.Equal(0, invalid);
+                Assert.Same(save, byFriendlyName.ActionReference.Reference);
+            }
+            finally
+            {
+                poolInternal.Destroy(false);
+            }
+        }
+
+        [Fact]
         public void MenuBarsCanBeHiddenAfterTheLastHandlerIsRemoved()
         {
             EventHandler handler = (sender, args) => { };

@@ -1347,6 +1347,10 @@ namespace Callalor.DDP.DesktopObjects.References
         /// Compared by plain string equality against each entry's FriendlyName.
         /// </summary>
         private string _userFriendlyName = string.Empty;
+        /// <summary>
+        /// Entry found for the name, whose handlers UnPrepare removes; null while none was found.
+        /// </summary>
+        private Callalor.DDP.DesktopObjects.UserFriendlyNames.UserFriendlyName _userFriendlyNameEntry = null;
 
         /// \~german
         /// <summary>
@@ -1430,16 +1434,23 @@ namespace Callalor.DDP.DesktopObjects.References
                 owner.Created -= CreatedEventHandler;
                 return;
             }
-            else if (owner.AttachedDesktopObjectPool != null && _referenced == null)
+            else if (owner.AttachedDesktopObjectPool != null && _userFriendlyNameEntry == null)
             {
                 // Removes the pool-wide ObjectAdded subscription used while no matching friendly
-                // name existed. Handlers hooked on an entry are not removed here.
+                // name existed.
                 owner.AttachedDesktopObjectPool.UserFriendlyNames.ObjectAdded -= ObjectAddedEventHandler;
             }
-            else if (_referenced != null)
+            else
             {
-                // Bound target: only its Destroyed subscription is removed.
-                _referenced.Destroyed -= ReferenceDestroyedEventHandler;
+                // Entry found: its handlers are removed, and the bound target's Destroyed
+                // subscription.
+                _userFriendlyNameEntry.Destroyed -= DestroyedEventHandler;
+                _userFriendlyNameEntry.UserFriendlyNameReady -= UserFriendlyNameReadyEventHandler;
+                _userFriendlyNameEntry.LinkGUIDChanged -= LinkGUIDChangedEventHandler;
+                if (_referenced != null)
+                {
+                    _referenced.Destroyed -= ReferenceDestroyedEventHandler;
+                }
             }
         } // end public UnPrepare
 
@@ -1481,6 +1492,7 @@ namespace Callalor.DDP.DesktopObjects.References
                         break;
                     }
                 }
+                _userFriendlyNameEntry = tmpFriendlyName;
 
                 // The entry's Destroyed is hooked in every case so removal of the name itself
                 // invalidates the owner.
@@ -1671,6 +1683,7 @@ namespace Callalor.DDP.DesktopObjects.References
             {
                 //adding of this object is no longer needed
                 owner.AttachedDesktopObjectPool.UserFriendlyNames.ObjectAdded -= ObjectAddedEventHandler;
+                _userFriendlyNameEntry = tmp;
 
                 // get referenced object
                 _referenced = tmp.GetObject();
