@@ -236,6 +236,48 @@ namespace DDP.DesktopObjects.Tests
         }
 
         [Fact]
+        public void ReferenceByFriendlyNameRelinkedIgnoresItsOldTarget()
+        {
+            DesktopObjectPool pool = DesktopObjectPool.NewDesktopObjectPool();
+            pool.GenerateGuid();
+            CommandAction save = pool.NewCommandAction();
+            save.Name = "Save";
+            pool.Actions.Add(save);
+            CommandAction open = pool.NewCommandAction();
+            open.Name = "Open";
+            pool.Actions.Add(open);
+            UserFriendlyName friendlyName = pool.NewUserFriendlyName();
+            friendlyName.Name = "FileName";
+            friendlyName.FriendlyName = "File action";
+            friendlyName.LinkGUID = save.GUID;
+            pool.UserFriendlyNames.Add(friendlyName);
+            Toolbar toolbar = pool.NewToolbar();
+            toolbar.Name = "Standard";
+            ActionViewItem byFriendlyName = pool.NewActionViewItem();
+            byFriendlyName.Name = "ByFriendlyName";
+            byFriendlyName.ActionReference.SetByUserFriendlyName("File action");
+            toolbar.SubItems.Add(byFriendlyName);
+            pool.Toolbars.Add(toolbar);
+
+            IDesktopObjectPoolInternal poolInternal = pool;
+            poolInternal.Create();
+            try
+            {
+                friendlyName.LinkGUID = open.GUID;
+                Assert.Same(open, byFriendlyName.ActionReference.Reference);
+                int invalid = 0;
+                byFriendlyName.ActionReference.ReferenceInvalid += (sender, args) => invalid++;
+
+                pool.Actions.Remove("Save");
+                Assert.Equal(0, invalid);
+            }
+            finally
+            {
+                poolInternal.Destroy(false);
+            }
+        }
+
+        [Fact]
         public void MenuBarsCanBeHiddenAfterTheLastHandlerIsRemoved()
         {
             EventHandler handler = (sender, args) => { };

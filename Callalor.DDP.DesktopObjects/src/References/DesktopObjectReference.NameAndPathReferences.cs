@@ -1612,7 +1612,11 @@ namespace Callalor.DDP.DesktopObjects.References
             if (userFriendlyName != null)
             {
                 // The new object may not exist yet; null leads to waiting on UserFriendlyNameReady
-                // again.
+                // again. The old target's Destroyed handler is removed first.
+                if (_referenced != null)
+                {
+                    _referenced.Destroyed -= ReferenceDestroyedEventHandler;
+                }
                 _referenced = userFriendlyName.GetObject();
 
                 if (_referenced != null)
@@ -1620,7 +1624,7 @@ namespace Callalor.DDP.DesktopObjects.References
                     //Referenzierte Host-Description hat sich geändert, deshalb OnReferenceInvalid/OnReferenceValid aufrufen
                     owner.OnReferenceInvalid();
                     // Invalid then valid, so the owner drops the old target before taking the new
-                    // one. The old target's Destroyed handler is not removed here.
+                    // one.
                     owner.OnReferenceValid(_referenced);
                     // Hooks the new target so its destruction also invalidates the owner.
                     _referenced.Destroyed += ReferenceDestroyedEventHandler;
