@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Xml;
 using Fdt.Dtm.AccessControl;
 using Fdt.Frame;
@@ -12,6 +13,7 @@ using MelmeNix.Application.Resources;
 using MelmeNix.Application.Services;
 using MelmeNix.Runtime;
 using MelmeNix.Runtime.BackwardCompatible;
+using SensorStudio2.Scanning.Tests;
 using Xunit;
 
 namespace SensorStudio2.ApplicationDialogs.Tests
@@ -31,6 +33,29 @@ namespace SensorStudio2.ApplicationDialogs.Tests
             dialog.CancelCommand.Execute(null);
 
             Assert.All(tabs, tab => Assert.True(tab.Undone));
+        }
+
+        [Fact]
+        public void SettingARoleToItsCurrentValueKeepsAnEarlierRoleChangeForSave()
+        {
+            int commits = 0;
+            var administration = new InterfaceDouble<IUserAccountServiceAdministration>((name, args) =>
+            {
+                commits += name == "Commit" ? 1 : 0;
+                return name == "IsRoleEnabled" ? (object)true : null;
+            }).Instance;
+            // The constructor's title text needs the OEM settings, whose members carry WPF types that
+            // do not load under Mono; the tab is made without it and given its role states as the
+            // constructor gives them.
+            var tab = (UserAccountManagementViewModel)FormatterServices.GetUninitializedObject(typeof(UserAccountManagementViewModel));
+            tab.UserAccountServiceAdministration = administration;
+            typeof(UserAccountManagementViewModel).GetMethod("InitializeState", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tab, null);
+
+            tab.OperatorRoleEnabled = false;
+            tab.ObserverRoleEnabled = true;
+            tab.Save();
+
+            Assert.Equal(1, commits);
         }
 
         [Fact]

@@ -250,11 +250,9 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
 
       set
       {
-        // IsDirty is overwritten by the result of this toggle alone. Setting a role back to its
-        // current value stores false, and that clears any dirty flag left by an earlier role
-        // change or a password change. Save then skips Commit, even though EnableRole may already
-        // have been called.
-        IsDirty = _observer.SetEnabled(value);
+        // A real toggle marks the tab dirty. Setting a role to its current value leaves the dirty
+        // flag of an earlier role change or password change as it is, so Save still commits.
+        IsDirty |= _observer.SetEnabled(value);
         NotifyPropertyChanged(_observerRoleEnabledArgs);
       }
     }
@@ -271,9 +269,9 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
 
       set
       {
-        // IsDirty takes only the result of this toggle, so an unchanged value clears any earlier
-        // dirty state set by other roles or by a password change.
-        IsDirty = _operator.SetEnabled(value);
+        // An unchanged value keeps any earlier dirty state set by other roles or by a password
+        // change.
+        IsDirty |= _operator.SetEnabled(value);
         NotifyPropertyChanged(_operatorRoleEnabledArgs);
       }
     }
@@ -290,9 +288,9 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
 
       set
       {
-        // IsDirty takes only the result of this toggle, so an unchanged value clears any earlier
-        // dirty state set by other roles or by a password change.
-        IsDirty = _maintenanceEngineer.SetEnabled(value);
+        // An unchanged value keeps any earlier dirty state set by other roles or by a password
+        // change.
+        IsDirty |= _maintenanceEngineer.SetEnabled(value);
         NotifyPropertyChanged(_maintenanceRoleEnabledArgs);
       }
     }
@@ -309,9 +307,9 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
 
       set
       {
-        // IsDirty takes only the result of this toggle, so an unchanged value clears any earlier
-        // dirty state set by other roles or by a password change.
-        IsDirty = _planningEngineer.SetEnabled(value);
+        // An unchanged value keeps any earlier dirty state set by other roles or by a password
+        // change.
+        IsDirty |= _planningEngineer.SetEnabled(value);
         NotifyPropertyChanged(_planningEngineerRoleEnabledArgs);
       }
     }
@@ -328,9 +326,9 @@ namespace MelmeNix.Application.ApplicationDialogs.ViewModel.OptionDialog
 
       set
       {
-        // IsDirty takes only the result of this toggle, so an unchanged value clears any earlier
-        // dirty state set by other roles or by a password change.
-        IsDirty = _administrator.SetEnabled(value);
+        // An unchanged value keeps any earlier dirty state set by other roles or by a password
+        // change.
+        IsDirty |= _administrator.SetEnabled(value);
         NotifyPropertyChanged(_administratorRoleEnabledArgs);
       }
     }
