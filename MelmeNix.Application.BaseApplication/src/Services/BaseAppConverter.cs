@@ -98,11 +98,9 @@ namespace MelmeNix.Application.Services
                 case DTMDialog.DefaultMessageButtonsEnum.DefaultMessageButtonsMsgBoxSetForeground:
                     return DefaultButton.Second;
 
-                // Retry/Cancel maps a second default to the first button, unlike every other set.
+                // A second default maps to the second button for every set, Retry/Cancel included.
                 case DTMDialog.DefaultMessageButtonsEnum.DefaultMessageButton2:
-                    return buttons == DTMDialog.MessageButtonsEnum.MessageButtonsRetryCancel
-                        ? DefaultButton.First
-                        : DefaultButton.Second;
+                    return DefaultButton.Second;
 
                 default:
                     return DefaultButton.First;
