@@ -140,12 +140,12 @@ namespace MelmeNix.Application.Services
                 }
             }
 
-            // The entry is built only when logging is enabled, so user notifications inside the
-            // event are published only in that case.
+            // The entry is built for every event, so user notifications inside the event are
+            // published even when audit logging is disabled.
+            string auditEntry = BuildAuditTrailFileEntry(eventData);
             if (_logAuditTrailEvents.Value)
             {
                 // Store the event in a file
-                string auditEntry = BuildAuditTrailFileEntry(eventData);
                 // Appending is not guarded by a lock, so concurrent calls may interleave or fail
                 // on a locked file; an IO exception propagates to the caller.
                 File.AppendAllText(_auditTrailLogFile, auditEntry);
