@@ -77,17 +77,17 @@ namespace MelmeNix.Application.Infrastructure.Service
         /// </summary>
         public void RestoreCursorState()
         {
-            // Return when no old cursor have been saved.
-            if (_cursors.Count <= 0)
-            {
-                return;
-            }
-
-            // Count is read on the calling thread. The pop and cursor change go through
-            // AsyncToUiThread, as the pushes do.
+            // Count, pop and cursor change go through AsyncToUiThread, as the pushes do, so a push
+            // queued before this call is counted.
             _marshal.AsyncToUiThread(
                 () =>
                 {
+                    // Return when no old cursor have been saved.
+                    if (_cursors.Count <= 0)
+                    {
+                        return;
+                    }
+
                 var cursor = _cursors.Pop();
 
                     // restore old cursor.
