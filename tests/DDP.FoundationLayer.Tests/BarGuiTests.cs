@@ -1,3 +1,6 @@
+using Callalor.DDP.BarImplementation;
+using Callalor.DDP.BarImplementation.APILayer;
+using Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLayer;
 using Callalor.DDP.DesktopObjects.Actions;
 using Callalor.DDP.DesktopObjects.DesktopObjectPools;
 using Callalor.DDP.DesktopServices.DesktopObjectPoolManager;
@@ -95,6 +98,14 @@ namespace DDP.FoundationLayer.Tests
                 Assert.True(wrap.CurrentState);
                 FindItem(tools.SubItems, "Run").RaiseClick();
                 Assert.Equal(2, clicks);
+
+                // An item the user placed for the command shows it; one whose plain key names no
+                // registered action stays hidden and has no icon.
+                string key = CustomizedGroupItem.GetUniqueKeyForCustomizedItem(ActionImplKeyGenerator.GetKeyForDesktopObject(run));
+                Assert.True(((IActionGroupItemImpl)new CustomizedGroupItem(key)).Visible);
+                IActionGroupItemImpl unknown = new CustomizedGroupItem("Run");
+                Assert.False(unknown.Visible);
+                Assert.Null(unknown.Icon);
             }
             finally
             {

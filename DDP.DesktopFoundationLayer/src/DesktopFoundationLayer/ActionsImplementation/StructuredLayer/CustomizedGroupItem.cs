@@ -66,11 +66,10 @@ namespace Callalor.DDP.DesktopFoundationLayer.ActionsImplementation.StructuredLa
         public static string GetOriginalKeyFromUniqueKey(string key)
         {
             // A "$" that comes before the last "]" is part of the original key and is left alone.
-            // Keys with no "$" and no "]" give -1 for both, which takes the first branch and makes
-            // Substring throw.
+            // Keys with no "$" are returned unchanged.
             int lastOpenBrace = key.LastIndexOf("]");
             int lastDollarSign = key.LastIndexOf("$");
-            if (lastDollarSign >= lastOpenBrace)  // Protect the servo item add buttons with the dollar sign in the class name
+            if (lastDollarSign > lastOpenBrace)  // Protect the servo item add buttons with the dollar sign in the class name
                 return key.Substring(0, lastDollarSign);
             else
                 return key;
