@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Callalor.DDP.BarImplementation.APILayer;
 using Callalor.DDP.DesktopObjects.Windows;
@@ -142,6 +143,10 @@ namespace DDP.EngineeringDesktop.Tests
                 // docked there joins it as a tab.
                 ToolWindowManager.Dock(explorer, ToolWindowDockTargetType.Framewindow, WindowDockStyle.Left, null, new Size(200, 300));
                 Assert.True(explorer.Docked);
+                // A taller size leaves the width as the size the window docks with at its edge.
+                explorer.Size = new Size(200, 400);
+                object host = explorer.GetType().GetProperty("ControlHost", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(explorer);
+                Assert.Equal(200, (int)host.GetType().GetProperty("DockSize").GetValue(host));
 
                 // Auto-hidden, it leaves the frame's edge but stays docked there.
                 explorer.Activate();

@@ -76,14 +76,14 @@ namespace Callalor.DDP.EngineeringDesktop.WindowsImplementation
                 }
                 else if (toolControlHost.DockStyle == DockingStyle.Left || toolControlHost.DockStyle == DockingStyle.Right)
                 {
-                    // Left and right docked panes share the frame's full width of space, so only
-                    // their height is stored as the dock size.
-                    _owner.ToolWindow.DockSize = size.Height;
+                    // Left and right docked panes span the frame's height, so only their width is
+                    // stored as the dock size.
+                    _owner.ToolWindow.DockSize = size.Width;
                 }
                 else if (toolControlHost.DockStyle == DockingStyle.Top || toolControlHost.DockStyle == DockingStyle.Bottom)
                 {
-                    // Top and bottom docked panes keep only their width as the dock size.
-                    _owner.ToolWindow.DockSize = size.Width;
+                    // Top and bottom docked panes keep only their height as the dock size.
+                    _owner.ToolWindow.DockSize = size.Height;
                 }
 
                 if (_windowManager.DockingManager.ENGGetEnableDocking(_owner.ToolWindow))
