@@ -47,6 +47,37 @@ namespace DDP.Foundation.Tests
         }
 
         [Fact]
+        public void XmlFileLoadReportsMissingOrMalformedFile()
+        {
+            string broken = Path.Combine(_folder, "broken.xml");
+            File.WriteAllText(broken, "<Config><Product></Config>");
+
+            Xml xml = new Xml();
+            Assert.False(xml.LoadXmlFile(Path.Combine(_folder, "missing.xml")));
+            Assert.False(xml.LoadXmlFile(broken));
+        }
+
+        [Fact]
+        public void SearchesFindEachLaterMatchOnce()
+        {
+            Xml root = new Xml();
+            root.LoadXml("<Root><Item id=\"1\"/><Item id=\"2\"/><Group><Entry id=\"3\"/></Group><Group><Entry id=\"4\"/></Group></Root>");
+
+            // The start node may be a new wrapper around a child.
+            Xml first = root.FirstChild();
+            Assert.Equal("2", root.SearchForTag(first, "Item").GetAttrValue("id"));
+            Assert.Equal("2", root.SearchForAttribute(first, "Item", "id", "*").GetAttrValue("id"));
+
+            Xml entry = root.SearchForTag(root, "Entry");
+            Assert.Equal("3", entry.GetAttrValue("id"));
+            Xml last = root.SearchForTag(entry, "Entry");
+            Assert.Equal("4", last.GetAttrValue("id"));
+            Assert.Null(root.SearchForTag(last, "Entry"));
+            entry = root.SearchForAttribute(root, "Entry", "id", "*");
+            Assert.Equal("4", root.SearchForAttribute(entry, "Entry", "id", "*").GetAttrValue("id"));
+        }
+
+        [Fact]
         public void XmlHelperWritesAttributesItReadsBack()
         {
             XmlDocumentElementHelper helper = XmlDocumentElementHelperSingleton.Instance;
