@@ -195,26 +195,35 @@ namespace DDP.DesktopObjects.Tests
             }
         }
 
-        [Fact]
-        public void ReferenceByFriendlyNameSetAnewNoLongerFollowsTheEntry()
+        /// <summary>
+        /// A pool whose toolbar item refers to the action "Save" through the friendly name "Save action".
+        /// </summary>
+        private static DesktopObjectPool BuildPoolWithFriendlyNameReference(out CommandAction save, out UserFriendlyName friendlyName, out ActionViewItem byFriendlyName)
         {
             DesktopObjectPool pool = DesktopObjectPool.NewDesktopObjectPool();
             pool.GenerateGuid();
-            CommandAction save = pool.NewCommandAction();
+            save = pool.NewCommandAction();
             save.Name = "Save";
             pool.Actions.Add(save);
-            UserFriendlyName friendlyName = pool.NewUserFriendlyName();
+            friendlyName = pool.NewUserFriendlyName();
             friendlyName.Name = "SaveName";
             friendlyName.FriendlyName = "Save action";
             friendlyName.LinkGUID = save.GUID;
             pool.UserFriendlyNames.Add(friendlyName);
             Toolbar toolbar = pool.NewToolbar();
             toolbar.Name = "Standard";
-            ActionViewItem byFriendlyName = pool.NewActionViewItem();
+            byFriendlyName = pool.NewActionViewItem();
             byFriendlyName.Name = "ByFriendlyName";
             byFriendlyName.ActionReference.SetByUserFriendlyName("Save action");
             toolbar.SubItems.Add(byFriendlyName);
             pool.Toolbars.Add(toolbar);
+            return pool;
+        }
+
+        [Fact]
+        public void ReferenceByFriendlyNameSetAnewNoLongerFollowsTheEntry()
+        {
+            DesktopObjectPool pool = BuildPoolWithFriendlyNameReference(out CommandAction save, out UserFriendlyName friendlyName, out ActionViewItem byFriendlyName);
 
             IDesktopObjectPoolInternal poolInternal = pool;
             poolInternal.Create();
@@ -238,26 +247,10 @@ namespace DDP.DesktopObjects.Tests
         [Fact]
         public void ReferenceByFriendlyNameRelinkedIgnoresItsOldTarget()
         {
-            DesktopObjectPool pool = DesktopObjectPool.NewDesktopObjectPool();
-            pool.GenerateGuid();
-            CommandAction save = pool.NewCommandAction();
-            save.Name = "Save";
-            pool.Actions.Add(save);
+            DesktopObjectPool pool = BuildPoolWithFriendlyNameReference(out CommandAction save, out UserFriendlyName friendlyName, out ActionViewItem byFriendlyName);
             CommandAction open = pool.NewCommandAction();
             open.Name = "Open";
             pool.Actions.Add(open);
-            UserFriendlyName friendlyName = pool.NewUserFriendlyName();
-            friendlyName.Name = "FileName";
-            friendlyName.FriendlyName = "File action";
-            friendlyName.LinkGUID = save.GUID;
-            pool.UserFriendlyNames.Add(friendlyName);
-            Toolbar toolbar = pool.NewToolbar();
-            toolbar.Name = "Standard";
-            ActionViewItem byFriendlyName = pool.NewActionViewItem();
-            byFriendlyName.Name = "ByFriendlyName";
-            byFriendlyName.ActionReference.SetByUserFriendlyName("File action");
-            toolbar.SubItems.Add(byFriendlyName);
-            pool.Toolbars.Add(toolbar);
 
             IDesktopObjectPoolInternal poolInternal = pool;
             poolInternal.Create();
