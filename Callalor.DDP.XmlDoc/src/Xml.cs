@@ -60,6 +60,7 @@ namespace Callalor.DDP.XmlDoc
 
         private XmlElement _element;
         private Xml[] _ChildElements;
+        private Xml _ParentWrapper;
 
         public virtual void Dispose()
         {
@@ -101,6 +102,7 @@ namespace Callalor.DDP.XmlDoc
             {
                 Xml ChildNode = new Xml();
                 ChildNode._element = _Nodes[i] as XmlElement;
+                ChildNode._ParentWrapper = this;
                 _ChildElements[i] = ChildNode;
             }
         }
@@ -593,6 +595,9 @@ namespace Callalor.DDP.XmlDoc
             {
                 Parent.RemoveChild(_element);
             }
+            // The parent's child list is rebuilt without the removed element on its next access.
+            if(_ParentWrapper != null)
+                _ParentWrapper._ChildElements = null;
             _element = null;
             _ChildElements = null;
 	    }

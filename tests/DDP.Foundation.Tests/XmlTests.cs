@@ -78,6 +78,19 @@ namespace DDP.Foundation.Tests
         }
 
         [Fact]
+        public void RemovingAChildDropsItFromItsParentsChildren()
+        {
+            Xml root = new Xml();
+            root.LoadXml("<Root><A/><B/><C/></Root>");
+            Assert.Equal(3, root.NumChildren);
+
+            root.GetChild(1).RemoveFromTree();
+
+            Assert.Equal(2, root.NumChildren);
+            Assert.Equal("C", root.GetChild(1).Tag);
+        }
+
+        [Fact]
         public void XmlHelperWritesAttributesItReadsBack()
         {
             XmlDocumentElementHelper helper = XmlDocumentElementHelperSingleton.Instance;
