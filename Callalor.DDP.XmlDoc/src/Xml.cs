@@ -272,6 +272,7 @@ namespace Callalor.DDP.XmlDoc
             // from the one held in this node's list.
             Xml _newnode = new Xml();
             _newnode._element = GetChild(0)._element;
+            _newnode._ParentWrapper = this;
             return _newnode;
         }
 
@@ -975,6 +976,7 @@ namespace Callalor.DDP.XmlDoc
             {
                 _R = new Xml();
                 _R._element = Node as XmlElement;
+                _R._ParentWrapper = _ParentWrapper;
             }
             return _R;
         }

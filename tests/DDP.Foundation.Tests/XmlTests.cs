@@ -88,6 +88,10 @@ namespace DDP.Foundation.Tests
 
             Assert.Equal(2, root.NumChildren);
             Assert.Equal("C", root.GetChild(1).Tag);
+
+            // The same holds for a child reached through FirstChild and NextSibling.
+            root.FirstChild().NextSibling().RemoveFromTree();
+            Assert.Equal(1, root.NumChildren);
         }
 
         [Fact]
