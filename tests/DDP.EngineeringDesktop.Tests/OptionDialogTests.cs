@@ -1,7 +1,10 @@
 using System.Windows.Forms;
 using Callalor.DDP.BarImplementation.APILayer;
 using Callalor.DDP.DesktopServices.DesktopFrameManager;
+using Callalor.DDP.DesktopServices.PersistenceManager;
 using Callalor.DDP.EngineeringDesktop.FrameWindow;
+using Callalor.DDP.FoundationObjects.Services;
+using Callalor.DDP.FrameProperties;
 using Callalor.DDP.OptionDialogManager;
 using Callalor.DDP.OptionDialogService;
 using Xunit;
@@ -69,6 +72,29 @@ namespace DDP.EngineeringDesktop.Tests
                 Assert.Equal(location, frame.Location);
                 Assert.Equal(width, frame.Width);
                 Assert.Empty(Desktop.Reports);
+            }
+            finally
+            {
+                Desktop.Exit(frame);
+            }
+        }
+
+        [Fact]
+        public void TheFramePageLoadsAndSavesWhenNoPersistenceServiceIsAvailable()
+        {
+            Desktop.ForgetUserData();
+            Desktop.Run(TheFramePageLoadsAndSavesWhenNoPersistenceServiceIsAvailableJob);
+        }
+
+        private static void TheFramePageLoadsAndSavesWhenNoPersistenceServiceIsAvailableJob()
+        {
+            ENGFrameWindow frame = Desktop.Start();
+            try
+            {
+                ServiceManager.GetInstance().UnRegisterService(PersistenceManagerService.GUID);
+                IOptionControl page = new ENGFrameProperties();
+                page.Load();
+                page.Save();
             }
             finally
             {

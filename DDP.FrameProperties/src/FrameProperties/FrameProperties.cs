@@ -209,6 +209,8 @@ namespace Callalor.DDP.FrameProperties
 
 		protected virtual void LoadLayoutSettings()
 		{
+			if (persistenceManager == null) return;
+
 			XmlDocument settings = new XmlDocument();
 			settings.XmlResolver = null;
 
@@ -309,6 +311,8 @@ namespace Callalor.DDP.FrameProperties
 		{
 			settingsDoc = null;
 
+			if (persistenceManager == null) return;
+
 			string infos = persistenceManager.RestoreXMLInfo(persistGuid);
 
 			// Saving only updates a document that already exists; if nothing is stored under
@@ -350,6 +354,7 @@ namespace Callalor.DDP.FrameProperties
 		protected virtual void SaveLayoutSettings()
 		{
 			layoutSettingsDoc = null;
+			if (persistenceManager == null) return;
 			string infos = persistenceManager.RestoreXMLInfo(persistGuidLayoutSettings);
 			if(infos == String.Empty) return;
 
