@@ -78,6 +78,23 @@ namespace DDP.Foundation.Tests
         }
 
         [Fact]
+        public void RemovingAChildDropsItFromItsParentsChildren()
+        {
+            Xml root = new Xml();
+            root.LoadXml("<Root><A/><B/><C/></Root>");
+            Assert.Equal(3, root.NumChildren);
+
+            root.GetChild(1).RemoveFromTree();
+
+            Assert.Equal(2, root.NumChildren);
+            Assert.Equal("C", root.GetChild(1).Tag);
+
+            // The same holds for a child reached through FirstChild and NextSibling.
+            root.FirstChild().NextSibling().RemoveFromTree();
+            Assert.Equal(1, root.NumChildren);
+        }
+
+        [Fact]
         public void XmlHelperWritesAttributesItReadsBack()
         {
             XmlDocumentElementHelper helper = XmlDocumentElementHelperSingleton.Instance;
